@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class stQualityLvlInfo
+{
+    public int m_iOpenLvl;
+    public int m_iNeedMoney;
+    /// <summary>
+    /// Item ids and counts pair by index; the item needed at slot i takes m_iItemNum[i] of that id.
+    /// </summary>
+    public int[] m_iItemId = new int[2];
+    public int[] m_iItemNum = new int[2];
+}
+
+
+public class stDecomposeInfo
+{
+    public int m_iMoney;
+    public int m_iFengMoShi;
+    public int[] m_iItemId = new int[3];
+    public int[] m_iItemNum = new int[3];
+}
