@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using SimpleJson;
 
 //外网登陆后缓存玩家帐号
 public class AccountData

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// Skill page for one hero: five skill slots, the main role's skill points with their recovery

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// Weekly challenge arena: entry view with season dates and challenge count, a matchmaking wait

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// One round row: my hero against the enemy hero, with a VS mark and the fight result.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// One side of a round: either the chosen hero card or a waiting text with a per-second countdown.

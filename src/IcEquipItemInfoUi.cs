@@ -1,4 +1,3 @@
-using Ghost.Utils;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using EUET;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Net;
-using Hcl.Net;
 
 public class IcGmChatPanelUI : MonoBehaviour {
 

@@ -5,17 +5,8 @@ using System.Timers;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using System.Security.Cryptography;
-using ICSharpCode.SharpZipLib;
-using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
-using ICSharpCode.SharpZipLib.BZip2;
-using LuaInterface;
 using Object = UnityEngine.Object;
-using Debugger = LuaInterface.Debugger;
 using Newtonsoft.Json;
-using pb = global::Google.ProtocolBuffers;
-using pbc = global::Google.ProtocolBuffers.Collections;
-using pbd = global::Google.ProtocolBuffers.Descriptors;
 using scg = global::System.Collections.Generic;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using LitJson;
 using System.Collections.Generic;
 using System;
-using message;
 using Newtonsoft.Json.Linq;
 
 public class IcLoginPanelManager : MonoBehaviour

@@ -2,17 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Games.GlobeDefine;
-using Games.Item;
-using Games.Mission;
-using Games.Events;
-using Games.Chat;
-using Games.Login;
-using Games.Role;
-using Games.LogicObj;
-using Games.Team;
-using U3D_Render;
-using xc;
 
 public class IcMakePanelManage : MonoBehaviour
 {

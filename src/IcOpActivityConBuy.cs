@@ -1,4 +1,3 @@
-using ClientService.Core;
 using System.Collections.Generic;
 using UnityEngine;
 

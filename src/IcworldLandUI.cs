@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Games.GlobeDefine;
-using Games.MapConfig;
-using Games.MapModel;
-using Games.Events;
 
 public class IcworldLandUI : MonoBehaviour
 {    

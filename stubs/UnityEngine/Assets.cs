@@ -1,0 +1,374 @@
+// Stand-in for the Unity engine: assets (Resources, TextAsset, textures, fonts, materials), plain render and
+// animation components that keep state and draw nothing, WWW, and the Android bridge that answers nothing.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] m_bytes;
+		public TextAsset(byte[] bytes) { m_bytes = bytes; }
+		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text); }
+		public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
+		public byte[] bytes { get { return m_bytes; } }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+	}
+
+	// Art is a blank placeholder known by its name.
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+	public class Font : Object { }
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+	public class Material : Object
+	{
+		internal Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { CopyPropertiesFromMaterial(source); }
+		public Shader shader { get; set; }
+		public Color color { get; set; } = Color.white;
+		public Texture mainTexture { get; set; }
+		public void CopyPropertiesFromMaterial(Material mat) { shader = mat.shader; color = mat.color; mainTexture = mat.mainTexture; }
+		public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
+	}
+	public class Mesh : Object { }
+
+	public class Renderer : Component
+	{
+		public bool enabled { get; set; } = true;
+		public Material material { get; set; } = new Material((Shader)null);
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public bool castShadows { get; set; }
+		public bool receiveShadows { get; set; }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+	public class MeshRenderer : Renderer { }
+	public class LineRenderer : Renderer
+	{
+		Vector3[] m_positions = new Vector3[0];
+		public bool useWorldSpace { get; set; } = true;
+		public float startWidth { get; private set; }
+		public float endWidth { get; private set; }
+		public int positionCount { get { return m_positions.Length; } }
+		public void SetVertexCount(int count) { Array.Resize(ref m_positions, count); }
+		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
+		public Vector3 GetPosition(int index) { return m_positions[index]; }
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetColors(Color start, Color end) { }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+
+	public struct LayerMask
+	{
+		public int value;
+		public static implicit operator int(LayerMask mask) { return mask.value; }
+		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
+		public static int NameToLayer(string layerName) { return layerName == "UI" ? 5 : layerName == "Default" ? 0 : -1; }
+	}
+
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	// A camera renders nothing; it maps points between world and screen by its orthographic size, as a 2D UI camera does.
+	public class Camera : Behaviour
+	{
+		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
+		public float orthographicSize { get; set; } = 1f;
+		public bool orthographic { get; set; } = true;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public Color backgroundColor { get; set; }
+		public CameraClearFlags clearFlags { get; set; }
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 local = transform.InverseTransformPoint(p);
+			return new Vector3(local.x / UnitsPerPixel + Screen.width / 2f, local.y / UnitsPerPixel + Screen.height / 2f, local.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) * UnitsPerPixel, (p.y - Screen.height / 2f) * UnitsPerPixel, p.z));
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 s = WorldToScreenPoint(p);
+			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
+	}
+
+	public class RuntimeAnimatorController : Object { }
+
+	public struct AnimatorStateInfo
+	{
+		internal int m_nameHash, m_tagHash;
+		internal float m_normalizedTime;
+		public int nameHash { get { return m_nameHash; } }
+		public int tagHash { get { return m_tagHash; } }
+		public float normalizedTime { get { return m_normalizedTime; } }
+		public bool IsName(string name) { return Animator.StringToHash(name) == m_nameHash; }
+		public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_tagHash; }
+	}
+
+	// An animator plays no clips: it keeps its parameters and the state it was told to play.
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
+		AnimatorStateInfo m_state;
+		public float speed { get; set; } = 1f;
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public static int StringToHash(string name) { return name == null ? 0 : name.Aggregate(17, (h, c) => unchecked(h * 31 + c)); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_state; }
+		public bool IsInTransition(int layerIndex) { return false; }
+		public bool IsParameterControlledByCurve(int id) { return false; }
+		public bool IsParameterControlledByCurve(string name) { return false; }
+		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+		public void Play(string stateName) { Play(stateName, -1, 0f); }
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			m_state = new AnimatorStateInfo { m_nameHash = stateNameHash, m_tagHash = stateNameHash, m_normalizedTime = Math.Max(0f, normalizedTime) };
+		}
+		public void SetInteger(int id, int value) { m_parameters[id] = value; }
+		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+		public int GetInteger(int id) { return m_parameters.TryGetValue(id, out object v) ? (int)v : 0; }
+		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+		public void SetBool(int id, bool value) { m_parameters[id] = value; }
+		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+		public bool GetBool(int id) { return m_parameters.TryGetValue(id, out object v) && (bool)v; }
+		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+		public void SetFloat(string name, float value) { m_parameters[StringToHash(name)] = value; }
+		public void SetTrigger(string name) { m_parameters[StringToHash(name)] = true; }
+	}
+
+	public class Animation : Behaviour
+	{
+		public bool isPlaying { get; private set; }
+		public bool Play() { isPlaying = true; return true; }
+		public bool Play(string animation) { isPlaying = true; return true; }
+		public void Stop() { isPlaying = false; }
+	}
+
+	public class AudioClip : Object { }
+	public class AudioListener : Behaviour { }
+
+	public class GUIStyle
+	{
+		public int fontSize { get; set; }
+		public Color normalTextColor { get; set; } = Color.white;
+	}
+
+	public static class Resources
+	{
+		/// <summary>The folder Unity's Assets/Resources stands for: Resources/ next to the program.</summary>
+		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
+		static readonly string[] s_textExtensions = { ".txt", ".csv", ".bytes", ".xml", ".tab", ".json" };
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = systemTypeInstance.FullName + ":" + path;
+			if (s_loaded.TryGetValue(key, out Object cached) && cached) return cached;
+			Object asset = LoadAsset(path, systemTypeInstance);
+			if (asset != null)
+			{
+				asset.name = Path.GetFileName(path);
+				s_loaded[key] = asset;
+			}
+			return asset;
+		}
+
+		/// <summary>Forgets the loaded assets, so the next load reads the files again.</summary>
+		public static void UnloadUnusedAssets() { s_loaded.Clear(); }
+
+		static string FindFile(string path, IEnumerable<string> extensions)
+		{
+			foreach (string ext in extensions)
+			{
+				string file = Path.Combine(Root, path + ext);
+				if (File.Exists(file)) return file;
+			}
+			return null;
+		}
+
+		static Object LoadAsset(string path, Type type)
+		{
+			if (type == typeof(TextAsset))
+			{
+				string file = FindFile(path, s_textExtensions);
+				return file == null ? null : new TextAsset(File.ReadAllBytes(file));
+			}
+			if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Font) || type == typeof(Material) || type == typeof(AudioClip))
+			{
+				string file = FindFile(path, new[] { ".png", ".jpg", ".ttf", ".mat", ".mp3", ".ogg", ".wav" });
+				return file == null ? null : (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
+			}
+			string json = FindFile(path, new[] { ".json" });
+			if (json != null)
+			{
+				string text = File.ReadAllText(json);
+				if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+				{
+					GameObject view = ViewLoader.Build(text);
+					if (type == typeof(Object) || type == typeof(GameObject)) return view;
+					return view.GetComponent(type);
+				}
+				return (Object)Newtonsoft.Json.JsonConvert.DeserializeObject(text, type);
+			}
+			if (type == typeof(Object))
+			{
+				string file = FindFile(path, s_textExtensions);
+				if (file != null) return new TextAsset(File.ReadAllBytes(file));
+				if (FindFile(path, new[] { ".png", ".jpg" }) != null) return new Texture2D();
+				if (FindFile(path, new[] { ".ttf" }) != null) return new Font();
+			}
+			return null;
+		}
+	}
+
+	// A web request. Only this machine is reached: a host that WWW.HostMap does not point at a loopback address
+	// is answered with an error and nothing is sent.
+	public class WWW : IDisposable
+	{
+		/// <summary>Host name (or host:port) to "host:port" on this machine, set from a setting before anything sends.</summary>
+		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		readonly Task m_task;
+		byte[] m_bytes = new byte[0];
+
+		public string url { get; }
+		public string error { get; private set; }
+		public bool isDone { get { return m_task.IsCompleted; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public string text { get { return isDone ? Encoding.UTF8.GetString(m_bytes) : ""; } }
+		public byte[] bytes { get { return m_bytes; } }
+
+		public WWW(string url) : this(url, null, (Hashtable)null) { }
+		public WWW(string url, byte[] postData) : this(url, postData, (Hashtable)null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, (Hashtable)null) { }
+		public WWW(string url, byte[] postData, Hashtable headers)
+		{
+			this.url = url;
+			m_task = Send(url, postData, headers);
+		}
+
+		/// <summary>The address a URL is sent to here, or null where it would leave this machine.</summary>
+		public static Uri Route(string url)
+		{
+			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) return null;
+			var builder = new UriBuilder(uri);
+			if (HostMap.TryGetValue(uri.Authority, out string to) || HostMap.TryGetValue(uri.Host, out to))
+			{
+				string[] parts = to.Split(':');
+				builder.Host = parts[0];
+				if (parts.Length > 1) builder.Port = int.Parse(parts[1]);
+			}
+			return IPAddress.TryParse(builder.Host, out IPAddress ip) && IPAddress.IsLoopback(ip) || builder.Host == "localhost" ? builder.Uri : null;
+		}
+
+		async Task Send(string address, byte[] postData, Hashtable headers)
+		{
+			Uri target = Route(address);
+			if (target == null) { error = "Couldn't resolve host: not on this machine"; return; }
+			try
+			{
+				var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, target);
+				if (postData != null) request.Content = new ByteArrayContent(postData);
+				if (headers != null)
+					foreach (DictionaryEntry h in headers)
+						if (!request.Headers.TryAddWithoutValidation(h.Key.ToString(), h.Value.ToString()) && request.Content != null)
+							request.Content.Headers.TryAddWithoutValidation(h.Key.ToString(), h.Value.ToString());
+				HttpResponseMessage response = await s_client.SendAsync(request).ConfigureAwait(false);
+				m_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+			}
+			catch (Exception e) { error = e.Message; }
+		}
+
+		public void Dispose() { }
+	}
+
+	public class WWWForm
+	{
+		readonly List<string> m_fields = new List<string>();
+		public void AddField(string fieldName, string value) { m_fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value)); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", m_fields)); } }
+	}
+
+	// The Android bridge: there is no Java runtime here, so calls reach nothing and answer default values.
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return default(T); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public void Dispose() { }
+	}
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}
+
+namespace Mono.Xml
+{
+	// Unity's small XML reader: parses a document into a System.Security.SecurityElement tree.
+	public class SecurityParser
+	{
+		System.Security.SecurityElement m_root;
+		public void LoadXml(string xml)
+		{
+			m_root = Convert(System.Xml.Linq.XElement.Parse(xml));
+		}
+		public System.Security.SecurityElement ToXml() { return m_root; }
+
+		static System.Security.SecurityElement Convert(System.Xml.Linq.XElement e)
+		{
+			var se = new System.Security.SecurityElement(e.Name.LocalName);
+			foreach (var a in e.Attributes()) se.AddAttribute(a.Name.LocalName, System.Security.SecurityElement.Escape(a.Value));
+			if (!e.HasElements && !string.IsNullOrEmpty(e.Value)) se.Text = System.Security.SecurityElement.Escape(e.Value);
+			foreach (var child in e.Elements()) se.AddChild(Convert(child));
+			return se;
+		}
+	}
+}
