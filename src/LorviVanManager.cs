@@ -459,7 +459,7 @@ public class LorviVanManager : MonoBehaviour
             case ESDKType.ESDK_EUROPE_Register:
                 // A first registration opens the register panel. A returning register account only
                 // persists its type.
-                CGameWorld.GetSDKManager().SetSDKType(ESDKType.ESDK_EUROPE_Register);    //设置sdk是注册账号
+                CGameWorld.GetSDKManager().SetSDKType((int)ESDKType.ESDK_EUROPE_Register);    //设置sdk是注册账号
                 //弹出注册界面
                 if (bFirstLogin)
                 {
@@ -490,7 +490,7 @@ public class LorviVanManager : MonoBehaviour
 				CGameWorld.GetSDKManager().DoLoginEuropeAndroid( (int)ESDKType.ESDK_EUROPE_GameCenter );
 				break;
             case ESDKType.ESDK_EUROPE_Guest:
-                CGameWorld.GetSDKManager().SetSDKType(ESDKType.ESDK_EUROPE_Guest);
+                CGameWorld.GetSDKManager().SetSDKType((int)ESDKType.ESDK_EUROPE_Guest);
                 if (bFirstLogin)
                 {                    
                     // The guest account name is the MD5 hash of the device identifier, so the same

@@ -279,6 +279,8 @@ namespace UnityEngine
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(m_bytes) : ""; } }
 		public byte[] bytes { get { return m_bytes; } }
+		/// <summary>The answer's headers; "STATUS" holds its status line.</summary>
+		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, (Hashtable)null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, (Hashtable)null) { }
@@ -317,6 +319,9 @@ namespace UnityEngine
 							request.Content.Headers.TryAddWithoutValidation(h.Key.ToString(), h.Value.ToString());
 				HttpResponseMessage response = await s_client.SendAsync(request).ConfigureAwait(false);
 				m_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+				var answer = new Dictionary<string, string> { ["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase };
+				foreach (var h in response.Headers) answer[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
+				responseHeaders = answer;
 				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e) { error = e.Message; }
@@ -339,7 +344,11 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		// An object field answers a bridge object that itself reaches nothing, so calls through it run.
+		public T GetStatic<T>(string fieldName)
+		{
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
+		}
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 		public void Dispose() { }

@@ -1,0 +1,129 @@
+// The host: builds the scene, runs the frame loop following the clock, and takes the screen and touch input as
+// commands from standard input: show, click PATH, type PATH TEXT, wait SECONDS, quit.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	const float FrameTime = 1f / 30f;
+
+	public static int Main(string[] args)
+	{
+		GameScene.Build();
+		var input = new BlockingCollection<string>();
+		new Thread(() =>
+		{
+			string line;
+			while ((line = Console.In.ReadLine()) != null) input.Add(line);
+			input.CompleteAdding();
+		}) { IsBackground = true }.Start();
+
+		var clock = Stopwatch.StartNew();
+		double frameEnd = 0;
+		while (!FrameLoop.QuitRequested)
+		{
+			if (input.TryTake(out string command))
+			{
+				if (!Commands.Run(command, Console.Out)) break;
+			}
+			else if (input.IsCompleted) break;
+			frameEnd += FrameTime;
+			FrameLoop.Step(FrameTime);
+			double wait = frameEnd - clock.Elapsed.TotalSeconds;
+			if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+		}
+		return 0;
+	}
+}
+
+/// <summary>The screen and touch input of the host, one command a line.</summary>
+public static class Commands
+{
+	/// <summary>Runs one command; false when it asks to quit.</summary>
+	public static bool Run(string line, TextWriter output)
+	{
+		string[] parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0) return true;
+		switch (parts[0])
+		{
+			case "quit":
+				return false;
+			case "show":
+				output.Write(Show());
+				break;
+			case "wait":
+				float seconds = parts.Length > 1 && float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s) ? s : 1f;
+				FrameLoop.Run(seconds);
+				break;
+			case "click":
+				output.WriteLine(parts.Length > 1 ? Click(string.Join(" ", parts.Skip(1))) : "click PATH");
+				break;
+			case "type":
+				output.WriteLine(parts.Length > 2 ? Type(parts[1], parts[2]) : "type PATH TEXT");
+				break;
+			default:
+				output.WriteLine("commands: show, click PATH, type PATH TEXT, wait SECONDS, quit");
+				break;
+		}
+		return true;
+	}
+
+	/// <summary>The active windows, each with its labels and what can be clicked or typed in, by path.</summary>
+	public static string Show()
+	{
+		var sb = new StringBuilder();
+		foreach (IcWindow window in UnityEngine.Object.FindObjectsOfType<IcWindow>())
+		{
+			sb.AppendLine("window " + window.GetName() + (window.IsLoaded() ? "" : " (not loaded)"));
+			foreach (UILabel label in window.GetComponentsInChildren<UILabel>())
+				if (label.text.Length > 0) sb.AppendLine("  label " + PathOf(label.transform) + ": " + label.text);
+			foreach (Transform t in window.GetComponentsInChildren<Transform>())
+			{
+				if (t.GetComponent<UIInput>() != null) sb.AppendLine("  input " + PathOf(t) + ": " + t.GetComponent<UIInput>().text);
+				else if (Clickable(t.gameObject)) sb.AppendLine("  button " + PathOf(t));
+			}
+		}
+		IcMessageQueue queue = CGameWorld.GetUIManager() == null ? null : CGameWorld.GetUIManager().MessageQueue;
+		if (queue != null)
+			foreach (IcMessageQueueNode node in queue.GetComponentsInChildren<IcMessageQueueNode>())
+				sb.AppendLine("message " + node.content);
+		return sb.ToString();
+	}
+
+	static bool Clickable(GameObject go)
+	{
+		return go.GetComponent<UIEventListener>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UICheckbox>() != null
+			|| go.GetComponents<MonoBehaviour>().Any(m => m.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+	}
+
+	/// <summary>A touch on the object: its scripts get OnClick, unless its collider is off, as NGUI's camera would do.</summary>
+	public static string Click(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null) return "no active object " + path;
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled) return path + " is disabled";
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return "clicked " + path;
+	}
+
+	public static string Type(string path, string text)
+	{
+		GameObject go = GameObject.Find(path);
+		UIInput input = go == null ? null : go.GetComponent<UIInput>();
+		if (input == null) return "no input at " + path;
+		input.text = text;
+		return "typed into " + path;
+	}
+
+	public static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Words a chat message may not contain. Read from otherdata/attrres/forbidchat, one word a row.
+/// </summary>
+public static class CForbidChat
+{
+    private static readonly List<string> g_pWords = new List<string>();
+
+    /// <summary>
+    /// Replaces the list; a missing or malformed table leaves it empty and returns false.
+    /// </summary>
+    public static bool InitAll()
+    {
+        return LoadWords("otherdata/attrres/forbidchat", g_pWords);
+    }
+
+    /// <summary>
+    /// Reads a word table ("yinku,count", then one word a row) into pWords.
+    /// </summary>
+    internal static bool LoadWords(string szPath, List<string> pWords)
+    {
+        pWords.Clear();
+        IcCSVFile p = CGameWorld.GetResources().GetCSVFile(szPath);
+        if (p == null) return false;
+        int iCount;
+        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+        {
+            return false;
+        }
+        for (int i = 0; i < iCount; ++i)
+        {
+            string szWord;
+            if (!p.TextGetString(out szWord, IcCSVFile.NEXTWORD) || szWord.Length == 0)
+            {
+                pWords.Clear();
+                return false;
+            }
+            pWords.Add(szWord);
+            p.NextLine();
+        }
+        return true;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The link to the map (scene) server that the login server names once a role is chosen.
+/// </summary>
+public class CMapNet : CNet
+{
+}

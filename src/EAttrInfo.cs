@@ -1,0 +1,6 @@
+/// <summary>
+/// How an item attribute's value applies.
+/// </summary>
+public enum EAttrInfo
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The kind of a big boss.
+/// </summary>
+public enum EBigBossType
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// 物品品质, held as a number by the item table: white 0, green 1, blue 2, purple 3, orange 4,
+/// widh 5. Code compares qualities by order and scales values by the number.
+/// </summary>
+public enum EIsQuality
+{
+    EIS_White = 0,
+    EIS_QLvlMax = 6,
+}

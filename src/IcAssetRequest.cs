@@ -1,0 +1,7 @@
+/// <summary>
+/// A pending load of an asset by path.
+/// </summary>
+public class IcAssetRequest
+{
+    public string m_path;
+}

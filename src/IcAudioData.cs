@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The sound table: each sound's name and the path of its clip under Resources. Read from
+/// otherdata/attrres/sound, rows of name, path.
+/// </summary>
+public static class IcAudioData
+{
+    private static readonly Dictionary<string, string> g_pSounds = new Dictionary<string, string>();
+
+    /// <summary>
+    /// Replaces the table; a missing or malformed table leaves it empty and returns false.
+    /// </summary>
+    public static bool LoadAll()
+    {
+        g_pSounds.Clear();
+        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/sound");
+        if (p == null) return false;
+        int iCount;
+        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+        {
+            return false;
+        }
+        for (int i = 0; i < iCount; ++i)
+        {
+            string szName;
+            string szPath;
+            if (!p.TextGetString(out szName, IcCSVFile.NEXTWORD) || !p.TextGetString(out szPath, IcCSVFile.NEXTWORD)
+                || szName.Length == 0 || szPath.Length == 0 || g_pSounds.ContainsKey(szName))
+            {
+                g_pSounds.Clear();
+                return false;
+            }
+            g_pSounds[szName] = szPath;
+            p.NextLine();
+        }
+        return true;
+    }
+}

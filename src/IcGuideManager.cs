@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The new-player guide: its steps from the guide table, and KeyId, the step the guide stands on
+/// (0 before the first; login sets it back to 0).
+/// </summary>
+public class IcGuideManager
+{
+    private class stGuideStep
+    {
+        public int m_iId;
+        public int m_iNextId;
+        public int m_iNeedLevel;
+        public string m_strWindow;
+    }
+
+    private Dictionary<int, stGuideStep> m_oAllStep = new Dictionary<int, stGuideStep>();
+
+    public int KeyId { get; set; }
+
+    public IcGuideManager()
+    {
+    }
+
+    /// <summary>
+    /// Reads otherdata/attrres/guide: id, next id (0 ends the guide), role level needed, window the
+    /// step points at. Every next id must be a step of the table.
+    /// </summary>
+    public bool Load()
+    {
+        m_oAllStep.Clear();
+
+        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/guide");
+        if (p == null) return false;
+
+        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+        {
+            return false;
+        }
+        int iCount = 0;
+        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+        {
+            return false;
+        }
+
+        for (int i = 0; i < iCount; ++i)
+        {
+            stGuideStep step = new stGuideStep();
+            if (!p.TextGetInt(out step.m_iId, IcCSVFile.NEXTWORD) || step.m_iId < 1
+                || !p.TextGetInt(out step.m_iNextId, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out step.m_iNeedLevel, IcCSVFile.NEXTWORD)
+                || !p.TextGetString(out step.m_strWindow, IcCSVFile.NEXTWORD))
+            {
+                return false;
+            }
+            m_oAllStep[step.m_iId] = step;
+            p.NextLine();
+        }
+
+        foreach (stGuideStep step in m_oAllStep.Values)
+        {
+            if (step.m_iNextId != 0 && !m_oAllStep.ContainsKey(step.m_iNextId))
+            {
+                IcLog.LogError(string.Format("guide step {0} leads to missing step {1}", step.m_iId, step.m_iNextId));
+                return false;
+            }
+        }
+
+        KeyId = 0;
+        return true;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Passes messages between entities, made by CGameWorld.Init and reached through
+/// CGameWorld.GetMessageDispatcher.
+/// </summary>
+public class IcMessageDispatcher
+{
+}

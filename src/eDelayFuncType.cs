@@ -1,0 +1,6 @@
+/// <summary>
+/// Which callback an IcDelayEvent carries. No code names a kind yet.
+/// </summary>
+public enum eDelayFuncType
+{
+}

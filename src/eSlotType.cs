@@ -1,0 +1,7 @@
+/// <summary>
+/// What an IcSlotObject shown in a slot is.
+/// </summary>
+public enum eSlotType
+{
+    Item,
+}
