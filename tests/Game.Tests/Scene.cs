@@ -48,7 +48,7 @@ namespace Game.Tests
 			{
 				string dst = Path.Combine(root, Path.GetRelativePath(s_resources, src));
 				Directory.CreateDirectory(Path.GetDirectoryName(dst));
-				File.Copy(src, dst);
+				File.Copy(src, dst, true);
 			}
 			File.WriteAllText(Path.Combine(root, file), text);
 			Resources.Root = root;
