@@ -21,13 +21,9 @@ public static class CForbidChat
     internal static bool LoadWords(string szPath, List<string> pWords)
     {
         pWords.Clear();
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile(szPath);
-        if (p == null) return false;
         int iCount;
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
+        IcCSVFile p = CGameWorld.GetResources().GetTable(szPath, out iCount);
+        if (p == null) return false;
         for (int i = 0; i < iCount; ++i)
         {
             string szWord;

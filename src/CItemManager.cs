@@ -120,31 +120,12 @@ public class CItemManager
     }
 
     /// <summary>
-    /// Opens table otherdata/attrres/NAME and reads its row count; the cursor then stands on the
-    /// first data row.
-    /// </summary>
-    private static IcCSVFile OpenTable(string szName, out int iCount)
-    {
-        iCount = 0;
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/" + szName);
-        if (p == null)
-        {
-            return null;
-        }
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 0)
-        {
-            return null;
-        }
-        return p;
-    }
-
-    /// <summary>
     /// Row: id, hu dong num, then three bonuses of role attribute id and value.
     /// </summary>
     private bool LoadTaoZhuang()
     {
         int iCount;
-        IcCSVFile p = OpenTable("taozhuang", out iCount);
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/taozhuang", out iCount);
         if (p == null)
         {
             return false;
@@ -186,7 +167,7 @@ public class CItemManager
     private bool LoadItems()
     {
         int iCount;
-        IcCSVFile p = OpenTable("item", out iCount);
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/item", out iCount);
         if (p == null)
         {
             return false;
@@ -261,7 +242,7 @@ public class CItemManager
     private bool LoadHeiShi()
     {
         int iCount;
-        IcCSVFile p = OpenTable("heishi", out iCount);
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/heishi", out iCount);
         if (p == null)
         {
             return false;
@@ -296,7 +277,7 @@ public class CItemManager
     private bool LoadVipCharge()
     {
         int iCount;
-        IcCSVFile p = OpenTable("vip_charge", out iCount);
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/vip_charge", out iCount);
         if (p == null)
         {
             return false;
@@ -334,7 +315,7 @@ public class CItemManager
     private bool LoadLevelAward()
     {
         int iCount;
-        IcCSVFile p = OpenTable("level_award", out iCount);
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/level_award", out iCount);
         if (p == null)
         {
             return false;

@@ -57,13 +57,9 @@ public class CRoleManager
     /// </summary>
     private bool LoadLevelExp()
     {
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/levelexp");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/levelexp", out iCount);
         if (p == null) return false;
-        int iCount = 0;
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
         m_oLevelExp.Clear();
         for (int i = 0; i < iCount; ++i)
         {
@@ -84,19 +80,10 @@ public class CRoleManager
     /// </summary>
     private bool LoadRoles()
     {
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/role");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/role", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         for (int i = 0; i < iCount; ++i)
         {
             int iTypeId, iMetier, iQuality, iZhaoMu, iLevel, iMaxHp;
@@ -133,19 +120,10 @@ public class CRoleManager
     /// </summary>
     private bool LoadZhanLiFen()
     {
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/zhanlifen");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/zhanlifen", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         int[] weights = new int[CRoleDefine.ATTR_COUNT];
         for (int i = 0; i < iCount; ++i)
         {

@@ -13,19 +13,10 @@ public class CSkillManager
     /// </summary>
     public bool InitAll()
     {
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/skill");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/skill", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         for (int i = 0; i < iCount; ++i)
         {
             CBaseSkill pSkill = new CBaseSkill();

@@ -14,13 +14,9 @@ public static class IcAudioData
     public static bool LoadAll()
     {
         g_pSounds.Clear();
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/sound");
-        if (p == null) return false;
         int iCount;
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/sound", out iCount);
+        if (p == null) return false;
         for (int i = 0; i < iCount; ++i)
         {
             string szName;

@@ -33,19 +33,9 @@ public class IcChengJiuDataManage
     {
         m_oAllChengJiu.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/chengjiu");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/chengjiu", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
-
         for (int i = 0; i < iCount; ++i)
         {
             stChengJiu data = new stChengJiu();

@@ -23,19 +23,9 @@ public class IcCmdDatabase
     {
         m_oScripts.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile(path);
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable(path, out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
-
         Dictionary<int, IcStatement> lastOfScript = new Dictionary<int, IcStatement>();
         for (int i = 0; i < iCount; ++i)
         {

@@ -25,19 +25,9 @@ public class IcEffectManager
     {
         m_oAllEffect.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/effect");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/effect", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
-
         for (int i = 0; i < iCount; ++i)
         {
             int iId = 0;

@@ -8,13 +8,9 @@ public class IcEquipDataManage
 
     public bool Initialize()
     {
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/equipdata");
-        if (p == null) return false;
         int iCount;
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/equipdata", out iCount);
+        if (p == null) return false;
         if (iCount < m_iOpenLvl.Length)
         {
             IcLog.LogError(string.Format("equipdata count less than {0}", m_iOpenLvl.Length));

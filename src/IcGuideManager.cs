@@ -30,19 +30,9 @@ public class IcGuideManager
     {
         m_oAllStep.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/guide");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/guide", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
-
         for (int i = 0; i < iCount; ++i)
         {
             stGuideStep step = new stGuideStep();

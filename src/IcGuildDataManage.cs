@@ -42,19 +42,10 @@ public class IcGuildDataManage
     {
         m_oGuildLevel.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/guild");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/guild", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         for (int i = 0; i < iCount; ++i)
         {
             int iLevel = 0;

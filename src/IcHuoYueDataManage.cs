@@ -31,19 +31,9 @@ public class IcHuoYueDataManage
     {
         m_oAllHuoYue.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/huoyue");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/huoyue", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
-        {
-            return false;
-        }
-
         for (int i = 0; i < iCount; ++i)
         {
             stHuoYue data = new stHuoYue();

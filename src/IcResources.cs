@@ -24,6 +24,19 @@ public class IcResources : MonoBehaviour
         return new IcCSVFile(asset.text);
     }
 
+    /// <summary>
+    /// The table at path with its reader on the first data row, and the row count that its
+    /// "yinku,count" row gives; null when there is no table, no such row or a negative count.
+    /// </summary>
+    public IcCSVFile GetTable(string path, out int count)
+    {
+        count = 0;
+        IcCSVFile p = GetCSVFile(path);
+        if (p == null || !p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !p.TextGetInt(out count, IcCSVFile.NEXTLINE) || count < 0)
+            return null;
+        return p;
+    }
+
     public TextAsset GetJsonFile(string path)
     {
         return Resources.Load(path, typeof(TextAsset)) as TextAsset;

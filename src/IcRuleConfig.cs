@@ -11,11 +11,9 @@ public class IcRuleConfig
     public bool Load()
     {
         m_loadingTips.Clear();
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/loading_tips");
-        if (p == null) return false;
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD)) return false;
         int iCount;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE)) return false;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/loading_tips", out iCount);
+        if (p == null) return false;
         for (int i = 0; i < iCount; ++i)
         {
             stLogingData data = new stLogingData();

@@ -99,19 +99,10 @@ public class IcSceneManager : MonoBehaviour
         m_mapSettings.Clear();
         m_citySetting = null;
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile(MapTableFile);
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable(MapTableFile, out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount <= 0)
-        {
-            return false;
-        }
-
+        if (iCount <= 0) return false;
         for (int i = 0; i < iCount; ++i)
         {
             IcMapSetting setting = new IcMapSetting();

@@ -29,19 +29,10 @@ public class IcTrialManager
     {
         m_oAllLevel.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/trial");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/trial", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         int iLastMinLvl = 0;
         for (int i = 0; i < iCount; ++i)
         {

@@ -19,19 +19,10 @@ public class IcVipConfig
     {
         m_oVipContents.Clear();
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/vip");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/vip", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         for (int i = 0; i < iCount; ++i)
         {
             int iLevel = 0;

@@ -34,19 +34,10 @@ public class IcWorldMap
         m_mapLand.Clear();
         m_isOpen = false;
 
-        IcCSVFile p = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/worldmap");
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/worldmap", out iCount);
         if (p == null) return false;
-
-        if (!p.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
-        {
-            return false;
-        }
-        int iCount = 0;
-        if (!p.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount < 1)
-        {
-            return false;
-        }
-
+        if (iCount < 1) return false;
         for (int i = 0; i < iCount; ++i)
         {
             int iLandId = 0;
