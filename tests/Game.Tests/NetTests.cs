@@ -22,6 +22,15 @@ namespace Game.Tests
 			return reader.ReadBytes(reader.ReadInt32());
 		}
 
+		static void ProcessUntil(CNet link, Func<bool> done)
+		{
+			for (int i = 0; i < 200 && !done(); i++)
+			{
+				System.Threading.Thread.Sleep(10);
+				link.Process();
+			}
+		}
+
 		[Fact]
 		public void LoginLinkSendsTheAccountAndHandsEachWholePacketToItsCommand()
 		{
@@ -54,12 +63,10 @@ namespace Game.Tests
 				b.CopyTo(both, a.Length);
 				second.GetStream().Write(both);
 				second.GetStream().Write(Frame(0x02, 0x08, 9, 0, 0, 0), 0, 5);
-				System.Threading.Thread.Sleep(100);
-				link.Process();
+				ProcessUntil(link, () => got.Count >= 2);
 				Assert.Equal(new[] { 7, 8 }, got);
 				second.GetStream().Write(Frame(0x02, 0x08, 9, 0, 0, 0), 5, 5);
-				System.Threading.Thread.Sleep(100);
-				link.Process();
+				ProcessUntil(link, () => got.Count >= 3);
 				Assert.Equal(new[] { 7, 8, 9 }, got);
 				Assert.Equal(ENetState.NET_STATE_CONNECTED, link.GetTcpState());
 				link.Close();
