@@ -1,7 +1,6 @@
 /// <summary>
-/// A pending load of an asset by path.
+/// A pending load of an asset; a window keeps the one it waits for.
 /// </summary>
 public class IcAssetRequest
 {
-    public string m_path;
 }

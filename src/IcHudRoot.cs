@@ -39,11 +39,6 @@ public class IcHudRoot : MonoBehaviour
         }
     }
 
-    public void RemoveTitle(IcTitle title)
-    {
-        m_titles.Remove(title);
-    }
-
     /// <summary>
     /// Places every title's widget over its object as the main camera sees it; titles whose
     /// object is gone are dropped.

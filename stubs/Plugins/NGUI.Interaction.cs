@@ -219,13 +219,6 @@ public class UIInput : MonoBehaviour
 			mDefaultText = value;
 		}
 	}
-
-	// What the Return key does in NGUI: hands the typed text to onSubmit.
-	public void Submit()
-	{
-		Init();
-		if (onSubmit != null) onSubmit(mText);
-	}
 }
 
 public class UIPopupList : MonoBehaviour

@@ -162,22 +162,16 @@ public static class NGUITools
 {
 	public static GameObject AddChild(GameObject parent)
 	{
-		var go = new GameObject();
-		if (parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
+		return Attach(parent, new GameObject());
 	}
 
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		var go = Object.Instantiate(prefab) as GameObject;
+		return Attach(parent, Object.Instantiate(prefab) as GameObject);
+	}
+
+	static GameObject Attach(GameObject parent, GameObject go)
+	{
 		if (go != null && parent != null)
 		{
 			Transform t = go.transform;

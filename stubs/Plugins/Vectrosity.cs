@@ -43,6 +43,5 @@ namespace Vectrosity
 			mDrawUntil = time > 0f ? Time.time + time : float.MaxValue;
 		}
 
-		public bool isAutoDrawing { get { return Time.time < mDrawUntil; } }
 	}
 }

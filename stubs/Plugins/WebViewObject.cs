@@ -30,7 +30,4 @@ public class WebViewObject : MonoBehaviour
 	public void MakeTransparentWebViewBackground() { transparentBackground = true; }
 
 	public void LoadURL(string url) { this.url = url; }
-
-	// What the page's JavaScript would call; nothing calls it by itself.
-	public void CallFromJS(string message) { if (mCallback != null) mCallback(message); }
 }

@@ -53,16 +53,13 @@ namespace UnityEngine
 		public void CopyPropertiesFromMaterial(Material mat) { shader = mat.shader; color = mat.color; mainTexture = mat.mainTexture; }
 		public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
 	}
-	public class Mesh : Object { }
 
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; } = new Material((Shader)null);
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public bool castShadows { get; set; }
 		public bool receiveShadows { get; set; }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
@@ -72,12 +69,10 @@ namespace UnityEngine
 		public bool useWorldSpace { get; set; } = true;
 		public float startWidth { get; private set; }
 		public float endWidth { get; private set; }
-		public int positionCount { get { return m_positions.Length; } }
 		public void SetVertexCount(int count) { Array.Resize(ref m_positions, count); }
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
 		public Vector3 GetPosition(int index) { return m_positions[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { }
 	}
 
 	public class Collider : Component
@@ -96,10 +91,8 @@ namespace UnityEngine
 		public int value;
 		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-		public static int NameToLayer(string layerName) { return layerName == "UI" ? 5 : layerName == "Default" ? 0 : -1; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	// A camera renders nothing; it maps points between world and screen by its orthographic size, as a 2D UI camera does.
 	public class Camera : Behaviour
@@ -107,13 +100,7 @@ namespace UnityEngine
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 		public float orthographicSize { get; set; } = 1f;
 		public bool orthographic { get; set; } = true;
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
-		public CameraClearFlags clearFlags { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
 		public Vector3 WorldToScreenPoint(Vector3 p)
@@ -130,7 +117,6 @@ namespace UnityEngine
 			Vector3 s = WorldToScreenPoint(p);
 			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
 	}
 
 	public class RuntimeAnimatorController : Object { }
@@ -139,11 +125,8 @@ namespace UnityEngine
 	{
 		internal int m_nameHash, m_tagHash;
 		internal float m_normalizedTime;
-		public int nameHash { get { return m_nameHash; } }
 		public int tagHash { get { return m_tagHash; } }
 		public float normalizedTime { get { return m_normalizedTime; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_nameHash; }
-		public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_tagHash; }
 	}
 
 	// An animator plays no clips: it keeps its parameters and the state it was told to play.
@@ -166,14 +149,8 @@ namespace UnityEngine
 		}
 		public void SetInteger(int id, int value) { m_parameters[id] = value; }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public int GetInteger(int id) { return m_parameters.TryGetValue(id, out object v) ? (int)v : 0; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 		public void SetBool(int id, bool value) { m_parameters[id] = value; }
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public bool GetBool(int id) { return m_parameters.TryGetValue(id, out object v) && (bool)v; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public void SetFloat(string name, float value) { m_parameters[StringToHash(name)] = value; }
-		public void SetTrigger(string name) { m_parameters[StringToHash(name)] = true; }
 	}
 
 	public class Animation : Behaviour
@@ -184,13 +161,9 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 	}
 
-	public class AudioClip : Object { }
-	public class AudioListener : Behaviour { }
 
 	public class GUIStyle
 	{
-		public int fontSize { get; set; }
-		public Color normalTextColor { get; set; } = Color.white;
 	}
 
 	public static class Resources
@@ -235,7 +208,7 @@ namespace UnityEngine
 				string file = FindFile(path, s_textExtensions);
 				return file == null ? null : new TextAsset(File.ReadAllBytes(file));
 			}
-			if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Font) || type == typeof(Material) || type == typeof(AudioClip))
+			if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Font) || type == typeof(Material))
 			{
 				string file = FindFile(path, new[] { ".png", ".jpg", ".ttf", ".mat", ".mp3", ".ogg", ".wav" });
 				return file == null ? null : (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
@@ -263,12 +236,10 @@ namespace UnityEngine
 		}
 	}
 
-	// A web request. Only this machine is reached: a host that WWW.HostMap does not point at a loopback address
-	// is answered with an error and nothing is sent.
+	// A web request. Only this machine is reached: a URL whose host is not a loopback address is answered with
+	// an error and nothing is sent.
 	public class WWW : IDisposable
 	{
-		/// <summary>Host name (or host:port) to "host:port" on this machine, set from a setting before anything sends.</summary>
-		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
@@ -276,7 +247,6 @@ namespace UnityEngine
 		public string url { get; }
 		public string error { get; private set; }
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(m_bytes) : ""; } }
 		public byte[] bytes { get { return m_bytes; } }
 		/// <summary>The answer's headers; "STATUS" holds its status line.</summary>
@@ -284,25 +254,17 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, (Hashtable)null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, (Hashtable)null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, (Hashtable)null) { }
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
 			this.url = url;
 			m_task = Send(url, postData, headers);
 		}
 
-		/// <summary>The address a URL is sent to here, or null where it would leave this machine.</summary>
-		public static Uri Route(string url)
+		// The address a URL is sent to, or null where it would leave this machine.
+		static Uri Route(string url)
 		{
 			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) return null;
-			var builder = new UriBuilder(uri);
-			if (HostMap.TryGetValue(uri.Authority, out string to) || HostMap.TryGetValue(uri.Host, out to))
-			{
-				string[] parts = to.Split(':');
-				builder.Host = parts[0];
-				if (parts.Length > 1) builder.Port = int.Parse(parts[1]);
-			}
-			return IPAddress.TryParse(builder.Host, out IPAddress ip) && IPAddress.IsLoopback(ip) || builder.Host == "localhost" ? builder.Uri : null;
+			return IPAddress.TryParse(uri.Host, out IPAddress ip) && IPAddress.IsLoopback(ip) || uri.Host == "localhost" ? uri : null;
 		}
 
 		async Task Send(string address, byte[] postData, Hashtable headers)
@@ -330,27 +292,16 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
-	public class WWWForm
-	{
-		readonly List<string> m_fields = new List<string>();
-		public void AddField(string fieldName, string value) { m_fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", m_fields)); } }
-	}
-
 	// The Android bridge: there is no Java runtime here, so calls reach nothing and answer default values.
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
 		// An object field answers a bridge object that itself reaches nothing, so calls through it run.
 		public T GetStatic<T>(string fieldName)
 		{
 			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
 		}
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject
@@ -361,23 +312,8 @@ namespace UnityEngine
 
 namespace Mono.Xml
 {
-	// Unity's small XML reader: parses a document into a System.Security.SecurityElement tree.
+	// Unity's small XML reader; the game names its namespace but parses no XML with it.
 	public class SecurityParser
 	{
-		System.Security.SecurityElement m_root;
-		public void LoadXml(string xml)
-		{
-			m_root = Convert(System.Xml.Linq.XElement.Parse(xml));
-		}
-		public System.Security.SecurityElement ToXml() { return m_root; }
-
-		static System.Security.SecurityElement Convert(System.Xml.Linq.XElement e)
-		{
-			var se = new System.Security.SecurityElement(e.Name.LocalName);
-			foreach (var a in e.Attributes()) se.AddAttribute(a.Name.LocalName, System.Security.SecurityElement.Escape(a.Value));
-			if (!e.HasElements && !string.IsNullOrEmpty(e.Value)) se.Text = System.Security.SecurityElement.Escape(e.Value);
-			foreach (var child in e.Elements()) se.AddChild(Convert(child));
-			return se;
-		}
 	}
 }

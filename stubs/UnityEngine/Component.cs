@@ -14,8 +14,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_gameObject.tag == t; }
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Camera camera { get { return m_gameObject.camera; } }
@@ -29,7 +27,6 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
@@ -66,7 +63,6 @@ namespace UnityEngine
 				if (value) OnBecameActive(); else OnBecameInactive();
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
 		internal bool Running { get { return m_enabled && m_awoken && !m_destroyed && gameObject.activeInHierarchy; } }
 
 		internal void OnBecameActive()
@@ -108,9 +104,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 		internal readonly List<FrameLoop.Invocation> m_invokes = new List<FrameLoop.Invocation>();
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -155,8 +148,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { FrameLoop.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { m_invokes.Clear(); }
 		public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.m_method == methodName); }
-		public bool IsInvoking() { return m_invokes.Count > 0; }
-		public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.m_method == methodName); }
 	}
 
 	// Finds and calls a message method by name, as Unity does, whatever its visibility.

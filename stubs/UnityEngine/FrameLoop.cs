@@ -132,7 +132,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -181,15 +180,9 @@ namespace UnityEngine
 			else if (m_wait is WaitForSeconds) ready = Time.time >= m_resumeAt;
 			else if (m_wait is Coroutine inner) ready = inner.m_done;
 			else if (m_wait is WWW www) ready = www.isDone;
-			else if (m_wait is AsyncOperation op) ready = op.isDone;
 			else ready = true;
 			if (ready && (endOfFrame || Time.frameCount > m_frame)) Step();
 		}
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; } = true;
-		public float progress { get { return isDone ? 1f : 0f; } }
-	}
 }

@@ -31,9 +31,6 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) { return tag == t; }
-		public bool isStatic { get; set; }
 
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
@@ -46,11 +43,6 @@ namespace UnityEngine
 			}
 		}
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public void SetActiveRecursively(bool state)
-		{
-			SetActive(state);
-			foreach (Transform child in transform) child.gameObject.SetActiveRecursively(state);
-		}
 
 		public void SetActive(bool value)
 		{
@@ -145,15 +137,6 @@ namespace UnityEngine
 			found.AddRange(GetComponents(type));
 			foreach (Transform child in transform) child.gameObject.CollectInChildren(type, includeInactive, found);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -200,9 +183,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FrameLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return FrameLoop.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		internal void DestroyTree()
 		{
@@ -219,7 +199,7 @@ namespace UnityEngine
 
 		internal GameObject CloneTree(Transform parent, Dictionary<object, object> map)
 		{
-			var go = new GameObject(name, false) { layer = layer, tag = tag, m_activeSelf = m_activeSelf };
+			var go = new GameObject(name, false) { layer = layer, m_activeSelf = m_activeSelf };
 			map[this] = go;
 			map[transform] = go.transform;
 			go.transform.SetParentInternal(parent);

@@ -9,13 +9,10 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -40,9 +37,7 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public float this[int i]
@@ -53,21 +48,13 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
 		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
-		{
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDelta || m == 0f ? target : current + d / m * maxDelta;
-		}
 		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -80,11 +67,6 @@ namespace UnityEngine
 			Vector3 dir = na * (float)Math.Cos(theta) + rel * (float)Math.Sin(theta);
 			if (rel == zero) dir = na;
 			return dir * (ma + (mb - ma) * t);
-		}
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float d = from.magnitude * to.magnitude;
-			return d < 1e-10f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
 		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -141,15 +123,6 @@ namespace UnityEngine
 			float pitch = -(float)Math.Asin(Mathf.Clamp(f.y, -1f, 1f)) * Mathf.Rad2Deg;
 			return Euler(pitch, yaw, 0f);
 		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return Lerp(a, b, t); }
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float sign = Dot(a, b) < 0f ? -1f : 1f;
-			var q = new Quaternion(a.x + (b.x * sign - a.x) * t, a.y + (b.y * sign - a.y) * t, a.z + (b.z * sign - a.z) * t, a.w + (b.w * sign - a.w) * t);
-			float m = (float)Math.Sqrt(Dot(q, q));
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public Vector3 eulerAngles
 		{
@@ -193,18 +166,9 @@ namespace UnityEngine
 		public static Color black { get { return new Color(0f, 0f, 0f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f); } }
-		public static Color magenta { get { return new Color(1f, 0f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
 		public static Color grey { get { return gray; } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-		public static Color Lerp(Color x, Color y, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		}
 		public static Color operator *(Color c, float d) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
 		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
@@ -218,30 +182,10 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32((byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255f),
-				(byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.a) * 255f));
-		}
-	}
-
 	public struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMin { get { return x; } set { width += x - value; x = value; } }
-		public float yMin { get { return y; } set { height += y - value; y = value; } }
-		public float xMax { get { return x + width; } set { width = value - x; } }
-		public float yMax { get { return y + height; } set { height = value - y; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-		public Vector2 size { get { return new Vector2(width, height); } }
-		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Rect r && this == r; }
@@ -255,11 +199,6 @@ namespace UnityEngine
 		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
 		public void Encapsulate(Vector3 p)
 		{
 			Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p);
@@ -274,7 +213,6 @@ namespace UnityEngine
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
@@ -282,7 +220,6 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Min(params float[] values) { float m = values[0]; foreach (float v in values) m = v < m ? v : m; return m; }
@@ -301,11 +238,6 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-		}
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
 		public static bool Approximately(float a, float b)
@@ -317,8 +249,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_random = new System.Random();
-		public static int seed { set { s_random = new System.Random(value); } }
-		public static float value { get { return (float)s_random.NextDouble(); } }
 		// The int form excludes max, the float form includes it, as in Unity.
 		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }

@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal bool m_destroyed;
 
 		public virtual string name { get { return m_name; } set { m_name = value ?? ""; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return m_id; }
 		public override int GetHashCode() { return m_id; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_destroyed; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -134,7 +132,4 @@ namespace UnityEngine
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 	}
-
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 }

@@ -10,17 +10,12 @@ namespace UnityEngine
 	{
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get { return realtimeSinceStartup; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 			realtimeSinceStartup += dt;
@@ -28,7 +23,7 @@ namespace UnityEngine
 		}
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
+			deltaTime = time = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -43,24 +38,11 @@ namespace UnityEngine
 		Mouse0 = 323,
 	}
 
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
-	}
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	// The host presses keys and touches through Press and Touch; a key counts as down for the next frame only.
+	// The host presses keys through Press; a key counts as down for the next frame only.
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static int s_frame = -1;
-		public static Vector3 mousePosition { get; set; }
-		public static Touch[] touches { get; set; } = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
-		public static bool multiTouchEnabled { get; set; }
-		public static Touch GetTouch(int index) { return touches[index]; }
 		public static void Press(KeyCode key)
 		{
 			if (s_frame != Time.frameCount + 1) s_down.Clear();
@@ -68,12 +50,6 @@ namespace UnityEngine
 			s_down.Add(key);
 		}
 		public static bool GetKeyDown(KeyCode key) { return s_frame == Time.frameCount && s_down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 	}
 
 	public static class SleepTimeout
@@ -87,8 +63,6 @@ namespace UnityEngine
 		public static int width { get; set; } = 960;
 		public static int height { get; set; } = 640;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static float dpi { get { return 160f; } }
-		public static bool fullScreen { get; set; }
 	}
 
 	public enum RuntimePlatform
@@ -114,15 +88,9 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0"; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static string persistentDataPath
 		{
 			get
@@ -132,13 +100,10 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		/// <summary>URLs the game asked the device to open (there is no browser here).</summary>
-		public static readonly List<string> OpenedUrls = new List<string>();
-		public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
+		// There is no browser: opening a page is only logged.
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit() { FrameLoop.QuitRequested = true; }
 		public static void RegisterLogCallback(LogCallback handler) { s_logCallback = handler; }
-		public static void LoadLevel(string name) { Debug.Log("LoadLevel " + name); }
-		public static void LoadLevel(int index) { Debug.Log("LoadLevel " + index); }
 		internal static void Logged(string condition, string stackTrace, LogType type)
 		{
 			s_logCallback?.Invoke(condition, stackTrace, type);
@@ -148,8 +113,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Host PC"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string deviceUniqueIdentifier
 		{
 			get
@@ -160,7 +123,6 @@ namespace UnityEngine
 				return PlayerPrefs.GetString(key);
 			}
 		}
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
 	public static class QualitySettings
@@ -170,7 +132,6 @@ namespace UnityEngine
 		public static int GetQualityLevel() { return s_level; }
 		public static void SetQualityLevel(int index) { s_level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = index; }
-		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
 	}
 
 	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
@@ -184,13 +145,10 @@ namespace UnityEngine
 			Debug.Log("PlayFullScreenMovie " + path);
 			return true;
 		}
-		public static void Vibrate() { }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-		public static TextWriter Output = Console.Out;
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
@@ -203,12 +161,10 @@ namespace UnityEngine
 			Write(LogType.Exception, exception);
 		}
 		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		static void Write(LogType type, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
-			Output.WriteLine(type == LogType.Log ? text : type + ": " + text);
+			Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
 			Application.Logged(text, "", type);
 		}
 	}
@@ -241,18 +197,11 @@ namespace UnityEngine
 		public static void Reload() { s_values = null; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			if (!Values.TryGetValue(key, out object v)) return defaultValue;
-			return v is float f ? f : v is int i ? i : defaultValue;
-		}
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 	}

@@ -20,15 +20,7 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 		public int GetChildCount() { return m_children.Count; }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-		public void SetAsLastSibling() { if (m_parent != null) { m_parent.m_children.Remove(this); m_parent.m_children.Add(this); } }
-		public void SetAsFirstSibling() { if (m_parent != null) { m_parent.m_children.Remove(this); m_parent.m_children.Insert(0, this); } }
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true;
-			return false;
-		}
 
 		public Transform parent
 		{
@@ -65,11 +57,6 @@ namespace UnityEngine
 				newParent.m_children.Add(this);
 				gameObject.m_isAsset = newParent.gameObject.m_isAsset;
 			}
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_children.ToArray()) child.parent = null;
 		}
 
 		public Transform Find(string name)
@@ -128,34 +115,15 @@ namespace UnityEngine
 			return new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(r.z, s.z));
 		}
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			if (relativeTo == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
 		}
