@@ -81,19 +81,33 @@ public static class Commands
 		foreach (IcWindow window in UnityEngine.Object.FindObjectsOfType<IcWindow>())
 		{
 			sb.AppendLine("window " + window.GetName() + (window.IsLoaded() ? "" : " (not loaded)"));
-			foreach (UILabel label in window.GetComponentsInChildren<UILabel>())
-				if (label.text.Length > 0) sb.AppendLine("  label " + PathOf(label.transform) + ": " + label.text);
-			foreach (Transform t in window.GetComponentsInChildren<Transform>())
-			{
-				if (t.GetComponent<UIInput>() != null) sb.AppendLine("  input " + PathOf(t) + ": " + t.GetComponent<UIInput>().text);
-				else if (Clickable(t.gameObject)) sb.AppendLine("  button " + PathOf(t));
-			}
+			ShowContent(window.transform, sb);
 		}
+		// Panels that the screens put straight on the UI root from a prefab (item information and the like).
+		IcCommonUIManager common = IcCommonUIManager.Instance;
+		if (common != null)
+			foreach (Transform panel in common.transform)
+				if (panel.gameObject.activeInHierarchy && panel.GetComponent<Camera>() == null)
+				{
+					sb.AppendLine("panel " + panel.name);
+					ShowContent(panel, sb);
+				}
 		IcMessageQueue queue = CGameWorld.GetUIManager() == null ? null : CGameWorld.GetUIManager().MessageQueue;
 		if (queue != null)
 			foreach (IcMessageQueueNode node in queue.GetComponentsInChildren<IcMessageQueueNode>())
 				sb.AppendLine("message " + node.content);
 		return sb.ToString();
+	}
+
+	static void ShowContent(Transform root, StringBuilder sb)
+	{
+		foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+			if (label.text.Length > 0) sb.AppendLine("  label " + PathOf(label.transform) + ": " + label.text);
+		foreach (Transform t in root.GetComponentsInChildren<Transform>())
+		{
+			if (t.GetComponent<UIInput>() != null) sb.AppendLine("  input " + PathOf(t) + ": " + t.GetComponent<UIInput>().text);
+			else if (Clickable(t.gameObject)) sb.AppendLine("  button " + PathOf(t));
+		}
 	}
 
 	static bool Clickable(GameObject go)

@@ -60,6 +60,36 @@ public static class AndroidSDKHandle
     }
 
     /// <summary>
+    /// The map server's check of a purchase (r2c_city_even, the purchase-check codes). Packet after
+    /// the code: sbyte result (1 paid and credited, 0 not paid), string id (the product data the
+    /// check was asked with). Either way the order has been checked, so it is no longer sent again;
+    /// the result goes back to the billing SDK.
+    /// </summary>
+    public static void purchaseCheckResult(CG_CmdPacket pPacket)
+    {
+        sbyte result = pPacket.ReadSByte();
+        string id = pPacket.ReadString();
+
+        int removed = m_orders.RemoveAll(o => o.id == id);
+        IcLog.AddLogText(string.Format("purchase check answered: id={0} result={1} orders={2}", id, result, removed));
+
+        CGameWorld.GetSDKManager().doPurchaseCheckResult(result);
+    }
+
+    /// <summary>
+    /// Drops the order recorded first. False when none is recorded.
+    /// </summary>
+    public static bool RemoveFirstOrder()
+    {
+        if (m_orders.Count == 0)
+        {
+            return false;
+        }
+        m_orders.RemoveAt(0);
+        return true;
+    }
+
+    /// <summary>
     /// Sends every recorded order again.
     /// </summary>
     public static void PayLostOrder()

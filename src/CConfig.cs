@@ -10,4 +10,12 @@ public class CConfig
     public string m_strDesc = string.Empty;
     public string m_strUrlArea = string.Empty;
     public string m_strUrlHead = string.Empty;
+    /// <summary>
+    /// The notice type the announcement page of this release shows.
+    /// </summary>
+    public int m_iNoticeId;
+    /// <summary>
+    /// The key this release signs gift-code requests with.
+    /// </summary>
+    public string m_strSiteKey = string.Empty;
 }

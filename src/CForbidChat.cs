@@ -16,6 +16,25 @@ public static class CForbidChat
     }
 
     /// <summary>
+    /// False when the text holds a forbidden word (any case).
+    /// </summary>
+    public static bool CheckForbidChat(string text)
+    {
+        if (string.IsNullOrEmpty(text))
+        {
+            return true;
+        }
+        foreach (string word in g_pWords)
+        {
+            if (text.IndexOf(word, System.StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
     /// Reads a word table ("yinku,count", then one word a row) into pWords.
     /// </summary>
     internal static bool LoadWords(string szPath, List<string> pWords)

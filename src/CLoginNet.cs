@@ -1,6 +1,6 @@
 /// <summary>
 /// The link to the login server. Connecting sends the login request with the account that
-/// CGameWorld holds; the server answers with the login result.
+/// CGameWorld holds; the server answers with the login result (r2c_login_chat).
 /// </summary>
 public class CLoginNet : CNet
 {
@@ -31,5 +31,25 @@ public class CLoginNet : CNet
         packet.WriteInt(app.ServerId);
         packet.WriteString(app.appVersion);
         return Send(packet);
+    }
+
+    /// <summary>
+    /// Logs in again with the same account after the login server turned it away as full:
+    /// connects again to the login server last used, which sends the login request again, under
+    /// the login wait. Nothing happens when no login server has been reached yet.
+    /// </summary>
+    public void LoginAgain()
+    {
+        CGameWorld app = CGameWorld.GetApp();
+        if (string.IsNullOrEmpty(app.m_cachedLoginIP))
+        {
+            IcLog.LogWarning("CLoginNet: no login server to log in to again");
+            return;
+        }
+
+        if (app.ConnectLoginServer(app.m_cachedLoginIP, app.m_cachedLoginPort))
+        {
+            app.WaitStart(EWaitType.EWaitTypeLogin);
+        }
     }
 }

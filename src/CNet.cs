@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Reflection;
+using UnityEngine;
 
 /// <summary>
 /// One TCP link to a game server, framed as CG_CmdPacket describes. Connect goes only where its
@@ -80,6 +81,8 @@ public class CNet
     private int m_recvLength = 0;
     private Queue<CG_CmdPacket> m_recvQueue = new Queue<CG_CmdPacket>();
     private Dictionary<short, CmdFunction> m_cmdFunctions = new Dictionary<short, CmdFunction>();
+    private bool m_bLogin = false;
+    private float m_fLastRecvTime = 0f;
 
     /// <summary>
     /// Closes any open link first. Returns false when the address is empty, the port is out of
@@ -114,6 +117,7 @@ public class CNet
 
         socket.NoDelay = true;
         m_socket = socket;
+        m_fLastRecvTime = Time.realtimeSinceStartup;
         return true;
     }
 
@@ -152,6 +156,35 @@ public class CNet
             return false;
         }
         return true;
+    }
+
+    /// <summary>
+    /// Send, then, when it went out, the wait overlay for waitType (none for EWaitTypeNone).
+    /// </summary>
+    public bool SendNew(CG_CmdPacket packet, EWaitType waitType)
+    {
+        if (!Send(packet))
+        {
+            return false;
+        }
+        if (waitType != EWaitType.EWaitTypeNone)
+        {
+            CGameWorld.GetApp().WaitStart(waitType);
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Milliseconds since the link last received bytes (since it connected, before the first);
+    /// 0 without a link.
+    /// </summary>
+    public int GetTcpRecvDelay()
+    {
+        if (m_socket == null)
+        {
+            return 0;
+        }
+        return (int)((Time.realtimeSinceStartup - m_fLastRecvTime) * 1000f);
     }
 
     /// <summary>
@@ -222,8 +255,19 @@ public class CNet
         return m_socket != null && m_socket.Connected ? ENetState.NET_STATE_CONNECTED : ENetState.NET_STATE_DISCONNECTED;
     }
 
+    /// <summary>
+    /// The server has accepted the login on this link (the login answer of its server). The link
+    /// stays logged in until it is closed.
+    /// </summary>
+    public void OnLogin()
+    {
+        m_bLogin = true;
+        IcLog.Log(string.Format("{0}: logged in", GetType().Name));
+    }
+
     public void Close()
     {
+        m_bLogin = false;
         if (m_socket != null)
         {
             try
@@ -242,15 +286,17 @@ public class CNet
 
     /// <summary>
     /// Ends the link. bNotify reports the loss of a link that was open (the server or the
-    /// network dropped it); callers that close on purpose pass false.
+    /// network dropped it), saying whether it had logged in; callers that close on purpose pass
+    /// false.
     /// </summary>
     public virtual void OnClose(bool bNotify = true)
     {
         bool wasOpen = m_socket != null;
+        bool wasLogin = m_bLogin;
         Close();
         if (bNotify && wasOpen)
         {
-            IcLog.LogWarning(string.Format("{0}: link lost", GetType().Name));
+            IcLog.LogWarning(string.Format("{0}: link lost{1}", GetType().Name, wasLogin ? " after login" : " before login"));
         }
     }
 
@@ -285,6 +331,7 @@ public class CNet
                 return false;
             }
             m_recvLength += count;
+            m_fLastRecvTime = Time.realtimeSinceStartup;
         }
         catch (Exception ex)
         {

@@ -350,7 +350,7 @@ internal class CNetReceiver
 		case (int)Command_R2C_Attr.eSA_SET_HATRED:
 			{
 				int nDataId = pPacket.ReadInt();
-				IcRole pRole = CGameWorld.MainRole().GetServant(nDataId);
+				IcRole pRole = CGameWorld.MainRole().GetServantByDataId(nDataId);
 				if (pRole != null)
 				{
 					int nAttrIndex = pPacket.ReadSByte();
@@ -550,9 +550,9 @@ internal class CNetReceiver
 					CIsObject pObj = pContainer.QueryItemId(id);
 					if(pObj != null && pObj.QueryData() != null)
 					{
-						int oldnum = pObj.QueryData().GetAttr((int)EDataType.eDT_StrengthenLvl);
+						int oldnum = pObj.QueryData().GetAttr(0);
 						int num = pPacket.ReadShort();
-						pObj.QueryData().SetAttr((int)EDataType.eDT_StrengthenLvl, num);
+						pObj.QueryData().SetAttr(0, num);
 						IcCommonUIManager.Instance.ShowItemNumChange(pObj, num - oldnum);
 
 						if (num < oldnum)
@@ -1221,7 +1221,7 @@ internal class CNetReceiver
 			{
 				int nId = pPacket.ReadInt();
 				sbyte nVipLvl = pPacket.ReadSByte();
-				IcRole servant = CGameWorld.MainRole().GetServant (nId);
+				IcRole servant = CGameWorld.MainRole().GetServantByDataId (nId);
 				if (servant == null)
 				{
 					servant = CGameWorld.GetRoleManager().GetRole (nId);
@@ -1363,7 +1363,7 @@ internal class CNetReceiver
 		pObj.m_oId = nId;
 		
 		CGameWorld.GetUIDataManager().battleItemList.Add(pObj);
-		IcCommonUIManager.Instance.ShowItemNumChange(pObj, pObj.QueryData().GetAttr((int)EDataType.eDT_StrengthenLvl));
+		IcCommonUIManager.Instance.ShowItemNumChange(pObj, pObj.QueryData().GetAttr(0));
 		
 		CIsContainer pContainer = CGameWorld.MainRole().GetItemContainer((EItemContainer)nResult);
 		if (pContainer != null)
@@ -1398,7 +1398,7 @@ internal class CNetReceiver
 				{
 					IcCommonUIManager.Instance.HeroEquipManage.UpdateBackItem(id, true);
 				}
-				IcCommonUIManager.Instance.ShowItemNumChange(obj, - obj.QueryData().GetAttr((int)EDataType.eDT_StrengthenLvl));
+				IcCommonUIManager.Instance.ShowItemNumChange(obj, - obj.QueryData().GetAttr(0));
 
 				CGameWorld.GetScribeManage().sendBiMessage("UseItem");
 				return true;
@@ -1752,7 +1752,7 @@ internal class CNetReceiver
 				CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeServant);
 				int nServantDataID = pPacket.ReadInt();
 				int nIndex = pPacket.ReadSByte();
-				IcRole pSevant = CGameWorld.MainRole().GetServant(nServantDataID);
+				IcRole pSevant = CGameWorld.MainRole().GetServantByDataId(nServantDataID);
 				if (pSevant != null)
 				{
 					CGameWorld.MainRole().SetZhenServant(nIndex, pSevant, false);

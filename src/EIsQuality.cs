@@ -5,5 +5,10 @@
 public enum EIsQuality
 {
     EIS_White = 0,
+    EIS_Green = 1,
+    EIS_Blue = 2,
+    EIS_Purple = 3,
+    EIS_Orange = 4,
+    EIS_Widh = 5,
     EIS_QLvlMax = 6,
 }

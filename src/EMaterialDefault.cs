@@ -1,7 +1,8 @@
 /// <summary>
 /// The screen or tab a window opens on when another window sends the player there
-/// (IcCommonUIManager.gotoTarget). EMD_None is no target; the operating-activity tabs count up from
-/// EMD_ActivityBegin = 100 in the order of eOperatingActivity.
+/// (IcCommonUIManager.gotoTarget); CRoleManager.GetLevelLimitByPanel keys the level a screen opens
+/// at by the same numbers. EMD_None is no target; the operating-activity tabs count up from
+/// EMD_ActivityBegin = 100 in the order of eOperatingActivity (104 is the daily-activity tab).
 /// </summary>
 public enum EMaterialDefault
 {
@@ -12,4 +13,44 @@ public enum EMaterialDefault
     EMD_JinjiChang = 23,
     EMD_ShopRongYu = 36,
     EMD_Task = 39,
+    EMD_Back = 40,
+    EMD_ActivityBaoBox = 41,
+    EMD_ActivityHuSong = 42,
+    EMD_ActivityTiaoZhan = 43,
+    EMD_ChapterBox = 44,
+    EMD_DiffMap = 45,
+    EMD_FuLi = 46,
+    EMD_GongHui = 47,
+    EMD_Guild_DuiHuan = 48,
+    EMD_Guild_DuoCheng = 49,
+    EMD_HeroQiYuan = 50,
+    EMD_HeroShiLian = 51,
+    EMD_HuoYue = 52,
+    EMD_LueDuoAward_FAIL = 53,
+    EMD_LueDuoAward_OK = 54,
+    EMD_MakeShengWu = 55,
+    EMD_MakeXiLian = 56,
+    EMD_MakeMingKe = 57,
+    EMD_MapDIffMode = 58,
+    EMD_MiJingAward = 59,
+    EMD_RoleMeiLi = 60,
+    EMD_RoleZhuHun = 61,
+    EMD_ShouHuNvShen = 62,
+    EMD_Team = 63,
+    EMD_WorldBoss = 64,
+    EMD_YongChuangLianYu = 65,
+    EMD_YuanZhengAward = 66,
+    EMD_ChatGuild = 67,
+    EMD_ChatPrivate = 68,
+    EMD_Debris_DuiHuan = 69,
+    EMD_GuildFuBen = 70,
+    EMD_Guild_Gonggao = 71,
+    EMD_Guild_LuanZhan = 72,
+    EMD_MakeJinjie = 73,
+    EMD_PrepareFenJie = 74,
+    EMD_ShiLianAward = 75,
+    EMD_ShopZaHuo = 76,
+    EMD_YueKa = 77,
+    EMD_ActivityBegin = 100,
+    EMD_DAILYACTIVE = 104,
 }

@@ -14,8 +14,13 @@ public class stQualityLvlInfo
 
 public class stDecomposeInfo
 {
+    /// <summary>
+    /// The number of material items a decomposition gives, the length of m_iItemId and m_iItemNum.
+    /// </summary>
+    public const int MATERIAL_NUM = 3;
+
     public int m_iMoney;
     public int m_iFengMoShi;
-    public int[] m_iItemId = new int[3];
-    public int[] m_iItemNum = new int[3];
+    public int[] m_iItemId = new int[MATERIAL_NUM];
+    public int[] m_iItemNum = new int[MATERIAL_NUM];
 }

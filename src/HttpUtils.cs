@@ -23,20 +23,31 @@ public static class HttpUtils
     }
 
     /// <summary>
-    /// Waits for the answer and returns its body, or an empty string when none came.
+    /// Waits for the answer, hands its status and body (decoded with encoding, UTF-8 when null) to
+    /// onComplete when there is one, and returns the body; a request that got no answer gives 503
+    /// and an empty body.
     /// </summary>
-    public static string RequestGet(string url, Hashtable headers, Encoding encoding)
+    public static string RequestGet(string url, RequestCallback onComplete, Encoding encoding)
     {
-        WWW www = new WWW(url, null, headers);
+        WWW www = WaitFor(new WWW(url));
+        string body = (!www.isDone || www.error != null) ? string.Empty : (encoding ?? Encoding.UTF8).GetString(www.bytes);
+        if (onComplete != null)
+            onComplete(www.isDone ? StatusOf(www) : HttpStatusCode.ServiceUnavailable, body);
+        return body;
+    }
+
+    /// <summary>
+    /// Blocks until the request is done or TIMEOUT_MS passed.
+    /// </summary>
+    private static WWW WaitFor(WWW www)
+    {
         int waited = 0;
         while (!www.isDone && waited < TIMEOUT_MS)
         {
             Thread.Sleep(10);
             waited += 10;
         }
-        if (!www.isDone || www.error != null)
-            return string.Empty;
-        return (encoding ?? Encoding.UTF8).GetString(www.bytes);
+        return www;
     }
 
     /// <summary>

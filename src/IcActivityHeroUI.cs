@@ -445,7 +445,7 @@ public class IcActivityHeroUI : MonoBehaviour
             if (pItem == null)
                 return;
 		
-            int iIsItemId = pItem.m_iId;
+            int iIsItemId = pItem.m_iItemID;
             EIsType eType = pItem.m_eType;
 
             // Non-equipment items and servant debris get the prop panel; everything else gets the

@@ -1954,7 +1954,7 @@ public class IcActivityPanelManager : MonoBehaviour
 	public void ReadQiYuan(CG_CmdPacket pPacket)
 	{
 		EToClientMsg iRtn = (EToClientMsg)pPacket.ReadSByte();
-		if (iRtn != EToClientMsg.Msg_OK)
+		if (iRtn != EToClientMsg.eToClientMsg_OK)
 		{
 			Language.ShowToClientMsg(iRtn);
 			return;

@@ -26,6 +26,32 @@ public class IcActivityYuanZhengShopUI : MonoBehaviour
             m_leftTime.text = data.GetLeftTime().ToString();
     }
 
+    /// <summary>
+    /// Asks for the goods of the black-market shop the window opened (LorviVanDataManager.HeiShiType).
+    /// Packet: short 1030, sbyte Command.ERE_BLACKMARKET_INFO, short shop id; answered by r2c_even
+    /// ERE_BLACKMARKET_INFO, which fills the shop data this window shows.
+    /// </summary>
+    public void sendGetDatas()
+    {
+        CNet pNet = CGameWorld.GetApp().MapNet;
+        if (pNet == null)
+        {
+            return;
+        }
+        CG_CmdPacket pPacket = pNet.BeginWrite();
+        if (pPacket == null)
+        {
+            return;
+        }
+        pPacket.WriteShort((short)ECommandID.CMD_LUA2GAME_MYSTERYSHOP);
+        pPacket.WriteByte((sbyte)Command.ERE_BLACKMARKET_INFO);
+        pPacket.WriteShort((short)CGameWorld.GetUIDataManager().HeiShiType);
+        if (pNet.Send(pPacket))
+        {
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeLookHeiShi, null);
+        }
+    }
+
     public void UpdateBuySuccess(int index, stYuanZhengShopData item)
     {
         if (index < 0 || index >= m_itemLabels.Length || m_itemLabels[index] == null || item == null)

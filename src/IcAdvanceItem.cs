@@ -257,7 +257,7 @@ public class IcAdvanceItem : MonoBehaviour
     public void ReturnAdvance(CG_CmdPacket pPacket)
     {
         EToClientMsg eError = (EToClientMsg)pPacket.ReadSByte();
-        if (eError != EToClientMsg.Msg_Suc)
+        if (eError != EToClientMsg.eToClientMsg_OK)
         {
             Language.ShowToClientMsg(eError);
             return;

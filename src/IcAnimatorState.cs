@@ -31,6 +31,22 @@ public static class IcAnimatorState
     }
 
     /// <summary>
+    /// An attack state: its tag is "atk" and its place in the combo (atk0, atk1, ...).
+    /// </summary>
+    public static bool IsAtkState(eAnimatorState eState)
+    {
+        return eState.ToString().StartsWith("atk");
+    }
+
+    /// <summary>
+    /// A skill state: its tag is "skl" and the skill's place (skl0, skl1, ...).
+    /// </summary>
+    public static bool IsSklState(eAnimatorState eState)
+    {
+        return eState.ToString().StartsWith("skl");
+    }
+
+    /// <summary>
     /// The state whose tag hashes to hash, as its number; an unknown tag gives none.
     /// </summary>
     public static int GetState(int hash)

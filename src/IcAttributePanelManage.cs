@@ -491,7 +491,7 @@ public class IcAttributePanelManage : MonoBehaviour {
                             }
 
                             int landid = IcWorldMap.instance.GetLandIdByMapId(mapid);
-                            string addedRight = mapset.dungeonDifficulty == EMapDungeonDifficulty.EMDD_Normal ? Language.Get("TextNormal"):Language.Get("TextKunNan");
+                            string addedRight = mapset.dungeonDifficulty == eDungeonDifficulty.normal ? Language.Get("TextNormal"):Language.Get("TextKunNan");
                             stMapNodeTrace trace = IcWorldMap.instance.FindLevelTrace(landid);
                             if (trace == null) {
                                 m_chuchuLabs[i].gameObject.transform.parent.gameObject.SetActive(true);
@@ -1115,7 +1115,7 @@ public class IcAttributePanelManage : MonoBehaviour {
         // star as a signed byte and an unlocked skill id as a short. The reads must stay in this
         // order.
         EToClientMsg toclientResult = (EToClientMsg)pPacket.ReadSByte();
-        if (toclientResult != EToClientMsg.ETCM_NoError) {
+        if (toclientResult != EToClientMsg.eToClientMsg_OK) {
             Language.ShowToClientMsg(toclientResult);
             return;
         }

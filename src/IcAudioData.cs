@@ -32,4 +32,19 @@ public static class IcAudioData
         }
         return true;
     }
+
+    /// <summary>
+    /// The clip path of the named sound (e.g. "qiang01" gives "sound/ui/qiang01"); null, with a
+    /// warning, for a name the table does not hold.
+    /// </summary>
+    public static string Query(string szName)
+    {
+        string szPath;
+        if (szName == null || !g_pSounds.TryGetValue(szName, out szPath))
+        {
+            IcLog.LogWarning(string.Format("sound table: no sound named {0}", szName));
+            return null;
+        }
+        return szPath;
+    }
 }

@@ -475,7 +475,7 @@ public class IcChatUIManager : IcSwitchEffect {
 
             m_worldList = ChatData.GetWorldList();
             m_privateList = ChatData.GetPrivateList();
-            m_guildList = ChatData.GetGuildList();
+            m_guildList = ChatData.GetGuildChatList();
             m_teamList = ChatData.GetTeamList();
             m_systemList = ChatData.GetSystemList();
         }
@@ -680,7 +680,7 @@ public class IcChatUIManager : IcSwitchEffect {
                 {
                     if (CurrentChannel == (int)EMsgChannel.EMC_Guild)
                     {
-                        m_guildList = ChatData.GetGuildList();
+                        m_guildList = ChatData.GetGuildChatList();
                         UpdateCurrentChatInfo(guildPanel, m_guildList, ChatData.CurrentLogData, (int)EMsgChannel.EMC_Guild);
                     }
                     else

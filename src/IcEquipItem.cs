@@ -145,7 +145,7 @@ public class IcEquipItem : MonoBehaviour {
         // Items with a job restriction (m_iMetier > 0) show the job name together with the item
         // name.
         if(item.m_iMetier > 0)
-            ItemName = string.Format(Language.Get("FormatMetierAttr"),CRoleDefine.GetRoleMetierString(item.GetRideMetier(),0),szName);
+            ItemName = string.Format(Language.Get("FormatMetierAttr"),CRoleDefine.GetRoleMetierString(item.GetRideMetier()),szName);
         else
             ItemName = szName;
           

@@ -1131,9 +1131,9 @@ public class IcEquipItemInfoUi : MonoBehaviour
 			CGameWorld.GetUIDataManager().SelectRole = m_pNowRole;
 			CGameWorld.GetUIDataManager().SelectItem = m_pNowObject;
 
-            // Parts from EIP_SHOULDER upward open the holy-item forge tab. This relies on the enum
-            // order of EIsPart.
-            if (m_pNowObject != null && m_pNowObject.QueryItem().m_ePart >= EIsPart.EIP_SHOULDER)
+            // Parts from EEP_SZ_Armor (6, the extra pieces) upward open the holy-item forge tab. This
+            // relies on the enum order of EEquipPart.
+            if (m_pNowObject != null && m_pNowObject.QueryItem().m_ePart >= EEquipPart.EEP_SZ_Armor)
 			{
 				IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_MakeShengWu;
 			}

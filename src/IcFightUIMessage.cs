@@ -2125,7 +2125,7 @@ public class IcFightUIMessage : MonoBehaviour
     {
         m_bShowStarEvent = false;
         m_starEventButton.SetActive(false);
-        if (m_pNowMap.IsDungeonMap() && !m_pNowMap.ClientFight)
+        if (m_pNowMap.IsDungeonMap() && !m_pNowMap.IsClientDungeonMap())
         {
             m_starEventButton.SetActive(true);
             m_showStarEvent.SetActive(m_bShowStarEvent);

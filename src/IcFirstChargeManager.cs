@@ -132,7 +132,7 @@ public class IcFirstChargeManager : MonoBehaviour
                     slot.Num = 50000;
                 }
 
-                slot.ShowNum();
+                slot.ShowNum(true);
 
                 if (itemsList[i] < 0)
                 {

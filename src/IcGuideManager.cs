@@ -18,6 +18,14 @@ public class IcGuideManager
 
     public int KeyId { get; set; }
 
+    /// <summary>
+    /// The step the guide stands on, as an EGuideStep (whose numbers are the table's step ids).
+    /// </summary>
+    public EGuideStep GuideStep
+    {
+        get { return (EGuideStep)KeyId; }
+    }
+
     public IcGuideManager()
     {
     }
@@ -58,5 +66,57 @@ public class IcGuideManager
 
         KeyId = 0;
         return true;
+    }
+
+    /// <summary>
+    /// The step the guide starts on: the lowest id that no step leads to; 0 with no steps.
+    /// </summary>
+    public int GetFirstId()
+    {
+        int first = 0;
+        foreach (stGuideStep step in m_oAllStep.Values)
+        {
+            bool bLedTo = false;
+            foreach (stGuideStep other in m_oAllStep.Values)
+            {
+                if (other.m_iNextId == step.m_iId)
+                {
+                    bLedTo = true;
+                    break;
+                }
+            }
+            if (!bLedTo && (first == 0 || step.m_iId < first))
+            {
+                first = step.m_iId;
+            }
+        }
+        return first;
+    }
+
+    /// <summary>
+    /// The step after id; 0 after the last step or for an unknown id.
+    /// </summary>
+    public int GetNextId(int id)
+    {
+        stGuideStep step;
+        return m_oAllStep.TryGetValue(id, out step) ? step.m_iNextId : 0;
+    }
+
+    /// <summary>
+    /// The role level from which step id is shown; 0 for an unknown id.
+    /// </summary>
+    public int GetNeedLevel(int id)
+    {
+        stGuideStep step;
+        return m_oAllStep.TryGetValue(id, out step) ? step.m_iNeedLevel : 0;
+    }
+
+    /// <summary>
+    /// The window step id leads the player to; null for an unknown id.
+    /// </summary>
+    public string GetWindow(int id)
+    {
+        stGuideStep step;
+        return m_oAllStep.TryGetValue(id, out step) ? step.m_strWindow : null;
     }
 }

@@ -163,7 +163,7 @@ public class IcHeroInfoUi : MonoBehaviour
         }
         else
         {
-            int star = m_role.GetAttr(CRoleDefine.ATTR_SIDE);
+            int star = m_role.GetAttr(CRoleDefine.ATTR_STAR);
             if (star > FENJIE_LIMIT_STAR)
             {
                 IcCommonUIManager.Instance.DeleteWindow("attributepanel");
@@ -202,7 +202,7 @@ public class IcHeroInfoUi : MonoBehaviour
         m_money = 0;
         m_fengMoShi = 0;
         m_iItemInfo.Clear();
-        int star = pRole.GetAttr(CRoleDefine.ATTR_SIDE);
+        int star = pRole.GetAttr(CRoleDefine.ATTR_STAR);
         stDecomposeInfo decomposeInfo = CGameWorld.GetRoleManager().GetRoleDecompose(star);
         m_money += decomposeInfo.m_iMoney;
         m_fengMoShi += decomposeInfo.m_iFengMoShi;

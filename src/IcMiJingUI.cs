@@ -194,7 +194,7 @@ public class IcMiJingUI : MonoBehaviour {
                 IcSlot slot = go.GetComponent<IcSlot>();
                 if (m_pData.iAwardType[i] > 0)
                 {
-                    if (m_pData.iAwardType[i] == (int)EAwardType.eAward_RandomRole)
+                    if (m_pData.iAwardType[i] == (int)EAwardType.eAward_Hero)
                     {
                         IcRoleInfo Role = CGameWorld.GetRoleManager().FindCreatureTP(m_pData.iAwardVals[i]);
                         if (Role != null)
@@ -207,7 +207,7 @@ public class IcMiJingUI : MonoBehaviour {
                     }
                     else
                     {
-                        slot.SetAwardSlot((EAwardType)m_pData.iAwardType[i]);
+                        slot.SetAwardSlot((EAwardType)m_pData.iAwardType[i], m_pData.iAwardVals[i]);
                         slot.Name = string.Format(CItemDefine.GetAwardTypeString((EAwardType)m_pData.iAwardType[i]), m_pData.iAwardVals[i]);
                     }
                 }

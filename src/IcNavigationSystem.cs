@@ -7,6 +7,10 @@ using UnityEngine;
 public static class IcNavigationSystem
 {
     private const float ArriveDistance = 0.5f;
+    /// <summary>
+    /// Walking speed in scene units a second.
+    /// </summary>
+    private const float WalkSpeed = 4f;
 
     private static bool s_bNavigating = false;
     private static Vector3 s_target = Vector3.zero;
@@ -15,6 +19,32 @@ public static class IcNavigationSystem
     {
         s_bNavigating = false;
         s_target = Vector3.zero;
+    }
+
+    /// <summary>
+    /// Starts a walk to an NPC's place (its map and the server's x and z cells there); false when
+    /// it is not on the current map.
+    /// </summary>
+    public static bool SetTarget(NPCPOSINFO pPosInfo)
+    {
+        return SetTarget(pPosInfo.m_iMapId, pPosInfo.m_iPosX, pPosInfo.m_iPosZ);
+    }
+
+    /// <summary>
+    /// Starts a walk to cell (x, z) of map iMapId (the server's cells, as r2c_teleport sends them);
+    /// a place on another map than the current one is not walked to (false).
+    /// </summary>
+    public static bool SetTarget(int iMapId, int x, int z)
+    {
+        CBaseMap map = CGameWorld.GetMap();
+        if (map == null || map.m_iId != iMapId)
+        {
+            IcLog.LogWarning(string.Format("navigation: map {0} is not the current map", iMapId));
+            return false;
+        }
+        s_target = CGameWorld.GetSceneManager().GetPosition(x, z, eMapHeightType.raycast);
+        s_bNavigating = true;
+        return true;
     }
 
     public static void Stop()
@@ -42,6 +72,20 @@ public static class IcNavigationSystem
         if (offset.sqrMagnitude <= ArriveDistance * ArriveDistance)
         {
             s_bNavigating = false;
+            return;
         }
+
+        float step = WalkSpeed * Time.deltaTime;
+        Vector3 position = role.GetPosition();
+        if (step * step >= offset.sqrMagnitude)
+        {
+            position.x = s_target.x;
+            position.z = s_target.z;
+        }
+        else
+        {
+            position -= offset.normalized * step;
+        }
+        role.transform.position = position;
     }
 }

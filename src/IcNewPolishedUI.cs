@@ -153,7 +153,7 @@ public class IcNewPolishedUI : MonoBehaviour
         if (m_selCobj == null)
             return;
 
-        if (m_iMsg != EToClientMsg.Msg_Succes)
+        if (m_iMsg != EToClientMsg.eToClientMsg_OK)
         {
             Language.ShowToClientMsg(m_iMsg);
             return;
@@ -197,10 +197,10 @@ public class IcNewPolishedUI : MonoBehaviour
         foreach (CIsObject o in m_Materials.Keys)
         {
             // A second confirmation is only asked for when a material other than item 20016 has
-            // copper quality or higher.
+            // green quality or higher.
             if (o != null && o.QueryItem() != null
                 && o.QueryItem().m_iItemID != 20016
-                && o.QueryItem().m_eQLvl >= EIsQualityLevel.EQL_COPPER)
+                && o.QueryItem().m_eQLvl >= EIsQuality.EIS_Green)
             {
                 IcMessageBox.ShowMessage(Language.Get("TextAskPolished"), SendPolishedItems);
                 return;
@@ -333,7 +333,7 @@ public class IcNewPolishedUI : MonoBehaviour
                     {
                         // m_iMsg becomes success as soon as any attribute is below its maximum. If
                         // none is, it is set to NoEndAttr further down.
-                        m_iMsg = EToClientMsg.Msg_Succes;
+                        m_iMsg = EToClientMsg.eToClientMsg_OK;
                         ++addEndCount;
                         m_oRoleAttr[i].text = string.Format(Language.Get("TextPolishFormatlbl"),
                                                                         CRoleDefine.GetRoleAttrString(attrData.m_iIndex),
@@ -691,7 +691,7 @@ public class IcNewPolishedUI : MonoBehaviour
             return;
 
         EToClientMsg type = (EToClientMsg)pPacket.ReadSByte();
-        if (type != EToClientMsg.Msg_Succes)
+        if (type != EToClientMsg.eToClientMsg_OK)
         {
             Language.ShowToClientMsg(type);
             return;
@@ -731,7 +731,7 @@ public class IcNewPolishedUI : MonoBehaviour
             while (true)
             {
                 type = (EToClientMsg)pPacket.ReadSByte();
-                if (type != EToClientMsg.Msg_Succes)
+                if (type != EToClientMsg.eToClientMsg_OK)
                 {
                     break;
                 }

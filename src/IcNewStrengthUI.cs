@@ -74,7 +74,7 @@ public class IcNewStrengthUI : MonoBehaviour
     private bool m_isBaseType = true;
     private bool m_isNeedStrengthTip = true;
 
-    private EToClientMsg m_eToMsg = EToClientMsg.Msg_None;
+    private EToClientMsg m_eToMsg = EToClientMsg.eToClientMsg_OK;
 
     void Start()
     {
@@ -158,7 +158,7 @@ public class IcNewStrengthUI : MonoBehaviour
         {
             return;
         }
-        if (CItemDefine.IsBaseEquipType(m_selCobj.m_pItem.m_eType))
+        if (CItemDefine.IsOwnEquipType(m_selCobj.m_pItem.m_eType))
         {
             m_isBaseType = true;
             // The flag array size must match the loop bound used in StrengthByOrder for the chosen
@@ -176,7 +176,7 @@ public class IcNewStrengthUI : MonoBehaviour
         }
 
         m_isNeedStrengthTip = true;
-        m_eToMsg = EToClientMsg.Msg_None;
+        m_eToMsg = EToClientMsg.eToClientMsg_OK;
 
         StrengthByOrder();
     }
@@ -385,7 +385,7 @@ public class IcNewStrengthUI : MonoBehaviour
         //材料不足
         if (iNeedItemId > 0 && iNeedItemNum > 0 && CGameWorld.MainRole().GetItemContainer(EItemContainer.ITEM_PACK).Count(iNeedItemId) < iNeedItemNum)
         {
-            CIsItem pstItem = CGameWorld.GetItemManager().GetMaterialDefault(iNeedItemId);
+            stMaterialDefault pstItem = CGameWorld.GetItemManager().GetMaterialDefault(iNeedItemId);
             // A missing material opens the default material panel only when the item manager
             // returns a real item id.
             if (pstItem.m_iId > 0)
@@ -541,7 +541,7 @@ public class IcNewStrengthUI : MonoBehaviour
     {
         if (m_selCobj == null)
         {
-            return EToClientMsg.Msg_None;
+            return EToClientMsg.eToClientMsg_OK;
         }
         int iNum = 1;
         int iCurEquipStrengthLvl = m_selCobj.QueryData().GetAttr((int)enumCharAttr.CharAttr_ItemLvl);
@@ -572,7 +572,7 @@ public class IcNewStrengthUI : MonoBehaviour
             return EToClientMsg.Msg_Err_Item;
         }
 
-        return EToClientMsg.Msg_None;
+        return EToClientMsg.eToClientMsg_OK;
     }
 
     public void SetInfo()

@@ -445,7 +445,7 @@ public class IcNewTransferUI : UnityEngine.MonoBehaviour {
         }
 
         EToClientMsg bSuccess = (EToClientMsg)pPacket.ReadSByte();
-        if (bSuccess == EToClientMsg.Msg_Succ)
+        if (bSuccess == EToClientMsg.eToClientMsg_OK)
         {
             // These reads must follow the status byte in this order; the type byte is read only to
             // advance the packet.

@@ -696,7 +696,7 @@ public class IcOpActivityManager : MonoBehaviour
     {
         EToClientMsg nRetCode = (EToClientMsg)pPacket.ReadByte();
 
-        if (nRetCode != EToClientMsg.Msg_Operate_OK)
+        if (nRetCode != EToClientMsg.eToClientMsg_OK)
         {
             string text = Language.GetToClientMsg(nRetCode);
             IcMessageQueue.PushMessage(text);

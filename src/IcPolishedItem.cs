@@ -99,7 +99,7 @@ public class IcPolishedItem : UnityEngine.MonoBehaviour {
         }
 
         // Auto-add skips items at purple quality or above and items with no item data.
-        if (m_object.QueryItem() == null || m_object.QueryItem().m_eQLvl >= CStdQualityTable.EnumQuality.PURPLE )
+        if (m_object.QueryItem() == null || m_object.QueryItem().m_eQLvl >= EIsQuality.EIS_Purple )
         {
             return;
         }

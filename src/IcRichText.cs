@@ -41,6 +41,15 @@ public class IcRichText : MonoBehaviour
         set { label.alpha = value; }
     }
 
+    /// <summary>
+    /// The width in pixels at which the text wraps (the label's line width); 0 does not wrap.
+    /// </summary>
+    public int maxLineWidth
+    {
+        get { return label.lineWidth; }
+        set { label.lineWidth = value; }
+    }
+
     public UIWidget.Pivot pivot
     {
         get { return label.pivot; }

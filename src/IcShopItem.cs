@@ -160,7 +160,7 @@ public class IcShopItem : MonoBehaviour
         {
             // Only gold asks for confirmation before spending gems. The message box calls
             // BuyShopItem on OK, and Cancel does nothing.
-            if (m_pInfo.m_iItemId == (int)EAwardType.EAT_GOLD)
+            if (m_pInfo.m_iItemId == (int)EAwardType.eAward_Money)
             {
                 string info = string.Format(Language.Get("Text_UseGemBuyGold"),m_pInfo.m_iNeedMoney);
                 IcMessageBox.ShowMessage(info, Language.Get("OK"), Language.Get("Cancel"), BuyShopItem, null);
@@ -346,9 +346,9 @@ public class IcShopItem : MonoBehaviour
                 //大于0的显示的为背景物品
                 if (pData.m_iItemId > 0)
                 {
-                    // For the sweep ticket, m_iNum is a role template id, not a count. That is why
+                    // For the hero award, m_iNum is a role template id, not a count. That is why
                     // Num is not set for it below.
-                    if (pData.m_iItemId != (int)EAwardType.EAT_LEVEL_SWEEP_TICKET)
+                    if (pData.m_iItemId != (int)EAwardType.eAward_Hero)
                     {
                         slot.SetAwardSlot((EAwardType)pData.m_iItemId, pData.m_iNum, false);
                         pName = IcSlot.GetAwardName((EAwardType)pData.m_iItemId);
@@ -372,8 +372,8 @@ public class IcShopItem : MonoBehaviour
                     }
                 }
 
-                // Skips the count for the sweep ticket, because m_iNum there is an id.
-                if (pData.m_iItemId != (int)EAwardType.EAT_LEVEL_SWEEP_TICKET)
+                // Skips the count for the hero award, because m_iNum there is an id.
+                if (pData.m_iItemId != (int)EAwardType.eAward_Hero)
                 {
                     slot.Num = pData.m_iNum;
                 }

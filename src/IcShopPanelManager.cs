@@ -592,15 +592,15 @@ public class IcShopPanelManager : MonoBehaviour {
             if (null != m_nowBuyItem) {
                 //装备的ID值为负数
                 if (m_pNowData.m_iItemId > 0) {
-                    if (m_pNowData.m_iItemId != (int)EAwardType.eAward_Pet)
+                    if (m_pNowData.m_iItemId != (int)EAwardType.eAward_Hero)
                     {
                         m_nowBuyItem.SetAwardSlot((EAwardType)m_pNowData.m_iItemId, m_pNowData.m_iNum, false);
                         szName = IcSlot.GetAwardName((EAwardType)m_pNowData.m_iItemId);
                     }
                     else
                     {
-                        // For the pet award type, m_iNum holds the creature template id rather
-                        // than a quantity, so the slot count is left unset for pets.
+                        // For the hero award type, m_iNum holds the creature template id rather
+                        // than a quantity, so the slot count is left unset for heroes.
                         IcRoleInfo rocedInfo = CGameWorld.GetRoleManager().FindCreatureTP(m_pNowData.m_iNum);
                         if (null != rocedInfo)
                         {                            
@@ -615,7 +615,7 @@ public class IcShopPanelManager : MonoBehaviour {
                         szName = pData.QualityName;
                     }
                 }
-                if (m_pNowData.m_iItemId != (int)EAwardType.eAward_Pet)
+                if (m_pNowData.m_iItemId != (int)EAwardType.eAward_Hero)
                 {
                     m_nowBuyItem.Num = m_pNowData.m_iNum;
                 }
@@ -669,7 +669,7 @@ public class IcShopPanelManager : MonoBehaviour {
         // opened. Otherwise the slot shows quantity times bundle size, e.g. 3 purchases of 5 show
         // 15.
         if (m_iNowBuyNum > 1 || m_pNowData.m_iNum > 1) {
-            if (null != m_nowBuyItem && m_pNowData.m_iItemId != (int)EAwardType.eAward_Pet) {
+            if (null != m_nowBuyItem && m_pNowData.m_iItemId != (int)EAwardType.eAward_Hero) {
                 m_nowBuyItem.Num = m_iNowBuyNum * m_pNowData.m_iNum;
             }
         }

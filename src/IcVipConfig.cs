@@ -47,4 +47,17 @@ public class IcVipConfig
         }
         return true;
     }
+
+    /// <summary>
+    /// The heading and privilege lines of the VIP level; false (and null) for a level the table
+    /// does not hold.
+    /// </summary>
+    public bool GetVipContents(int iVipLevel, out List<string> contents)
+    {
+        contents = null;
+        if (iVipLevel < 0 || iVipLevel >= m_oVipContents.Count)
+            return false;
+        contents = new List<string>(m_oVipContents[iVipLevel]);
+        return true;
+    }
 }

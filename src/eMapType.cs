@@ -8,4 +8,5 @@ public enum eMapType
     eMapType_dungeon_team = 2,
     eMapType_arena = 3,
     eMapType_guild_luanzhan = 4,
+    eMapType_world_boss = 5,
 }

@@ -11,4 +11,9 @@ public enum eMapTypeSub
     eMapTypeSub_SkillShow = 5,
     eMapTypeSub_FuMuo = 6,
     eMapTypeSub_Challenge = 7,
+    eMapTypeSub_DuJie_Normal = 8,   // a campaign stage that the settlement offers to sweep again
+    eMapTypeSub_TiaoZhan_Hero = 9,  // the hero challenge
+    eMapTypeSub_TiaoZhan_Demon = 10,// the demon challenge
+    eMapTypeSub_CheckPoint = 11,    // a stage whose auto fight waits for its first star
+    eMapTypeSub_Escort = 12,        // the escort (hu song)
 }

@@ -5,4 +5,5 @@
 public enum eSystemSeting
 {
     eSystemSeting_CityMusic = 1 << 0,
+    ESystemSeting_ShowStarEvent = 1 << 1,
 }

@@ -85,6 +85,9 @@ public class UILabel : UIWidget
 	public string text { get { return mText; } set { if (value != null) mText = value; } }
 	public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; } }
 	public int lineWidth { get { return mLineWidth; } set { mLineWidth = value; } }
+	// The game's own NGUI kept on a chat label what its names stand for (the game's ENameType: nothing,
+	// a player, an item); the stand-in keeps the value it is given.
+	public System.Enum mNameType;
 
 	// Printed size in font units (one unit per line of height): wide (CJK) characters count 1, others 0.5,
 	// NGUI colour tags ([rrggbb], [-]) count nothing, and lines wrap at lineWidth pixels over the label's scale.
@@ -185,6 +188,7 @@ public class UIPanel : MonoBehaviour
 	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	// x, y: centre of the clipped area in panel space; z, w: its width and height.
 	public Vector4 clipRange { get { return mClipRange; } set { mClipRange = value; } }
+	public Transform cachedTransform { get { return transform; } }
 }
 
 public class UIRoot : MonoBehaviour

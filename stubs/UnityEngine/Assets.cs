@@ -102,6 +102,8 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		// The viewport rect in screen pixels.
+		public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
 		float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
@@ -117,6 +119,17 @@ namespace UnityEngine
 			Vector3 s = WorldToScreenPoint(p);
 			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
 		}
+	}
+
+	public class AudioClip : Object { }
+
+	// An audio source plays nothing: it keeps the clip, volume and loop it was told to play.
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool loop { get; set; }
+		public void Play() { }
 	}
 
 	public class RuntimeAnimatorController : Object { }
@@ -208,7 +221,7 @@ namespace UnityEngine
 				string file = FindFile(path, s_textExtensions);
 				return file == null ? null : new TextAsset(File.ReadAllBytes(file));
 			}
-			if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Font) || type == typeof(Material))
+			if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Font) || type == typeof(Material) || type == typeof(AudioClip))
 			{
 				string file = FindFile(path, new[] { ".png", ".jpg", ".ttf", ".mat", ".mp3", ".ogg", ".wav" });
 				return file == null ? null : (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);

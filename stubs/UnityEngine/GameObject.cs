@@ -31,6 +31,7 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
+		public string tag { get; set; } = "Untagged";
 
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
@@ -184,6 +185,15 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The active scene objects with this tag, as Unity returns them.
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			var found = new List<GameObject>();
+			foreach (GameObject go in FrameLoop.SceneObjects())
+				if (go.activeInHierarchy && go.tag == tag) found.Add(go);
+			return found.ToArray();
+		}
+
 		internal void DestroyTree()
 		{
 			if (m_destroyed) return;
@@ -199,7 +209,7 @@ namespace UnityEngine
 
 		internal GameObject CloneTree(Transform parent, Dictionary<object, object> map)
 		{
-			var go = new GameObject(name, false) { layer = layer, m_activeSelf = m_activeSelf };
+			var go = new GameObject(name, false) { layer = layer, tag = tag, m_activeSelf = m_activeSelf };
 			map[this] = go;
 			map[transform] = go.transform;
 			go.transform.SetParentInternal(parent);

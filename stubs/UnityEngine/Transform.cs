@@ -73,6 +73,13 @@ namespace UnityEngine
 			return current;
 		}
 		public Transform FindChild(string name) { return Find(name); }
+		// True when this is parent or lies under it.
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; t != null; t = t.m_parent)
+				if (t == parent) return true;
+			return false;
+		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
@@ -126,6 +133,14 @@ namespace UnityEngine
 			Quaternion q = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
+		}
+		// Turns the transform by angle degrees about the axis through the world point: both its
+		// position and its rotation.
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition)

@@ -1,0 +1,94 @@
+using UnityEngine;
+
+/// <summary>
+/// One skill place of a hero's skill list: a learned skill (icon, name, level; a click shows it in
+/// the hero skill screen, IcHeroSkillUi.SetSkillData), a skill not learned yet (its icon greyed with
+/// the lock), or nothing (id 0).
+/// </summary>
+public class IcSkillButton : MonoBehaviour
+{
+    [SerializeField]
+    private UISprite m_icon;
+    [SerializeField]
+    private UILabel m_name;
+    [SerializeField]
+    private UILabel m_level;
+    [SerializeField]
+    private GameObject m_lock;
+
+    private CBaseSkill m_skill;
+    private int m_iIndex = -1;
+
+    /// <summary>
+    /// The learned skill, place iIndex of the list.
+    /// </summary>
+    public void InitData(CBaseCreature role, CBaseSkill skill, int iIndex)
+    {
+        m_skill = skill;
+        m_iIndex = iIndex;
+        gameObject.SetActive(skill != null);
+        if (skill == null)
+        {
+            return;
+        }
+        Show(skill, true);
+        if (m_level != null)
+        {
+            m_level.text = string.Format("Lv{0}", skill.m_iLevel);
+        }
+    }
+
+    /// <summary>
+    /// A skill the hero has not learned: iSkillId, or nothing for 0.
+    /// </summary>
+    public void InitData(CBaseCreature role, int iSkillId)
+    {
+        m_skill = null;
+        m_iIndex = -1;
+        CBaseSkill skill = (iSkillId != 0) ? CGameWorld.GetSkillManager().FindSkill(iSkillId) : null;
+        gameObject.SetActive(skill != null);
+        if (skill == null)
+        {
+            return;
+        }
+        Show(skill, false);
+        if (m_level != null)
+        {
+            m_level.text = string.Empty;
+        }
+    }
+
+    private void Show(CBaseSkill skill, bool bLearned)
+    {
+        if (m_icon != null)
+        {
+            m_icon.spriteName = skill.m_pAttrInfo != null ? skill.m_pAttrInfo.m_szIcon : string.Empty;
+            m_icon.color = bLearned ? Color.white : Color.gray;
+        }
+        if (m_name != null)
+        {
+            m_name.text = skill.GetName();
+        }
+        if (m_lock != null)
+        {
+            m_lock.SetActive(!bLearned);
+        }
+    }
+
+    void OnClick()
+    {
+        if (m_skill == null)
+        {
+            return;
+        }
+        for (Transform t = transform.parent; t != null; t = t.parent)
+        {
+            IcHeroSkillUi heroSkill = t.GetComponent<IcHeroSkillUi>();
+            if (heroSkill != null)
+            {
+                heroSkill.SetSkillData(gameObject, m_skill, m_iIndex);
+                return;
+            }
+        }
+    }
+}
