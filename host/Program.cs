@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const float FrameTime = 1f / 30f;
+	internal const float FrameTime = 1f / 30f;
 
 	public static int Main(string[] args)
 	{
@@ -59,7 +59,14 @@ public static class Commands
 				break;
 			case "wait":
 				float seconds = parts.Length > 1 && float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s) ? s : 1f;
-				FrameLoop.Run(seconds);
+				// A person waiting: frames follow the clock, so the server's answers arrive meanwhile.
+				var clock = Stopwatch.StartNew();
+				for (int frame = 1; frame * Program.FrameTime <= seconds; frame++)
+				{
+					FrameLoop.Step(Program.FrameTime);
+					double wait = frame * Program.FrameTime - clock.Elapsed.TotalSeconds;
+					if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+				}
 				break;
 			case "click":
 				output.WriteLine(parts.Length > 1 ? Click(string.Join(" ", parts.Skip(1))) : "click PATH");

@@ -184,6 +184,7 @@ namespace UnityEngine
 		/// <summary>The folder Unity's Assets/Resources stands for: Resources/ next to the program.</summary>
 		public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 		static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
+		static readonly Dictionary<string, GameObject> s_building = new Dictionary<string, GameObject>();
 		static readonly string[] s_textExtensions = { ".txt", ".csv", ".bytes", ".xml", ".tab", ".json" };
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -192,6 +193,9 @@ namespace UnityEngine
 		{
 			string key = systemTypeInstance.FullName + ":" + path;
 			if (s_loaded.TryGetValue(key, out Object cached) && cached) return cached;
+			// A view that refers back to one being built (a slot whose popup holds slots) gets that prefab, as in Unity.
+			if (s_building.TryGetValue(path, out GameObject building))
+				return systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) ? building : building.GetComponent(systemTypeInstance);
 			Object asset = LoadAsset(path, systemTypeInstance);
 			if (asset != null)
 			{
@@ -232,7 +236,9 @@ namespace UnityEngine
 				string text = File.ReadAllText(json);
 				if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 				{
-					GameObject view = ViewLoader.Build(text);
+					GameObject view;
+					try { view = ViewLoader.Build(text, root => s_building[path] = root); }
+					finally { s_building.Remove(path); }
 					if (type == typeof(Object) || type == typeof(GameObject)) return view;
 					return view.GetComponent(type);
 				}

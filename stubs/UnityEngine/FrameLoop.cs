@@ -114,7 +114,7 @@ namespace UnityEngine
 				if (s_types.TryGetValue(name, out Type found)) return found;
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 				{
-					found = a.GetType(name, false);
+					found = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
 					if (found != null) break;
 				}
 				s_types[name] = found;

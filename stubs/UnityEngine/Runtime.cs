@@ -21,10 +21,11 @@ namespace UnityEngine
 			realtimeSinceStartup += dt;
 			frameCount++;
 		}
+		/// <summary>A new scene keeps the clock going, as one Unity process does: the game's static click throttles and
+		/// timers hold times of earlier scenes and must never see the clock go back.</summary>
 		internal static void Reset()
 		{
-			deltaTime = time = realtimeSinceStartup = 0f;
-			frameCount = 0;
+			deltaTime = 0f;
 			timeScale = 1f;
 		}
 	}

@@ -13,12 +13,14 @@ namespace UnityEngine
 	{
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-		/// <summary>Builds the view as a prefab: outside the scene until it is instantiated.</summary>
-		public static GameObject Build(string json)
+		/// <summary>Builds the view as a prefab: outside the scene until it is instantiated. built gets the root before the
+		/// fields are bound, so a field may name the view being built.</summary>
+		public static GameObject Build(string json, Action<GameObject> built = null)
 		{
 			JObject rootNode = JObject.Parse(json);
 			var pending = new List<(Component, JObject)>();
 			GameObject root = BuildNode(rootNode, null, pending);
+			built?.Invoke(root);
 			foreach (var (component, fields) in pending)
 				foreach (var field in fields.Properties())
 					Assign(component, field.Name, field.Value, root);

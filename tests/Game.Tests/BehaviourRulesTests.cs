@@ -83,7 +83,7 @@ namespace Game.Tests
 			var scroll = bg.AddComponent<IcScrollingBg>();
 			scroll.m_speed = 0.5f;
 			Frames(4, 0.25f);
-			Assert.Equal(0.5f, texture.uvRect.x, 3);
+			Assert.Equal(0.5f * Time.time, texture.uvRect.x, 3);
 			Assert.Equal(1f, texture.uvRect.width);
 		}
 

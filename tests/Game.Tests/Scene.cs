@@ -10,6 +10,12 @@ namespace Game.Tests
 		static readonly string s_resources = Resources.Root;
 		readonly string m_data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+		// The usage reports the login screen sends (CGameWorld.IP, port 8001) need their receiver, as in the game.
+		static SceneTest()
+		{
+			GameServer.ReportSink.Start();
+		}
+
 		protected SceneTest()
 		{
 			FrameLoop.Reset();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class StartRulesTests : SceneTest
+	public class StartRulesTests : WayInTest
 	{
 		const string Sheet = "{ \"\": { \"OK\": \"Fine\", \"ServerMsg_7\": \"{0} gave you {1}\", \"EToClientMsg_57\": \"Bag full\" }," +
 			" \"roleName\": { \"3001\": \"Elder\" }, \"itemName\": { \"1001\": \"Potion\" } }";
@@ -42,7 +42,7 @@ namespace Game.Tests
 		[Fact]
 		public void WindowsOpenOnceAndTheLoginSetIsNotRebuilt()
 		{
-			StartGame();
+			OpenLogin();
 			LorviVanManager ui = CGameWorld.GetUIManager();
 			IcWindow login = ui.GetWindow("loginAccountInput");
 			ui.ChangeToLogin();
@@ -72,20 +72,23 @@ namespace Game.Tests
 		[Fact]
 		public void WindowViewLoadsIntoItsWindowAndAMissingOneFails()
 		{
-			StartGame();
+			OpenLogin();
 			LorviVanManager ui = CGameWorld.GetUIManager();
 			IcWindow wait = ui.GetReconnectPanel();
 			Assert.True(wait.IsLoaded());
 			// The reconnect panel hides itself once loaded; its view holds the wait overlay.
 			Assert.False(wait.gameObject.activeSelf);
 			Assert.Single(wait.GetComponentsInChildren<IcWaitConnect>(true));
-			Assert.False(ui.GetWindow("loginAccountInput").IsLoaded());
+			Assert.True(ui.GetWindow("loginAccountInput").IsLoaded());
+			ui.AddWindow("noSuchWindow");
+			Assert.False(ui.GetWindow("noSuchWindow").IsLoaded());
 		}
 
 		[Fact]
 		public void WaitOverlayTimesOutIntoItsCallbackOnce()
 		{
-			CGameWorld world = StartGame();
+			OpenLogin();
+			CGameWorld world = CGameWorld.GetApp();
 			CGameWorld.GetUIManager().ShowWaiting(true);
 			Frames(2);
 			int ended = 0;
