@@ -41,6 +41,8 @@ public static class GameScene
 		messageBox.background = Child(messageBox.gameObject, "background").AddComponent<UISprite>();
 
 		Child(anchor, "joystick").AddComponent<IcJoystick>();
+		// The register log: the scene's own log panel with its fold, hide-UI and log switches.
+		NGUITools.AddChild(anchor, (GameObject)Resources.Load("prefab/registerlog"));
 
 		IcCommonUIManager common = uiRoot.AddComponent<IcCommonUIManager>();
 		common.m_gameBackground = backgroundSprite;

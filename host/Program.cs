@@ -90,15 +90,28 @@ public static class Commands
 			sb.AppendLine("window " + window.GetName() + (window.IsLoaded() ? "" : " (not loaded)"));
 			ShowContent(window.transform, sb);
 		}
-		// Panels that the screens put straight on the UI root from a prefab (item information and the like).
+		// Panels that the screens put straight on the UI root from a prefab (item information and the like), and the
+		// scene's own pieces beside the windows under the UI camera's anchors (message box, register log).
 		IcCommonUIManager common = IcCommonUIManager.Instance;
 		if (common != null)
 			foreach (Transform panel in common.transform)
-				if (panel.gameObject.activeInHierarchy && panel.GetComponent<Camera>() == null)
+			{
+				if (!panel.gameObject.activeInHierarchy) continue;
+				if (panel.GetComponent<Camera>() == null)
 				{
 					sb.AppendLine("panel " + panel.name);
 					ShowContent(panel, sb);
+					continue;
 				}
+				foreach (Transform anchor in panel)
+					foreach (Transform piece in anchor)
+						if (piece.gameObject.activeInHierarchy && piece.GetComponent<IcWindow>() == null && piece.GetComponent<IcMessageQueue>() == null
+							&& piece.GetComponentsInChildren<UILabel>().Any(l => l.text.Length > 0))
+						{
+							sb.AppendLine("panel " + piece.name);
+							ShowContent(piece, sb);
+						}
+			}
 		IcMessageQueue queue = CGameWorld.GetUIManager() == null ? null : CGameWorld.GetUIManager().MessageQueue;
 		if (queue != null)
 			foreach (IcMessageQueueNode node in queue.GetComponentsInChildren<IcMessageQueueNode>())
@@ -109,7 +122,7 @@ public static class Commands
 	static void ShowContent(Transform root, StringBuilder sb)
 	{
 		foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
-			if (label.text.Length > 0) sb.AppendLine("  label " + PathOf(label.transform) + ": " + label.text);
+			if (label.enabled && label.text.Length > 0) sb.AppendLine("  label " + PathOf(label.transform) + ": " + label.text);
 		foreach (Transform t in root.GetComponentsInChildren<Transform>())
 		{
 			if (t.GetComponent<UIInput>() != null) sb.AppendLine("  input " + PathOf(t) + ": " + t.GetComponent<UIInput>().text);
@@ -126,7 +139,7 @@ public static class Commands
 	/// <summary>A touch on the object: its scripts get OnClick, unless its collider is off, as NGUI's camera would do.</summary>
 	public static string Click(string path)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		if (go == null) return "no active object " + path;
 		Collider collider = go.GetComponent<Collider>();
 		if (collider != null && !collider.enabled) return path + " is disabled";
@@ -136,15 +149,48 @@ public static class Commands
 
 	public static string Type(string path, string text)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		UIInput input = go == null ? null : go.GetComponent<UIInput>();
 		if (input == null) return "no input at " + path;
 		input.text = text;
 		return "typed into " + path;
 	}
 
+	/// <summary>The object's path from its root. Rows made from one template share a name: the second and later of
+	/// such siblings get "#n" (n counting from 1 among them), as in "opponents/arenaitem(Clone)#3".</summary>
 	public static string PathOf(Transform t)
 	{
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		string step = t.name;
+		if (t.parent != null)
+		{
+			int n = 0;
+			foreach (Transform sibling in t.parent)
+			{
+				if (sibling.name == t.name) n++;
+				if (sibling == t) break;
+			}
+			if (n > 1) step += "#" + n;
+		}
+		return t.parent == null ? step : PathOf(t.parent) + "/" + step;
+	}
+
+	/// <summary>The active object at a path as PathOf writes it, or null.</summary>
+	public static GameObject Find(string path)
+	{
+		string[] steps = path.Split('/');
+		Transform at = null;
+		foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>())
+			if (root.parent == null && root.name == steps[0] && root.gameObject.activeInHierarchy) { at = root; break; }
+		for (int i = 1; i < steps.Length && at != null; i++)
+		{
+			string name = steps[i];
+			int want = 1, mark = name.LastIndexOf('#');
+			if (mark > 0 && int.TryParse(name.Substring(mark + 1), out int n) && n > 0) { want = n; name = name.Substring(0, mark); }
+			Transform next = null;
+			foreach (Transform child in at)
+				if (child.name == name && --want == 0) { next = child; break; }
+			at = next;
+		}
+		return at != null && at.gameObject.activeInHierarchy ? at.gameObject : null;
 	}
 }

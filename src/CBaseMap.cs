@@ -38,6 +38,7 @@ public class CBaseMap
     private float m_fTimeOnMap = 0f;
     private float m_fFightTime = 0f;
     private bool m_bFighting = false;
+    private bool m_bFightUIShown = false;
     private int m_iCurrentWave = 0;
     private Dictionary<long, IcRole> m_roles = new Dictionary<long, IcRole>();
     private List<CIsObject> m_dropItems = new List<CIsObject>();
@@ -78,6 +79,15 @@ public class CBaseMap
         if (m_bFighting)
         {
             m_fFightTime += Time.deltaTime;
+        }
+        // The first frame the map is loaded and its fight screen has started, the screen is told
+        // the map (its name, heroes, skills, star goals) and the level's boss.
+        IcFightUIMessage fightUI = IcCommonUIManager.Instance != null ? IcCommonUIManager.Instance.FightUIMessageManage : null;
+        if (m_bLoaded && !m_bFightUIShown && fightUI != null)
+        {
+            m_bFightUIShown = true;
+            fightUI.UpdateInfo(this);
+            fightUI.InitBossInfo();
         }
     }
 
@@ -325,6 +335,11 @@ public class CBaseMap
     public void OnLoaded()
     {
         m_bLoaded = true;
+        // A dungeon of the map server is fought from the start: its clock runs until the server ends it.
+        if (!m_bClientMap && m_setting.mapType == eMapType.eMapType_dungeon)
+        {
+            m_bFighting = true;
+        }
     }
 
     /// <summary>

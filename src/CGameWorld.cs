@@ -891,7 +891,7 @@ public class CGameWorld : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true for any non-empty text.
+    /// The client has no console commands of its own, so no text is one (false).
     /// </summary>
     public bool OnConsoleCmd(string text)
     {
@@ -900,7 +900,7 @@ public class CGameWorld : MonoBehaviour
             return false;
         }
 
-        return true;
+        return false;
     }
 
     /// <summary>

@@ -91,6 +91,10 @@ public class CItemManager
     private readonly List<stConsumeAwardData> m_p7DayConsumeList = new List<stConsumeAwardData>();
     private readonly List<stConsumeAwardData> m_pDailyChargeList = new List<stConsumeAwardData>();
     /// <summary>
+    /// The daily login awards in day order: entry 0 is the award of the first day logged in.
+    /// </summary>
+    private readonly List<stDayAward> m_pDayAwardList = new List<stDayAward>();
+    /// <summary>
     /// The VIP packages indexed by VIP level from 0.
     /// </summary>
     private readonly List<stVipLvlPkg> m_pVipLvlPkgList = new List<stVipLvlPkg>();
@@ -261,6 +265,11 @@ public class CItemManager
         if (!LoadQiRiQianDao())
         {
             IcLog.LogError("qiriqiandao table error.");
+            return false;
+        }
+        if (!LoadDayAward())
+        {
+            IcLog.LogError("dayaward table error.");
             return false;
         }
         return true;
@@ -636,6 +645,19 @@ public class CItemManager
             szName = pItem != null ? pItem.QualityName : iId.ToString();
         }
         sb.AppendFormat(" {0}x{1}", szName, iNum);
+    }
+
+    /// <summary>
+    /// The login award of day iDay (from 1, the days logged in it needs), or null.
+    /// </summary>
+    public stDayAward GetDayAward(int iDay)
+    {
+        return iDay >= 1 && iDay <= m_pDayAwardList.Count ? m_pDayAwardList[iDay - 1] : null;
+    }
+
+    public int GetDayAwardCount()
+    {
+        return m_pDayAwardList.Count;
     }
 
     public int GetLvlAwardCount()
@@ -1294,7 +1316,7 @@ public class CItemManager
 
     /// <summary>
     /// Row per VIP level from 0 in order: VIP level, top-up money that reaches it, role level it
-    /// needs.
+    /// needs, free fortune-wheel spins a day.
     /// </summary>
     private bool LoadVipPower()
     {
@@ -1310,7 +1332,8 @@ public class CItemManager
             stVipLevel pLevel = new stVipLevel();
             if (!p.TextGetInt(out iLvl, IcCSVFile.NEXTWORD) || iLvl != i
                 || !p.TextGetInt(out pLevel.m_iMoney, IcCSVFile.NEXTWORD)
-                || !p.TextGetInt(out pLevel.m_iNeedLevel, IcCSVFile.NEXTWORD))
+                || !p.TextGetInt(out pLevel.m_iNeedLevel, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out pLevel.m_iZhuanPanNum, IcCSVFile.NEXTWORD) || pLevel.m_iZhuanPanNum < 0)
             {
                 return false;
             }
@@ -1448,7 +1471,10 @@ public class CItemManager
 
     /// <summary>
     /// Row: offer index, award type (EAwardType, or minus an item id), count, VIP level needed,
-    /// currency (EShopMoneyType number), price, shop page.
+    /// currency (EShopMoneyType number), price, shop page, place on its page (show index), limit
+    /// kind (buy type: 0 a day, 1 in all), premise (-1 none, else listed while the bought count is
+    /// at most it), the player variable that counts the buys (-1 no limit) and its decimal digit,
+    /// the describe text (a gold offer's bonus gold), then the limit at each VIP level 0 to 15.
     /// </summary>
     private bool LoadVipShop()
     {
@@ -1468,9 +1494,22 @@ public class CItemManager
                 || !p.TextGetInt(out pData.m_iNeedLv, IcCSVFile.NEXTWORD)
                 || !p.TextGetInt(out iMoneyType, IcCSVFile.NEXTWORD)
                 || !p.TextGetInt(out pData.m_iNeedMoney, IcCSVFile.NEXTWORD) || pData.m_iNeedMoney < 0
-                || !p.TextGetInt(out pData.m_iPage, IcCSVFile.NEXTWORD))
+                || !p.TextGetInt(out pData.m_iPage, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out pData.m_showIndex, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out pData.m_iBuyType, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out pData.m_iBuyPremise, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out pData.m_iValueIndex, IcCSVFile.NEXTWORD)
+                || !p.TextGetInt(out pData.m_iVarNumIndex, IcCSVFile.NEXTWORD) || pData.m_iVarNumIndex < 0 || pData.m_iVarNumIndex > 9
+                || !p.TextGetString(out pData.m_strDescribe, IcCSVFile.NEXTWORD))
             {
                 return false;
+            }
+            for (int j = 0; j < pData.m_iBuyNumMax.Length; ++j)
+            {
+                if (!p.TextGetInt(out pData.m_iBuyNumMax[j], IcCSVFile.NEXTWORD))
+                {
+                    return false;
+                }
             }
             pData.m_iMoneyType = (EShopMoneyType)iMoneyType;
             m_pVipShopList.Add(pData);
@@ -1718,6 +1757,33 @@ public class CItemManager
             {
                 return false;
             }
+            p.NextLine();
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Row, in day order: days logged in needed (the day's number from 1), then three awards of type
+    /// and count.
+    /// </summary>
+    private bool LoadDayAward()
+    {
+        int iCount;
+        IcCSVFile p = CGameWorld.GetResources().GetTable("otherdata/attrres/dayaward", out iCount);
+        if (p == null)
+        {
+            return false;
+        }
+        for (int i = 0; i < iCount; ++i)
+        {
+            int iDay;
+            stDayAward pAward = new stDayAward();
+            if (!p.TextGetInt(out iDay, IcCSVFile.NEXTWORD) || iDay != m_pDayAwardList.Count + 1
+                || !ReadAwards(p, pAward.m_iAwardType, pAward.m_iAwardValue))
+            {
+                return false;
+            }
+            m_pDayAwardList.Add(pAward);
             p.NextLine();
         }
         return true;

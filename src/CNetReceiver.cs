@@ -1177,7 +1177,7 @@ internal class CNetReceiver
 				{
 					IcMessageQueue.PushMessage(Language.Get("TextChangeNameSucess"));
 					string strNewName = pPacket.ReadString();
-					CGameWorld.MainRole().SetName(strNewName + "mmnn");
+					CGameWorld.MainRole().SetName(strNewName);
 				}
 				else
 				{
@@ -1888,6 +1888,26 @@ internal class CNetReceiver
 				{
 					IcCommonUIManager.Instance.PlaySound(IcAudioData.Query("qiang01"), 1.0f, false);
 					IcCommonUIManager.Instance.AttributePanelManage.AddStarReturn(pPacket);
+				}
+			}
+			break;
+		case (int)ClientServant.SERVANT_ADD:
+			{
+				// A recruit answered: sbyte EToClientMsg, then on OK the hero (IcPlayer.ReadAddServant).
+				EToClientMsg ret = (EToClientMsg)pPacket.ReadSByte();
+				IcRole pRecruit = null;
+				if (ret == EToClientMsg.eToClientMsg_OK)
+				{
+					pRecruit = CGameWorld.MainRole().ReadAddServant(pPacket);
+				}
+				else
+				{
+					Language.ShowToClientMsg(ret);
+				}
+				IcZhaoHuanPanelManage zhaoHuan = IcCommonUIManager.Instance.ZhaoHuanPanelManage;
+				if (zhaoHuan != null)
+				{
+					zhaoHuan.RecruitReturn(pRecruit);
 				}
 			}
 			break;

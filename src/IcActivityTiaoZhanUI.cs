@@ -25,6 +25,11 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
     private GameObject m_lueDuoTemplate;
     [SerializeField]
     private GameObject m_closeButton;
+    /// <summary>
+    /// The debris popup (prefab/equipiteminfo), opened in its plunder mode on a click on a debris.
+    /// </summary>
+    [SerializeField]
+    private GameObject m_infoPrefab;
 
     /// <summary>
     /// The page shown, a lueduo page number (stLueDuoInfo.m_iPage), between 0 and m_iMaxPage.
@@ -48,8 +53,15 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        IcCommonUIManager.Instance.OnSlotSelected -= OnSelectedSlot;
+    }
+
     private void Start()
     {
+        // Removed in OnDestroy: the manager outlives this screen.
+        IcCommonUIManager.Instance.OnSlotSelected += OnSelectedSlot;
         m_iMaxPage = 0;
         foreach (stLueDuoInfo pInfo in CGameWorld.GetItemManager().GetLueDuoList())
         {
@@ -90,6 +102,8 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
             {
                 slot.ServedObj = pItem;
                 slot.NumStr = string.Format("{0}/{1}", CGameWorld.GetDebrisManage().GetDebrisCount(pInfo.m_iItemId), pInfo.m_iItemNum);
+                // The screen opens the popup itself, in its plunder mode (OnSelectedSlot).
+                slot.IsOnInfo = false;
             }
         }
         UIGrid grid = m_debrisParent.GetComponent<UIGrid>();
@@ -122,6 +136,27 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
         if (grid != null)
         {
             grid.Reposition();
+        }
+    }
+
+    /// <summary>
+    /// A debris of this screen was clicked: its popup opens with the compound or plunder button
+    /// (IcEquipItemInfoUi.InitDebrisData in lueduo mode), on the UI root as IcSlot places popups.
+    /// </summary>
+    private void OnSelectedSlot(GameObject go, object pObj)
+    {
+        CIsItem pItem = pObj as CIsItem;
+        if (pItem == null || m_infoPrefab == null || m_debrisParent == null || !go.transform.IsChildOf(m_debrisParent.transform)
+            || CGameWorld.GetItemManager().GetLueDuoByItemId(pItem.m_iItemID) == null)
+        {
+            return;
+        }
+        GameObject infoObj = CUtil.AddChild(IcCommonUIManager.Instance.gameObject, m_infoPrefab);
+        infoObj.transform.localPosition = new Vector3(0, 0, -500.0f);
+        IcEquipItemInfoUi pInfo = infoObj.GetComponent<IcEquipItemInfoUi>();
+        if (pInfo != null)
+        {
+            pInfo.InitDebrisData(pItem, true, true);
         }
     }
 

@@ -443,12 +443,14 @@ public class IcArenaDataManage
 
     /// <summary>
     /// Packet (l2c_even EEV_PVP_FIGHT_INFO, and the guild command EG_C_POINTS_INFO): int the role's
-    /// rank, int the index of the fight it is starting.
+    /// rank, int the index of the fight it is starting. The formation's heroes are saved as they
+    /// are before the fight, for the result screens (IcCommonUIManager.SaveOldFightData).
     /// </summary>
     public void ReadFightInfo(CG_CmdPacket pPacket)
     {
         m_iMyRank = pPacket.ReadInt();
         m_iNowFightIndex = pPacket.ReadInt();
+        IcCommonUIManager.Instance.SaveOldFightData(true);
     }
 
     private void UpdateJiLuUI()

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The advance (jin jie) panel of a hero: its quality now and next, and what the next quality needs
-/// (role level, gold and up to two materials, with what the role has, from the quality table
-/// CRoleManager.GetQualityLvl); the advance button asks the server. The server's answer
+/// (role level, gold and up to two materials, with what the role has (IcRole.GetMaterialCount),
+/// from the quality table CRoleManager.GetQualityLvl); the advance button asks the server. The server's answer
 /// (JinJieReturn) refreshes the panel and, when the advance opened a skill, shows it in the skill
 /// popup (IcGetSkillEffectUI), which grows in and, on its close button, shrinks away
 /// (SetSkillAnimation).
@@ -98,7 +98,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
             if (slot != null)
             {
                 slot.ServedObj = pItem;
-                slot.NumStr = Colored(player.GetBackPack().Count(pInfo.m_iItemId[i]), pInfo.m_iItemNum[i]);
+                slot.NumStr = Colored(IcRole.GetMaterialCount(pInfo.m_iItemId[i]), pInfo.m_iItemNum[i]);
             }
         }
         UIGrid grid = m_matParent.GetComponent<UIGrid>();

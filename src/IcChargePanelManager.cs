@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The charge window (chargepanel): its month-card button, which takes the day's month-card award
-/// while the role has a month card and has not taken it today.
+/// The charge window (chargepanel): the charge packages (its IcChargeManager, filled when the window
+/// opens) and its month-card button, which takes the day's month-card award while the role has a
+/// month card and has not taken it today.
 /// </summary>
 public class IcChargePanelManager : MonoBehaviour
 {
@@ -13,6 +14,15 @@ public class IcChargePanelManager : MonoBehaviour
     /// </summary>
     [SerializeField]
     private GameObject m_monthCardTaken = null;
+
+    void Start()
+    {
+        IcChargeManager packages = GetComponent<IcChargeManager>();
+        if (packages != null)
+        {
+            packages.UpdateCharge();
+        }
+    }
 
     void OnEnable()
     {

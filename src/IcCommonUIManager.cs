@@ -252,6 +252,25 @@ public class IcCommonUIManager : MonoBehaviour
         IsShowItemChange = true;
     }
 
+    /// <summary>
+    /// Back in the loaded city after a fight whose end screen chose where to go next
+    /// (FightDeadChooseEnable, FightDeadChoose): the city opens that window once
+    /// (IcCityHandleUI.HandleEventFromFightScence).
+    /// </summary>
+    void Update()
+    {
+        if (!FightDeadChooseEnable || CityHandUIManage == null)
+        {
+            return;
+        }
+        CBaseMap map = CGameWorld.GetMap();
+        if (map != null && map.IsMainCityMap() && map.IsLoaded())
+        {
+            FightDeadChooseEnable = false;
+            CityHandUIManage.HandleEventFromFightScence();
+        }
+    }
+
     void OnDestroy()
     {
         if (s_instance == this)
@@ -324,6 +343,14 @@ public class IcCommonUIManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The daily task panel (prefab/taskpanel), while it is open in the activity window or in its own window.
+    /// </summary>
+    public IcTaskPanelManager TaskPanelManage
+    {
+        get { return FindInWindow<IcTaskPanelManager>(LorviVanDefine.ACTIVITY_PANEL) ?? FindInWindow<IcTaskPanelManager>(LorviVanDefine.TASK_PANEL); }
+    }
+
+    /// <summary>
     /// The equipment window (hero equipment and bag), while it is open.
     /// </summary>
     public IcHeroEquipManage HeroEquipManage
@@ -340,11 +367,16 @@ public class IcCommonUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The line-up (preparing) window, while it is open.
+    /// The line-up (preparing) window, while it is open; else the formation window's break-down
+    /// tab (zhenpanel), while that is open.
     /// </summary>
     public IcPreparingPanelManager PreparingPanelManager
     {
-        get { return FindInWindow<IcPreparingPanelManager>(LorviVanDefine.PREPAREPANEL); }
+        get
+        {
+            IcPreparingPanelManager pManager = FindInWindow<IcPreparingPanelManager>(LorviVanDefine.PREPAREPANEL);
+            return pManager != null ? pManager : FindInWindow<IcPreparingPanelManager>(LorviVanDefine.ZHEN_PANEL);
+        }
     }
 
     public IcPreparingPanelManager GetPreParManager()
@@ -366,6 +398,14 @@ public class IcCommonUIManager : MonoBehaviour
     public IcQiRiActivityPanel QiRiActivityManage
     {
         get { return FindInWindow<IcQiRiActivityPanel>(LorviVanDefine.QIRI_ACTIVITY_PANEL); }
+    }
+
+    /// <summary>
+    /// The cumulative consume window, while it is open.
+    /// </summary>
+    public IcLeijiConsumeManager LeijiConsumeManage
+    {
+        get { return FindInWindow<IcLeijiConsumeManager>(LorviVanDefine.LEIJIXF_ACTIVITY_PANEL); }
     }
 
     /// <summary>
@@ -458,9 +498,15 @@ public class IcCommonUIManager : MonoBehaviour
         return FindInWindow<IcJunXianPanel>(LorviVanDefine.JUNXIAN_PANEL);
     }
 
+    /// <summary>
+    /// The black-market goods list while it shows: the black-market window's, else the activity
+    /// window's expedition shop, else the operating activities' fortune wheel, else the world map's
+    /// secret realm exchange (IcMiJingUI).
+    /// </summary>
     public IcActivityYuanZhengShopUI GetYzShopUI()
     {
-        return FindInWindow<IcActivityYuanZhengShopUI>(LorviVanDefine.ACTIVITY_PANEL);
+        return FindInWindow<IcActivityYuanZhengShopUI>(LorviVanDefine.HEISHI_PANEL) ?? FindInWindow<IcActivityYuanZhengShopUI>(LorviVanDefine.ACTIVITY_PANEL)
+            ?? FindInWindow<IcActivityYuanZhengShopUI>(LorviVanDefine.OP_ACTIVITY_PANEL) ?? FindInWindow<IcActivityYuanZhengShopUI>(LorviVanDefine.WORLD_MAP_PANEL);
     }
 
     public void SetTaskStateUIIconState(string iconState)

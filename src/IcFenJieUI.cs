@@ -432,7 +432,7 @@ public class IcFenJieUI : MonoBehaviour
     {
         foreach (IcRole servant in m_selServant)
         {
-            // The check is above 2, although the tip text speaks of four stars.
+            // A star attribute above 2 is four stars or more as shown (stars show the attribute + 1).
             if (servant.GetAttr(ATTR_STAR_INDEX) > 2)
             {
                 return true;

@@ -5,7 +5,9 @@ using UnityEngine;
 /// The list of fighting heroes that the hero screens show on their left: the fight role first,
 /// then the formation heroes (formation places 0 to 2) other than it. Each of m_servantObjs holds
 /// an IcSlot (on it or a child) that shows one of them; a click on a slot comes back through
-/// IcCommonUIManager.OnSlotSelected, and the subclass selects that hero with SetClickEffect.
+/// IcCommonUIManager.OnSlotSelected, and the subclass selects that hero with SetClickEffect. In
+/// the hero window (IcHeroUiManage) the parts beside the list show the hero selected: its skills
+/// (IcHeroSkillUi), its worn items (IcHeroItemUi) and the soul items it may take (IcHeroSoulUi).
 /// </summary>
 public class IcFightServantUI : MonoBehaviour
 {
@@ -74,6 +76,25 @@ public class IcFightServantUI : MonoBehaviour
     public virtual void SetClickEffect(GameObject go, IcRole role)
     {
         m_selectRole = role;
+        IcHeroUiManage heroUi = this as IcHeroUiManage;
+        if (heroUi != null && role != null)
+        {
+            IcHeroSkillUi skills = GetComponentInChildren<IcHeroSkillUi>();
+            if (skills != null)
+            {
+                skills.UpdateRole(heroUi, role);
+            }
+            IcHeroItemUi items = GetComponentInChildren<IcHeroItemUi>();
+            if (items != null)
+            {
+                items.UpdateRole(role, true);
+            }
+            IcHeroSoulUi soul = GetComponentInChildren<IcHeroSoulUi>();
+            if (soul != null)
+            {
+                soul.UpdateRole(role);
+            }
+        }
         if (m_clickEffect == null)
         {
             return;

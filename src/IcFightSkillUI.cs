@@ -11,6 +11,11 @@ public class IcFightSkillUI : MonoBehaviour
     private UISprite m_icon;
     [SerializeField]
     private GameObject m_lockObj;
+    /// <summary>
+    /// The skill's name (optional).
+    /// </summary>
+    [SerializeField]
+    private UILabel m_name;
 
     /// <summary>
     /// skill is the role's learnt skill, or null; then iSkillId is the id of the skill not learnt
@@ -38,6 +43,10 @@ public class IcFightSkillUI : MonoBehaviour
         if (m_lockObj != null)
         {
             m_lockObj.SetActive(bLocked);
+        }
+        if (m_name != null)
+        {
+            m_name.text = shown.GetName();
         }
         Collider box = GetComponent<Collider>();
         if (box != null)

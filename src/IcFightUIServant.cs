@@ -18,6 +18,11 @@ public class IcFightUIServant : MonoBehaviour
     private UISprite m_cdSprite;
     [SerializeField]
     private float m_cdTime = 3f;
+    /// <summary>
+    /// The hero's hp as "hp/max hp".
+    /// </summary>
+    [SerializeField]
+    private UILabel m_hpText;
 
     private int m_index = -1;
     private bool m_bDead = false;
@@ -97,6 +102,10 @@ public class IcFightUIServant : MonoBehaviour
             return;
         }
         int maxHp = role.GetValidAttr(CRoleDefine.ATTR_MAX_HP);
+        if (m_hpText != null)
+        {
+            m_hpText.text = string.Format("{0}/{1}", role.GetValidAttr(CRoleDefine.ATTR_HP), maxHp);
+        }
         m_hpSlider.sliderValue = maxHp > 0 ? role.GetValidAttr(CRoleDefine.ATTR_HP) / (float)maxHp : 0f;
     }
 

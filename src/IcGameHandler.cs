@@ -277,10 +277,17 @@ public class IcGameHandler : MonoBehaviour
     /// <summary>
     /// Sends a chat message to the map server in SendChat's form: id (one byte), channel (one
     /// byte), the main role's name, the text, then the target's name (empty but on the private
-    /// channel). The lines come back on l2c_chat.
+    /// channel). The lines come back on l2c_chat. A server command ("/additem ...", CGameWorld.ParseText
+    /// 0) goes instead the way CGameWorld.HandleSendChatMsg sends it, on its own channel.
     /// </summary>
     public void SendChat(sbyte channel, string text, string targetName)
     {
+        if (CGameWorld.GetApp().ParseText(text) == 0)
+        {
+            CGameWorld.GetApp().HandleSendChatMsg(text);
+            m_chatTimes[channel] = Time.realtimeSinceStartup;
+            return;
+        }
         CNet net = CGameWorld.GetApp().MapNet;
         CG_CmdPacket packet = net.BeginWrite();
         packet.WriteByte(global::SendChat.id);

@@ -26,11 +26,20 @@ public class IcGuildChengYuanUI : MonoBehaviour
     private GameObject m_downButton;
     [SerializeField]
     private GameObject m_kickButton;
+    /// <summary>
+    /// Closes the tab, as the guild window's mercenary tab closes.
+    /// </summary>
+    [SerializeField]
+    private GameObject m_closeButton;
 
     private stGuildPlayer m_pSelMember;
 
     private void Awake()
     {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
         if (m_upButton != null)
         {
             UIEventListener.Get(m_upButton).onClick = OnClickUp;
@@ -136,6 +145,15 @@ public class IcGuildChengYuanUI : MonoBehaviour
         if (m_pSelMember != null)
         {
             CGameWorld.GetGuildDataManage().SendKickMember(m_pSelMember.m_iDataId);
+        }
+    }
+
+    private void OnClickClose(GameObject go)
+    {
+        CUtil.Destroy(gameObject);
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.SetZheZhao(false);
         }
     }
 }

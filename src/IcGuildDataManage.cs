@@ -135,6 +135,50 @@ public class IcGuildDataManage
     }
 
     /// <summary>
+    /// Asks to join guild iGuildId (EG_C_INVITE_USER: the role asks the guild's leader to take it).
+    /// The server answers EG_C_ALLOW_JOIN_ME when the role is in, or EG_C_ALREADYIN,
+    /// EG_C_FULLMEMBERSLOT.
+    /// </summary>
+    public bool SendJoinGuild(int iGuildId)
+    {
+        CG_CmdPacket cmd = BeginGuildCmd((sbyte)Command.EG_C_INVITE_USER);
+        if (cmd == null)
+        {
+            return false;
+        }
+        cmd.WriteInt(iGuildId);
+        return CGameWorld.GetApp().LoginNet.Send(cmd);
+    }
+
+    /// <summary>
+    /// Asks to create a guild (name, declaration, flag 0 to 3); what was asked is kept for the
+    /// answer (LorviVanDataManager.GuildCreateInfo, read by EG_C_CREATE), and the wait shows until
+    /// it comes.
+    /// </summary>
+    public bool SendCreateGuild(string strName, string strXuanYan, int iQiZhi)
+    {
+        CG_CmdPacket cmd = BeginGuildCmd((sbyte)Command.EG_C_CREATE);
+        if (cmd == null)
+        {
+            return false;
+        }
+        stGuildCreateInfo info;
+        info.strName = strName ?? string.Empty;
+        info.strXuanYan = strXuanYan ?? string.Empty;
+        info.iQiZhi = iQiZhi;
+        CGameWorld.GetUIDataManager().GuildCreateInfo = info;
+        cmd.WriteString(info.strName);
+        cmd.WriteString(info.strXuanYan);
+        cmd.WriteByte(iQiZhi);
+        if (!CGameWorld.GetApp().LoginNet.Send(cmd))
+        {
+            return false;
+        }
+        CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeDuoCheng);
+        return true;
+    }
+
+    /// <summary>
     /// Asks for the role's own guild; ReadMyGuild takes the answer.
     /// </summary>
     public bool LookMyGuild()
@@ -426,7 +470,7 @@ public class IcGuildDataManage
 
     /// <summary>
     /// Packet (EG_C_REQUEST_LIST): short count, then count x (int guild id, signed byte flag, short
-    /// level, string name), in rank order. An open ranking window shows it.
+    /// level, string name), in rank order. An open ranking window or guild list window shows it.
     /// </summary>
     public void ReadAllGuildList(CG_CmdPacket pPacket)
     {
@@ -439,6 +483,10 @@ public class IcGuildDataManage
         if (IcCommonUIManager.Instance.RankingPanelManage != null)
         {
             IcCommonUIManager.Instance.RankingPanelManage.SetGuildInfo();
+        }
+        if (IcCommonUIManager.Instance.GetGuildPanel() != null)
+        {
+            IcCommonUIManager.Instance.GetGuildPanel().UpdateGuildList();
         }
     }
 

@@ -19,6 +19,11 @@ public class IcGuildGongGaoUI : MonoBehaviour
     private GameObject m_prevButton;
     [SerializeField]
     private GameObject m_nextButton;
+    /// <summary>
+    /// Closes the tab, as the guild window's mercenary tab closes.
+    /// </summary>
+    [SerializeField]
+    private GameObject m_closeButton;
 
     /// <summary>
     /// The log page asked for last, from 0.
@@ -27,6 +32,10 @@ public class IcGuildGongGaoUI : MonoBehaviour
 
     private void Awake()
     {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
         if (m_gongGaoButton != null)
         {
             UIEventListener.Get(m_gongGaoButton).onClick = OnClickGongGao;
@@ -95,5 +104,14 @@ public class IcGuildGongGaoUI : MonoBehaviour
     {
         ++m_iPage;
         CGameWorld.GetGuildDataManage().SendLookRiZhi(m_iPage);
+    }
+
+    private void OnClickClose(GameObject go)
+    {
+        CUtil.Destroy(gameObject);
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.SetZheZhao(false);
+        }
     }
 }

@@ -22,9 +22,18 @@ public class IcGuildGuanLiUI : MonoBehaviour
     private UIInput m_xuanYanInput;
     [SerializeField]
     private GameObject m_xuanYanButton;
+    /// <summary>
+    /// Closes the tab, as the guild window's mercenary tab closes.
+    /// </summary>
+    [SerializeField]
+    private GameObject m_closeButton;
 
     private void Awake()
     {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
         if (m_xuanYanButton != null)
         {
             UIEventListener.Get(m_xuanYanButton).onClick = OnClickXuanYan;
@@ -123,5 +132,14 @@ public class IcGuildGuanLiUI : MonoBehaviour
             return;
         }
         CGameWorld.GetGuildDataManage().SendSetXuanYan(m_xuanYanInput.text);
+    }
+
+    private void OnClickClose(GameObject go)
+    {
+        CUtil.Destroy(gameObject);
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.SetZheZhao(false);
+        }
     }
 }

@@ -18,9 +18,18 @@ public class IcGuildJuanXianUI : MonoBehaviour
     private GameObject m_goldButton;
     [SerializeField]
     private GameObject m_gemButton;
+    /// <summary>
+    /// Closes the tab, as the guild window's mercenary tab closes.
+    /// </summary>
+    [SerializeField]
+    private GameObject m_closeButton;
 
     private void Awake()
     {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
         if (m_goldButton != null)
         {
             UIEventListener.Get(m_goldButton, JUANXIAN_GOLD).onClickIndex = OnClickJuanXian;
@@ -55,5 +64,14 @@ public class IcGuildJuanXianUI : MonoBehaviour
     private void OnClickJuanXian(GameObject go, int iType)
     {
         CGameWorld.GetGuildDataManage().SendJuanXian(iType);
+    }
+
+    private void OnClickClose(GameObject go)
+    {
+        CUtil.Destroy(gameObject);
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.SetZheZhao(false);
+        }
     }
 }

@@ -99,6 +99,7 @@ public class IcHeroInfoUi : MonoBehaviour
     public void UpdateRole(CBaseCreature pRole)
     {
         m_selRole = pRole;
+        m_role = pRole as IcRole;
         if (pRole == null) return;
         int quality = pRole.GetShowQuality();
         int attrLevel = pRole.GetAttr(CRoleDefine.ATTR_LEVEL);

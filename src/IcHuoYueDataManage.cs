@@ -207,7 +207,8 @@ public class IcHuoYueDataManage
     /// Packet (r2c_chengjiu 5): int points today, signed byte count, count x (signed byte deed type,
     /// signed byte times done); then the hero activity: int featured hero type id (0 for none),
     /// signed byte count, count x (signed byte task type, short times done, signed byte award taken
-    /// 0/1).
+    /// 0/1). It also answers the hero activity's summon and task claims: their wait ends and the open
+    /// hero activity shows the new state.
     /// </summary>
     public void ReadAllHuoYueInfo(CG_CmdPacket pPacket)
     {
@@ -231,6 +232,12 @@ public class IcHuoYueDataManage
             info.m_iFinishedCount = pPacket.ReadShort();
             info.m_bIsAward = pPacket.ReadSByte() != 0;
             m_oHeroHuoYueInfo[iType] = info;
+        }
+
+        CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHeroHuoYue);
+        if (IcCommonUIManager.Instance.OpActivityManage != null)
+        {
+            IcCommonUIManager.Instance.OpActivityManage.UpdateHeroHuoYue();
         }
     }
 

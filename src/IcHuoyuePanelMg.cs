@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The daily activity (huoyue) tab of the operating activities: today's points with a bar up to the
 /// last award box, the award boxes, and one line per daily deed (its name, the times it needs and
-/// the points it gives; green once done today). The data is IcHuoYueDataManage's.
+/// the points it gives; green once done today). The data is IcHuoYueDataManage's; the panel shows it
+/// again whenever the points, the boxes taken or the deeds done change (the server's answers).
 /// </summary>
 public class IcHuoyuePanelMg : MonoBehaviour
 {
@@ -26,6 +27,50 @@ public class IcHuoyuePanelMg : MonoBehaviour
     private GameObject m_templateItem;
 
     /// <summary>
+    /// What the panel shows: the points, the boxes taken (bit i for box i) and the deeds done (bit i
+    /// for the deed in row i); -1 before it has shown anything.
+    /// </summary>
+    private int m_iShownFen = -1;
+    private int m_iShownBoxes = -1;
+    private int m_iShownDeeds = -1;
+
+    private void Update()
+    {
+        IcHuoYueDataManage data = CGameWorld.GetHuoYueData();
+        if (data != null && (data.GetHuoYueFen() != m_iShownFen || TakenBoxes(data) != m_iShownBoxes || DoneDeeds(data) != m_iShownDeeds))
+        {
+            UpdateHuoYue();
+        }
+    }
+
+    private static int TakenBoxes(IcHuoYueDataManage data)
+    {
+        int iBits = 0;
+        for (int i = 0; i < data.GetAwardCount() && i < 31; ++i)
+        {
+            if (data.IsHuoYueAward(i))
+            {
+                iBits |= 1 << i;
+            }
+        }
+        return iBits;
+    }
+
+    private static int DoneDeeds(IcHuoYueDataManage data)
+    {
+        int iBits = 0;
+        List<stHuoYueInfo> list = data.GetHuoYueList();
+        for (int i = 0; i < list.Count && i < 31; ++i)
+        {
+            if (data.IsComplete(list[i].m_eType))
+            {
+                iBits |= 1 << i;
+            }
+        }
+        return iBits;
+    }
+
+    /// <summary>
     /// Shows the role's points, boxes and deeds as the data manager holds them now.
     /// </summary>
     public void UpdateHuoYue()
@@ -38,6 +83,9 @@ public class IcHuoyuePanelMg : MonoBehaviour
 
         int iFen = data.GetHuoYueFen();
         int iBoxCount = data.GetAwardCount();
+        m_iShownFen = iFen;
+        m_iShownBoxes = TakenBoxes(data);
+        m_iShownDeeds = DoneDeeds(data);
         if (m_fenLabel != null)
         {
             m_fenLabel.text = string.Format(Language.Get("FormatHuoYueFen"), iFen);

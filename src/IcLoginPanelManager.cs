@@ -326,6 +326,23 @@ public class IcLoginPanelManager : MonoBehaviour
      */
     private void GetUserInfo()
     {
+        try
+        {
+            if (PlayerPrefs.HasKey("userName"))
+            {
+                UserName = PlayerPrefs.GetString("userName");
+                UserPassword = PlayerPrefs.GetString("userPassword");
+            }
+            if (PlayerPrefs.HasKey("userServer"))
+            {
+                UserServerId = PlayerPrefs.GetInt("userServer");
+                UserServerPort = PlayerPrefs.GetInt("userServerPort");
+            }
+        }
+        catch (Exception)
+        {
+            IcLog.LogError("Failed to load player preference data.");
+        }
     }
     /// <summary>
     /// 保存PlayerPref

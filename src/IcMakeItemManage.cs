@@ -2,9 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The forge's list of pieces (in makenewpanel): one entry (IcMakeItemInfo) for each piece the
-/// chosen hero (LorviVanDataManager.SelectRole, else the fighting hero) wears, by part.
+/// chosen hero (LorviVanDataManager.SelectRole, else the fighting hero) wears, by part. An entry
+/// picked becomes the piece the forge works on. It also closes the forge with its close button
+/// (IcMakePanelManage's own close only takes the guide's tip away).
 /// </summary>
-public class IcMakeItemManage : MonoBehaviour
+public class IcMakeItemManage : LorviVanPanelInfoManager
 {
     [SerializeField]
     private GameObject m_grid = null;
@@ -13,6 +15,25 @@ public class IcMakeItemManage : MonoBehaviour
     /// </summary>
     [SerializeField]
     private GameObject m_templateItem = null;
+    [SerializeField]
+    private GameObject m_closeButton = null;
+
+    void Awake()
+    {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick += OnClose;
+        }
+        IcCommonUIManager.Instance.OnItemSelected += OnSelectedItem;
+    }
+
+    void OnDestroy()
+    {
+        if (IcCommonUIManager.Instance != null)
+        {
+            IcCommonUIManager.Instance.OnItemSelected -= OnSelectedItem;
+        }
+    }
 
     void OnEnable()
     {
@@ -47,6 +68,8 @@ public class IcMakeItemManage : MonoBehaviour
                 continue;
             }
             GameObject go = CUtil.AddChild(m_grid, m_templateItem);
+            // Named by part, so the grid keeps the part order and each entry has a path of its own.
+            go.name = string.Format("part{0}", i);
             go.SetActive(true);
             IcMakeItemInfo entry = go.GetComponent<IcMakeItemInfo>();
             if (entry != null)
@@ -59,5 +82,26 @@ public class IcMakeItemManage : MonoBehaviour
         {
             grid.Reposition();
         }
+    }
+
+    /// <summary>
+    /// An entry was picked: its piece (worn by the hero the forge shows) is the one the forge
+    /// works on from now.
+    /// </summary>
+    private void OnSelectedItem(GameObject go, object pObj)
+    {
+        CIsObject piece = pObj as CIsObject;
+        IcMakePanelManage forge = IcCommonUIManager.Instance.MakePanelManage;
+        if (piece == null || forge == null)
+        {
+            return;
+        }
+        CGameWorld.GetUIDataManager().SelectItem = piece;
+        forge.RefreshPlayerItemInfo();
+    }
+
+    private void OnClose(GameObject go)
+    {
+        ClosePanel(LorviVanDefine.MAKE_NEW_PANEL);
     }
 }

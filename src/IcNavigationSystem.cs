@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Walks the fight role to a target point on the current map. A walk ends when Stop is called, or
-/// when Update finds the role there, gone or dead.
+/// when Update finds the role there, gone or dead. A walk to an NPC that ends there tells the task
+/// manager (IcTaskManager.OnArriveNpc), which opens the NPC's task dialog.
 /// </summary>
 public static class IcNavigationSystem
 {
@@ -14,11 +15,16 @@ public static class IcNavigationSystem
 
     private static bool s_bNavigating = false;
     private static Vector3 s_target = Vector3.zero;
+    /// <summary>
+    /// The NPC type id the walk goes to; 0 for a walk to a place.
+    /// </summary>
+    private static int s_iNpcId = 0;
 
     public static void Initialize()
     {
         s_bNavigating = false;
         s_target = Vector3.zero;
+        s_iNpcId = 0;
     }
 
     /// <summary>
@@ -27,7 +33,12 @@ public static class IcNavigationSystem
     /// </summary>
     public static bool SetTarget(NPCPOSINFO pPosInfo)
     {
-        return SetTarget(pPosInfo.m_iMapId, pPosInfo.m_iPosX, pPosInfo.m_iPosZ);
+        if (!SetTarget(pPosInfo.m_iMapId, pPosInfo.m_iPosX, pPosInfo.m_iPosZ))
+        {
+            return false;
+        }
+        s_iNpcId = pPosInfo.m_iNpcId;
+        return true;
     }
 
     /// <summary>
@@ -44,12 +55,14 @@ public static class IcNavigationSystem
         }
         s_target = CGameWorld.GetSceneManager().GetPosition(x, z, eMapHeightType.raycast);
         s_bNavigating = true;
+        s_iNpcId = 0;
         return true;
     }
 
     public static void Stop()
     {
         s_bNavigating = false;
+        s_iNpcId = 0;
     }
 
     public static void Update()
@@ -63,6 +76,7 @@ public static class IcNavigationSystem
         if (role == null || !role.IsExist() || !role.IsAlive())
         {
             s_bNavigating = false;
+            s_iNpcId = 0;
             return;
         }
 
@@ -72,6 +86,12 @@ public static class IcNavigationSystem
         if (offset.sqrMagnitude <= ArriveDistance * ArriveDistance)
         {
             s_bNavigating = false;
+            int iNpcId = s_iNpcId;
+            s_iNpcId = 0;
+            if (iNpcId > 0)
+            {
+                CGameWorld.GetTaskManager().OnArriveNpc(iNpcId);
+            }
             return;
         }
 

@@ -300,7 +300,30 @@ public class IcPlayer : IcRole
     public void UpdateSaveAttr(CG_CmdPacket pPacket)
     {
         int iIndex = pPacket.ReadSByte();
+        int iOld = GetSaveAttr(iIndex);
         SetSaveAttr(iIndex, pPacket.ReadInt());
+        if (iIndex == SAVE_LEVEL_AWARD)
+        {
+            UpdateLevelAwards(iOld);
+        }
+    }
+
+    /// <summary>
+    /// The level awards taken changed (the server's answer to IcLevelLibao.SendGetLvlAward): the
+    /// wait ends and the open level gift list shows each row newly taken.
+    /// </summary>
+    private void UpdateLevelAwards(int iOldBits)
+    {
+        CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeLevelAward);
+        IcLevelLibao pLibao = IcCommonUIManager.Instance.LevellibaoManager;
+        int iNewBits = m_iSaveAttrs[SAVE_LEVEL_AWARD] & ~iOldBits;
+        for (int i = 0; i < 31 && pLibao != null; ++i)
+        {
+            if ((iNewBits & (1 << i)) != 0)
+            {
+                pLibao.UpdateAwardItem(i);
+            }
+        }
     }
 
     /// <summary>
@@ -414,13 +437,43 @@ public class IcPlayer : IcRole
     }
 
     /// <summary>
-    /// One value changed (r2c_even 86): sbyte type, sbyte sub type, int value.
+    /// One value changed (r2c_even 86): sbyte type, sbyte sub type, int value. The cumulative consume
+    /// window, while open, shows its player variables anew: the diamonds spent (the total and the
+    /// tiers they open), and the tiers taken (the server's answer to its claim, which also ends the
+    /// claim's wait).
     /// </summary>
     public void UpdateValue(CG_CmdPacket pPacket)
     {
         long iType = pPacket.ReadSByte();
         long iSubType = pPacket.ReadSByte();
-        m_oDoEven[new KeyValuePair<long, long>(iType, iSubType)] = pPacket.ReadInt();
+        KeyValuePair<long, long> key = new KeyValuePair<long, long>(iType, iSubType);
+        int iOld;
+        m_oDoEven.TryGetValue(key, out iOld);
+        m_oDoEven[key] = pPacket.ReadInt();
+        if (iType == PLAYER_VAR_TYPE)
+        {
+            UpdateConsumeWindow((int)iSubType, iOld, m_oDoEven[key]);
+        }
+    }
+
+    private void UpdateConsumeWindow(int iVar, int iOld, int iNew)
+    {
+        IcLeijiConsumeManager pWindow = IcCommonUIManager.Instance.LeijiConsumeManage;
+        if (iVar == (int)ePropertyString.EPS_TodayConsumeAwardGet)
+        {
+            CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeDailyConsume);
+            for (int i = 0; i < 31 && pWindow != null; ++i)
+            {
+                if ((iNew & ~iOld & (1 << i)) != 0)
+                {
+                    pWindow.UpdateDailyConsumeAward(i);
+                }
+            }
+        }
+        else if ((iVar == (int)ERoleTempVariable.ERTV_Consume || iVar == (int)ePropertyString.EPS_TodayConsumeAccumVip) && pWindow != null)
+        {
+            pWindow.UpdateDailyConsume();
+        }
     }
 
     /// <summary>
@@ -639,8 +692,9 @@ public class IcPlayer : IcRole
     }
 
     /// <summary>
-    /// Whether the login award of day iDay (from 0) can be taken now: not taken, and the player has
-    /// logged in on more than iDay days. With bShowMsg the player is told why not.
+    /// Whether the login award of day iDay (from 1, as the day rows show it) can be taken now: not
+    /// taken, and the player has logged in on at least iDay days. With bShowMsg the player is told
+    /// why not.
     /// </summary>
     public bool TryDayAward(int iDay, bool bShowMsg)
     {
@@ -652,7 +706,7 @@ public class IcPlayer : IcRole
             }
             return false;
         }
-        if (GetPlayerVar((int)ePropertyString.EPS_LoginDays) <= iDay)
+        if (GetPlayerVar((int)ePropertyString.EPS_LoginDays) < iDay)
         {
             if (bShowMsg)
             {
@@ -1501,12 +1555,18 @@ public class IcPlayer : IcRole
     }
 
     /// <summary>
-    /// Explores the secret realm of the land being looked at (IcArenaDataManage.m_iNowMiJingId):
-    /// short ECGCmdType.eCmd_CG_MapEvent, sbyte Command.EV_MIJINGINFO, sbyte 1, short land id; answered
-    /// by r2c_new_2_even EV_MIJINGINFO 1 (the fight found). False when nothing was sent.
+    /// Explores the secret realm the realm panel shows (LorviVanDataManager.NowMiJingData, set by
+    /// IcMiJingUI.SetBaseInfo): short ECGCmdType.eCmd_CG_MapEvent, sbyte Command.EV_MIJINGINFO, sbyte 1,
+    /// short realm id; answered by r2c_new_2_even EV_MIJINGINFO 1 (the fight found). False when no
+    /// realm is shown or nothing was sent.
     /// </summary>
     public bool SendLookMijing()
     {
+        stMiJingData pRealm = CGameWorld.GetUIDataManager().NowMiJingData;
+        if (pRealm == null)
+        {
+            return false;
+        }
         CNet pNet = CGameWorld.GetApp().MapNet;
         CG_CmdPacket pPacket = pNet != null ? pNet.BeginWrite() : null;
         if (pPacket == null)
@@ -1516,7 +1576,7 @@ public class IcPlayer : IcRole
         pPacket.WriteShort((short)ECGCmdType.eCmd_CG_MapEvent);
         pPacket.WriteByte((sbyte)Command.EV_MIJINGINFO);
         pPacket.WriteByte(MIJING_EXPLORE);
-        pPacket.WriteShort((short)CGameWorld.GetArenaDataManage().m_iNowMiJingId);
+        pPacket.WriteShort((short)pRealm.iId);
         if (!pNet.Send(pPacket))
         {
             return false;
@@ -1536,6 +1596,9 @@ public class IcPlayer : IcRole
     /// save attributes: eCSA_Number x int;
     /// values: short count, count x (sbyte type, sbyte sub type, int value) (see ReadValue);
     /// operating activities: sbyte count, count x (sbyte EOpActivityType, sbyte next day);
+    /// the operating-activity tabs running: sbyte count, count x string (an eOperatingActivity name,
+    /// IcOpActivityData); the activity screens the server opens: sbyte count, count x (sbyte
+    /// EActivityUIType, int number, see IcOpActivityManager.AddActivityUIState);
     /// heroes: sbyte count, each: int data id, short role type id, sbyte formation place (-1 none),
     /// sbyte help place (-1 none), sbyte attribute count x (sbyte id, int value), sbyte skill count
     /// x (short skill id, sbyte level), sbyte worn item count x (int object id, item data as
@@ -1584,6 +1647,19 @@ public class IcPlayer : IcRole
             pActivity.iNextCurDay = pPacket.ReadSByte();
             m_oOpActivities[(int)pActivity.eType] = pActivity;
         }
+        IcOpActivityData.ClearActivities();
+        iCount = pPacket.ReadSByte();
+        for (int i = 0; i < iCount; ++i)
+        {
+            IcOpActivityData.PushActivity(pPacket.ReadString());
+        }
+        IcOpActivityManager.ClearActivityUIState();
+        iCount = pPacket.ReadSByte();
+        for (int i = 0; i < iCount; ++i)
+        {
+            EActivityUIType eType = (EActivityUIType)pPacket.ReadSByte();
+            IcOpActivityManager.AddActivityUIState(eType, pPacket.ReadInt());
+        }
 
         if (!ReadServants(pPacket))
         {
@@ -1619,50 +1695,17 @@ public class IcPlayer : IcRole
         int iCount = pPacket.ReadSByte();
         for (int i = 0; i < iCount; ++i)
         {
-            int iDataId = pPacket.ReadInt();
-            int iTypeId = pPacket.ReadShort();
-            int iZhen = pPacket.ReadSByte();
-            int iHelp = pPacket.ReadSByte();
-            IcRole pRole = MakeServant(iDataId, iTypeId);
+            int iHelp;
+            bool bRead;
+            IcRole pRole = ReadServant(pPacket, out iHelp, out bRead);
+            if (!bRead)
+            {
+                return false;
+            }
             if (pRole == null)
             {
                 bOk = false;
-                // Read into a scratch role so the packet stays whole.
-                pRole = new GameObject("servant_unknown").AddComponent<IcRole>();
-            }
-            pRole.ReadSnapShot(pPacket);
-            int iSkills = pPacket.ReadSByte();
-            for (int j = 0; j < iSkills; ++j)
-            {
-                int iSkillId = pPacket.ReadShort();
-                pRole.LearnSkill(iSkillId, pPacket.ReadSByte());
-            }
-            int iWorn = pPacket.ReadSByte();
-            for (int j = 0; j < iWorn; ++j)
-            {
-                CIsObject pObj = new CIsObject();
-                pObj.m_oId = pPacket.ReadInt();
-                if (!pObj.ReadDataInfo(pPacket, 0))
-                {
-                    return false;
-                }
-                CIsItem pItem = pObj.QueryItem();
-                if (pItem != null && pItem.m_ePart > EEquipPart.EEP_NULL && pItem.m_ePart < EEquipPart.EEP_ItemCount)
-                {
-                    pRole.GetEquipBox().m_PetItem[(int)pItem.m_ePart] = pObj;
-                    pRole.PetAttachItem(pObj);
-                }
-            }
-            if (pRole.m_eRoleType != ERoleType.EROLE_SERVANT)
-            {
-                Destroy(pRole.gameObject);
                 continue;
-            }
-            pRole.CountAttr();
-            m_oServants.Add(pRole);
-            if (iZhen >= 0 && iZhen < ZHEN_COUNT)
-            {
-                SetZhenServant(iZhen, pRole, false);
             }
             if (iHelp >= 0 && iHelp < HELP_COUNT)
             {
@@ -1675,6 +1718,80 @@ public class IcPlayer : IcRole
             GiveServantJiang(pHelper.Key, pHelper.Value);
         }
         return bOk;
+    }
+
+    /// <summary>
+    /// A hero recruited (r2c_pet_command 33 on success): the hero in the layout of the heroes part of
+    /// ReadMainRoleInitInfo. It joins the player's heroes (in its formation place, if it has one);
+    /// null when its type is unknown or the packet is short.
+    /// </summary>
+    public IcRole ReadAddServant(CG_CmdPacket pPacket)
+    {
+        int iHelp;
+        bool bRead;
+        IcRole pRole = ReadServant(pPacket, out iHelp, out bRead);
+        if (pRole != null && iHelp >= 0 && iHelp < HELP_COUNT)
+        {
+            GiveServantJiang(pRole.m_iDataId, iHelp);
+        }
+        return bRead ? pRole : null;
+    }
+
+    /// <summary>
+    /// One hero of the heroes part: it is made (or the role kept under its data id is made anew),
+    /// takes its attributes, skills and worn items, joins the player's heroes and takes its formation
+    /// place; iHelp is its help place, left to the caller. Returns null for an unknown type (its
+    /// fields are still read); bRead is false when the packet was short.
+    /// </summary>
+    private IcRole ReadServant(CG_CmdPacket pPacket, out int iHelp, out bool bRead)
+    {
+        bRead = false;
+        int iDataId = pPacket.ReadInt();
+        int iTypeId = pPacket.ReadShort();
+        int iZhen = pPacket.ReadSByte();
+        iHelp = pPacket.ReadSByte();
+        IcRole pRole = MakeServant(iDataId, iTypeId);
+        if (pRole == null)
+        {
+            // Read into a scratch role so the packet stays whole.
+            pRole = new GameObject("servant_unknown").AddComponent<IcRole>();
+        }
+        pRole.ReadSnapShot(pPacket);
+        int iSkills = pPacket.ReadSByte();
+        for (int j = 0; j < iSkills; ++j)
+        {
+            int iSkillId = pPacket.ReadShort();
+            pRole.LearnSkill(iSkillId, pPacket.ReadSByte());
+        }
+        int iWorn = pPacket.ReadSByte();
+        for (int j = 0; j < iWorn; ++j)
+        {
+            CIsObject pObj = new CIsObject();
+            pObj.m_oId = pPacket.ReadInt();
+            if (!pObj.ReadDataInfo(pPacket, 0))
+            {
+                return null;
+            }
+            CIsItem pItem = pObj.QueryItem();
+            if (pItem != null && pItem.m_ePart > EEquipPart.EEP_NULL && pItem.m_ePart < EEquipPart.EEP_ItemCount)
+            {
+                pRole.GetEquipBox().m_PetItem[(int)pItem.m_ePart] = pObj;
+                pRole.PetAttachItem(pObj);
+            }
+        }
+        bRead = true;
+        if (pRole.m_eRoleType != ERoleType.EROLE_SERVANT)
+        {
+            Destroy(pRole.gameObject);
+            return null;
+        }
+        pRole.CountAttr();
+        m_oServants.Add(pRole);
+        if (iZhen >= 0 && iZhen < ZHEN_COUNT)
+        {
+            SetZhenServant(iZhen, pRole, false);
+        }
+        return pRole;
     }
 
     /// <summary>

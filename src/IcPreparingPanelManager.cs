@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The line-up window (prepareingpanel): its tab of the heroes who fight and help (IcPreparingUI),
-/// its tab for breaking heroes down (IcFenJieUI), and the guide's pointer over it. The network
-/// answers redraw the tabs while the window is open (IcCommonUIManager.PreparingPanelManager).
+/// The line-up window (prepareingpanel, and the formation window zhenpanel, which the hero window
+/// opens on its break-down tab with gotoTarget EMD_PrepareFenJie): its tab of the heroes who fight
+/// and help (IcPreparingUI), its tab for breaking heroes down (IcFenJieUI), the guide's pointer over
+/// it, and the close button of the window it is in. The network answers redraw the tabs while the
+/// window is open (IcCommonUIManager.PreparingPanelManager).
 /// </summary>
-public class IcPreparingPanelManager : MonoBehaviour
+public class IcPreparingPanelManager : LorviVanPanelInfoManager
 {
     [SerializeField]
     private IcPreparingUI m_preparingUI = null;
@@ -16,6 +18,34 @@ public class IcPreparingPanelManager : MonoBehaviour
     /// </summary>
     [SerializeField]
     private GameObject m_guideEffect = null;
+    [SerializeField]
+    private GameObject m_closeButton = null;
+
+    void Start()
+    {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClose;
+        }
+        // The break-down tab is the one this window shows; the request is taken.
+        if (IcCommonUIManager.Instance.gotoTarget == EMaterialDefault.EMD_PrepareFenJie)
+        {
+            IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_None;
+        }
+    }
+
+    private void OnClose(GameObject go)
+    {
+        for (Transform t = transform; t != null; t = t.parent)
+        {
+            IcWindow win = t.GetComponent<IcWindow>();
+            if (win != null)
+            {
+                ClosePanel(win.GetName());
+                return;
+            }
+        }
+    }
 
     /// <summary>
     /// The heroes changed (a hero joined or left the line-up): the line-up tab is drawn again.

@@ -55,6 +55,12 @@ public class IcSceneManager : MonoBehaviour
     private List<IcRole> m_nextFightRoles = new List<IcRole>();
 
     /// <summary>
+    /// The result (seconds, stars) of a won fight whose settlement window has not loaded yet; null
+    /// when none waits.
+    /// </summary>
+    private int[] m_pendingSettlement = null;
+
+    /// <summary>
     /// Loads the map, dungeon, big boss and team battle tables; false when one is missing or
     /// malformed, or the map table has no city map.
     /// </summary>
@@ -182,6 +188,11 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     public void OnUpdate()
     {
+        if (m_pendingSettlement != null && IcCommonUIManager.Instance.CombatSettlementManage != null)
+        {
+            IcCommonUIManager.Instance.CombatSettlementManage.CalResult(m_pendingSettlement[0], m_pendingSettlement[1]);
+            m_pendingSettlement = null;
+        }
         if (m_nextSetting == null)
         {
             return;
@@ -435,6 +446,11 @@ public class IcSceneManager : MonoBehaviour
         {
             settlement.CalResult(iSeconds, iStars);
         }
+        else
+        {
+            // The window loads on a later frame: OnUpdate hands it the result once it is there.
+            m_pendingSettlement = new int[] { iSeconds, iStars };
+        }
     }
 
     /// <summary>
@@ -520,7 +536,10 @@ public class IcSceneManager : MonoBehaviour
 
     /// <summary>
     /// After the "yinku" count, each row is: id, map type, sub type, dungeon id, dungeon difficulty,
-    /// state bits, file name, born x, born z, born rotation (degrees about the up axis). Types and
+    /// state bits, file name, born x, born z, born rotation (degrees about the up axis); a level of
+    /// the world map goes on with its icon, the role level it needs, its recommended fighting power,
+    /// its stamina cost, its time limit (seconds, 0 none), its daily limit (0 none), the experience
+    /// and the gold it gives (further columns are the server's). Types and
     /// difficulty are the numbers of eMapType, eMapTypeSub and eDungeonDifficulty; the state bits
     /// are 1 the born map, 2 the add-hp skill map, 4 level-scaled, 8 the first-login show, 16 the new
     /// players' guide, 32 only the fight role fights, 64 a random activity map.
@@ -561,7 +580,22 @@ public class IcSceneManager : MonoBehaviour
                 IcLog.LogError(string.Format("map table: bad row {0}", i + 1));
                 return false;
             }
+            // A level of the world map goes on with its icon, then its numbers (all or none).
+            if (p.TextGetString(out setting.display, IcCSVFile.NEXTWORD)
+                && !(p.TextGetInt(out setting.intoLvl, IcCSVFile.NEXTWORD)
+                    && p.TextGetInt(out setting.recomFight, IcCSVFile.NEXTWORD)
+                    && p.TextGetInt(out setting.exhaustion, IcCSVFile.NEXTWORD)
+                    && p.TextGetInt(out setting.limitTime, IcCSVFile.NEXTWORD)
+                    && p.TextGetInt(out setting.limitNum, IcCSVFile.NEXTWORD)
+                    && p.TextGetInt(out setting.m_awardExp, IcCSVFile.NEXTWORD)
+                    && p.TextGetInt(out setting.m_awardMoney, IcCSVFile.NEXTWORD)))
+            {
+                IcLog.LogError(string.Format("map table: bad level numbers in row {0}", i + 1));
+                return false;
+            }
             p.NextLine();
+            // The level nodes show trimName, which GetName makes.
+            setting.GetName();
 
             if (m_mapSettings.ContainsKey(setting.id))
             {

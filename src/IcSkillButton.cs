@@ -1,9 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// One skill place of a hero's skill list: a learned skill (icon, name, level; a click shows it in
-/// the hero skill screen, IcHeroSkillUi.SetSkillData), a skill not learned yet (its icon greyed with
-/// the lock), or nothing (id 0).
+/// One skill place of a hero's skill list: a learned skill (icon, name, level), a skill not learned
+/// yet (its icon greyed with the lock), or nothing (id 0). A click on a learned skill in the hero
+/// window's skill part (IcHeroSkillUi) shows the hero's skills again and selects this one there
+/// (IcHeroSkillUi.SetSkillData); elsewhere (the attribute window) it shows the skill's details
+/// (IcAttributePanelManage.SetSkillDetail), which a touch's release hides.
 /// </summary>
 public class IcSkillButton : MonoBehaviour
 {
@@ -17,6 +19,7 @@ public class IcSkillButton : MonoBehaviour
     private GameObject m_lock;
 
     private CBaseSkill m_skill;
+    private CBaseCreature m_role;
     private int m_iIndex = -1;
 
     /// <summary>
@@ -24,6 +27,7 @@ public class IcSkillButton : MonoBehaviour
     /// </summary>
     public void InitData(CBaseCreature role, CBaseSkill skill, int iIndex)
     {
+        m_role = role;
         m_skill = skill;
         m_iIndex = iIndex;
         gameObject.SetActive(skill != null);
@@ -43,6 +47,7 @@ public class IcSkillButton : MonoBehaviour
     /// </summary>
     public void InitData(CBaseCreature role, int iSkillId)
     {
+        m_role = role;
         m_skill = null;
         m_iIndex = -1;
         CBaseSkill skill = (iSkillId != 0) ? CGameWorld.GetSkillManager().FindSkill(iSkillId) : null;
@@ -86,9 +91,25 @@ public class IcSkillButton : MonoBehaviour
             IcHeroSkillUi heroSkill = t.GetComponent<IcHeroSkillUi>();
             if (heroSkill != null)
             {
-                heroSkill.SetSkillData(gameObject, m_skill, m_iIndex);
+                // The list is drawn again from the hero first, so a level learnt meanwhile shows.
+                CBaseSkill skill = m_skill;
+                int iIndex = m_iIndex;
+                heroSkill.UpdateRole(IcCommonUIManager.Instance.HeroUiManage, m_role as IcRole);
+                heroSkill.SetSkillData(gameObject, m_role != null && m_role.FindSkill(skill.m_iTypeId) != null ? m_role.FindSkill(skill.m_iTypeId) : skill, iIndex);
                 return;
             }
+        }
+        if (IcCommonUIManager.Instance.AttributePanelManage != null)
+        {
+            IcCommonUIManager.Instance.AttributePanelManage.SetSkillDetail(true, m_skill);
+        }
+    }
+
+    void OnPress(bool isPressed)
+    {
+        if (!isPressed && m_skill != null && IcCommonUIManager.Instance.AttributePanelManage != null)
+        {
+            IcCommonUIManager.Instance.AttributePanelManage.SetSkillDetail(false, m_skill);
         }
     }
 }

@@ -58,6 +58,11 @@ public class IcTaskManager
 
     public IcRole NowSelectNpc { get; set; }
 
+    /// <summary>
+    /// The NPC type id whose task dialog is open (taskdialogpanel); 0 when none was opened.
+    /// </summary>
+    public int DialogNpc { get; private set; }
+
     public IcTaskManager()
     {
         for (int i = 0; i < MAX_NOW_TASK; ++i)
@@ -246,8 +251,8 @@ public class IcTaskManager
 
     /// <summary>
     /// Asks the server for a daily (fumo) task without an NPC: a task offered today is accepted; the
-    /// daily task already under way is asked for again, and the server sends the player to its
-    /// fight. False when the task is neither, or the request cannot be sent.
+    /// daily task already under way is asked for again (the server sends it again with its
+    /// progress). False when the task is neither, or the request cannot be sent.
     /// </summary>
     public bool AddFuMoTask(int iTaskId)
     {
@@ -384,6 +389,20 @@ public class IcTaskManager
         }
     }
 
+    /// <summary>
+    /// The player's walk reached an NPC (IcNavigationSystem): when the NPC gives or takes back a task,
+    /// its task dialog opens over the map's window.
+    /// </summary>
+    public void OnArriveNpc(int iNpcTypeId)
+    {
+        if (GetNPCTask(iNpcTypeId) == null)
+        {
+            return;
+        }
+        DialogNpc = iNpcTypeId;
+        IcCommonUIManager.Instance.ShowWindow(LorviVanDefine.TASK_DIALOG_PANEL);
+    }
+
     public IcRoleInfo GetNpcRole(int iNpcTypeId)
     {
         return CGameWorld.GetRoleManager().FindCreatureTP(iNpcTypeId);
@@ -455,6 +474,7 @@ public class IcTaskManager
             m_oNowDailyTask[i] = pPacket.ReadShort();
             m_oDailyTaskStar[i] = pPacket.ReadSByte();
         }
+        UpdateTaskPanel();
     }
 
     /// <summary>
@@ -469,6 +489,19 @@ public class IcTaskManager
             {
                 m_oNowDailyTask[i] = 0;
             }
+        }
+        UpdateTaskPanel();
+    }
+
+    /// <summary>
+    /// The open daily task panel shows the daily tasks offered again.
+    /// </summary>
+    private void UpdateTaskPanel()
+    {
+        IcTaskPanelManager panel = IcCommonUIManager.Instance.TaskPanelManage;
+        if (panel != null)
+        {
+            panel.UpdateFuMoTaskList();
         }
     }
 

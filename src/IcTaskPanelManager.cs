@@ -181,9 +181,9 @@ public class IcTaskPanelManager : MonoBehaviour
 						if (gameObject.GetComponent<IcTaskItemUI>() != null)
 						{
 							gameObject.GetComponent<IcTaskItemUI>().UpdateTaskInfo(ETaskIndex.TaskDaily, Mathf.Abs(this.m_fuMoTask[i]));
-							// The stored id is negative, so any real quest id differs from it. The
-							// entry is marked finished whenever this branch runs.
-							if (icTask == null || icTask.m_id != this.m_fuMoTask[i])
+							// The taken place keeps the negated id: it is finished once the daily
+							// slot holds another quest (the taken one was handed in).
+							if (icTask == null || icTask.m_id != Mathf.Abs(this.m_fuMoTask[i]))
 							{
 								gameObject.GetComponent<IcTaskItemUI>().setFinished();
 							}

@@ -36,7 +36,7 @@ public class IcTeamInvit
     }
 
     /// <summary>
-    /// Answers an invitation (IcTeamManager.CMD_TEAM operation 3) and forgets it; an agreed one
+    /// Answers an invitation (IcTeamManager.CMD_TEAM operation 4) and forgets it; an agreed one
     /// becomes CurrentData. False when the answer cannot be sent.
     /// </summary>
     public bool SendAnswer(IcInvitData data, bool bAgree)

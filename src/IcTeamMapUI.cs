@@ -2,10 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// The chosen team dungeon's map: its name, description, the level to enter and the fighting power
-/// recommended, and the items it may give (the map's award items, in slots).
+/// recommended, and the items it may give (the map's award items, in slots); with the team lobby's
+/// buttons for that boss: make a team (IcTeamPanelManage.SetCurrentTeam 0) or sign up and be matched
+/// into one (1).
 /// </summary>
 public class IcTeamMapUI : MonoBehaviour
 {
+    private const int CREATE_TEAM = 0;
+    private const int QUICK_TEAM = 1;
+
     [SerializeField]
     private UILabel m_name;
     [SerializeField]
@@ -18,6 +23,40 @@ public class IcTeamMapUI : MonoBehaviour
     private GameObject m_awards;
     [SerializeField]
     private GameObject m_templateSlot;
+    [SerializeField]
+    private IcTeamPanelManage m_teamPanel;
+    [SerializeField]
+    private GameObject m_createButton;
+    [SerializeField]
+    private GameObject m_quickButton;
+
+    void Start()
+    {
+        if (m_createButton != null)
+        {
+            UIEventListener.Get(m_createButton).onClick = TriggerCreateButton;
+        }
+        if (m_quickButton != null)
+        {
+            UIEventListener.Get(m_quickButton).onClick = TriggerQuickButton;
+        }
+    }
+
+    private void TriggerCreateButton(GameObject go)
+    {
+        if (m_teamPanel != null)
+        {
+            m_teamPanel.SetCurrentTeam(CREATE_TEAM);
+        }
+    }
+
+    private void TriggerQuickButton(GameObject go)
+    {
+        if (m_teamPanel != null)
+        {
+            m_teamPanel.SetCurrentTeam(QUICK_TEAM);
+        }
+    }
 
     public void InitMap(int iMapId)
     {

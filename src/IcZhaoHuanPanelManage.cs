@@ -2,9 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The heroes window (zhaohuanpanel): the role's heroes of one class (metier; 0 all), and the
-/// page that shows one hero just summoned, changed or raised a star. The hero answers update it
-/// while it is shown (IcCommonUIManager.ZhaoHuanPanelManage).
+/// The heroes window (zhaohuanpanel): the role's heroes of one class (metier; 0 all), each a row
+/// (IcOwnServantControl, or a slot) named "hero_" and its type id; a click on one opens the
+/// attribute window (attributepanel) on it, this window hidden until that one closes. Beside them
+/// the tavern: a row (IcServantControl) named "tavern_" and the type id for each hero type the role
+/// table lets a player recruit, whose button recruits it. And the page that shows one hero just
+/// recruited, summoned, changed or raised a star. Its rank button leads to the military rank
+/// window (junxianPanel), which no other screen opens. The hero answers update it while it is
+/// shown (IcCommonUIManager.ZhaoHuanPanelManage).
 /// </summary>
 public class IcZhaoHuanPanelManage : MonoBehaviour
 {
@@ -12,6 +17,16 @@ public class IcZhaoHuanPanelManage : MonoBehaviour
     private GameObject m_grid = null;
     [SerializeField]
     private GameObject m_templateSlot = null;
+    [SerializeField]
+    private GameObject m_tavernGrid = null;
+    [SerializeField]
+    private GameObject m_tavernTemplate = null;
+    [SerializeField]
+    private GameObject m_closeButton = null;
+    [SerializeField]
+    private GameObject m_secondClose = null;
+    [SerializeField]
+    private GameObject m_rankButton = null;
     /// <summary>
     /// The page for one hero, with its slot, its name and what happened.
     /// </summary>
@@ -29,17 +44,94 @@ public class IcZhaoHuanPanelManage : MonoBehaviour
     /// </summary>
     public int NowMetier { get; private set; }
 
+    void Awake()
+    {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
+        if (m_secondClose != null)
+        {
+            UIEventListener.Get(m_secondClose).onClick = OnClickSecondClose;
+        }
+        if (m_rankButton != null)
+        {
+            UIEventListener.Get(m_rankButton).onClick = OnClickRank;
+        }
+    }
+
     void OnEnable()
     {
+        IcCommonUIManager.Instance.OnRoleSelected += OnSelectRole;
         UpdateInfo(NowMetier);
     }
 
+    void OnDisable()
+    {
+        IcCommonUIManager.Instance.OnRoleSelected -= OnSelectRole;
+    }
+
     /// <summary>
-    /// Lists the role's heroes of the class (0: all).
+    /// Opens the attribute window on the hero; this window waits hidden (the attribute window's
+    /// close shows it again).
+    /// </summary>
+    private void OnSelectRole(GameObject go, IcRole role)
+    {
+        if (role == null)
+        {
+            return;
+        }
+        CGameWorld.GetUIDataManager().SelectCreature = role;
+        IcCommonUIManager.Instance.SetWindow(LorviVanDefine.ZHAO_HUAN_PANEL, false);
+        IcCommonUIManager.Instance.ShowWindow("attributepanel", EWindowOpenType.EWT_None, false);
+    }
+
+    private void OnClickClose(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow(LorviVanDefine.ZHAO_HUAN_PANEL);
+        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), true);
+    }
+
+    /// <summary>
+    /// The rank window takes this window's place; its close goes back to the city.
+    /// </summary>
+    private void OnClickRank(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow(LorviVanDefine.ZHAO_HUAN_PANEL);
+        IcCommonUIManager.Instance.ShowWindow(LorviVanDefine.JUNXIAN_PANEL, EWindowOpenType.EWT_None, false);
+    }
+
+    private void OnClickSecondClose(GameObject go)
+    {
+        if (m_secondPanel != null)
+        {
+            m_secondPanel.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// A recruit was answered: the recruited hero's page, or (refused: null) the lists again, so
+    /// that its recruit button shows again.
+    /// </summary>
+    public void RecruitReturn(IcRole pRole)
+    {
+        if (pRole != null)
+        {
+            ShowZhaoHuanSecond(pRole, true);
+        }
+        else
+        {
+            UpdateInfo(NowMetier);
+        }
+    }
+
+    /// <summary>
+    /// Lists the role's heroes of the class (0: all), highest level first, and the tavern.
     /// </summary>
     public void UpdateInfo(int iMetier)
     {
         NowMetier = iMetier;
+        UpdateTavern();
         if (m_grid == null || m_templateSlot == null)
         {
             return;
@@ -53,7 +145,13 @@ public class IcZhaoHuanPanelManage : MonoBehaviour
                 continue;
             }
             GameObject go = CUtil.AddChild(m_grid, m_templateSlot);
+            go.name = "hero_" + hero.GetTypeId();
             go.SetActive(true);
+            IcOwnServantControl row = go.GetComponent<IcOwnServantControl>();
+            if (row != null)
+            {
+                row.InitData(hero);
+            }
             IcSlot slot = go.GetComponent<IcSlot>();
             if (slot != null)
             {
@@ -61,6 +159,39 @@ public class IcZhaoHuanPanelManage : MonoBehaviour
             }
         }
         UIGrid grid = m_grid.GetComponent<UIGrid>();
+        if (grid != null)
+        {
+            grid.Reposition();
+        }
+    }
+
+    /// <summary>
+    /// One row for each hero type the player may recruit (CRoleManager.GetAllZhaoMuJiang), by type
+    /// id; the row is that type's hero, as yet no one's (a CBaseCreature of the type on the row).
+    /// </summary>
+    private void UpdateTavern()
+    {
+        if (m_tavernGrid == null || m_tavernTemplate == null)
+        {
+            return;
+        }
+        CUtil.DeleteAllChildren(m_tavernGrid);
+        List<IcRoleInfo> types = new List<IcRoleInfo>(CGameWorld.GetRoleManager().GetAllZhaoMuJiang());
+        types.Sort((a, b) => a.GetTypeId().CompareTo(b.GetTypeId()));
+        foreach (IcRoleInfo type in types)
+        {
+            GameObject go = CUtil.AddChild(m_tavernGrid, m_tavernTemplate);
+            go.name = "tavern_" + type.GetTypeId();
+            go.SetActive(true);
+            IcServantControl row = go.GetComponent<IcServantControl>();
+            if (row != null)
+            {
+                CBaseCreature creature = go.AddComponent<CBaseCreature>();
+                creature.Init(type);
+                row.InitData(creature);
+            }
+        }
+        UIGrid grid = m_tavernGrid.GetComponent<UIGrid>();
         if (grid != null)
         {
             grid.Reposition();

@@ -295,7 +295,8 @@ public class LorviVanDataManager
     }
 
     /// <summary>
-    /// Drops the callbacks the window registered; it is closing.
+    /// Drops the callbacks the window registered; it is closing. When no other window is left on
+    /// screen, the map's main window (which the window's opener hid) shows again.
     /// </summary>
     public void CloseShowPanel(string panel)
     {
@@ -303,6 +304,20 @@ public class LorviVanDataManager
         {
             m_callBacks.Remove(panel);
         }
+        LorviVanManager uiManager = CGameWorld.GetUIManager();
+        if (uiManager == null)
+        {
+            return;
+        }
+        foreach (IcWindow win in Object.FindObjectsOfType<IcWindow>())
+        {
+            // A window being closed is already out of the manager's list.
+            if (win.gameObject.activeInHierarchy && uiManager.GetWindow(win.GetName()) == win)
+            {
+                return;
+            }
+        }
+        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), true);
     }
     #endregion
 

@@ -6,7 +6,7 @@ namespace pb
     /// </summary>
     public enum Role_Attr
     {
-        ERA_Pvp_Jifen = 13,             // arena points
+        ERA_Pvp_Jifen = 15,             // arena points: the honour (rongyu) the arena gives and its shop takes
         ERA_HistoryMaxPvpRank = 14,     // the best arena rank reached
     }
 }

@@ -114,7 +114,7 @@ public class SDKManager : MonoBehaviour
     {
         IcLog.LogError("123123 " + esdkType);
 
-        int val = int.Parse(esdkType);
+        int val = (int)System.Enum.Parse(typeof(ESDKType), esdkType);
         SetSDKType(val);
         InitSDK();
     }

@@ -4,7 +4,8 @@
 /// the award of day n), the growth plan rows taken (3, bit n: row n), the days with a top-up (4),
 /// the free fortune-wheel spins used today (5), the month card award taken today (6, 1 when
 /// taken), 7 to 10 (EPlayerVar, ERoleTempVariable, EActorVar), the days logged in (11), the daily
-/// login awards taken (12, bit n: day n), the seven-day sign-in days signed (13, bit n: day n).
+/// login awards taken (12, bit n: day n), the seven-day sign-in days signed (13, bit n: day n), the
+/// shop's bought counts (20 to 22, one decimal digit an offer: vipshop.csv names each offer's).
 /// </summary>
 public enum ePropertyString
 {

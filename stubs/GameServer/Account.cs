@@ -22,5 +22,7 @@ namespace GameServer
 		public List<Role> Roles { get; } = new List<Role>();
 		public int Key { get; set; }
 		public int ChosenRoleId { get; set; }
+		/// <summary>The login link of the account's last login; null before it (the login link's answers to a player, e.g. a team invitation, go there).</summary>
+		public Link LoginLink { get; set; }
 	}
 }

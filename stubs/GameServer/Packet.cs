@@ -34,6 +34,14 @@ namespace GameServer
 			return m_pos < m_data.Length;
 		}
 
+		/// <summary>The signed byte offset bytes past the next one, not read; false past the end.</summary>
+		public bool PeekSByte(int offset, out sbyte value)
+		{
+			int at = m_pos + offset;
+			value = at >= 0 && at < m_data.Length ? (sbyte)m_data[at] : (sbyte)0;
+			return at >= 0 && at < m_data.Length;
+		}
+
 		public byte ReadByte()
 		{
 			Need(1);

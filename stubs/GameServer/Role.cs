@@ -22,7 +22,9 @@ namespace GameServer
 		/// <summary>Seconds since 1970.</summary>
 		public int CreateTime;
 		public int VipLevel, VipMoney;
-		public int GuildId, GuildPost, GuildFlag, JunXian;
+		public int GuildId, GuildPost, GuildFlag;
+		/// <summary>The military rank (junxian), from 1: rank 1 needs no reputation (junxian.csv), the client's ranks start there.</summary>
+		public int JunXian = 1;
 		public string GuildName = "";
 		public SortedDictionary<int, int> Attrs = new SortedDictionary<int, int>();
 		public int[] SaveAttrs = new int[SAVE_ATTR_COUNT];
@@ -33,6 +35,8 @@ namespace GameServer
 		public List<Hero> Heroes = new List<Hero>();
 		public int BornHeroDataId;
 		public RoleTasks Tasks = new RoleTasks();
+		/// <summary>The operating activities the role takes part in (EOpActivityType, the day of it the role is on next).</summary>
+		public List<(int Type, int NextDay)> OpActivities = new List<(int, int)>();
 
 		/// <summary>The map link the role is on; null when it is not on a map.</summary>
 		public Link MapLink;

@@ -30,6 +30,7 @@ namespace GameServer
 		readonly Dictionary<short, Handler> m_commands = new Dictionary<short, Handler>();
 		readonly Dictionary<(short, sbyte), Handler> m_codes = new Dictionary<(short, sbyte), Handler>();
 		readonly Dictionary<string, WebHandler> m_web = new Dictionary<string, WebHandler>(StringComparer.Ordinal);
+		readonly Dictionary<short, int> m_codeOffsets = new Dictionary<short, int>();
 
 		public void On(short id, Handler handler)
 		{
@@ -41,6 +42,18 @@ namespace GameServer
 		{
 			if (m_codes.ContainsKey((id, code))) throw new InvalidOperationException("command " + id + " code " + code + " is answered twice");
 			m_codes.Add((id, code), handler);
+		}
+
+		/// <summary>
+		/// A code's handler of a command whose code stands after skip bytes of its own (1016, the item operation:
+		/// int 0, then the operation's sbyte); the handler's reader stands after the code. All codes of a command
+		/// stand at one place.
+		/// </summary>
+		public void On(short id, int skip, sbyte code, Handler handler)
+		{
+			if (m_codeOffsets.TryGetValue(id, out int at) && at != skip) throw new InvalidOperationException("command " + id + " has its code after " + at + " bytes");
+			m_codeOffsets[id] = skip;
+			On(id, code, handler);
 		}
 
 		public void OnWeb(string path, WebHandler handler)
@@ -61,9 +74,10 @@ namespace GameServer
 		/// <summary>The handler of the request, with the code read when it is a code's; null when none answers it.</summary>
 		internal Handler Find(PacketReader request)
 		{
-			if (request.PeekSByte(out sbyte code) && m_codes.TryGetValue((request.Id, code), out Handler byCode))
+			m_codeOffsets.TryGetValue(request.Id, out int skip);
+			if (request.PeekSByte(skip, out sbyte code) && m_codes.TryGetValue((request.Id, code), out Handler byCode))
 			{
-				request.ReadSByte();
+				for (int i = 0; i <= skip; ++i) request.ReadSByte();
 				return byCode;
 			}
 			return m_commands.TryGetValue(request.Id, out Handler handler) ? handler : null;

@@ -58,6 +58,20 @@ namespace GameServer
 		{
 			if (Running) throw new InvalidOperationException("the server is running");
 			World = new World(new Tables(ResourcesRoot), line => Log("{0}", line));
+			if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_NEW_ROLE_LEVEL"), out int newRoleLevel)) World.NewRoleLevel = newRoleLevel;
+			if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_NEW_ROLE_GOLD"), out int newRoleGold)) World.NewRoleGold = newRoleGold;
+			foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SERVER_NEW_ROLE_ITEMS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] pair = entry.Split(':');
+				if (pair.Length == 2 && int.TryParse(pair[0], out int itemId) && int.TryParse(pair[1], out int count)) World.NewRoleItems.Add((itemId, count));
+			}
+			foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SERVER_NEW_ROLE_HEROES") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] pair = entry.Split(':');
+				int star = 0;
+				if (int.TryParse(pair[0], out int heroType) && (pair.Length == 1 || int.TryParse(pair[1], out star))) World.NewRoleHeroes.Add((heroType, star));
+			}
+			World.Scheduler = RunLater;
 			Router = new Router();
 			foreach (Type type in typeof(Server).Assembly.GetTypes().Where(t => typeof(IArea).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface).OrderBy(t => t.Name))
 				((IArea)Activator.CreateInstance(type, true)).Register(Router, World);
@@ -167,6 +181,20 @@ namespace GameServer
 					Log("{0} link: command {1} failed: {2}", link.Kind, request.Id, ex.Message);
 				}
 			}
+		}
+
+		/// <summary>World.Later: the action runs after the delay under the lock the requests are answered under.</summary>
+		void RunLater(double seconds, Action action)
+		{
+			Task.Delay(TimeSpan.FromSeconds(seconds)).ContinueWith(_ =>
+			{
+				lock (m_lock)
+				{
+					if (!Running) return;
+					try { action(); }
+					catch (Exception ex) { Log("a later action failed: {0}", ex.Message); }
+				}
+			});
 		}
 
 		internal void OnClosed(Link link)

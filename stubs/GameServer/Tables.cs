@@ -48,7 +48,20 @@ namespace GameServer
 			foreach (string[] row in Read("task"))
 				Tasks.Add(new TaskRow { Id = Int(row, 0), Category = Int(row, 1), RequiredTask = Int(row, 4), Level = Int(row, 7) });
 			foreach (string[] row in Read("map"))
-				Maps.Add(new MapRow { Id = Int(row, 0), Type = Int(row, 1) });
+			{
+				var map = new MapRow { Id = Int(row, 0), Type = Int(row, 1), SubType = Int(row, 2), Difficulty = Int(row, 4) };
+				// A level of the world map goes on with its icon and numbers (IcSceneManager.LoadMapSettings).
+				if (row.Length > 19)
+				{
+					map.Stamina = Int(row, 13);
+					map.DailyLimit = Int(row, 15);
+					map.Exp = Int(row, 16);
+					map.Money = Int(row, 17);
+					map.MonsterType = Int(row, 18);
+					map.MonsterCount = Int(row, 19);
+				}
+				Maps.Add(map);
+			}
 		}
 
 		public string Root { get; }
@@ -67,6 +80,15 @@ namespace GameServer
 		{
 			string path = Path.Combine(Root, "otherdata", "config", name);
 			return File.Exists(path) ? File.ReadAllText(path) : null;
+		}
+
+		/// <summary>
+		/// The rows of Resources/otherdata/attrres/NAME.csv, split at the commas, for the areas' own readers of a
+		/// table; throws when the table is missing or shorter than its count.
+		/// </summary>
+		public IEnumerable<string[]> Rows(string table)
+		{
+			return Read(table);
 		}
 
 		IEnumerable<string[]> Read(string table)
@@ -114,10 +136,14 @@ namespace GameServer
 		public int Id, Category, RequiredTask, Level;
 	}
 
-	/// <summary>A row of the map table: type 0 is a city.</summary>
+	/// <summary>
+	/// A row of the map table: type 0 is a city, 1 a dungeon; difficulty 0 normal, 1 hard. A level of the world map
+	/// also has its stamina cost, its daily limit (0 none), the experience and gold it gives, and the monsters the
+	/// server's fight puts on it (role type, count).
+	/// </summary>
 	public sealed class MapRow
 	{
-		public const int TYPE_CITY = 0;
-		public int Id, Type;
+		public const int TYPE_CITY = 0, TYPE_DUNGEON = 1;
+		public int Id, Type, SubType, Difficulty, Stamina, DailyLimit, Exp, Money, MonsterType, MonsterCount;
 	}
 }

@@ -43,6 +43,33 @@ public class UIEventListener : MonoBehaviour
 	}
 }
 
+// NGUI's UIButtonMessage: a click on the object calls functionName on the target (this object when none is set),
+// with the clicked object as the argument, as a prefab's button that names a screen's method does.
+public class UIButtonMessage : MonoBehaviour
+{
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+
+	public GameObject target;
+	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
+	public bool includeChildren = false;
+
+	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
+	void OnPress(bool isPressed) { if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send(); }
+
+	void Send()
+	{
+		if (string.IsNullOrEmpty(functionName)) return;
+		if (target == null) target = gameObject;
+		if (includeChildren)
+		{
+			foreach (Transform t in target.GetComponentsInChildren<Transform>())
+				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		}
+		else target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
 public class UIButtonColor : MonoBehaviour
 {
 	public GameObject tweenTarget;
@@ -124,6 +151,9 @@ public class UICheckbox : MonoBehaviour
 	public Transform radioButtonRoot;
 	public bool optionCanBeNone = false;
 	public OnStateChange onStateChange;
+	// As in NGUI 2.x, a change is also sent to eventReceiver's functionName (with the state), as a prefab names it.
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
 
 	bool mChecked = true;
 	bool mStarted;
@@ -166,6 +196,7 @@ public class UICheckbox : MonoBehaviour
 		}
 		mChecked = state;
 		if (checkSprite != null) checkSprite.alpha = state ? 1f : 0f;
+		if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
 		if (onStateChange != null) onStateChange(mChecked);
 	}
 }
@@ -173,8 +204,24 @@ public class UICheckbox : MonoBehaviour
 public class UISlider : MonoBehaviour
 {
 	[SerializeField] float rawValue = 1f;
+	// As in NGUI 2.x, a change of value is sent to eventReceiver's functionName (with the value).
+	public GameObject eventReceiver;
+	public string functionName = "OnSliderChange";
 
-	public float sliderValue { get { return rawValue; } set { rawValue = Mathf.Clamp01(value); } }
+	public float sliderValue { get { return rawValue; } set { Set(value, false); } }
+
+	// NGUI sends the value once at start, changed or not.
+	void Start() { Set(rawValue, true); }
+
+	void Set(float input, bool force)
+	{
+		float value = Mathf.Clamp01(input);
+		if (value < 0.001f) value = 0f;
+		bool changed = value != rawValue;
+		rawValue = value;
+		if ((force || changed) && eventReceiver != null && !string.IsNullOrEmpty(functionName))
+			eventReceiver.SendMessage(functionName, rawValue, SendMessageOptions.DontRequireReceiver);
+	}
 }
 
 public class UIInput : MonoBehaviour
@@ -228,6 +275,9 @@ public class UIPopupList : MonoBehaviour
 	public List<string> items = new List<string>();
 	public UILabel textLabel;
 	public OnSelectionChange onSelectionChange;
+	// As in NGUI 2.x, a new selection is also sent to eventReceiver's functionName (with the item).
+	public GameObject eventReceiver;
+	public string functionName = "OnSelectionChange";
 
 	[SerializeField] string mSelectedItem;
 
@@ -239,6 +289,7 @@ public class UIPopupList : MonoBehaviour
 			if (mSelectedItem == value) return;
 			mSelectedItem = value;
 			if (textLabel != null) textLabel.text = value;
+			if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, mSelectedItem, SendMessageOptions.DontRequireReceiver);
 			if (onSelectionChange != null) onSelectionChange(mSelectedItem);
 		}
 	}

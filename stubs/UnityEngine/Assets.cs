@@ -259,6 +259,10 @@ namespace UnityEngine
 	// an error and nothing is sent.
 	public class WWW : IDisposable
 	{
+		/// <summary>Host name (or host:port) to "host:port" on this machine: where the hosts that the game names are
+		/// answered here, from the setting otherdata/config/webhosts (read at the first request; tests may set entries).</summary>
+		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		static bool s_hostsRead;
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
@@ -283,7 +287,28 @@ namespace UnityEngine
 		static Uri Route(string url)
 		{
 			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) return null;
-			return IPAddress.TryParse(uri.Host, out IPAddress ip) && IPAddress.IsLoopback(ip) || uri.Host == "localhost" ? uri : null;
+			ReadHosts();
+			var builder = new UriBuilder(uri);
+			if (HostMap.TryGetValue(uri.Authority, out string to) || HostMap.TryGetValue(uri.Host, out to))
+			{
+				string[] parts = to.Split(':');
+				builder.Host = parts[0];
+				if (parts.Length > 1) builder.Port = int.Parse(parts[1]);
+			}
+			return IPAddress.TryParse(builder.Host, out IPAddress ip) && IPAddress.IsLoopback(ip) || builder.Host == "localhost" ? builder.Uri : null;
+		}
+
+		// The setting's entries, once; an entry set before (by a test) stays.
+		static void ReadHosts()
+		{
+			lock (HostMap)
+			{
+				if (s_hostsRead) return;
+				s_hostsRead = true;
+				if (!(Resources.Load("otherdata/config/webhosts", typeof(TextAsset)) is TextAsset setting)) return;
+				foreach (var entry in Newtonsoft.Json.Linq.JObject.Parse(setting.text).Properties())
+					if (!HostMap.ContainsKey(entry.Name)) HostMap[entry.Name] = (string)entry.Value;
+			}
 		}
 
 		async Task Send(string address, byte[] postData, Hashtable headers)

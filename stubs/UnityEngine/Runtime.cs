@@ -87,7 +87,8 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		static LogCallback s_logCallback;
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		// The game is an Android build: its scripts take their Android paths (the Android bridge itself reaches nothing).
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get { return "1.0"; } }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: builds a prefab from a view file, a JSON tree of objects
-// {name, active, components: {Type: {field: value}}, children}. A string given to a field of an object type names
-// a path from the view's root and binds that object, or its component of the field's type.
+// {name, active, components: {Type: {field: value}}, children}; Type: [{...}, {...}] gives an object several of one type.
+// A string given to a field of an object type names a path from the view's root and binds that object, or its component
+// of the field's type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,8 +43,12 @@ namespace UnityEngine
 						continue;
 					}
 					Type type = FrameLoop.FindType(entry.Name) ?? throw new InvalidOperationException("View names an unknown component: " + entry.Name);
-					Component c = go.AddComponentSilently(type);
-					if (entry.Value is JObject fields) pending.Add((c, fields));
+					// A list gives the object several components of the type (e.g. two UIButtonMessage on one button).
+					foreach (JToken one in entry.Value is JArray many ? (IEnumerable<JToken>)many : new[] { entry.Value })
+					{
+						Component c = go.AddComponentSilently(type);
+						if (one is JObject fields) pending.Add((c, fields));
+					}
 				}
 			if (node["children"] is JArray children)
 				foreach (JToken child in children) BuildNode((JObject)child, go.transform, pending);

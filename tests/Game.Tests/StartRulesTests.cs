@@ -28,7 +28,7 @@ namespace Game.Tests
 			Assert.Equal("", Language.GetToClientMsg(EToClientMsg.Msg_Normal_End));
 
 			// A language that is not shipped keeps the current one.
-			Assert.False(Language.SwitchLanguage("FR"));
+			Assert.False(Language.SwitchLanguage("JA"));
 			Assert.Equal(LanguageCode.EN, Language.CurrentLanguage());
 			Assert.Equal("Fine", Language.Get("OK"));
 			Assert.Equal("EN", PlayerPrefs.GetString("MINEVEL_lastLanguage"));

@@ -65,7 +65,7 @@ namespace GameServer
 			link.Role = role;
 			link.InitEnded = false;
 
-			link.Send(WriteRole(new PacketWriter(R2C_LOGIN_RET).Byte(LOGIN_IN_OK).Short(OFFICIAL_SERVER), role).Int(role.CreateTime));
+			link.Send(WriteRole(new PacketWriter(R2C_LOGIN_RET).Byte(LOGIN_IN_OK).Short(OFFICIAL_SERVER), role, m_world).Int(role.CreateTime));
 			link.Send(WriteBag(role));
 			link.Send(WriteDebris(role));
 			link.Send(WriteTasks(role));
@@ -76,7 +76,7 @@ namespace GameServer
 		/// <summary>
 		/// The map the client has loaded becomes the role's map when it is a city (the map it enters after the
 		/// next login). The first map loaded after the map login ends the init: the server time (seconds since
-		/// 1970), then ERE_INIT_END.
+		/// 1970), then ERE_INIT_END. Then the areas hear of it (World.MapLoaded).
 		/// </summary>
 		void OnMapLoaded(Link link, PacketReader request)
 		{
@@ -84,11 +84,14 @@ namespace GameServer
 			Role role = link.Role;
 			if (role == null) return;
 			if (m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY)) role.MapId = mapId;
-			if (link.InitEnded) return;
-			link.InitEnded = true;
-			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_SERVER_TIME).Int(World.Now));
-			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_INIT_END));
-			m_world.Log("role {0} '{1}' has loaded map {2}: init end", role.DataId, role.Name, mapId);
+			if (!link.InitEnded)
+			{
+				link.InitEnded = true;
+				link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_SERVER_TIME).Int(World.Now));
+				link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_INIT_END));
+				m_world.Log("role {0} '{1}' has loaded map {2}: init end", role.DataId, role.Name, mapId);
+			}
+			m_world.OnMapLoaded(link, role, mapId);
 		}
 
 		void OnRoleQuit(Link link, PacketReader request)
@@ -106,12 +109,14 @@ namespace GameServer
 		/// The role as IcPlayer.ReadMainRoleInitInfo reads it: int data id, short role type id, string name, short
 		/// map id, sbyte VIP level, int VIP currency (diamonds), int guild id, string guild name, sbyte guild
 		/// position, sbyte guild flag, sbyte rank; sbyte count x (sbyte attribute id, int value); the save
-		/// attributes (38 ints); short count x (sbyte type, sbyte sub type, int value); sbyte count of operating
-		/// activities (none); the heroes: sbyte count, each int data id, short type id, sbyte formation place,
+		/// attributes (38 ints); short count x (sbyte type, sbyte sub type, int value); the operating activities the role
+		/// takes part in: sbyte count x (sbyte EOpActivityType, sbyte next day); the operating-activity tabs running:
+		/// sbyte count x string eOperatingActivity name; the activity screens open: sbyte count x (sbyte
+		/// EActivityUIType, int number); the heroes: sbyte count, each int data id, short type id, sbyte formation place,
 		/// sbyte help place, sbyte count x (sbyte attribute id, int value), sbyte count x (short skill id, sbyte
 		/// level), sbyte count x (int object id, item data); int the first hero's data id.
 		/// </summary>
-		static PacketWriter WriteRole(PacketWriter p, Role role)
+		static PacketWriter WriteRole(PacketWriter p, Role role, World world)
 		{
 			p.Int(role.DataId).Short(role.TypeId).String(role.Name).Short(role.MapId).Byte(role.VipLevel).Int(role.VipMoney);
 			p.Int(role.GuildId).String(role.GuildName).Byte(role.GuildPost).Byte(role.GuildFlag).Byte(role.JunXian);
@@ -120,7 +125,12 @@ namespace GameServer
 			foreach (int value in role.SaveAttrs) p.Int(value);
 			p.Short(role.Values.Count);
 			foreach (var value in role.Values) p.Byte(value.Key.Type).Byte(value.Key.Sub).Int(value.Value);
-			p.Byte(0);
+			p.Byte(role.OpActivities.Count);
+			foreach ((int type, int nextDay) in role.OpActivities) p.Byte(type).Byte(nextDay);
+			p.Byte(world.OpActivityTabs.Count);
+			foreach (string tab in world.OpActivityTabs) p.String(tab);
+			p.Byte(world.ActivityScreens.Count);
+			foreach (var screen in world.ActivityScreens) p.Byte(screen.Key).Int(screen.Value);
 			p.Byte(role.Heroes.Count);
 			foreach (Hero hero in role.Heroes)
 			{
@@ -140,7 +150,7 @@ namespace GameServer
 		}
 
 		/// <summary>r2c_update_item of the bag, EIU_SendClear (CIsContainer.ReadUpdate): short cells, short count, count x (int object id, item data).</summary>
-		static PacketWriter WriteBag(Role role)
+		internal static PacketWriter WriteBag(Role role)
 		{
 			var p = new PacketWriter(R2C_UPDATE_ITEM).Byte(CONTAINER_BAG).Byte(ITEMS_ALL).Short(role.BagCapacity).Short(role.Bag.Count);
 			foreach (Item item in role.Bag)

@@ -1,13 +1,20 @@
-// Stand-in game server, login area: login, role creation, role choice and the server list.
+// Stand-in game server, login area: login, registration, role creation, role choice, the server list, activation
+// codes and the notices.
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Web;
 
 namespace GameServer
 {
 	/// <summary>
 	/// The login link's answers, as CNetReceiver reads them (net_r2c_login_chat, net_l2c_login_server):
 	/// 1001 login, 1000 role creation (the client's IcCreateRolePanelManage), 1005 role choice, which hands the
-	/// role over to the map link; and the web server list the login screen downloads.
+	/// role over to the map link; and the web answers of the login screens: the server list, the activation of a
+	/// code (IcLoginPanelManager.OpenActivation) and the notice list (IcAnnounceUI).
 	/// </summary>
 	sealed class Login : IArea
 	{
@@ -26,7 +33,9 @@ namespace GameServer
 		/// its device account: the account is made on its first login), 1 an account's login, 2 registration
 		/// from the login screen (then in at once), 5 registration from the register window (ESDKType
 		/// ESDK_Belrefen_Guest: answered "registered", the player then logs in). Any other type is a channel's
-		/// sign-in, whose token cannot be checked here: it is refused.
+		/// sign-in, whose token cannot be checked here: it is refused. The register window sends its password
+		/// hashed once (MD5, lower case), the login screen twice (MD5 of MD5, upper case): a password registered
+		/// from the window is kept as the login screen will send it.
 		/// </summary>
 		const sbyte TYPE_QUICK = 0, TYPE_ACCOUNT = 1, TYPE_REGISTER = 2, TYPE_REGISTER_WINDOW = 5;
 
@@ -45,6 +54,24 @@ namespace GameServer
 		const int NEW_GOLD = 1000, NEW_DIAMONDS = 100, NEW_STAMINA = 100, NEW_ENDURANCE = 30, NEW_BAG_CELLS = 50;
 		static readonly (int ItemId, int Count)[] NEW_ITEMS = { (1001, 5), (2001, 1), (2002, 1) };
 
+		/// <summary>
+		/// The activation answers the login screen reads: "1" activated, "0" failed (no account named), "-22" not
+		/// a code, "-23" a code used already.
+		/// </summary>
+		const string ACTIVATION_OK = "1", ACTIVATION_FAILED = "0", ACTIVATION_WRONG = "-22", ACTIVATION_USED = "-23";
+		/// <summary>The activation codes handed out; each activates once.</summary>
+		static readonly string[] ACTIVATION_CODES = { "BETA-2026-0001", "BETA-2026-0002", "BETA-2026-0003" };
+
+		/// <summary>The notices: title and page, as the notice list shows them (the pages are the web view's).</summary>
+		static readonly (string Title, string Page)[] NOTICES =
+		{
+			("Server opening", "http://notice.example/activity/notice.aspx?id=1"),
+			("New heroes", "http://notice.example/activity/notice.aspx?id=2"),
+		};
+
+		/// <summary>Activation code to the account that used it.</summary>
+		readonly Dictionary<string, string> m_usedCodes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
 		World m_world;
 
 		public void Register(Router router, World world)
@@ -54,6 +81,8 @@ namespace GameServer
 			router.On(CMD_CREATE_ROLE, OnCreateRole);
 			router.On(CMD_SELECT_ROLE, OnSelectRole);
 			router.OnWeb("serverlist.txt", ServerList);
+			router.OnWeb("mobile/userjh.aspx", Activate);
+			router.OnWeb("activity/notice_menu.aspx", NoticeMenu);
 		}
 
 		/// <summary>
@@ -66,7 +95,7 @@ namespace GameServer
 			sbyte type = request.ReadSByte();
 			string name = request.ReadString();
 			string password = request.ReadString();
-			request.ReadInt();      // server id: this server stands for every server of the list
+			int serverId = request.ReadInt();   // this server stands for every server of the list
 			request.ReadString();   // app version
 
 			Account account = m_world.FindAccount(name);
@@ -85,17 +114,18 @@ namespace GameServer
 				result = LOGIN_ERR_PASS;
 
 			if ((result == LOGIN_OK || result == LOGIN_REGISTERED) && account == null)
-				account = m_world.AddAccount(name, password);
+				account = m_world.AddAccount(name, type == TYPE_REGISTER_WINDOW ? Md5Upper(password) : password);
 			var answer = new PacketWriter(R2C_LOGIN_CHAT).Byte(result);
 			if (result == LOGIN_OK)
 			{
 				link.Account = account;
+				account.LoginLink = link;
 				account.Key = m_world.Random.Next(1, int.MaxValue);
 				// The key, GM level and GM power (none), the role count.
 				answer.Int(account.Key).Byte(0).Byte(0).Int(account.Roles.Count);
 			}
 			link.Send(answer);
-			m_world.Log("login of '{0}' (type {1}): result {2}, {3} roles", name, type, result, account != null ? account.Roles.Count : 0);
+			m_world.Log("login of '{0}' (type {1}) to server {2}: result {3}, {4} roles", name, type, serverId, result, account != null ? account.Roles.Count : 0);
 		}
 
 		/// <summary>
@@ -153,7 +183,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new role of the type: its table level and hp, at the first city of the map table, with the new role's
+		/// A new role of the type: its table level (or the world's NewRoleLevel when higher) and hp, at the first city of the map table, with the new role's
 		/// gold, diamonds, stamina, endurance, bag and items, the first hero the role table lets a player recruit
 		/// (in formation place 0, with its type's skills at level 1), nothing handed in or under way, and the
 		/// daily tasks of its level offered (at most three, one star each).
@@ -166,7 +196,7 @@ namespace GameServer
 				VipMoney = NEW_DIAMONDS, BagCapacity = NEW_BAG_CELLS,
 				MapId = m_world.Tables.Maps.Where(m => m.Type == MapRow.TYPE_CITY).Select(m => m.Id).FirstOrDefault(),
 			};
-			role.Attrs[Role.ATTR_LEVEL] = type.Level;
+			role.Attrs[Role.ATTR_LEVEL] = System.Math.Max(type.Level, m_world.NewRoleLevel);
 			role.Attrs[Role.ATTR_EXP] = 0;
 			role.Attrs[Role.ATTR_MAX_HP] = type.MaxHp;
 			role.Attrs[Role.ATTR_HP] = type.MaxHp;
@@ -197,6 +227,49 @@ namespace GameServer
 			}
 			m_world.AddRole(role);
 			return role;
+		}
+
+		/// <summary>The password as the login screen sends it, from the register window's (MD5 of it, upper case).</summary>
+		static string Md5Upper(string text)
+		{
+			return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty)));
+		}
+
+		/// <summary>
+		/// The activation of a code (query: fgame, username, jhcode, dotype): "0" without an account name, "-22"
+		/// for a code not handed out, "-23" for a code used already (by any account); "1" activates it for the
+		/// account.
+		/// </summary>
+		string Activate(string query)
+		{
+			var fields = HttpUtility.ParseQueryString(query);
+			string name = fields["username"], code = (fields["jhcode"] ?? string.Empty).Trim();
+			string answer;
+			if (string.IsNullOrEmpty(name))
+				answer = ACTIVATION_FAILED;
+			else if (!ACTIVATION_CODES.Contains(code, StringComparer.OrdinalIgnoreCase))
+				answer = ACTIVATION_WRONG;
+			else if (m_usedCodes.ContainsKey(code))
+				answer = ACTIVATION_USED;
+			else
+			{
+				m_usedCodes[code] = name;
+				answer = ACTIVATION_OK;
+			}
+			m_world.Log("activation of '{0}' for '{1}': {2}", code, name, answer);
+			return answer;
+		}
+
+		/// <summary>
+		/// The notice list IcAnnounceUI reads (query: fgame, typeid; every release gets the same list), a table: a header line, "yinku,COUNT", then
+		/// one line a notice: page address, title.
+		/// </summary>
+		string NoticeMenu(string query)
+		{
+			var text = new StringBuilder("page,title\n").AppendFormat("yinku,{0}\n", NOTICES.Length);
+			foreach ((string title, string page) in NOTICES)
+				text.AppendFormat("{0},{1}\n", page, title);
+			return text.ToString();
 		}
 
 		/// <summary>The client's own server list (Resources/otherdata/config/serverlist.txt), each server at this server's login address.</summary>

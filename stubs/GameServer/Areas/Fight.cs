@@ -1,0 +1,693 @@
+// Stand-in game server, fight and maps area: the world map's levels (enter, a plain fight the server plays, the
+// stars and awards of a win), the settlement's card, the sweep of a cleared level and the chapter boxes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	/// <summary>
+	/// The dungeon command 1112 of the world map's levels (IcSceneManager, IcCombatSettlementCardUI, IcWorldMap):
+	/// code 1 enter a level (short map id, sbyte again), answered by r2c_dungeon eEnter with the level's monsters,
+	/// then a plain fight the server plays a round a second (r2c_fight_hp, r2c_killed) from the heroes' and the
+	/// monsters' attributes, ended by a win (the level's stars r2c_update_attr 67, gold in the save attributes,
+	/// hero experience r2c_update_attr 35 / 43, then r2c_dungeon 50) or a loss (r2c_even 112, short 0); code 2
+	/// leave the level; code 5 the settlement's card (r2c_dungeon 5 and the item in the bag); code 6 sweep a level
+	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
+	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land.
+	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance), the weekly
+	/// challenge (1106: match a stand-in player, pick heroes round by round, then fight on the challenge map), the
+	/// fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
+	/// </summary>
+	sealed class Fight : IArea
+	{
+		const short CMD_DUNGEON = 1112;
+		const sbyte DUNGEON_ENTER = 1, DUNGEON_LEAVE = 2, DUNGEON_CARD = 5, DUNGEON_SWEEP = 6, DUNGEON_BOX = 8;
+
+		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_ADD_ITEM = 2012, R2C_DUNGEON = 2022, R2C_FIGHT_HP = 2036, R2C_KILLED = 2038;
+		const short R2C_NEW_2_EVEN = 2043, R2C_CHALLENGE = 2051, L2C_CHAT = 2026;
+		/// <summary>r2c_dungeon 51: the role goes back to the city (CNetReceiver: IcSceneManager.ReturnToCity).</summary>
+		const sbyte DUNGEON_TO_CITY = 51;
+		/// <summary>r2c_update_attr: all save attributes, one hero's attribute, a hero's experience, all stars, one level's stars.</summary>
+		const sbyte ATTR_SAVE_ALL = 2, ATTR_HERO = 43, ATTR_HERO_EXP = 35, ATTR_STAR_ONE = 67;
+		/// <summary>r2c_dungeon: enter, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
+		const sbyte DUNGEON_ENTERED = 1, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
+		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice).</summary>
+		const sbyte EVEN_FIGHT_LOST = 112;
+		/// <summary>EToClientMsg: OK, the card drawn, the box already taken, no attempts left today, too few stars, failed.</summary>
+		const sbyte MSG_OK = 0, MSG_CARD = 1, MSG_TAKEN = 31, MSG_NO_NUM = 35, MSG_STARS = 55, MSG_FAIL = 44;
+
+		/// <summary>The save attribute whose bit (land - 1) * 3 + box marks a box taken.</summary>
+		const int SAVE_BOXES = 11;
+		const int BOXES = 3, MAX_STARS = 3;
+		/// <summary>Seconds from the enter answer to the first round, and between rounds; rounds before a draw counts as lost.</summary>
+		const double FIRST_ROUND = 2, ROUND = 1;
+		const int MAX_ROUNDS = 30;
+		/// <summary>The card's four awards (item id, count); a sweep's item.</summary>
+		static readonly (int Item, int Count)[] CARDS = { (1001, 1), (1001, 2), (1002, 1), (1003, 1) };
+		const int SWEEP_ITEM = 1001;
+
+		World m_world;
+		/// <summary>Land id to its level maps (the world map table), and to its boxes (stars, gold, three items).</summary>
+		readonly Dictionary<int, List<int>> m_lands = new Dictionary<int, List<int>>();
+		readonly Dictionary<int, Box[]> m_boxes = new Dictionary<int, Box[]>();
+		/// <summary>The experience that fills each level (levelexp.csv).</summary>
+		readonly Dictionary<int, int> m_levelExp = new Dictionary<int, int>();
+		/// <summary>Role data id to its levels' stars and today's wins (map id to (stars, wins)).</summary>
+		readonly Dictionary<int, Dictionary<int, (int Stars, int Wins)>> m_stars = new Dictionary<int, Dictionary<int, (int, int)>>();
+		/// <summary>Role data id to the fight it is in (null when none), and the card it may still draw (map id, 0 none).</summary>
+		readonly Dictionary<int, Battle> m_battles = new Dictionary<int, Battle>();
+		readonly Dictionary<int, int> m_cards = new Dictionary<int, int>();
+
+		sealed class Box
+		{
+			public int Stars, Gold;
+			public List<(int Item, int Count)> Items = new List<(int, int)>();
+		}
+
+		/// <summary>One fighter of a plain fight: data id, hp, the damage of its hit.</summary>
+		sealed class Fighter
+		{
+			public int DataId, MaxHp, Hp, Damage;
+			public Hero Hero;
+		}
+
+		sealed class Battle
+		{
+			public MapRow Map;
+			public List<Fighter> Heroes = new List<Fighter>(), Monsters = new List<Fighter>();
+			public int Rounds;
+			public bool Over;
+			/// <summary>A challenge fight: it counts no level star, a challenge is spent instead.</summary>
+			public bool Challenge;
+		}
+
+		/// <summary>Role data id to the last map it loaded.</summary>
+		readonly Dictionary<int, int> m_onMap = new Dictionary<int, int>();
+
+		public void Register(Router router, World world)
+		{
+			m_world = world;
+			LoadLands();
+			router.On(CMD_DUNGEON, DUNGEON_ENTER, OnEnter);
+			router.On(CMD_DUNGEON, DUNGEON_LEAVE, OnLeave);
+			router.On(CMD_DUNGEON, DUNGEON_CARD, OnCard);
+			router.On(CMD_DUNGEON, DUNGEON_SWEEP, OnSweep);
+			router.On(CMD_DUNGEON, DUNGEON_BOX, OnBox);
+			router.On(CMD_MAP_EVENT, EV_MIJINGINFO, OnMiJing);
+			router.On(CMD_CHALLENGE, CHALLENGE_JOIN, OnChallengeJoin);
+			router.On(CMD_CHALLENGE, CHALLENGE_EXIT, OnChallengeExit);
+			router.On(CMD_CHALLENGE, CHALLENGE_SELECT, OnChallengeSelect);
+			router.On(FIGHT_CHAT, OnFightChat);
+			world.MapLoaded += OnMapLoaded;
+		}
+
+		/// <summary>
+		/// The map the role has loaded: on a city its fight, if one still runs (the pause menu's way back), ends, and
+		/// it hears how many challenges it has left today (r2c_challenge 6).
+		/// </summary>
+		void OnMapLoaded(Link link, Role role, int mapId)
+		{
+			m_onMap[role.DataId] = mapId;
+			if (!m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY)) return;
+			if (m_battles.TryGetValue(role.DataId, out Battle battle)) battle.Over = true;
+			m_battles.Remove(role.DataId);
+			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_NUM).Short(ChallengesLeft(role)));
+		}
+
+		/// <summary>Reads the world map's lands, their boxes and the level experience, as the client does (IcWorldMap, CRoleManager).</summary>
+		void LoadLands()
+		{
+			foreach (string[] row in Read("worldmap"))
+				m_lands[Int(row, 0)] = row.Skip(2).Where(w => w.Trim().Length > 0).Select(w => int.Parse(w.Trim())).ToList();
+			foreach (string[] row in Read("chapteraward"))
+			{
+				var boxes = new Box[BOXES];
+				for (int i = 0; i < BOXES; ++i)
+				{
+					int c = 1 + i * 9;
+					boxes[i] = new Box { Stars = Int(row, c), Gold = Int(row, c + 1) };
+					for (int j = 0; j < 3; ++j)
+						if (Int(row, c + 3 + j * 2) != 0) boxes[i].Items.Add((Int(row, c + 3 + j * 2), Int(row, c + 4 + j * 2)));
+				}
+				m_boxes[Int(row, 0)] = boxes;
+			}
+			foreach (string[] row in Read("levelexp")) m_levelExp[Int(row, 0)] = Int(row, 1);
+		}
+
+		IEnumerable<string[]> Read(string table) { return m_world.Tables.Rows(table); }
+
+		static int Int(string[] row, int column) { return int.Parse(row[column].Trim()); }
+
+		MapRow FindLevel(int mapId)
+		{
+			if (!m_lands.Values.Any(maps => maps.Contains(mapId))) return null;
+			return m_world.Tables.Maps.FirstOrDefault(m => m.Id == mapId && m.Type == MapRow.TYPE_DUNGEON);
+		}
+
+		Dictionary<int, (int Stars, int Wins)> Stars(Role role)
+		{
+			if (!m_stars.TryGetValue(role.DataId, out var stars)) m_stars[role.DataId] = stars = new Dictionary<int, (int, int)>();
+			return stars;
+		}
+
+		/// <summary>
+		/// Enters a level of the world map: refused (r2c_dungeon 3) for a map that is no level, too little stamina or
+		/// no attempt left today; otherwise the stamina is paid, r2c_dungeon eEnter names the level's monsters (sbyte
+		/// count x (int data id, short role type, short level, short x, short z)) and the fight starts.
+		/// </summary>
+		void OnEnter(Link link, PacketReader request)
+		{
+			int mapId = request.ReadShort();
+			request.ReadSByte();
+			Role role = link.Role;
+			if (role == null) return;
+			MapRow map = FindLevel(mapId);
+			Stars(role).TryGetValue(mapId, out var done);
+			sbyte refused = map == null ? MSG_FAIL
+				: role.SaveAttrs[Role.SAVE_STAMINA] < map.Stamina ? MSG_FAIL
+				: map.DailyLimit > 0 && done.Wins >= map.DailyLimit ? MSG_NO_NUM : MSG_OK;
+			if (refused != MSG_OK)
+			{
+				link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_FAIL).Byte(refused));
+				m_world.Log("role {0} may not enter level {1} ({2})", role.DataId, mapId, refused);
+				return;
+			}
+			role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
+			link.Send(SaveAttrs(role));
+
+			var battle = new Battle { Map = map };
+			foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0).OrderBy(h => h.Zhen))
+			{
+				int maxHp = hero.Attrs.TryGetValue(Role.ATTR_MAX_HP, out int hp) ? hp : 1;
+				int level = hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int lv) ? lv : 1;
+				battle.Heroes.Add(new Fighter { DataId = hero.DataId, MaxHp = maxHp, Hp = maxHp, Damage = HeroDamage(level, maxHp), Hero = hero });
+			}
+			RoleType monster = m_world.Tables.FindRole(map.MonsterType);
+			var enter = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED).Short(mapId).Byte(monster == null ? 0 : map.MonsterCount);
+			for (int i = 0; monster != null && i < map.MonsterCount; ++i)
+			{
+				var fighter = new Fighter { DataId = m_world.NewDataId(), MaxHp = monster.MaxHp, Hp = monster.MaxHp, Damage = MonsterDamage(monster.Level, monster.MaxHp) };
+				battle.Monsters.Add(fighter);
+				enter.Int(fighter.DataId).Short(monster.TypeId).Short(monster.Level).Short(2 * i).Short(6);
+			}
+			link.Send(enter);
+			m_battles[role.DataId] = battle;
+			m_cards.Remove(role.DataId);
+			m_world.Log("role {0} enters level {1}: {2} heroes against {3} x {4}", role.DataId, mapId, battle.Heroes.Count, map.MonsterCount, map.MonsterType);
+			m_world.Later(FIRST_ROUND, () => PlayRound(role, battle));
+		}
+
+		/// <summary>A hero hits for twenty a level and a tenth of its hp; a monster for ten a level and a twentieth of its hp.</summary>
+		static int HeroDamage(int level, int maxHp) { return level * 20 + maxHp / 10; }
+		static int MonsterDamage(int level, int maxHp) { return level * 10 + maxHp / 20; }
+
+		/// <summary>
+		/// One round: each living hero hits the first living monster, then each living monster the first living
+		/// hero (r2c_fight_hp: int attacker, int target, int damage; r2c_killed: int dead, int killer). The fight
+		/// ends when a side has fallen or after MAX_ROUNDS rounds (lost); otherwise the next round follows.
+		/// </summary>
+		void PlayRound(Role role, Battle battle)
+		{
+			if (battle.Over || role.MapLink == null || !m_battles.TryGetValue(role.DataId, out Battle current) || current != battle) return;
+			Link link = role.MapLink;
+			battle.Rounds++;
+			Strike(link, battle.Heroes, battle.Monsters);
+			Strike(link, battle.Monsters, battle.Heroes);
+			if (battle.Monsters.All(m => m.Hp <= 0)) Win(link, role, battle);
+			else if (battle.Heroes.All(h => h.Hp <= 0) || battle.Rounds >= MAX_ROUNDS) Lose(link, role, battle);
+			else m_world.Later(ROUND, () => PlayRound(role, battle));
+		}
+
+		static void Strike(Link link, List<Fighter> attackers, List<Fighter> targets)
+		{
+			foreach (Fighter attacker in attackers.Where(a => a.Hp > 0))
+			{
+				Fighter target = targets.FirstOrDefault(t => t.Hp > 0);
+				if (target == null) return;
+				int damage = Math.Min(attacker.Damage, target.Hp);
+				target.Hp -= damage;
+				link.Send(new PacketWriter(R2C_FIGHT_HP).Int(attacker.DataId).Int(target.DataId).Int(damage));
+				if (target.Hp <= 0) link.Send(new PacketWriter(R2C_KILLED).Int(target.DataId).Int(attacker.DataId));
+			}
+		}
+
+		/// <summary>Stars of a won fight: three with at least two thirds of the heroes' hp left, two with a third, else one.</summary>
+		static int StarsOf(Battle battle)
+		{
+			int max = battle.Heroes.Sum(h => h.MaxHp), left = battle.Heroes.Sum(h => Math.Max(0, h.Hp));
+			return left * 3 >= max * 2 ? 3 : left * 3 >= max ? 2 : 1;
+		}
+
+		/// <summary>
+		/// A win: the level keeps its best stars and counts a win today (r2c_update_attr 67: short map, sbyte stars,
+		/// sbyte wins), the level's gold goes to the role (all save attributes), its experience to each hero of the
+		/// fight (AwardExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round).
+		/// </summary>
+		void Win(Link link, Role role, Battle battle)
+		{
+			battle.Over = true;
+			int stars = StarsOf(battle);
+			if (battle.Challenge)
+			{
+				WinChallenge(link, role, battle, stars);
+				return;
+			}
+			var all = Stars(role);
+			all.TryGetValue(battle.Map.Id, out var done);
+			all[battle.Map.Id] = done = (Math.Max(done.Stars, stars), done.Wins + 1);
+			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ONE).Short(battle.Map.Id).Byte(done.Stars).Byte(done.Wins));
+			role.SaveAttrs[Role.SAVE_GOLD] += battle.Map.Money;
+			link.Send(SaveAttrs(role));
+			foreach (Fighter hero in battle.Heroes) AwardExp(link, hero.Hero, battle.Map.Exp);
+			m_cards[role.DataId] = battle.Map.Id;
+			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
+			m_world.OnLevelWon(link, role, battle.Map.Id, battle.Monsters.Count);
+			m_world.Log("role {0} wins level {1} in {2} rounds: {3} stars, {4} gold, {5} experience", role.DataId, battle.Map.Id, battle.Rounds, stars, battle.Map.Money, battle.Map.Exp);
+		}
+
+		void Lose(Link link, Role role, Battle battle)
+		{
+			battle.Over = true;
+			m_battles.Remove(role.DataId);
+			if (battle.Challenge) m_challenges.Remove(role.DataId);
+			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
+			m_world.Log("role {0} loses level {1} after {2} rounds", role.DataId, battle.Map.Id, battle.Rounds);
+		}
+
+		/// <summary>
+		/// The hero gains the experience, rising a level each time its level's experience is filled (levelexp.csv):
+		/// r2c_update_attr 43 (int data id, sbyte 22, int level) when it rose, then 35 (int data id, int
+		/// experience, int gained).
+		/// </summary>
+		void AwardExp(Link link, Hero hero, int exp)
+		{
+			if (hero == null || exp <= 0) return;
+			hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int level);
+			hero.Attrs.TryGetValue(Role.ATTR_EXP, out int have);
+			int before = level;
+			have += exp;
+			while (m_levelExp.TryGetValue(level, out int need) && have >= need && m_levelExp.ContainsKey(level + 1))
+			{
+				have -= need;
+				level++;
+			}
+			hero.Attrs[Role.ATTR_LEVEL] = level;
+			hero.Attrs[Role.ATTR_EXP] = have;
+			if (level != before) link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_HERO).Int(hero.DataId).Byte(Role.ATTR_LEVEL).Int(level));
+			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_HERO_EXP).Int(hero.DataId).Int(have).Int(exp));
+		}
+
+		/// <summary>
+		/// The role leaves the fight map it is on (the revive panel's way back): its fight ends, and on a map that is no
+		/// city it is sent back to the city (r2c_dungeon 51).
+		/// </summary>
+		void OnLeave(Link link, PacketReader request)
+		{
+			if (link.Role == null) return;
+			if (m_battles.TryGetValue(link.Role.DataId, out Battle battle)) battle.Over = true;
+			m_battles.Remove(link.Role.DataId);
+			m_onMap.TryGetValue(link.Role.DataId, out int mapId);
+			bool onFightMap = mapId != 0 && !m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY);
+			if (onFightMap) link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_TO_CITY));
+			m_world.Log("role {0} leaves map {1}{2}", link.Role.DataId, mapId, onFightMap ? ": back to the city" : "");
+		}
+
+		/// <summary>
+		/// The settlement's card, once after a win: a card drawn at random goes to the bag (r2c_add_item: sbyte 0
+		/// the bag, int object id, item data), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card
+		/// drawn, four x (short item id, short count) in card order. None after a loss or twice.
+		/// </summary>
+		void OnCard(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null || !m_cards.TryGetValue(role.DataId, out int mapId)) return;
+			m_cards.Remove(role.DataId);
+			int card = m_world.Random.Next(CARDS.Length);
+			GiveItem(link, role, CARDS[card].Item, CARDS[card].Count);
+			var answer = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_CARD_RESULT).Byte(MSG_CARD).Short(mapId).Byte(card);
+			foreach ((int item, int count) in CARDS) answer.Short(item).Short(count);
+			link.Send(answer);
+		}
+
+		/// <summary>Puts the item in the bag and tells the client (r2c_add_item) of the new stack; nothing when the bag is full.</summary>
+		void GiveItem(Link link, Role role, int itemId, int count)
+		{
+			ItemType type = m_world.Tables.FindItem(itemId);
+			if (type == null || role.Bag.Count >= role.BagCapacity) return;
+			Item item = Item.Create(m_world, type, count);
+			role.Bag.Add(item);
+			var packet = new PacketWriter(R2C_ADD_ITEM).Byte(0).Int(item.ObjectId);
+			item.Write(packet);
+			link.Send(packet);
+		}
+
+		/// <summary>
+		/// Sweeps a level won with three stars: each sweep pays the stamina and gives the level's gold, its
+		/// experience to the heroes in the line-up and one item. r2c_dungeon 7: sbyte sweeps, then per sweep int gold,
+		/// int experience, sbyte 1, short item id, short count. A level without three stars, or too little stamina
+		/// for a sweep, is refused (r2c_dungeon 3) and answered with no sweep.
+		/// </summary>
+		void OnSweep(Link link, PacketReader request)
+		{
+			int mapId = request.ReadShort();
+			int times = request.ReadSByte();
+			Role role = link.Role;
+			if (role == null) return;
+			MapRow map = FindLevel(mapId);
+			Stars(role).TryGetValue(mapId, out var done);
+			int can = map == null || done.Stars < MAX_STARS ? 0 : Math.Min(times, map.Stamina > 0 ? role.SaveAttrs[Role.SAVE_STAMINA] / map.Stamina : times);
+			if (map != null && map.DailyLimit > 0) can = Math.Min(can, Math.Max(0, map.DailyLimit - done.Wins));
+			if (can <= 0)
+			{
+				link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_FAIL).Byte(map == null || done.Stars < MAX_STARS ? MSG_STARS : MSG_FAIL));
+				link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_SWEEP_RESULT).Byte(0));
+				return;
+			}
+			var answer = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_SWEEP_RESULT).Byte(can);
+			for (int i = 0; i < can; ++i)
+			{
+				role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
+				role.SaveAttrs[Role.SAVE_GOLD] += map.Money;
+				foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0)) AwardExp(link, hero, map.Exp);
+				GiveItem(link, role, SWEEP_ITEM, 1);
+				answer.Int(map.Money).Int(map.Exp).Byte(1).Short(SWEEP_ITEM).Short(1);
+			}
+			Stars(role)[mapId] = (done.Stars, done.Wins + can);
+			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ONE).Short(mapId).Byte(done.Stars).Byte(done.Wins + can));
+			link.Send(SaveAttrs(role));
+			link.Send(answer);
+			m_world.Log("role {0} sweeps level {1} {2} times", role.DataId, mapId, can);
+		}
+
+		/// <summary>
+		/// A land's box: taken once the stars on the land's levels reach the box's (else r2c_dungeon 8 with 55), once
+		/// only (31); its gold goes to the role and the box's bit into save attribute 11 (all save attributes), its
+		/// items to the bag, then r2c_dungeon 8 with 0.
+		/// </summary>
+		void OnBox(Link link, PacketReader request)
+		{
+			int landId = request.ReadShort();
+			int box = request.ReadSByte();
+			Role role = link.Role;
+			if (role == null) return;
+			sbyte result = MSG_OK;
+			int bit = (landId - 1) * BOXES + box;
+			m_lands.TryGetValue(landId, out List<int> maps);
+			m_boxes.TryGetValue(landId, out Box[] boxes);
+			if (maps == null || boxes == null || box < 0 || box >= BOXES) result = MSG_FAIL;
+			else if ((role.SaveAttrs[SAVE_BOXES] & (1 << bit)) != 0) result = MSG_TAKEN;
+			else if (maps.Sum(m => Stars(role).TryGetValue(m, out var s) ? s.Stars : 0) < boxes[box].Stars) result = MSG_STARS;
+			if (result == MSG_OK)
+			{
+				role.SaveAttrs[SAVE_BOXES] |= 1 << bit;
+				role.SaveAttrs[Role.SAVE_GOLD] += boxes[box].Gold;
+				foreach ((int item, int count) in boxes[box].Items) GiveItem(link, role, item, count);
+				link.Send(SaveAttrs(role));
+			}
+			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_BOX_RESULT).Byte(result));
+			m_world.Log("role {0} asks for box {1} of land {2}: {3}", role.DataId, box, landId, result);
+		}
+
+		#region Secret realms (mijing)
+		/// <summary>977, the map event command; code 6 (Command.EV_MIJINGINFO), then sbyte 1 explore.</summary>
+		const short CMD_MAP_EVENT = 977;
+		const sbyte EV_MIJINGINFO = 6, MIJING_EXPLORE = 1;
+		/// <summary>A realm's fights (each a bit of the realm's state), and the endurance an exploration costs.</summary>
+		const int MIJING_FIGHTS = 5, MIJING_ENDURANCE = 5;
+
+		/// <summary>Role data id to its realms' states (realm id to the bits of the fights won).</summary>
+		readonly Dictionary<int, Dictionary<int, int>> m_realms = new Dictionary<int, Dictionary<int, int>>();
+
+		/// <summary>
+		/// Explores a secret realm (IcPlayer.SendLookMijing: sbyte 1, short realm id; mijing.csv: realm id, land id,
+		/// index, five fight maps, stars needed): refused with 55 while the stars on the realm's land are fewer than
+		/// it needs, with 44 without MIJING_ENDURANCE endurance; otherwise the endurance is paid (all save attributes)
+		/// and the realm's first fight not won yet is found (all won: any of them), r2c_new_2_even EV_MIJINGINFO 1:
+		/// sbyte EToClientMsg, on OK sbyte the fight's index.
+		/// </summary>
+		void OnMiJing(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null || request.ReadSByte() != MIJING_EXPLORE) return;
+			int realmId = request.ReadShort();
+			string[] realm = Read("mijing").FirstOrDefault(row => Int(row, 0) == realmId);
+			var answer = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_MIJINGINFO).Byte(MIJING_EXPLORE);
+			sbyte result = MSG_OK;
+			if (realm == null) result = MSG_FAIL;
+			else if (LandStars(role, Int(realm, 1)) < Int(realm, 3 + MIJING_FIGHTS)) result = MSG_STARS;
+			else if (role.SaveAttrs[Role.SAVE_ENDURANCE] < MIJING_ENDURANCE) result = MSG_FAIL;
+			if (result != MSG_OK)
+			{
+				link.Send(answer.Byte(result));
+				m_world.Log("role {0} may not explore realm {1} ({2})", role.DataId, realmId, result);
+				return;
+			}
+			role.SaveAttrs[Role.SAVE_ENDURANCE] -= MIJING_ENDURANCE;
+			link.Send(SaveAttrs(role));
+			if (!m_realms.TryGetValue(role.DataId, out var states)) m_realms[role.DataId] = states = new Dictionary<int, int>();
+			states.TryGetValue(realmId, out int state);
+			int fight = Enumerable.Range(0, MIJING_FIGHTS).Where(i => (state & (1 << i)) == 0).DefaultIfEmpty(m_world.Random.Next(MIJING_FIGHTS)).First();
+			link.Send(answer.Byte(MSG_OK).Byte(fight));
+			m_world.Log("role {0} explores realm {1}: fight {2} (map {3})", role.DataId, realmId, fight, Int(realm, 3 + fight));
+		}
+
+		/// <summary>The stars the role has won on the land's levels.</summary>
+		int LandStars(Role role, int landId)
+		{
+			return m_lands.TryGetValue(landId, out List<int> maps) ? maps.Sum(m => Stars(role).TryGetValue(m, out var s) ? s.Stars : 0) : 0;
+		}
+		#endregion
+
+		#region The weekly challenge
+		/// <summary>1106 (IcChallengeDataMange): 1 join the matching, 2 leave it, 3 pick a hero (int hero data id).</summary>
+		const short CMD_CHALLENGE = 1106;
+		const sbyte CHALLENGE_JOIN = 1, CHALLENGE_EXIT = 2, CHALLENGE_SELECT = 3;
+		/// <summary>r2c_challenge: join answer, left, picking begins, a round, a pick, challenges left, picking ended.</summary>
+		const sbyte CH_JOIN = 1, CH_EXIT = 2, CH_BEGIN = 3, CH_ROUND = 4, CH_SELECTED = 5, CH_NUM = 6, CH_END = 7;
+		/// <summary>
+		/// Challenges a day; seconds from joining to the match, a side's seconds to pick (the server picks for the
+		/// role when they run out), the opponent's seconds to pick; the challenge map (map.csv sub-type 7).
+		/// </summary>
+		const int CHALLENGES_A_DAY = 3, ROUNDS = 3;
+		const double MATCH_SECONDS = 3, OPPONENT_PICK = 2;
+		const int PICK_SECONDS = 20;
+		const int CHALLENGE_SUB_TYPE = 7;
+
+		/// <summary>A role's challenge: the opponent, the round, whose pick it is, both sides' picks.</summary>
+		sealed class Challenge
+		{
+			public Role Opponent;
+			public int Round;
+			public bool Matched, MyPick;
+			public Hero[] Mine = new Hero[ROUNDS], Theirs = new Hero[ROUNDS];
+		}
+
+		/// <summary>Role data id to its challenge under way, and to the challenges it has spent today.</summary>
+		readonly Dictionary<int, Challenge> m_challenges = new Dictionary<int, Challenge>();
+		readonly Dictionary<int, int> m_challengesSpent = new Dictionary<int, int>();
+
+		int ChallengesLeft(Role role)
+		{
+			m_challengesSpent.TryGetValue(role.DataId, out int spent);
+			return Math.Max(0, CHALLENGES_A_DAY - spent);
+		}
+
+		/// <summary>
+		/// Joins the matching (r2c_challenge 1: sbyte EToClientMsg; 35 with no challenge left today, 44 with fewer than
+		/// three heroes or a challenge under way); MATCH_SECONDS later the stand-in player of at least three heroes
+		/// nearest the role's level is the opponent and the picking begins.
+		/// </summary>
+		void OnChallengeJoin(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null) return;
+			sbyte result = ChallengesLeft(role) <= 0 ? MSG_NO_NUM : role.Heroes.Count < ROUNDS || m_challenges.ContainsKey(role.DataId) ? MSG_FAIL : MSG_OK;
+			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_JOIN).Byte(result));
+			if (result != MSG_OK) return;
+			var challenge = new Challenge();
+			m_challenges[role.DataId] = challenge;
+			m_world.Log("role {0} joins the challenge matching", role.DataId);
+			m_world.Later(MATCH_SECONDS, () => Match(role, challenge));
+		}
+
+		/// <summary>
+		/// The match: r2c_challenge 3 (string own name, short own level, string opponent's name, short opponent's
+		/// level, then the first round as 4 has it: sbyte round, int server time the pick ends, sbyte 1 the role's pick).
+		/// </summary>
+		void Match(Role role, Challenge challenge)
+		{
+			if (role.MapLink == null || !m_challenges.TryGetValue(role.DataId, out Challenge current) || current != challenge) return;
+			Role opponent = StandInPlayers.Get(m_world).Where(r => StandInPlayers.Formation(r).Count >= ROUNDS)
+				.OrderBy(r => Math.Abs(r.Level - role.Level)).FirstOrDefault();
+			if (opponent == null)
+			{
+				m_challenges.Remove(role.DataId);
+				role.MapLink.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_END));
+				return;
+			}
+			challenge.Opponent = opponent;
+			challenge.Matched = true;
+			challenge.MyPick = true;
+			var begin = new PacketWriter(R2C_CHALLENGE).Byte(CH_BEGIN).String(role.Name).Short(role.Level).String(opponent.Name).Short(opponent.Level);
+			role.MapLink.Send(RoundWords(begin, challenge));
+			m_world.Log("role {0} meets {1} in the challenge", role.DataId, opponent.Name);
+			StartPickClock(role, challenge);
+		}
+
+		PacketWriter RoundWords(PacketWriter p, Challenge challenge)
+		{
+			return p.Byte(challenge.Round).Int(World.Now + PICK_SECONDS).Byte(challenge.MyPick ? 1 : 0);
+		}
+
+		/// <summary>When the role has not picked in time, the server picks its first hero not picked yet.</summary>
+		void StartPickClock(Role role, Challenge challenge)
+		{
+			int round = challenge.Round;
+			m_world.Later(PICK_SECONDS, () =>
+			{
+				if (m_challenges.TryGetValue(role.DataId, out Challenge current) && current == challenge && challenge.MyPick && challenge.Round == round)
+				{
+					Hero hero = role.Heroes.OrderBy(h => h.Zhen < 0 ? int.MaxValue : h.Zhen).FirstOrDefault(h => !challenge.Mine.Contains(h));
+					if (hero != null) Pick(role, challenge, hero);
+				}
+			});
+		}
+
+		/// <summary>Leaves the matching (r2c_challenge 2), or the picking (7); nothing is spent.</summary>
+		void OnChallengeExit(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null || !m_challenges.TryGetValue(role.DataId, out Challenge challenge)) return;
+			m_challenges.Remove(role.DataId);
+			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(challenge.Matched ? CH_END : CH_EXIT));
+			m_world.Log("role {0} leaves the challenge", role.DataId);
+		}
+
+		/// <summary>The role's pick of its hero for the round, taken on its turn only and once a hero.</summary>
+		void OnChallengeSelect(Link link, PacketReader request)
+		{
+			int dataId = request.ReadInt();
+			Role role = link.Role;
+			if (role == null || !m_challenges.TryGetValue(role.DataId, out Challenge challenge) || !challenge.MyPick) return;
+			Hero hero = role.Heroes.FirstOrDefault(h => h.DataId == dataId);
+			if (hero == null || challenge.Mine.Contains(hero)) return;
+			Pick(role, challenge, hero);
+		}
+
+		/// <summary>
+		/// The role's pick (r2c_challenge 5: sbyte 1 own, sbyte round, int hero data id, int hero type), then the
+		/// opponent's turn (4) and, OPPONENT_PICK seconds later, its formation's hero of the round (5 with side 0); then the
+		/// next round, or after the last the fight.
+		/// </summary>
+		void Pick(Role role, Challenge challenge, Hero hero)
+		{
+			Link link = role.MapLink;
+			challenge.Mine[challenge.Round] = hero;
+			challenge.MyPick = false;
+			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_SELECTED).Byte(1).Byte(challenge.Round).Int(hero.DataId).Int(hero.TypeId));
+			link.Send(RoundWords(new PacketWriter(R2C_CHALLENGE).Byte(CH_ROUND), challenge));
+			m_world.Later(OPPONENT_PICK, () =>
+			{
+				if (role.MapLink == null || !m_challenges.TryGetValue(role.DataId, out Challenge current) || current != challenge) return;
+				Hero theirs = StandInPlayers.Formation(challenge.Opponent)[challenge.Round];
+				challenge.Theirs[challenge.Round] = theirs;
+				role.MapLink.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_SELECTED).Byte(0).Byte(challenge.Round).Int(theirs.DataId).Int(theirs.TypeId));
+				if (challenge.Round + 1 < ROUNDS)
+				{
+					challenge.Round++;
+					challenge.MyPick = true;
+					role.MapLink.Send(RoundWords(new PacketWriter(R2C_CHALLENGE).Byte(CH_ROUND), challenge));
+					StartPickClock(role, challenge);
+				}
+				else StartChallengeFight(role, challenge);
+			});
+		}
+
+		/// <summary>
+		/// The picks fight on the challenge map: a challenge is spent (r2c_challenge 6), r2c_dungeon eEnter names the
+		/// opponent's picks as the fight's roles, and the fight is played as a level's.
+		/// </summary>
+		void StartChallengeFight(Role role, Challenge challenge)
+		{
+			MapRow map = m_world.Tables.Maps.FirstOrDefault(m => m.Type == MapRow.TYPE_DUNGEON && m.SubType == CHALLENGE_SUB_TYPE);
+			Link link = role.MapLink;
+			m_challengesSpent.TryGetValue(role.DataId, out int spent);
+			m_challengesSpent[role.DataId] = spent + 1;
+			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_NUM).Short(ChallengesLeft(role)));
+			if (map == null)
+			{
+				m_challenges.Remove(role.DataId);
+				link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_END));
+				return;
+			}
+			var battle = new Battle { Map = map, Challenge = true };
+			foreach (Hero hero in challenge.Mine) battle.Heroes.Add(FighterOf(hero));
+			var enter = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED).Short(map.Id).Byte(ROUNDS);
+			for (int i = 0; i < ROUNDS; ++i)
+			{
+				Fighter fighter = FighterOf(challenge.Theirs[i]);
+				battle.Monsters.Add(fighter);
+				enter.Int(fighter.DataId).Short(challenge.Theirs[i].TypeId).Short(StandInPlayers.HeroLevel(challenge.Theirs[i])).Short(2 * i).Short(6);
+			}
+			link.Send(enter);
+			m_battles[role.DataId] = battle;
+			m_cards.Remove(role.DataId);
+			m_world.Log("role {0} fights {1}'s picks on map {2}", role.DataId, challenge.Opponent.Name, map.Id);
+			m_world.Later(FIRST_ROUND, () => PlayRound(role, battle));
+		}
+
+		/// <summary>A hero as a fighter, hitting as a hero of the world map's levels does.</summary>
+		static Fighter FighterOf(Hero hero)
+		{
+			int maxHp = hero.Attrs.TryGetValue(Role.ATTR_MAX_HP, out int hp) ? hp : 1;
+			int level = hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int lv) ? lv : 1;
+			return new Fighter { DataId = hero.DataId, MaxHp = maxHp, Hp = maxHp, Damage = HeroDamage(level, maxHp), Hero = hero };
+		}
+
+		/// <summary>A challenge fight won: the settlement's card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds).</summary>
+		void WinChallenge(Link link, Role role, Battle battle, int stars)
+		{
+			m_challenges.Remove(role.DataId);
+			m_cards[role.DataId] = battle.Map.Id;
+			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
+			m_world.Log("role {0} wins its challenge in {1} rounds", role.DataId, battle.Rounds);
+		}
+		#endregion
+
+		#region The fight screen's chat
+		/// <summary>
+		/// The fight screen's chat line (IcFightUIManager.SendChat, channel 5, "battle world"): command 5 * 256 + 16 as
+		/// the chat's lines come (string sender name, string text, string target), relayed as l2c_chat to every player
+		/// in play, as the world channel is (Areas/Chat.cs): sbyte 5, int sender data id, string sender name, sbyte VIP
+		/// level, string target (empty), string text. An empty line, or one of more than 100 characters, is dropped.
+		/// </summary>
+		const short FIGHT_CHAT = 5 * 256 + 16;
+		const int FIGHT_CHANNEL = 5, CHAT_MAX_LENGTH = 100;
+
+		void OnFightChat(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			request.ReadString();
+			string text = request.ReadString();
+			if (role == null || string.IsNullOrWhiteSpace(text) || text.Length > CHAT_MAX_LENGTH) return;
+			var line = new PacketWriter(L2C_CHAT).Byte(FIGHT_CHANNEL).Int(role.DataId).String(role.Name).Byte(role.VipLevel).String("").String(text);
+			int heard = 0;
+			foreach (Role r in m_world.Roles.Where(r => r.Account != null && r.Account.LoginLink != null && r.Account.LoginLink.IsOpen && r.Account.ChosenRoleId == r.DataId))
+			{
+				r.Account.LoginLink.Send(line);
+				++heard;
+			}
+			m_world.Log("role {0} says in the fight: '{1}' ({2} players hear it)", role.DataId, text, heard);
+		}
+		#endregion
+
+		/// <summary>r2c_update_attr 2: the role's save attributes, all of them in order.</summary>
+		static PacketWriter SaveAttrs(Role role)
+		{
+			var p = new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_SAVE_ALL);
+			foreach (int value in role.SaveAttrs) p.Int(value);
+			return p;
+		}
+	}
+}
