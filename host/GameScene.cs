@@ -45,6 +45,8 @@ public static class GameScene
 		NGUITools.AddChild(anchor, (GameObject)Resources.Load("prefab/registerlog"));
 
 		IcCommonUIManager common = uiRoot.AddComponent<IcCommonUIManager>();
+		// The notices over the screens (rising texts, the bag-full box, the box to buy stamina), on the UI root.
+		NGUITools.AddChild(uiRoot, (GameObject)Resources.Load("prefab/texteffect"));
 		common.m_gameBackground = backgroundSprite;
 		uiRoot.AddComponent<IcNewGuideManagerUI>();
 		IcDebugGizmos gizmos = uiRoot.AddComponent<IcDebugGizmos>();

@@ -99,14 +99,17 @@ public static class Commands
 				if (!panel.gameObject.activeInHierarchy) continue;
 				if (panel.GetComponent<Camera>() == null)
 				{
-					sb.AppendLine("panel " + panel.name);
-					ShowContent(panel, sb);
+					if (OnScreen(panel))
+					{
+						sb.AppendLine("panel " + panel.name);
+						ShowContent(panel, sb);
+					}
 					continue;
 				}
 				foreach (Transform anchor in panel)
 					foreach (Transform piece in anchor)
 						if (piece.gameObject.activeInHierarchy && piece.GetComponent<IcWindow>() == null && piece.GetComponent<IcMessageQueue>() == null
-							&& piece.GetComponentsInChildren<UILabel>().Any(l => l.text.Length > 0))
+							&& OnScreen(piece))
 						{
 							sb.AppendLine("panel " + piece.name);
 							ShowContent(piece, sb);
@@ -117,6 +120,13 @@ public static class Commands
 			foreach (IcMessageQueueNode node in queue.GetComponentsInChildren<IcMessageQueueNode>())
 				sb.AppendLine("message " + node.content);
 		return sb.ToString();
+	}
+
+	/// <summary>Whether the piece shows anything: a label with text, an input or something to click.</summary>
+	static bool OnScreen(Transform root)
+	{
+		return root.GetComponentsInChildren<UILabel>().Any(l => l.enabled && l.text.Length > 0)
+			|| root.GetComponentsInChildren<Transform>().Any(t => t.GetComponent<UIInput>() != null || Clickable(t.gameObject));
 	}
 
 	static void ShowContent(Transform root, StringBuilder sb)

@@ -68,7 +68,10 @@ public class IcZhaoHuanPanelManage : MonoBehaviour
 
     void OnDisable()
     {
-        IcCommonUIManager.Instance.OnRoleSelected -= OnSelectRole;
+        if (IcCommonUIManager.Instance != null)
+        {
+            IcCommonUIManager.Instance.OnRoleSelected -= OnSelectRole;
+        }
     }
 
     /// <summary>

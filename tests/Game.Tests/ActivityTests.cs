@@ -29,15 +29,11 @@ namespace Game.Tests
 			Frames(2);
 		}
 
-		/// <summary>
-		/// A click as the player's: CGameWorld.CanClick keeps the time of the last click in a static, which an
-		/// earlier test's later clock would hold, so it is set back first; then half a second passes.
-		/// </summary>
+		/// <summary>A click as the player's, then more than the half second CGameWorld.CanClick wants between clicks.</summary>
 		static void Click(string path)
 		{
-			typeof(CGameWorld).GetField("m_iOldClickTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 			Assert.Equal("clicked " + path, Commands.Click(path));
-			Frames(5);
+			Frames(6);
 		}
 
 		/// <summary>Opens a window from the city's menu and waits for its view.</summary>

@@ -28,15 +28,27 @@ namespace Game.Tests
 			return Commands.Show().Split('\n').Any(line => line.Trim() == "message " + text);
 		}
 
+		/// <summary>Whether the object of a host path (siblings of one name as name#2...) is on screen.</summary>
 		static bool Active(string path)
 		{
-			return GameObject.Find(path) != null;
+			return Commands.Find(path) != null;
+		}
+
+		static string Label(string path)
+		{
+			GameObject go = Commands.Find(path);
+			return go == null ? null : go.GetComponent<UILabel>().text;
 		}
 
 		static void Click(string path)
 		{
-			Assert.True(Active(path), path);
-			Commands.Click(path);
+			Assert.Equal("clicked " + path, Commands.Click(path));
+		}
+
+		/// <summary>Clicks once the button takes clicks (the activities window's tabs and entries wait a little).</summary>
+		static void Press(string path)
+		{
+			Assert.True(Until(() => Commands.Click(path) == "clicked " + path), path);
 		}
 
 		GameServer.Role Me { get { return Server.World.FindRoleByName("Brave01"); } }
@@ -76,11 +88,10 @@ namespace Game.Tests
 		static void OpenDailyTasks()
 		{
 			Click(CITY + "menu/activities");
-			Assert.True(Until(() => Active(ACTIVITY + "tabs/journey")));
-			Frames(11);
-			Click(ACTIVITY + "tabs/journey");
-			Frames(6);
-			Click(ACTIVITY + "panels/journey/fumo");
+			Frames(2);
+			Press(ACTIVITY + "tabs/journey");
+			Frames(2);
+			Press(ACTIVITY + "panels/journey/fumo");
 			Assert.True(Until(() => Active(TASKS + "refresh")));
 			Frames(1);
 		}
@@ -145,7 +156,7 @@ namespace Game.Tests
 			Assert.True(Until(() => Text(CHAT + "target") == "Aria"));
 			Assert.Equal(White("are you there?"), Text(CHAT + "logs/private/chatlog(Clone)/text"));
 			string channel = IcColorDB.GetColorFormatStr(new Color(251 / 255.0f, 163 / 255.0f, 0 / 255.0f), Language.Get("TextPrivateMsg"));
-			Assert.Equal(string.Format(Language.Get("TextPrivateSomeOneSay2"), channel, "#u02#c02Aria/c/u"),
+			Assert.Equal(string.Format(Language.Get("TextPrivateSomeOneSay2"), channel, "Aria"),
 				Text(CHAT + "logs/private/chatlog(Clone)/name"));
 
 			// She has left the game: the server says so instead of relaying the reply.
@@ -191,9 +202,9 @@ namespace Game.Tests
 			Commands.Type(GM + "input", "Where is my sword, please?");
 			Click(GM + "send");
 			Assert.True(Until(() => Active(GM + "logs/gmchatlog(Clone)#2/text")));
-			Assert.Equal("Where is my sword， please?", Text(GM + "logs/gmchatlog(Clone)/text"));
-			Assert.StartsWith(Language.Get("TextGmMe"), Text(GM + "logs/gmchatlog(Clone)/header"));
-			Assert.StartsWith(Language.Get("TextGmService"), Text(GM + "logs/gmchatlog(Clone)#2/header"));
+			Assert.Equal("Where is my sword， please?", Label(GM + "logs/gmchatlog(Clone)/text"));
+			Assert.StartsWith(Language.Get("TextGmMe"), Label(GM + "logs/gmchatlog(Clone)/header"));
+			Assert.StartsWith(Language.Get("TextGmService"), Label(GM + "logs/gmchatlog(Clone)#2/header"));
 
 			Click(GM + "close");
 			Frames(1);
@@ -223,6 +234,8 @@ namespace Game.Tests
 			Assert.True(Until(() => CGameWorld.GetTaskManager().IsNowTask(5)));
 			Assert.Equal(-5, Me.Tasks.DailyIds[place]);
 			Assert.True(Until(() => Text(TASKS + "detail/receive/text") == Language.Get("Task_Track")));
+			// The task under way is not marked finished.
+			Assert.False(Active(TASKS + "list/" + Nth("taskitem(Clone)", place) + "/finished"));
 
 			// The level won on the world map counts the kills.
 			Click(ACTIVITY + "close");
@@ -274,12 +287,12 @@ namespace Game.Tests
 			Click(DIALOG + "close");
 			Assert.True(Until(() => !Shown("taskdialogpanel")));
 
-			// A carried word is met at once: the city sends the player on to the Blacksmith, who takes it back.
-			Assert.True(Until(() => Text(CITY + "task/target") == "#u2" + Language.Get("3002", "roleName")));
+			// A carried word is met at once: the city's task now goes to the Blacksmith, who takes it back.
 			int gold = CGameWorld.MainRole().GetSaveAttr(0);
 			int potions = CGameWorld.MainRole().GetBackPack().Count(1001);
 			Click(CITY + "task/target");
 			Assert.True(Until(() => Active(DIALOG + "finish")));
+			Assert.Equal(Language.Get("3002", "roleName"), Text(DIALOG + "npc"));
 			Click(DIALOG + "finish");
 			Assert.True(Until(() => CGameWorld.GetTaskManager().IsTaskHistory(1)));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(0) == gold + 100 && CGameWorld.MainRole().GetBackPack().Count(1001) == potions + 2));
@@ -287,9 +300,10 @@ namespace Game.Tests
 			Assert.Equal("city_icon_task_finish", GameObject.Find(CITY + "taskState/icon").GetComponent<UISprite>().spriteName);
 			Assert.Contains(1, Me.Tasks.Done);
 
-			// The Blacksmith gives the next task at once.
+			// The Blacksmith gives the next task at once, and the city follows it.
 			Assert.True(Until(() => Text(DIALOG + "name") == Language.Get("2", "taskName")));
 			Assert.True(Active(DIALOG + "take"));
+			Assert.True(Until(() => Text(CITY + "task/target") == "#u2" + Language.Get("3002", "roleName")));
 		}
 
 		[Fact]

@@ -13,6 +13,13 @@ namespace Game.Tests
 		const string MAP = "UIRoot/Camera/anchor_center/worldmapui/worldmapui(Clone)/";
 		const string FIGHT = "UIRoot/Camera/anchor_center/fightUI/fightUI(Clone)/";
 		const string SETTLE = "UIRoot/Camera/anchor_center/combatsettlement/combatsettlement(Clone)/";
+		const string MIJING = MAP + "miJing/";
+		const string MESSAGE_OK = "UIRoot/Camera/anchor_center/messageBox/messageRoot/button";
+		const string RESURRECT = "UIRoot/Camera/anchor_center/resurrectpanel/resurrectpanel(Clone)/";
+		const string ACTIVITY = "UIRoot/Camera/anchor_center/activitypanel/activitypanel(Clone)/";
+		const string CHALLENGE = ACTIVITY + "content/challengepanel(Clone)/";
+		const string PLUNDER = ACTIVITY + "content/activity_tiaozhan(Clone)/";
+		const string SUCCESS = "UIRoot/Camera/anchor_center/fightSuccessPanel/fightSuccessPanel(Clone)/";
 
 		static void OpenLand(int land)
 		{
@@ -26,6 +33,43 @@ namespace Game.Tests
 		static Collider ColliderOf(string path)
 		{
 			return GameObject.Find(path).GetComponent<Collider>();
+		}
+
+		static string Sprite(string path)
+		{
+			return GameObject.Find(path).GetComponent<UISprite>().spriteName;
+		}
+
+		static bool Message(string text)
+		{
+			return CGameWorld.GetUIManager().MessageQueue.GetComponentsInChildren<IcMessageQueueNode>().Any(n => n.content == text);
+		}
+
+		/// <summary>Clicks and lets the client's click throttle (CGameWorld.CanClick, half a second) pass.</summary>
+		static void Tap(string path)
+		{
+			Assert.StartsWith("clicked", Commands.Click(path));
+			Frames(6);
+		}
+
+		/// <summary>Waits for the object to show and take touches, lets its scripts start, then taps it.</summary>
+		static void TapWhenShown(string path)
+		{
+			Assert.True(Until(() => GameObject.Find(path) != null && (GameObject.Find(path).GetComponent<Collider>() == null || GameObject.Find(path).GetComponent<Collider>().enabled)), path);
+			Frames(2);
+			Tap(path);
+		}
+
+		/// <summary>Heroes of these types join a new role, in the formation places given (-1 none).</summary>
+		void GiveHeroes(params (int Type, int Zhen)[] heroes)
+		{
+			foreach (var hero in heroes) Server.World.NewRoleHeroes.Add((hero.Type, 0));
+			Server.World.RoleCreated += role =>
+			{
+				foreach (var hero in heroes)
+					foreach (GameServer.Hero h in role.Heroes)
+						if (h.TypeId == hero.Type) h.Zhen = hero.Zhen;
+			};
 		}
 
 		/// <summary>From the land screen: the level in this slot, enter, the fight, the settlement's card, the city.</summary>
@@ -61,6 +105,9 @@ namespace Game.Tests
 			Assert.Equal("star_f", GameObject.Find(MAP + "land/levels/level0/star0").GetComponent<UISprite>().spriteName);
 			Commands.Click(MAP + "land/hard");
 			Assert.Equal("icon_008", GameObject.Find(MAP + "land/easy").GetComponent<UISprite>().spriteName);
+			// Closed, the world map gives the screen back to the city window it hid.
+			Commands.Click(MAP + "close");
+			Assert.True(Until(() => Shown("cityui") && GameObject.Find(MAP) == null));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
@@ -151,6 +198,178 @@ namespace Game.Tests
 			Assert.Equal(0, CGameWorld.MainRole().GetGuanStar(2002));
 			Assert.Equal(gold, CGameWorld.MainRole().GetSaveAttr(0));
 			Assert.False(IcCommonUIManager.Instance.IsWin);
+			// Back to the city from the lost level: the server sends the role there.
+			TapWhenShown(RESURRECT + "backToCity");
+			Assert.True(Until(() => CGameWorld.GetMap().IsMainCityMap() && Shown("cityui")));
+		}
+
+		[Fact]
+		public void FightHudShowsTheBossTheHeroesSkillsTheSwitchCoolDownAutoFightAndChat()
+		{
+			GiveHeroes((2002, 1));
+			OpenLogin();
+			EnterCity("Brave01");
+			IcMapInfoUI.ChangeToMap(CGameWorld.GetSceneManager().GetMapSetting(2002));
+			// The boss (1200 hp in three bars) and the first hero's learnt skills; its third place has no skill.
+			Assert.True(Until(() => Text(FIGHT + "boss/hp/rows") == "X3"));
+			Assert.StartsWith("Goblin", Text(FIGHT + "boss/name"));
+			Assert.Equal(new[] { "Slash", "Whirlwind" }, new[] { 0, 1 }.Select(i => Text(FIGHT + "skills/skill" + i + "/name")));
+			Assert.Null(GameObject.Find(FIGHT + "skills/skill2"));
+			Assert.NotNull(GameObject.Find(FIGHT + "heroes/hero1"));
+
+			// The second hero takes over: its skills show, and the switch buttons cool down for three seconds.
+			IcFightUIMessage hud = IcCommonUIManager.Instance.FightUIMessageManage;
+			Commands.Click(FIGHT + "heroes/hero1");
+			Assert.Equal(2002, hud.CurrentRole.GetTypeId());
+			Assert.Equal("Arrow Rain", Text(FIGHT + "skills/skill1/name"));
+			Assert.False(hud.CanClickServant(1));
+			Frames(20);
+			Assert.False(hud.CanClickServant(1));
+			Frames(15);
+			Assert.True(hud.CanClickServant(1));
+
+			// Auto fight takes the tank (the first hero) and turns its button to "cancel", then off again.
+			Assert.Equal("icon_fight_auto", Sprite(FIGHT + "auto"));
+			Commands.Click(FIGHT + "auto");
+			Assert.Equal("icon_concel_auto", Sprite(FIGHT + "auto"));
+			Assert.Equal(2001, hud.CurrentRole.GetTypeId());
+			Commands.Click(FIGHT + "auto");
+			Assert.Equal("icon_fight_auto", Sprite(FIGHT + "auto"));
+
+			// The fight's chat line goes out on the battle channel and comes back to the players in play.
+			Commands.Type(FIGHT + "chat/input", "Hold the line!");
+			Commands.Click(FIGHT + "chat/send");
+			Assert.Equal("", GameObject.Find(FIGHT + "chat/input").GetComponent<UIInput>().text);
+			Assert.True(Until(() => CGameWorld.GetUIManager().GetChatUIData().CurrentLogData != null
+				&& CGameWorld.GetUIManager().GetChatUIData().CurrentLogData.m_msg == "Hold the line!"));
+			Assert.Equal(5, CGameWorld.GetUIManager().GetChatUIData().CurrentLogData.m_type);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void SecretRealmOpensOnItsLandsStarsExploresForEnduranceAndEntersItsFight()
+		{
+			OpenLogin();
+			EnterCity("Brave01");
+			// Before the land has the realm's stars, the server refuses to explore it.
+			CGameWorld.GetUIDataManager().NowMiJingData = CGameWorld.GetRoleManager().FindMiJing(100);
+			Assert.True(CGameWorld.MainRole().SendLookMijing());
+			Assert.True(Until(() => Message("Not enough map stars.")));
+			Assert.Equal(30, CGameWorld.MainRole().GetSaveAttr(17));
+
+			OpenLand(1);
+			WinLevel(0);
+			OpenLand(1);
+			WinLevel(1);
+			OpenLand(1);
+			Commands.Click(MAP + "land/boxes/copper");
+			Frames(2);
+			Commands.Click(MAP + "treasure/take");
+			Assert.True(Until(() => GameObject.Find(MAP + "land/boxes/miJing0") != null));
+			Commands.Click(MAP + "treasure/close");
+			Commands.Click(MAP + "land/boxes/miJing0");
+			Frames(2);
+			Assert.Equal("Hollow of Echoes", Text(MIJING + "name"));
+			Assert.Equal("30/30", Text(MIJING + "naili/value"));
+			Assert.Equal(new[] { "500", "2" }, new[] { "slot(Clone)", "slot(Clone)#2" }.Select(slot => Commands.Find(MIJING + "awards/" + slot + "/root/num").GetComponent<UILabel>().text));
+
+			// The exchange lists the realm shop's goods.
+			Commands.Click(MIJING + "exchange");
+			Assert.True(Until(() => !string.IsNullOrEmpty(Text(MIJING + "shop/items/item5"))));
+
+			// Each exploration takes five endurance; without it the server refuses.
+			Commands.Click(MIJING + "explore");
+			Assert.True(Until(() => Text(MIJING + "naili/value") == "25/30" && GameObject.Find(MESSAGE_OK) != null));
+			for (int i = 0; i < 5; ++i) CGameWorld.MainRole().SendLookMijing();
+			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(17) == 0));
+			CGameWorld.MainRole().SendLookMijing();
+			Assert.True(Until(() => Message("Failed.")));
+			Assert.Equal(0, CGameWorld.MainRole().GetSaveAttr(17));
+
+			// The fight found is the realm's first: the client plays it on its map.
+			Commands.Click(MESSAGE_OK);
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2001 && CGameWorld.GetMap().IsClientDungeonMap() && Shown("fightUI")));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void ChallengeMatchesAStandInPlayerPicksHeroesRoundByRoundAndFights()
+		{
+			Server.World.NewRoleLevel = 30;
+			GiveHeroes((2002, -1), (2003, -1));
+			OpenLogin();
+			EnterCity("Brave01");
+			Assert.True(Until(() => CGameWorld.GetChallengeManage().GetChallengeNum() == 3));
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "tabs/hero");
+			// The challenge opens 11:30 to 14:00 and 20:30 to 23:00 (server time): the clock stands at noon to open it.
+			int now = CGameWorld.GetApp().serverTime;
+			DateTime noon = CGameWorld.GetApp().GetServerTime().Date.AddHours(12);
+			CGameWorld.GetApp().serverTime = now + (int)(noon - CGameWorld.GetApp().GetServerTime()).TotalSeconds;
+			TapWhenShown(ACTIVITY + "panels/hero/challenge");
+			CGameWorld.GetApp().serverTime = now;
+			TapWhenShown(CHALLENGE + "begin/start");
+			Assert.True(Until(() => GameObject.Find(CHALLENGE + "wait") != null));
+			Assert.True(Until(() => GameObject.Find(CHALLENGE + "select/round0") != null));
+			Assert.StartsWith("Aldric", Text(CHALLENGE + "select/tarName"));
+			for (int round = 0; round < 3; ++round)
+			{
+				string row = CHALLENGE + "select/round" + round + "/";
+				TapWhenShown(row + "my/pick");
+				Assert.True(Until(() => GameObject.Find(CHALLENGE + "picker/list/slot(Clone)") != null));
+				Frames(2);
+				// A hero picked in an earlier round is not offered again.
+				Assert.Equal(3 - round, GameObject.Find(CHALLENGE + "picker/list").transform.childCount);
+				Commands.Click(CHALLENGE + "picker/list/slot(Clone)");
+				Assert.True(Until(() => GameObject.Find(row + "my/have") != null && GameObject.Find(row + "enemy/have") != null));
+			}
+			// The picks fight on the challenge map, under the arena fight screen; a challenge is spent.
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 4001 && Shown("arenaFightUI")));
+			Assert.Equal(2, CGameWorld.GetChallengeManage().GetChallengeNum());
+			Assert.True(Until(() => Shown("combatsettlement") || Shown(LorviVanDefine.RESURRECT_PANEL)));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void PlunderWonOpensTheFightResultWithItsAward()
+		{
+			Server.World.NewRoleLevel = 30;
+			OpenLogin();
+			EnterCity("Brave01");
+			int gold = CGameWorld.MainRole().GetSaveAttr(0);
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "panels/supply/tiaozhan");
+			TapWhenShown(PLUNDER + "debris/slot(Clone)");
+			TapWhenShown("UIRoot/equipiteminfo(Clone)/normal/hecheng");
+			TapWhenShown(PLUNDER + "players/lueduoitem(Clone)/plunder");
+			Assert.True(Until(() => Shown("fightSuccessPanel") && Text(SUCCESS + "items/slot(Clone)/root/num") != null));
+			Assert.Equal((CGameWorld.MainRole().GetSaveAttr(0) - gold).ToString(), Text(SUCCESS + "items/slot(Clone)/root/num"));
+			// A piece won, "next" goes back to the plunder screen.
+			Assert.Equal("Return", Text(SUCCESS + "next/text"));
+			Commands.Click(SUCCESS + "next");
+			Assert.True(Until(() => !CGameWorld.GetUIManager().IsHasWindow("fightSuccessPanel") && Shown("activitypanel")));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void ChallengeTakesOneMatchingAtATimeAndLeavingItEndsIt()
+		{
+			GiveHeroes((2002, -1), (2003, -1));
+			OpenLogin();
+			EnterCity("Brave01");
+			IcChallengeDataMange challenge = CGameWorld.GetChallengeManage();
+			// A second join while the first matches is refused.
+			Assert.True(challenge.SendJoinChallenge());
+			Assert.True(challenge.SendJoinChallenge());
+			Assert.True(Until(() => Message("Failed.")));
+			// Left, the matching is over: a new join is taken and matched once.
+			Assert.True(challenge.SendExitChallenge());
+			Frames(5);
+			Assert.True(challenge.SendJoinChallenge());
+			Assert.True(Until(() => challenge.GetPlayerInfo(false).m_szName == "Aldric"));
+			Assert.True(challenge.IsMySelect);
+			Assert.Equal(0, challenge.m_iNowSelectIndex);
+			Assert.Equal(3, challenge.GetChallengeNum());
 		}
 
 		[Fact]

@@ -40,12 +40,11 @@ namespace Game.Tests
 			EnterCity(NAME);
 		}
 
-		/// <summary>A player's click: CGameWorld.CanClick keeps the last click's time in a static, set back first; then frames pass.</summary>
+		/// <summary>A click as the player's, then more than the half second CGameWorld.CanClick wants between clicks.</summary>
 		static void Click(string path)
 		{
-			typeof(CGameWorld).GetField("m_iOldClickTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 			Assert.Equal("clicked " + path, Commands.Click(path));
-			Frames(3);
+			Frames(6);
 		}
 
 		static bool Message(string text)

@@ -85,16 +85,16 @@ namespace GameServer
 		const short CMD_HUOYUE = 1109;
 		const sbyte HUOYUE_GET = 6, HERO_SUMMON = 10, HERO_TASK_AWARD = 11;
 
-		const short R2C_UPDATE_TASK = 2007, R2C_EVEN = 2009, R2C_VIP = 2010, R2C_ADD_ITEM = 2012, R2C_CHENGJIU = 2025, R2C_LIBAO = 2052;
+		const short R2C_UPDATE_TASK = 2007, R2C_EVEN = 2009, R2C_CHENGJIU = 2025, R2C_LIBAO = 2052;
 		/// <summary>r2c_update_task ERTU_REFRESH_LINE_GIFT: int the second the wait began, sbyte the gift waited for.</summary>
 		const sbyte TASK_REFRESH_LINE_GIFT = 5;
-		/// <summary>r2c_even codes: Command.ERE_GET_ONLINE_AWARD (13) and the consume and top-up awards (14, 16, 17) answer under the request's code; 86 one value, 88 one save attribute, 111 a message.</summary>
-		const sbyte EVEN_ONLINE_AWARD = 13, EVEN_VALUE = 86, EVEN_SAVE_ATTR = 88, EVEN_MESSAGE = 111;
+		/// <summary>r2c_even codes: Command.ERE_GET_ONLINE_AWARD (13) and the consume and top-up awards (14, 16, 17) answer under the request's code; 111 a message.</summary>
+		const sbyte EVEN_ONLINE_AWARD = 13, EVEN_MESSAGE = 111;
 		/// <summary>r2c_libao: Command_R2C_Libao.ReceLoginGiftCmd (login award, chest), ReceQianDaoCmd (sign-in).</summary>
 		const sbyte LIBAO_LOGIN_GIFT = 3, LIBAO_QIAN_DAO = 4;
 		/// <summary>r2c_chengjiu: 5 the daily activity of the role (IcHuoYueDataManage.ReadAllHuoYueInfo), 6 the boxes taken.</summary>
 		const sbyte CHENGJIU_HUOYUE_ALL = 5, CHENGJIU_HUOYUE_BOXES = 6;
-		const sbyte VIP_UPDATE = 1, CONTAINER_DEBRIS = 1, MESSAGE_QUEUE = 1;
+		const sbyte MESSAGE_QUEUE = 1;
 		/// <summary>The claim answers of the event command: 1 given, 0 refused.</summary>
 		const sbyte CLAIM_OK = 1, CLAIM_REFUSED = 0;
 
@@ -105,7 +105,6 @@ namespace GameServer
 
 		/// <summary>Save attributes (eCreatureSaveAttribute): the state bits (ESaveAttrStateType), the level gifts taken (bit per row).</summary>
 		const int SAVE_STATE = 6, SAVE_LEVEL_AWARD = 8;
-		const int SAVE_SKILL_POINTS = 2, SAVE_REPUTATION = 3, SAVE_EXPLOIT = 4, SAVE_HONOUR = 15, SAVE_FENG_MO = 20, SAVE_CONTRIBUTION = 26;
 		/// <summary>ESaveAttrStateType of the two free stamina slots: noon (12:00 to 14:00) and evening (18:00 to 20:00), as HHMM.</summary>
 		static readonly (int State, int From, int To)[] TILI_SLOTS = { (0x1, 1200, 1400), (0x2, 1800, 2000) };
 		const int TILI_FREE = 60;
@@ -141,10 +140,6 @@ namespace GameServer
 		/// <summary>Gold in daily activity box i (huoyue_award.csv names only the points a box needs).</summary>
 		const int HUOYUE_BOX_GOLD = 5000;
 
-		/// <summary>The EAwardType numbers given: money, diamonds, stamina, feng mo stones, reputation, honour, merit, endurance, skill points, guild contribution.</summary>
-		const int AWARD_MONEY = 1, AWARD_DIAMONDS = 2, AWARD_STAMINA = 4, AWARD_FENG_MO = 5, AWARD_REPUTATION = 6, AWARD_HONOUR = 8, AWARD_MERIT = 9, AWARD_ENDURANCE = 10, AWARD_SKILL_POINTS = 11, AWARD_CONTRIBUTION = 13;
-		/// <summary>Item types kept in the debris store, not the bag: EIS_ITEM_DEBRIS, EIS_SEVANT_DEBRIS.</summary>
-		const int TYPE_ITEM_DEBRIS = 15, TYPE_SERVANT_DEBRIS = 16;
 		/// <summary>Consume award kinds of consumeaward.csv: daily spending, growth plan, seven-day spending, daily top-up.</summary>
 		const int CONSUME_DAY = 0, CONSUME_GROWTH_PLAN = 1, CONSUME_7DAY = 2, CONSUME_DAILY_CHARGE = 3;
 
@@ -153,15 +148,6 @@ namespace GameServer
 		{
 			public int Need;
 			public (int Award, int Count)[] Awards;
-		}
-
-		/// <summary>What a claim changed, sent to the client in one go.</summary>
-		sealed class Changes
-		{
-			public bool Bag, VipMoney;
-			public SortedSet<int> SaveAttrs = new SortedSet<int>();
-			public SortedSet<int> Debris = new SortedSet<int>();
-			public SortedSet<(int, int)> Values = new SortedSet<(int, int)>();
 		}
 
 		World m_world;
@@ -194,20 +180,20 @@ namespace GameServer
 			m_world = world;
 			Tables tables = world.Tables;
 			foreach (string[] row in tables.Rows("onlinegift"))
-				m_onlineGifts.Add(new Row { Need = Int(row, 0), Awards = Awards(row, 1, 3) });
+				m_onlineGifts.Add(new Row { Need = Int(row, 0), Awards = AwardsOf(row, 1, 3) });
 			foreach (string[] row in tables.Rows("level_award"))
-				m_levelAwards.Add(new Row { Need = Int(row, 1), Awards = Awards(row, 2, 3) });
+				m_levelAwards.Add(new Row { Need = Int(row, 1), Awards = AwardsOf(row, 2, 3) });
 			foreach (string[] row in tables.Rows("dayaward"))
-				m_dayAwards.Add(new Row { Need = Int(row, 0), Awards = Awards(row, 1, 3) });
+				m_dayAwards.Add(new Row { Need = Int(row, 0), Awards = AwardsOf(row, 1, 3) });
 			foreach (string[] row in tables.Rows("qiriqiandao"))
 			{
-				var r = new Row { Need = Int(row, 1), Awards = Awards(row, 3, Int(row, 2)) };
+				var r = new Row { Need = Int(row, 1), Awards = AwardsOf(row, 3, Int(row, 2)) };
 				if (Int(row, 0) == 0) m_qiriDays.Add(r);
 				else m_qiriChests.Add(r);
 			}
 			foreach (string[] row in tables.Rows("consumeaward"))
 			{
-				var r = new Row { Need = Int(row, 1), Awards = Awards(row, 2, 3) };
+				var r = new Row { Need = Int(row, 1), Awards = AwardsOf(row, 2, 3) };
 				switch (Int(row, 0))
 				{
 					case CONSUME_DAY: m_dayConsume.Add(r); break;
@@ -294,7 +280,7 @@ namespace GameServer
 			SetVar(role, VAR_TODAY_CONSUME, Value(role, VAR, VAR_TODAY_CONSUME) + diamonds, changes);
 			if (DaysSinceMade(role) < QIRI_DAYS) SetVar(role, VAR_7DAY_CONSUME, Value(role, VAR, VAR_7DAY_CONSUME) + diamonds, changes);
 			SetVar(role, VAR_EVENT_CONSUME, Value(role, VAR, VAR_EVENT_CONSUME) + diamonds, changes);
-			if (link != null) Send(link, role, changes);
+			if (link != null) Awards.Send(link, role, changes);
 		}
 
 		/// <summary>
@@ -310,7 +296,7 @@ namespace GameServer
 				SetVar(role, VAR_LOGIN_DAYS, Value(role, VAR, VAR_LOGIN_DAYS) + 1, changes);
 				SetVar(role, VAR_TODAY_CONSUME, 0, changes);
 				SetVar(role, VAR_DAY_CONSUME_GOT, 0, changes);
-				Send(link, role, changes);
+				Awards.Send(link, role, changes);
 			}
 			state.LoginDay = today;
 		}
@@ -338,8 +324,8 @@ namespace GameServer
 			var changes = new Changes();
 			role.SaveAttrs[SAVE_STATE] |= TILI_SLOTS[slot].State;
 			changes.SaveAttrs.Add(SAVE_STATE);
-			Give(role, AWARD_STAMINA, TILI_FREE, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, Awards.STAMINA, TILI_FREE, changes);
+			Awards.Send(link, role, changes);
 			Deed(role, DEED_FREE_TILI, true);
 			m_world.Log("role {0} '{1}' takes free stamina of slot {2}", role.DataId, role.Name, slot);
 		}
@@ -357,15 +343,15 @@ namespace GameServer
 			RoleActivity state = RoleActivity.Of(role);
 			Row gift = state.OnlineIndex < m_onlineGifts.Count ? m_onlineGifts[state.OnlineIndex] : null;
 			int now = World.Now;
-			if (gift == null || now - state.OnlineFrom < gift.Need || !HasRoom(role, gift.Awards))
+			if (gift == null || now - state.OnlineFrom < gift.Need || !Awards.HasRoom(m_world, role, gift.Awards))
 			{
 				link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_ONLINE_AWARD).Byte(CLAIM_REFUSED));
 				m_world.Log("role {0} '{1}': online gift {2} refused ({3} s of {4})", role.DataId, role.Name, state.OnlineIndex, now - state.OnlineFrom, gift != null ? gift.Need : 0);
 				return;
 			}
 			var changes = new Changes();
-			foreach ((int award, int count) in gift.Awards) Give(role, award, count, changes);
-			Send(link, role, changes);
+			foreach ((int award, int count) in gift.Awards) Awards.Give(m_world, role, award, count, changes);
+			Awards.Send(link, role, changes);
 			state.OnlineIndex++;
 			state.OnlineFrom = now;
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_ONLINE_AWARD).Byte(CLAIM_OK).Int(state.OnlineFrom).Byte(state.OnlineIndex));
@@ -386,7 +372,7 @@ namespace GameServer
 			if (role == null) return;
 			int refusal = index < 0 || index >= m_levelAwards.Count || role.Level < m_levelAwards[index].Need ? SERVER_MSG_NOT_REACHED
 				: (role.SaveAttrs[SAVE_LEVEL_AWARD] & (1 << index)) != 0 ? SERVER_MSG_TAKEN
-				: !HasRoom(role, m_levelAwards[index].Awards) ? SERVER_MSG_FULL_BAG : 0;
+				: !Awards.HasRoom(m_world, role, m_levelAwards[index].Awards) ? SERVER_MSG_FULL_BAG : 0;
 			if (refusal != 0)
 			{
 				Message(link, refusal);
@@ -394,10 +380,10 @@ namespace GameServer
 				return;
 			}
 			var changes = new Changes();
-			foreach ((int award, int count) in m_levelAwards[index].Awards) Give(role, award, count, changes);
+			foreach ((int award, int count) in m_levelAwards[index].Awards) Awards.Give(m_world, role, award, count, changes);
 			role.SaveAttrs[SAVE_LEVEL_AWARD] |= 1 << index;
 			changes.SaveAttrs.Add(SAVE_LEVEL_AWARD);
-			Send(link, role, changes);
+			Awards.Send(link, role, changes);
 			m_world.Log("role {0} '{1}' takes level gift {2} (level {3})", role.DataId, role.Name, index, m_levelAwards[index].Need);
 		}
 		#endregion
@@ -415,7 +401,7 @@ namespace GameServer
 			Row row = day >= 1 && day <= m_dayAwards.Count ? m_dayAwards[day - 1] : null;
 			sbyte result = row == null || Value(role, VAR, VAR_LOGIN_DAYS) < day ? MSG_NOT_YET
 				: (Value(role, VAR, VAR_LOGIN_GOT) & (1 << day)) != 0 ? MSG_TAKEN
-				: !HasRoom(role, row.Awards) ? MSG_FULL_BAG : MSG_OK;
+				: !Awards.HasRoom(m_world, role, row.Awards) ? MSG_FULL_BAG : MSG_OK;
 			LibaoClaim(link, role, LIBAO_LOGIN_GIFT, result, day, row, VAR_LOGIN_GOT, "login award");
 		}
 
@@ -431,7 +417,7 @@ namespace GameServer
 			Row row = day >= 0 && day < m_qiriDays.Count ? m_qiriDays[day] : null;
 			sbyte result = row == null || DaysSinceMade(role) < day ? MSG_NOT_YET
 				: (Value(role, VAR, VAR_QIRI) & (1 << day)) != 0 ? MSG_TAKEN
-				: !HasRoom(role, row.Awards) ? MSG_FULL_BAG : MSG_OK;
+				: !Awards.HasRoom(m_world, role, row.Awards) ? MSG_FULL_BAG : MSG_OK;
 			LibaoClaim(link, role, LIBAO_QIAN_DAO, result, day, row, VAR_QIRI, "seven-day sign-in");
 		}
 
@@ -448,7 +434,7 @@ namespace GameServer
 			Row row = chest >= 0 && chest < m_qiriChests.Count ? m_qiriChests[chest] : null;
 			sbyte result = row == null || BitCount(Value(role, VAR, VAR_QIRI)) < row.Need ? MSG_NOT_YET
 				: (state.ChestsTaken & (1 << chest)) != 0 ? MSG_TAKEN
-				: !HasRoom(role, row.Awards) ? MSG_FULL_BAG : MSG_OK;
+				: !Awards.HasRoom(m_world, role, row.Awards) ? MSG_FULL_BAG : MSG_OK;
 			if (result == MSG_OK) state.ChestsTaken |= 1 << chest;
 			LibaoClaim(link, role, LIBAO_LOGIN_GIFT, result, chest, row, -1, "sign-in chest");
 		}
@@ -462,9 +448,9 @@ namespace GameServer
 			if (result == MSG_OK)
 			{
 				var changes = new Changes();
-				foreach ((int award, int count) in row.Awards) Give(role, award, count, changes);
+				foreach ((int award, int count) in row.Awards) Awards.Give(m_world, role, award, count, changes);
 				if (gotVar >= 0) SetVar(role, gotVar, Value(role, VAR, gotVar) | 1 << index, changes);
-				Send(link, role, changes);
+				Awards.Send(link, role, changes);
 				Deed(role, DEED_DAILY_REWARD, true);
 				link.Send(new PacketWriter(R2C_LIBAO).Byte(code).Byte(MSG_OK).Byte(index));
 			}
@@ -486,7 +472,7 @@ namespace GameServer
 			Role role = link.Role;
 			if (role == null) return;
 			Row row = tier >= 0 && tier < rows.Count ? rows[tier] : null;
-			bool ok = row != null && Value(role, VAR, spentVar) >= row.Need && (Value(role, VAR, gotVar) & (1 << tier)) == 0 && HasRoom(role, row.Awards);
+			bool ok = row != null && Value(role, VAR, spentVar) >= row.Need && (Value(role, VAR, gotVar) & (1 << tier)) == 0 && Awards.HasRoom(m_world, role, row.Awards);
 			EvenClaim(link, role, code, ok, tier, row, gotVar, "consume award (" + code + ")");
 		}
 
@@ -500,7 +486,7 @@ namespace GameServer
 			Role role = link.Role;
 			if (role == null) return;
 			Row row = m_dailyCharge.FirstOrDefault(r => r.Need == days);
-			bool ok = row != null && days >= 0 && days < 31 && Value(role, VAR, VAR_CHARGE_DAYS) > days && (Value(role, VAR, VAR_DAILY_CHARGE_GOT) & (1 << days)) == 0 && HasRoom(role, row.Awards);
+			bool ok = row != null && days >= 0 && days < 31 && Value(role, VAR, VAR_CHARGE_DAYS) > days && (Value(role, VAR, VAR_DAILY_CHARGE_GOT) & (1 << days)) == 0 && Awards.HasRoom(m_world, role, row.Awards);
 			EvenClaim(link, role, EVEN_DAILY_CHARGE, ok, days, row, VAR_DAILY_CHARGE_GOT, "daily top-up award");
 		}
 
@@ -529,7 +515,7 @@ namespace GameServer
 			if (role == null) return;
 			bool ok = m_exchanges.TryGetValue(index, out var exchange)
 				&& exchange.Need.All(n => role.Bag.Where(i => i.ItemId == n.Item).Sum(i => i.Count) >= n.Count)
-				&& HasRoom(role, new[] { (-exchange.Give, 1) });
+				&& Awards.HasRoom(m_world, role, new[] { (-exchange.Give, 1) });
 			if (!ok)
 			{
 				link.Send(new PacketWriter(R2C_DO_ITEM).Byte(ITEM_COLLECT_EXCHANGE).Byte(MSG_NO_ITEM));
@@ -538,8 +524,8 @@ namespace GameServer
 			}
 			foreach ((int item, int count) in exchange.Need) TakeItem(role, item, count);
 			var changes = new Changes { Bag = true };
-			Give(role, -exchange.Give, 1, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, -exchange.Give, 1, changes);
+			Awards.Send(link, role, changes);
 			Item given = role.Bag.LastOrDefault(i => i.ItemId == exchange.Give);
 			link.Send(new PacketWriter(R2C_DO_ITEM).Byte(ITEM_COLLECT_EXCHANGE).Byte(MSG_OK).Int(given != null ? given.ObjectId : 0));
 			m_world.Log("role {0} '{1}' exchanges {2} for item {3}", role.DataId, role.Name, index, exchange.Give);
@@ -564,9 +550,9 @@ namespace GameServer
 			if (ok)
 			{
 				var changes = new Changes();
-				foreach ((int award, int count) in row.Awards) Give(role, award, count, changes);
+				foreach ((int award, int count) in row.Awards) Awards.Give(m_world, role, award, count, changes);
 				SetVar(role, gotVar, Value(role, VAR, gotVar) | 1 << index, changes);
-				Send(link, role, changes);
+				Awards.Send(link, role, changes);
 				link.Send(new PacketWriter(R2C_EVEN).Byte(code).Byte(CLAIM_OK).Byte(index));
 			}
 			else
@@ -632,10 +618,10 @@ namespace GameServer
 			if (won)
 			{
 				var changes = new Changes();
-				Give(role, -row.Item, row.Count, changes);
-				Give(role, AWARD_MONEY, PLUNDER_GOLD, changes);
-				if (role.MapLink != null) Send(role.MapLink, role, changes);
-				result.Byte(1).Short(row.Item).Short(row.Count).Byte(1).Byte(AWARD_MONEY).Int(PLUNDER_GOLD);
+				Awards.Give(m_world, role, -row.Item, row.Count, changes);
+				Awards.Give(m_world, role, Awards.MONEY, PLUNDER_GOLD, changes);
+				if (role.MapLink != null) Awards.Send(role.MapLink, role, changes);
+				result.Byte(1).Short(row.Item).Short(row.Count).Byte(1).Byte(Awards.MONEY).Int(PLUNDER_GOLD);
 			}
 			else
 			{
@@ -676,7 +662,7 @@ namespace GameServer
 			if (role == null) return;
 			RoleActivity state = RoleActivity.Of(role);
 			bool ok = id >= 0 && id < m_promotionA.Count && Invited(role) >= m_promotionA[id].Need && !state.PromotionATaken.Contains(id)
-				&& HasRoom(role, new[] { (-m_promotionA[id].Item, m_promotionA[id].Count) });
+				&& Awards.HasRoom(m_world, role, new[] { (-m_promotionA[id].Item, m_promotionA[id].Count) });
 			if (!ok)
 			{
 				link.Send(new PacketWriter(L2C_EVEN).Byte(EEV_EXCHANGE_AWARD_A).Byte(1));
@@ -698,7 +684,7 @@ namespace GameServer
 			RoleActivity state = RoleActivity.Of(role);
 			int index = m_promotionB.FindIndex(b => b.Need == level);
 			bool ok = index >= 0 && state.BoundTo != 0 && role.Level >= level && (state.PromotionBTaken & (1 << index)) == 0
-				&& HasRoom(role, new[] { (-m_promotionB[index].Item, m_promotionB[index].Count) });
+				&& Awards.HasRoom(m_world, role, new[] { (-m_promotionB[index].Item, m_promotionB[index].Count) });
 			if (!ok)
 			{
 				SendPromotion(link, role);
@@ -711,8 +697,8 @@ namespace GameServer
 		void PromotionGiven(Link link, Role role, (int Need, int Item, int Count) award, sbyte code, int index)
 		{
 			var changes = new Changes();
-			Give(role, -award.Item, award.Count, changes);
-			if (role.MapLink != null) Send(role.MapLink, role, changes);
+			Awards.Give(m_world, role, -award.Item, award.Count, changes);
+			if (role.MapLink != null) Awards.Send(role.MapLink, role, changes);
 			SendPromotion(link, role);
 			if (role.MapLink != null) role.MapLink.Send(new PacketWriter(R2C_EVEN).Byte(code).Byte(1).Byte(index));
 			m_world.Log("role {0} '{1}' takes promotion award {2} {3}", role.DataId, role.Name, code == EVEN_PROMOTION_A_TAKEN ? "A" : "B", index);
@@ -780,8 +766,8 @@ namespace GameServer
 			var changes = new Changes();
 			role.VipMoney -= HERO_SUMMON_PRICE;
 			changes.VipMoney = true;
-			Give(role, -m_heroDebris, HERO_SUMMON_DEBRIS, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, -m_heroDebris, HERO_SUMMON_DEBRIS, changes);
+			Awards.Send(link, role, changes);
 			m_world.SpentDiamonds(role, HERO_SUMMON_PRICE);
 			SendHuoYue(link, role);
 			m_world.Log("role {0} '{1}' summons for hero {2}", role.DataId, role.Name, m_heroType);
@@ -801,9 +787,9 @@ namespace GameServer
 			if (ok)
 			{
 				var changes = new Changes();
-				Give(role, -m_heroDebris, m_heroTasks[type].Debris, changes);
+				Awards.Give(m_world, role, -m_heroDebris, m_heroTasks[type].Debris, changes);
 				state.HeroTasksTaken.Add(type);
-				Send(link, role, changes);
+				Awards.Send(link, role, changes);
 			}
 			else
 			{
@@ -827,9 +813,9 @@ namespace GameServer
 			if (ok)
 			{
 				var changes = new Changes();
-				Give(role, AWARD_MONEY, HUOYUE_BOX_GOLD * (box + 1), changes);
+				Awards.Give(m_world, role, Awards.MONEY, HUOYUE_BOX_GOLD * (box + 1), changes);
 				state.HuoYueBoxes |= 1 << box;
-				Send(link, role, changes);
+				Awards.Send(link, role, changes);
 			}
 			else
 			{
@@ -907,7 +893,7 @@ namespace GameServer
 		}
 
 		/// <summary>count awards of type and count from column first on; type 0 is none.</summary>
-		static (int Award, int Count)[] Awards(string[] row, int first, int count)
+		static (int Award, int Count)[] AwardsOf(string[] row, int first, int count)
 		{
 			var awards = new List<(int, int)>();
 			for (int i = 0; i < count; ++i)
@@ -916,74 +902,6 @@ namespace GameServer
 				if (award != 0) awards.Add((award, Int(row, first + 2 * i + 1)));
 			}
 			return awards.ToArray();
-		}
-
-		/// <summary>The save attribute an award kind adds to; -1 for none.</summary>
-		static int SaveOfAward(int award)
-		{
-			switch (award)
-			{
-				case AWARD_MONEY: return Role.SAVE_GOLD;
-				case AWARD_STAMINA: return Role.SAVE_STAMINA;
-				case AWARD_FENG_MO: return SAVE_FENG_MO;
-				case AWARD_REPUTATION: return SAVE_REPUTATION;
-				case AWARD_HONOUR: return SAVE_HONOUR;
-				case AWARD_MERIT: return SAVE_EXPLOIT;
-				case AWARD_ENDURANCE: return Role.SAVE_ENDURANCE;
-				case AWARD_SKILL_POINTS: return SAVE_SKILL_POINTS;
-				case AWARD_CONTRIBUTION: return SAVE_CONTRIBUTION;
-				default: return -1;
-			}
-		}
-
-		bool IsDebris(int itemId)
-		{
-			ItemType type = m_world.Tables.FindItem(itemId);
-			return type != null && (type.Type == TYPE_ITEM_DEBRIS || type.Type == TYPE_SERVANT_DEBRIS);
-		}
-
-		/// <summary>Whether the bag has a free cell for each item award that goes into it (a stack may need fewer).</summary>
-		bool HasRoom(Role role, IEnumerable<(int Award, int Count)> awards)
-		{
-			int cells = awards.Count(a => a.Award < 0 && !IsDebris(-a.Award));
-			return role.BagCapacity - role.Bag.Count >= cells;
-		}
-
-		/// <summary>Gives an award: an EAwardType (money, diamonds and the save-attribute kinds) or minus an item id (the debris store for fragments, else the bag).</summary>
-		void Give(Role role, int award, int count, Changes changes)
-		{
-			if (award < 0)
-			{
-				int itemId = -award;
-				if (IsDebris(itemId))
-				{
-					role.Debris[itemId] = (role.Debris.TryGetValue(itemId, out int had) ? had : 0) + count;
-					changes.Debris.Add(itemId);
-				}
-				else if (role.AddItem(m_world, itemId, count))
-				{
-					changes.Bag = true;
-				}
-				else
-				{
-					m_world.Log("role {0}: item {1} x{2} not given", role.DataId, itemId, count);
-				}
-				return;
-			}
-			if (award == AWARD_DIAMONDS)
-			{
-				role.VipMoney += count;
-				changes.VipMoney = true;
-				return;
-			}
-			int save = SaveOfAward(award);
-			if (save < 0)
-			{
-				m_world.Log("role {0}: award {1} x{2} is not given by this server", role.DataId, award, count);
-				return;
-			}
-			role.SaveAttrs[save] += count;
-			changes.SaveAttrs.Add(save);
 		}
 
 		static int Value(Role role, int type, int sub)
@@ -995,20 +913,6 @@ namespace GameServer
 		{
 			role.Values[(VAR, index)] = value;
 			changes.Values.Add((VAR, index));
-		}
-
-		/// <summary>
-		/// Sends what changed: the diamonds (r2c_vip ARV_UPDATE: int diamonds, int 0), each save attribute (r2c_even 88:
-		/// sbyte index, int value), each value (r2c_even 86: sbyte type, sbyte sub type, int value), each fragment count
-		/// (r2c_add_item of the debris store: short item id, int count) and the whole bag (r2c_update_item EIU_SendClear).
-		/// </summary>
-		static void Send(Link link, Role role, Changes changes)
-		{
-			if (changes.VipMoney) link.Send(new PacketWriter(R2C_VIP).Byte(VIP_UPDATE).Int(role.VipMoney).Int(0));
-			foreach (int save in changes.SaveAttrs) link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_SAVE_ATTR).Byte(save).Int(role.SaveAttrs[save]));
-			foreach ((int type, int sub) in changes.Values) link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_VALUE).Byte(type).Byte(sub).Int(Value(role, type, sub)));
-			foreach (int debris in changes.Debris) link.Send(new PacketWriter(R2C_ADD_ITEM).Byte(CONTAINER_DEBRIS).Short(debris).Int(role.Debris[debris]));
-			if (changes.Bag) link.Send(Enter.WriteBag(role));
 		}
 
 		/// <summary>A server message of the language sheet (ServerMsg_N) in the message queue (r2c_even 111: string "$|N", sbyte 1).</summary>

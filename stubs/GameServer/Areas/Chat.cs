@@ -32,8 +32,8 @@ namespace GameServer
 		const short R2C_EVEN = 2009, R2C_UPDATE_ITEM = 2006, R2C_ADD_ITEM = 2012, R2C_CHANGE_SCENE = 2021, L2C_CHAT = 2026;
 		/// <summary>r2c_even 111: a server message (string, sbyte style 1 the message queue).</summary>
 		const sbyte EVEN_MESSAGE = 111, MESSAGE_QUEUE = 1;
-		/// <summary>The bag (EItemContainer 0); r2c_update_item code 23, one item's new count (int object id, short count).</summary>
-		const sbyte BAG = 0, ITEM_COUNT = 23;
+		/// <summary>The bag (EItemContainer 0); r2c_update_item code 22, one item's new count (int object id, short count).</summary>
+		const sbyte BAG = 0, ITEM_COUNT = 22;
 		/// <summary>r2c_change_scene eEnterScene: short map id, short x, short z.</summary>
 		const sbyte SCENE_ENTER = 1;
 
@@ -161,7 +161,7 @@ namespace GameServer
 
 		/// <summary>
 		/// /additem ITEM [COUNT] (count 1 when left out): the item goes in the bag (Role.AddItem), the stacks that grew out
-		/// with their new count (r2c_update_item 23), the new items whole (r2c_add_item), then a message saying so.
+		/// with their new count (r2c_update_item 22), the new items whole (r2c_add_item), then a message saying so.
 		/// </summary>
 		void AddItem(Link link, Role role, string[] words)
 		{

@@ -153,8 +153,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Enters a level of the world map: refused (r2c_dungeon 3) for a map that is no level, too little stamina or
-		/// no attempt left today; otherwise the stamina is paid, r2c_dungeon eEnter names the level's monsters (sbyte
-		/// count x (int data id, short role type, short level, short x, short z)) and the fight starts.
+		/// no attempt left today; otherwise the stamina is paid, r2c_dungeon eEnter names the fight's roles (EnterAnswer)
+		/// and the fight starts.
 		/// </summary>
 		void OnEnter(Link link, PacketReader request)
 		{
@@ -184,18 +184,36 @@ namespace GameServer
 				battle.Heroes.Add(new Fighter { DataId = hero.DataId, MaxHp = maxHp, Hp = maxHp, Damage = HeroDamage(level, maxHp), Hero = hero });
 			}
 			RoleType monster = m_world.Tables.FindRole(map.MonsterType);
-			var enter = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED).Short(mapId).Byte(monster == null ? 0 : map.MonsterCount);
+			var monsters = new List<(int TypeId, int Level)>();
 			for (int i = 0; monster != null && i < map.MonsterCount; ++i)
 			{
-				var fighter = new Fighter { DataId = m_world.NewDataId(), MaxHp = monster.MaxHp, Hp = monster.MaxHp, Damage = MonsterDamage(monster.Level, monster.MaxHp) };
-				battle.Monsters.Add(fighter);
-				enter.Int(fighter.DataId).Short(monster.TypeId).Short(monster.Level).Short(2 * i).Short(6);
+				battle.Monsters.Add(new Fighter { DataId = m_world.NewDataId(), MaxHp = monster.MaxHp, Hp = monster.MaxHp, Damage = MonsterDamage(monster.Level, monster.MaxHp) });
+				monsters.Add((monster.TypeId, monster.Level));
 			}
-			link.Send(enter);
+			link.Send(EnterAnswer(mapId, battle, monsters));
 			m_battles[role.DataId] = battle;
 			m_cards.Remove(role.DataId);
 			m_world.Log("role {0} enters level {1}: {2} heroes against {3} x {4}", role.DataId, mapId, battle.Heroes.Count, map.MonsterCount, map.MonsterType);
 			m_world.Later(FIRST_ROUND, () => PlayRound(role, battle));
+		}
+
+		/// <summary>
+		/// r2c_dungeon eEnter (IcSceneManager.ReadFightBaseInfo): short map id, sbyte count, then count x (int data id,
+		/// short role type, short level, short x, short z): every role of the fight, the role's heroes first (the client
+		/// puts its own heroes on the map, so they fight, follow and can be driven by auto fight), then the other side
+		/// (data id of its fighter, the type and level given).
+		/// </summary>
+		static PacketWriter EnterAnswer(int mapId, Battle battle, List<(int TypeId, int Level)> others)
+		{
+			var enter = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED).Short(mapId).Byte(battle.Heroes.Count + others.Count);
+			for (int i = 0; i < battle.Heroes.Count; ++i)
+			{
+				Hero hero = battle.Heroes[i].Hero;
+				enter.Int(hero.DataId).Short(hero.TypeId).Short(hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int level) ? level : 1).Short(2 * i).Short(-6);
+			}
+			for (int i = 0; i < others.Count; ++i)
+				enter.Int(battle.Monsters[i].DataId).Short(others[i].TypeId).Short(others[i].Level).Short(2 * i).Short(6);
+			return enter;
 		}
 
 		/// <summary>A hero hits for twenty a level and a tenth of its hp; a monster for ten a level and a twentieth of its hp.</summary>
@@ -623,14 +641,8 @@ namespace GameServer
 			}
 			var battle = new Battle { Map = map, Challenge = true };
 			foreach (Hero hero in challenge.Mine) battle.Heroes.Add(FighterOf(hero));
-			var enter = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED).Short(map.Id).Byte(ROUNDS);
-			for (int i = 0; i < ROUNDS; ++i)
-			{
-				Fighter fighter = FighterOf(challenge.Theirs[i]);
-				battle.Monsters.Add(fighter);
-				enter.Int(fighter.DataId).Short(challenge.Theirs[i].TypeId).Short(StandInPlayers.HeroLevel(challenge.Theirs[i])).Short(2 * i).Short(6);
-			}
-			link.Send(enter);
+			foreach (Hero hero in challenge.Theirs) battle.Monsters.Add(FighterOf(hero));
+			link.Send(EnterAnswer(map.Id, battle, challenge.Theirs.Select(h => (h.TypeId, StandInPlayers.HeroLevel(h))).ToList()));
 			m_battles[role.DataId] = battle;
 			m_cards.Remove(role.DataId);
 			m_world.Log("role {0} fights {1}'s picks on map {2}", role.DataId, challenge.Opponent.Name, map.Id);

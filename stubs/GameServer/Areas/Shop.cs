@@ -35,11 +35,11 @@ namespace GameServer
 		const short CMD_CLIENT = 1020;
 		const sbyte CLIENT_WHEEL_SPIN = 1;
 
-		const short R2C_CITY_EVEN = 2008, R2C_EVEN = 2009, R2C_VIP = 2010, R2C_ADD_ITEM = 2012, R2C_LIFESKILL = 2014, R2C_SHOP_ITEM = 2024;
-		/// <summary>r2c_even codes: the answers above, Command.ERE_BLACKMARKET_BUY (12), ERE_JIFENSHOP_EXCHANGE_UPDATE (8), and 86 one value, 87 a count-down, 88 one save attribute, 111 a message.</summary>
-		const sbyte EVEN_BLACKMARKET_BOUGHT = 12, EVEN_EXCHANGED = 8, EVEN_WHEEL = 18, EVEN_VALUE = 86, EVEN_DOWN_TIME = 87, EVEN_SAVE_ATTR = 88, EVEN_MESSAGE = 111;
-		/// <summary>r2c_vip ARV_UPDATE; r2c_lifeskill ELS_GernalVIPGift; r2c_add_item of the debris store.</summary>
-		const sbyte VIP_UPDATE = 1, LIFESKILL_VIP_GIFT = 1, CONTAINER_DEBRIS = 1;
+		const short R2C_CITY_EVEN = 2008, R2C_EVEN = 2009, R2C_LIFESKILL = 2014, R2C_SHOP_ITEM = 2024;
+		/// <summary>r2c_even codes: the answers above, Command.ERE_BLACKMARKET_BUY (12), ERE_JIFENSHOP_EXCHANGE_UPDATE (8), and 86 one value, 87 a count-down, 111 a message.</summary>
+		const sbyte EVEN_BLACKMARKET_BOUGHT = 12, EVEN_EXCHANGED = 8, EVEN_WHEEL = 18, EVEN_VALUE = 86, EVEN_DOWN_TIME = 87, EVEN_MESSAGE = 111;
+		/// <summary>r2c_lifeskill ELS_GernalVIPGift.</summary>
+		const sbyte LIFESKILL_VIP_GIFT = 1;
 		/// <summary>r2c_even 111 style 1: the message queue.</summary>
 		const sbyte MESSAGE_QUEUE = 1;
 
@@ -48,9 +48,9 @@ namespace GameServer
 		/// <summary>The server messages (language keys ServerMsg_N) of refusals the client does not foresee.</summary>
 		const int SERVER_MSG_REFUSED = 1301, SERVER_MSG_VIP_LEVEL = 1302, SERVER_MSG_TAKEN = 1303, SERVER_MSG_NO_MORE = 1304;
 
-		/// <summary>Save attribute indexes (eCreatureSaveAttribute): the state bits (ESaveAttrStateType), the VIP packs taken (bit per level), and the currencies.</summary>
+		/// <summary>Save attribute indexes (eCreatureSaveAttribute): the state bits (ESaveAttrStateType), the VIP packs taken (bit per level), and courage (the other currencies' indexes are in Awards).</summary>
 		const int SAVE_STATE = 6, SAVE_VIP_AWARD = 7;
-		const int SAVE_SKILL_POINTS = 2, SAVE_REPUTATION = 3, SAVE_EXPLOIT = 4, SAVE_HONOUR = 15, SAVE_FENG_MO = 20, SAVE_CONTRIBUTION = 26, SAVE_COURAGE = 37;
+		const int SAVE_COURAGE = 37;
 		/// <summary>ESaveAttrStateType: a diamond hero draw made, a ten-item draw made.</summary>
 		const int STATE_GEM_JIANG = 0x4, STATE_RAND_TEN_ITEM = 0x8;
 
@@ -77,10 +77,6 @@ namespace GameServer
 		const int ITEM_FREE_SECONDS = 600, JIANG_FREE_SECONDS = 86400;
 		const int DRAW_ITEMS = 0, DRAW_HEROES = 1;
 
-		/// <summary>EAwardType numbers the server gives: money, diamonds, stamina, feng mo stones, reputation, honour, merit, endurance, skill points, guild contribution.</summary>
-		const int AWARD_MONEY = 1, AWARD_DIAMONDS = 2, AWARD_STAMINA = 4, AWARD_FENG_MO = 5, AWARD_REPUTATION = 6, AWARD_HONOUR = 8, AWARD_MERIT = 9, AWARD_ENDURANCE = 10, AWARD_SKILL_POINTS = 11, AWARD_CONTRIBUTION = 13;
-		/// <summary>Item types kept in the debris store, not the bag: EIS_ITEM_DEBRIS, EIS_SEVANT_DEBRIS.</summary>
-		const int TYPE_ITEM_DEBRIS = 15, TYPE_SERVANT_DEBRIS = 16;
 
 		/// <summary>A row of vipshop.csv.</summary>
 		sealed class Offer
@@ -114,14 +110,6 @@ namespace GameServer
 		{
 			public int FreeItemDraw, FreeJiangDraw;
 			public Dictionary<int, (int Refresh, List<Goods> Goods)> Markets = new Dictionary<int, (int, List<Goods>)>();
-		}
-
-		/// <summary>What an operation changed, sent to the client in one go.</summary>
-		sealed class Changes
-		{
-			public bool Bag, VipMoney;
-			public SortedSet<int> SaveAttrs = new SortedSet<int>();
-			public SortedSet<int> Debris = new SortedSet<int>();
 		}
 
 		World m_world;
@@ -205,7 +193,7 @@ namespace GameServer
 				ok = bought + count <= Limit(offer, role.VipLevel);
 			}
 			int cost = ok ? offer.Price * count : 0;
-			ok = ok && Money(role, offer.Currency) >= cost && HasRoom(role, new[] { (offer.Award, offer.Count * count) });
+			ok = ok && Money(role, offer.Currency) >= cost && Awards.HasRoom(m_world, role, new[] { (offer.Award, offer.Count * count) });
 			if (!ok)
 			{
 				link.Send(new PacketWriter(R2C_SHOP_ITEM).Byte(OP_VIP_SHOP_BUY).Short(index).Byte(0));
@@ -214,8 +202,8 @@ namespace GameServer
 			}
 			var changes = new Changes();
 			Pay(role, offer.Currency, cost, changes);
-			Give(role, offer.Award, offer.Count * count, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, offer.Award, offer.Count * count, changes);
+			Awards.Send(link, role, changes);
 			if (offer.VarIndex >= 0)
 			{
 				role.Values[(VALUE_PLAYER_VAR, offer.VarIndex)] = Value(role, VALUE_PLAYER_VAR, offer.VarIndex) + count * Pow10(offer.Digit);
@@ -254,8 +242,8 @@ namespace GameServer
 			int gold = (GOLD_BASE + GOLD_A_LEVEL * role.Level) * (m_world.Random.Next(GOLD_CRIT_CHANCE) == 0 ? 2 : 1);
 			var changes = new Changes();
 			Pay(role, 0, price, changes);
-			Give(role, AWARD_MONEY, gold, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, Awards.MONEY, gold, changes);
+			Awards.Send(link, role, changes);
 			role.Values[(VALUE_USES, 0)] = buys + 1;
 			SendValue(link, role, VALUE_USES, 0);
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_BUY_GOLD).Byte(MSG_OK).Int(gold));
@@ -340,9 +328,9 @@ namespace GameServer
 			{
 				var row = Pick(rows, r => r.Weight);
 				drawn.Add((row.Award, row.Count));
-				Give(role, row.Award, row.Count, changes);
+				Awards.Give(m_world, role, row.Award, row.Count, changes);
 			}
-			Send(link, role, changes);
+			Awards.Send(link, role, changes);
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_DOWN_TIME).Byte(time).Int(Math.Max(0, freeAt - World.Now)));
 			var answer = new PacketWriter(R2C_EVEN).Byte(code).Byte(MSG_OK).Byte(drawn.Count);
 			foreach ((int award, int count) in drawn) answer.Int(award).Int(count);
@@ -373,8 +361,8 @@ namespace GameServer
 			var changes = new Changes();
 			TakeItem(role, HERO_SOUL, souls);
 			changes.Bag = true;
-			Give(role, -debris, souls / SOULS_A_FRAGMENT, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, -debris, souls / SOULS_A_FRAGMENT, changes);
+			Awards.Send(link, role, changes);
 			role.Values[(VALUE_EXCHANGES, 0)] = left - 1;
 			SendValue(link, role, VALUE_EXCHANGES, 0);
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_EXCHANGED));
@@ -397,7 +385,7 @@ namespace GameServer
 			int refused = !m_packs.TryGetValue(level, out Pack pack) || level < 0 || level > 30 ? SERVER_MSG_REFUSED
 				: role.VipLevel < pack.Level ? SERVER_MSG_VIP_LEVEL
 				: (role.SaveAttrs[SAVE_VIP_AWARD] & (1 << level)) != 0 ? SERVER_MSG_TAKEN
-				: role.VipMoney < pack.Price || !HasRoom(role, pack.Awards) ? SERVER_MSG_REFUSED : 0;
+				: role.VipMoney < pack.Price || !Awards.HasRoom(m_world, role, pack.Awards) ? SERVER_MSG_REFUSED : 0;
 			if (refused != 0)
 			{
 				Message(link, refused);
@@ -406,10 +394,10 @@ namespace GameServer
 			}
 			var changes = new Changes();
 			Pay(role, 0, pack.Price, changes);
-			foreach ((int award, int count) in pack.Awards) Give(role, award, count, changes);
+			foreach ((int award, int count) in pack.Awards) Awards.Give(m_world, role, award, count, changes);
 			role.SaveAttrs[SAVE_VIP_AWARD] |= 1 << level;
 			changes.SaveAttrs.Add(SAVE_VIP_AWARD);
-			Send(link, role, changes);
+			Awards.Send(link, role, changes);
 			link.Send(new PacketWriter(R2C_LIFESKILL).Byte(LIFESKILL_VIP_GIFT).Byte(level));
 			m_world.Log("role {0} bought the VIP {1} pack for {2} diamonds", role.DataId, level, pack.Price);
 		}
@@ -454,7 +442,7 @@ namespace GameServer
 			List<Goods> goods = m_markets.TryGetValue(shopId, out Market market) ? Offered(role, market).Goods : new List<Goods>();
 			Goods lot = index < goods.Count ? goods[index] : null;
 			int currency = MarketCurrency(shopId);
-			if (lot == null || lot.Bought >= lot.Limit || Money(role, currency) < lot.Price || !HasRoom(role, new[] { (-lot.ItemId, lot.Count) }))
+			if (lot == null || lot.Bought >= lot.Limit || Money(role, currency) < lot.Price || !Awards.HasRoom(m_world, role, new[] { (-lot.ItemId, lot.Count) }))
 			{
 				Message(link, lot != null && lot.Bought >= lot.Limit ? SERVER_MSG_NO_MORE : SERVER_MSG_REFUSED);
 				m_world.Log("role {0}: black market {1} buy of goods {2} refused", role.DataId, shopId, index);
@@ -462,9 +450,9 @@ namespace GameServer
 			}
 			var changes = new Changes();
 			Pay(role, currency, lot.Price, changes);
-			Give(role, -lot.ItemId, lot.Count, changes);
+			Awards.Give(m_world, role, -lot.ItemId, lot.Count, changes);
 			++lot.Bought;
-			Send(link, role, changes);
+			Awards.Send(link, role, changes);
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_BLACKMARKET_BOUGHT).Byte(shopId).Byte(index).Byte(lot.Bought));
 			m_world.Log("role {0} bought goods {1} of black market {2} ({3} x{4}) for {5}", role.DataId, index, shopId, lot.ItemId, lot.Count, lot.Price);
 		}
@@ -519,8 +507,8 @@ namespace GameServer
 			Goods place = Pick(places, p => p.Weight);
 			var changes = new Changes();
 			if (!free) Pay(role, 0, WHEEL_PRICE, changes);
-			Give(role, -place.ItemId, place.Count, changes);
-			Send(link, role, changes);
+			Awards.Give(m_world, role, -place.ItemId, place.Count, changes);
+			Awards.Send(link, role, changes);
 			if (free)
 			{
 				role.Values[(VALUE_PLAYER_VAR, VAR_WHEEL_USED)] = used + 1;
@@ -575,9 +563,9 @@ namespace GameServer
 			switch (currency)
 			{
 				case 0: return -1;
-				case 1: return SAVE_HONOUR;
-				case 2: case -2: return SAVE_FENG_MO;
-				case 3: case -4: return SAVE_CONTRIBUTION;
+				case 1: return Awards.SAVE_HONOUR;
+				case 2: case -2: return Awards.SAVE_FENG_MO;
+				case 3: case -4: return Awards.SAVE_CONTRIBUTION;
 				case -3: return SAVE_COURAGE;
 				default: return Role.SAVE_GOLD;
 			}
@@ -601,74 +589,6 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The save attribute an award kind adds to; -1 for none.</summary>
-		static int SaveOfAward(int award)
-		{
-			switch (award)
-			{
-				case AWARD_MONEY: return Role.SAVE_GOLD;
-				case AWARD_STAMINA: return Role.SAVE_STAMINA;
-				case AWARD_FENG_MO: return SAVE_FENG_MO;
-				case AWARD_REPUTATION: return SAVE_REPUTATION;
-				case AWARD_HONOUR: return SAVE_HONOUR;
-				case AWARD_MERIT: return SAVE_EXPLOIT;
-				case AWARD_ENDURANCE: return Role.SAVE_ENDURANCE;
-				case AWARD_SKILL_POINTS: return SAVE_SKILL_POINTS;
-				case AWARD_CONTRIBUTION: return SAVE_CONTRIBUTION;
-				default: return -1;
-			}
-		}
-
-		bool IsDebris(int itemId)
-		{
-			ItemType type = m_world.Tables.FindItem(itemId);
-			return type != null && (type.Type == TYPE_ITEM_DEBRIS || type.Type == TYPE_SERVANT_DEBRIS);
-		}
-
-		/// <summary>Whether the bag has a free cell for each item award that goes into it (a stack may need fewer).</summary>
-		bool HasRoom(Role role, IEnumerable<(int Award, int Count)> awards)
-		{
-			int cells = awards.Count(a => a.Award < 0 && !IsDebris(-a.Award));
-			return role.BagCapacity - role.Bag.Count >= cells;
-		}
-
-		/// <summary>Gives an award: an EAwardType (money, diamonds and the save-attribute kinds) or minus an item id (the debris store for fragments, else the bag).</summary>
-		void Give(Role role, int award, int count, Changes changes)
-		{
-			if (award < 0)
-			{
-				int itemId = -award;
-				if (IsDebris(itemId))
-				{
-					role.Debris[itemId] = (role.Debris.TryGetValue(itemId, out int had) ? had : 0) + count;
-					changes.Debris.Add(itemId);
-				}
-				else if (role.AddItem(m_world, itemId, count))
-				{
-					changes.Bag = true;
-				}
-				else
-				{
-					m_world.Log("role {0}: item {1} x{2} not given", role.DataId, itemId, count);
-				}
-				return;
-			}
-			if (award == AWARD_DIAMONDS)
-			{
-				role.VipMoney += count;
-				changes.VipMoney = true;
-				return;
-			}
-			int save = SaveOfAward(award);
-			if (save < 0)
-			{
-				m_world.Log("role {0}: award {1} x{2} is not given by this server", role.DataId, award, count);
-				return;
-			}
-			role.SaveAttrs[save] += count;
-			changes.SaveAttrs.Add(save);
-		}
-
 		static int ItemCount(Role role, int itemId)
 		{
 			return role.Bag.Where(i => i.ItemId == itemId).Sum(i => i.Count);
@@ -686,19 +606,6 @@ namespace GameServer
 				count -= take;
 				if (item.Count == 0) role.Bag.RemoveAt(i);
 			}
-		}
-
-		/// <summary>
-		/// Sends what changed: the diamonds (r2c_vip ARV_UPDATE: int diamonds, int 0 never topped up), each save
-		/// attribute (r2c_even 88: sbyte index, int value), each fragment count (r2c_add_item of the debris store:
-		/// short item id, int count) and the whole bag (r2c_update_item EIU_SendClear).
-		/// </summary>
-		static void Send(Link link, Role role, Changes changes)
-		{
-			if (changes.VipMoney) link.Send(new PacketWriter(R2C_VIP).Byte(VIP_UPDATE).Int(role.VipMoney).Int(0));
-			foreach (int save in changes.SaveAttrs) link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_SAVE_ATTR).Byte(save).Int(role.SaveAttrs[save]));
-			foreach (int debris in changes.Debris) link.Send(new PacketWriter(R2C_ADD_ITEM).Byte(CONTAINER_DEBRIS).Short(debris).Int(role.Debris[debris]));
-			if (changes.Bag) link.Send(Enter.WriteBag(role));
 		}
 
 		/// <summary>One value (r2c_even 86: sbyte type, sbyte sub type, int value).</summary>

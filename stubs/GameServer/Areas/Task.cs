@@ -34,8 +34,8 @@ namespace GameServer
 		const sbyte ATTR_SET_CUR = 1, ATTR_SAVE_ALL = 2;
 		/// <summary>r2c_even 86: one of the role's values (sbyte type, sbyte sub type, int value); 111 a server message.</summary>
 		const sbyte EVEN_VALUE = 86, EVEN_MESSAGE = 111, MESSAGE_QUEUE = 1;
-		/// <summary>The bag; r2c_update_item code 23, one item's new count.</summary>
-		const sbyte BAG = 0, ITEM_COUNT = 23;
+		/// <summary>The bag; r2c_update_item code 22, one item's new count.</summary>
+		const sbyte BAG = 0, ITEM_COUNT = 22;
 		/// <summary>EToClientMsg: OK, no refresh left today, failed.</summary>
 		const sbyte MSG_OK = 0, MSG_NO_NUM = 35, MSG_FAIL = 44;
 		/// <summary>EAwardType of the award's values: gold and experience.</summary>
@@ -254,7 +254,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>What changed in the bag since before (item, count): removals, new counts (r2c_update_item 23), new items (r2c_add_item).</summary>
+		/// <summary>What changed in the bag since before (item, count): removals, new counts (r2c_update_item 22), new items (r2c_add_item).</summary>
 		static void SendBagChanges(Link link, Role role, List<(Item Item, int Count)> before)
 		{
 			foreach ((Item item, int count) in before)
