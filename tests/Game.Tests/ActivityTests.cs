@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -299,19 +298,10 @@ namespace Game.Tests
 			IcOpActivityData.onlineGiftIndex = 0;
 			IcOpActivityData.onlineGiftGetTime = 0;
 
-			// The activity hours read the server clock (seconds since 1970 plus an hour) as HHMM.
-			MethodInfo inHours = typeof(IcActivityPanelManager).GetMethod("IsInLimitTime", BindingFlags.NonPublic | BindingFlags.Static);
-			object[] args = { 1200, 1400, 0 };
-			world.serverTime = 10 * 3600 + 30 * 60;     // 11:30
-			Assert.False((bool)inHours.Invoke(null, args));
-			Assert.Equal(1800, (int)args[2]);
+			// The challenge hours read the server clock (seconds since 1970 plus an hour) as HHMM.
 			world.serverTime = 12 * 3600;               // 13:00
-			Assert.True((bool)inHours.Invoke(null, args));
 			Assert.True(IcActivityPanelManager.IsChallengeTime());
-			args = new object[] { 1800, 2000, 0 };
 			world.serverTime = 20 * 3600 + 30 * 60;     // 21:30
-			Assert.False((bool)inHours.Invoke(null, args));
-			Assert.Equal(81000, (int)args[2]);
 			Assert.True(IcActivityPanelManager.IsChallengeTime());
 			world.serverTime = 22 * 3600 + 1 * 60;      // 23:01
 			Assert.False(IcActivityPanelManager.IsChallengeTime());

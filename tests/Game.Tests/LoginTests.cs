@@ -256,21 +256,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WebViewPanelLoadsThePageItIsGivenAndCloses()
+		public void RoleInfoForumOpensTheWebPanelWithItsAddressAndItsCloseRemovesIt()
 		{
-			StartGame();
-			GameObject view = ViewLoader.Build("{ \"name\": \"web\", \"components\": { \"IcWebviewPanel\": { \"m_CloseBtn\": \"close\" } }," +
-				" \"children\": [ { \"name\": \"close\", \"components\": { \"BoxCollider\": {}, \"UiClickButton\": {} } } ] }");
-			GameObject panel = NGUITools.AddChild(GameObject.Find("UIRoot/Camera/anchor_center"), view);
-			Frames(1);
-			panel.GetComponent<IcWebviewPanel>().ShowWebUrl("http://forum.example/viewforum.php?f=10");
-			WebViewObject web = panel.GetComponent<WebViewObject>();
+			const string INFO = ANCHOR + "roleinfopanel/roleinfopanel(Clone)/";
+			OpenLogin();
+			EnterCity("Brave01");
+			Commands.Click(CITY + "hero/icon");
+			Frames(2);
+			Commands.Click(INFO + "forum");
+			Frames(2);
+			WebViewObject web = GameObject.Find(INFO + "panels/webviewpanel(Clone)").GetComponent<WebViewObject>();
 			Assert.Equal("http://forum.example/viewforum.php?f=10", web.url);
 			Assert.True(web.visibility);
 
-			panel.transform.Find("close").gameObject.SendMessage("OnClick");
+			Commands.Click(INFO + "panels/webviewpanel(Clone)/close");
 			Frames(1);
-			Assert.True(panel == null);
+			Assert.Null(GameObject.Find(INFO + "panels/webviewpanel(Clone)"));
 		}
 
 		[Fact]

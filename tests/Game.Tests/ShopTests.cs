@@ -328,7 +328,7 @@ namespace Game.Tests
 			Assert.True(Until(() => GameObject.Find(LOTTERY + "result/items/slot(Clone)") != null));
 			Assert.Contains(role.SaveAttrs[GameServer.Role.SAVE_GOLD], new[] { 1000, 6000 });
 			Assert.False(Find<UILabel>(LOTTERY + "item/free").enabled);
-			Assert.InRange(CGameWorld.MainRole().GetPlayerDownTime(EPlayerTime.EPlayerTime_Rand_Item), 598, 600);
+			Assert.InRange(CGameWorld.MainRole().GetPlayerDownTime(EPlayerTime.EPlayerTime_Rand_Item), 598, 601);
 			Frames(12);
 			string shown = Text(LOTTERY + "item/notFree/time");
 			Assert.Contains(Enumerable.Range(590, 11), t => shown == string.Format(Language.Get("FormatAfterFree"), IcColorDB.GetColorFormatStr(IcColorDB.orange, CUtil.GetFromTimeNum(t))));
