@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One helper (help servant) place of the preparing screen: the hero in it (slot, name and fighting
-/// power), or the empty look.
+/// power), or the empty look. A click hands the place (m_index, 0 to 2) to the screen
+/// (IcCommonUIManager.OnPos, as y).
 /// </summary>
 public class IcPreparingHelpServantUI : MonoBehaviour
 {
@@ -14,6 +15,8 @@ public class IcPreparingHelpServantUI : MonoBehaviour
     private UILabel m_zhanLi;
     [SerializeField]
     private GameObject m_empty;
+    [SerializeField]
+    private int m_index;
 
     /// <summary>
     /// Shows pRole, or the empty place for null.
@@ -36,6 +39,14 @@ public class IcPreparingHelpServantUI : MonoBehaviour
         if (m_empty != null)
         {
             m_empty.SetActive(!bHas);
+        }
+    }
+
+    void OnClick()
+    {
+        if (IcCommonUIManager.Instance.OnPos != null)
+        {
+            IcCommonUIManager.Instance.OnPos(0, m_index);
         }
     }
 }

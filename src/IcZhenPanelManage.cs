@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The formation window (zhenpanel): one slot for each of the three formation places, showing the
 /// hero who stands there (IcPlayer.GetZhenServant). The answers that move a hero redraw its place
-/// (IcCommonUIManager.ZhenPanelManage).
+/// (IcCommonUIManager.ZhenPanelManage), and the window's line-up tab.
 /// </summary>
 public class IcZhenPanelManage : MonoBehaviour
 {
@@ -31,5 +31,10 @@ public class IcZhenPanelManage : MonoBehaviour
             return;
         }
         m_zhenSlots[index].ServedObj = CGameWorld.MainRole().GetZhenServant(index);
+        IcPreparingPanelManager pre = GetComponent<IcPreparingPanelManager>();
+        if (pre != null)
+        {
+            pre.UpdateAllServant();
+        }
     }
 }

@@ -88,6 +88,55 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LineUpPutsHeroesInFightAndOpenHelpPlacesAndTakesThemOut()
+		{
+			const string ATTR = "UIRoot/Camera/anchor_center/attributepanel/attributepanel(Clone)/";
+			const string LINE_UP = "UIRoot/Camera/anchor_center/zhenpanel/zhenpanel(Clone)/prepare/";
+			Server.World.NewRoleLevel = 20;
+			Server.World.NewRoleHeroes.Add((2002, 0));
+			Server.World.NewRoleHeroes.Add((2003, 3));
+			OpenLogin();
+			EnterCity("Brave01");
+			// The line-up is a tab of the formation window, which the hero window opens to break down a hero above two stars.
+			Tap(CITY + "menu/role");
+			TapWhenShown("UIRoot/Camera/anchor_center/zhaohuanpanel/zhaohuanpanel(Clone)/heroes/grid/hero_2003");
+			TapWhenShown(ATTR + "buttons/attr");
+			Tap(ATTR + "panels/attr/decompose");
+			Assert.True(Until(() => GameObject.Find(LINE_UP + "free/hero0") != null));
+			IcRole archer = CGameWorld.MainRole().FindServantByTypeId(2002);
+			GameServer.Hero server = Server.World.FindRoleByName("Brave01").Heroes.First(h => h.TypeId == 2002);
+			Assert.Equal(archer.GetName(), Text(LINE_UP + "free/hero0/name"));
+
+			// Level 20 opens the first help place (level 15), not the second (25): that one is refused by the server.
+			Tap(LINE_UP + "free/hero0");
+			Tap(LINE_UP + "helps/help1");
+			Frames(10);
+			Assert.Equal(-1, server.Help);
+			Assert.Null(CGameWorld.MainRole().m_pHelpServant[1]);
+			Tap(LINE_UP + "helps/help0");
+			Assert.True(Until(() => CGameWorld.MainRole().m_pHelpServant[0] == archer));
+			Assert.Equal(0, server.Help);
+			Assert.Equal(archer.QualityName, Text(LINE_UP + "helps/help0/name"));
+			Assert.Equal(CGameWorld.MainRole().GetAllZhanLi().ToString(), Text(LINE_UP + "power"));
+			// A filled place clicked with no hero chosen is emptied.
+			Tap(LINE_UP + "helps/help0");
+			Assert.True(Until(() => CGameWorld.MainRole().m_pHelpServant[0] == null));
+			Assert.Equal(-1, server.Help);
+
+			Tap(LINE_UP + "free/hero0");
+			Tap(LINE_UP + "fight/place1");
+			Assert.True(Until(() => CGameWorld.MainRole().GetZhenServant(1) == archer));
+			Assert.Equal(1, server.Zhen);
+			Assert.Equal(archer.QualityName, Text(LINE_UP + "fight/place1/info/name"));
+			Assert.Null(GameObject.Find(LINE_UP + "free/hero0"));
+			Tap(LINE_UP + "fight/place1");
+			Assert.True(Until(() => CGameWorld.MainRole().GetZhenServant(1) == null));
+			Assert.Equal(-1, server.Zhen);
+			Assert.NotNull(GameObject.Find(LINE_UP + "fight/place1/add"));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void WorldMapShowsTheReachedLandWithItsLevelsAndLocks()
 		{
 			OpenLogin();

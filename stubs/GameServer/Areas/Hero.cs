@@ -24,7 +24,12 @@ namespace GameServer
 	/// </summary>
 	sealed class Heroes : IArea
 	{
-		const short CMD_SERVANT = 1007, CMD_HERO_STAR = 1010, CMD_LOGIC_UI = 977, CMD_COMPOSE = 1011;
+		const short CMD_SERVANT = 1007, CMD_HERO_STAR = 1010, CMD_LOGIC_UI = 977, CMD_COMPOSE = 1011, CMD_PET = 1013;
+		/// <summary>1013 (IcPlayer's pet command) codes of the line-up; the answer's r2c_pet_command code is the same number.</summary>
+		const sbyte PET_HELP_SET = 6, PET_HELP_REMOVE = 7, PET_ZHEN_SET = 34, PET_ZHEN_REMOVE = 38;
+		/// <summary>The formation and help places, and the role level each help place opens at (IcPlayer's).</summary>
+		const int ZHEN_COUNT = 3;
+		static readonly int[] HELP_OPEN_LEVEL = { 15, 25, 35 };
 		/// <summary>ClientServant codes (the r2c_pet_command code of their answer is the same number).</summary>
 		const sbyte SERVANT_ADD_STAR = 4, SERVANT_JINJIE = 5, SERVANT_SKILL = 31, SERVANT_ADD = 33;
 		/// <summary>CS_BATY_STAR_OPER_TYPE.MATYPE_ZHUHUN, EILogicUi.ELU_Favor, ENetComposeCmd.ENC_LearnSkill.</summary>
@@ -144,6 +149,10 @@ namespace GameServer
 			router.On(CMD_HERO_STAR, ZHUHUN, OnZhuHun);
 			router.On(CMD_LOGIC_UI, FAVOR, OnFavor);
 			router.On(CMD_COMPOSE, RANK_SKILL, OnRankSkill);
+			router.On(CMD_PET, PET_ZHEN_SET, OnZhenSet);
+			router.On(CMD_PET, PET_ZHEN_REMOVE, OnZhenRemove);
+			router.On(CMD_PET, PET_HELP_SET, OnHelpSet);
+			router.On(CMD_PET, PET_HELP_REMOVE, OnHelpRemove);
 			world.MapLoaded += OnMapLoaded;
 			world.RoleCreated += OnRoleCreated;
 		}
@@ -355,6 +364,86 @@ namespace GameServer
 			if (m_nextPoint[role.DataId] == 0) m_nextPoint[role.DataId] = World.Now + SKILL_POINT_SECONDS;
 			role.SaveAttrs[SAVE_SKILL_POINTS] -= points;
 			UpdatePoints(role, true);
+		}
+
+		#endregion
+
+		#region The line-up (1013)
+
+		/// <summary>
+		/// Puts a hero in a formation place (int hero data id, sbyte place 0 to 2): a hero of the role that is not
+		/// helping; it leaves the place it stood in, and the hero who stood in the new place leaves it. Answer
+		/// r2c_pet_command 34: int hero data id, sbyte place. An unknown hero or place gets no answer.
+		/// </summary>
+		void OnZhenSet(Link link, PacketReader request)
+		{
+			int dataId = request.ReadInt();
+			int place = request.ReadSByte();
+			Role role = link.Role;
+			Hero hero = role?.Heroes.FirstOrDefault(h => h.DataId == dataId);
+			bool done = hero != null && hero.Help < 0 && place >= 0 && place < ZHEN_COUNT;
+			if (done)
+			{
+				foreach (Hero other in role.Heroes.Where(h => h.Zhen == place)) other.Zhen = -1;
+				hero.Zhen = place;
+				link.Send(new PacketWriter(R2C_PET_COMMAND).Byte(PET_ZHEN_SET).Int(dataId).Byte(place));
+			}
+			m_world.Log("role {0} puts hero {1} in formation place {2}: {3}", role?.DataId, dataId, place, done ? "done" : "refused");
+		}
+
+		/// <summary>
+		/// Takes the hero out of a formation place (sbyte place): a place with a hero, not the first (the role's own
+		/// fighter's). Answer r2c_pet_command 38: sbyte EToClientMsg, then on OK sbyte place.
+		/// </summary>
+		void OnZhenRemove(Link link, PacketReader request)
+		{
+			int place = request.ReadSByte();
+			Role role = link.Role;
+			if (role == null) return;
+			Hero hero = place > 0 ? role.Heroes.FirstOrDefault(h => h.Zhen == place) : null;
+			var answer = new PacketWriter(R2C_PET_COMMAND).Byte(PET_ZHEN_REMOVE).Byte(hero != null ? MSG_OK : MSG_FAIL);
+			if (hero != null)
+			{
+				hero.Zhen = -1;
+				answer.Byte(place);
+			}
+			link.Send(answer);
+			m_world.Log("role {0} takes formation place {1}: result {2}", role.DataId, place, hero != null ? MSG_OK : MSG_FAIL);
+		}
+
+		/// <summary>
+		/// Puts a hero in a help place (int hero data id, sbyte place 0 to 2) that the role's level has opened: a hero
+		/// of the role that is not in the formation; it leaves the help place it had, and the place's helper leaves.
+		/// Answer r2c_pet_command 6: int hero data id, sbyte place. A refused request gets no answer.
+		/// </summary>
+		void OnHelpSet(Link link, PacketReader request)
+		{
+			int dataId = request.ReadInt();
+			int place = request.ReadSByte();
+			Role role = link.Role;
+			Hero hero = role?.Heroes.FirstOrDefault(h => h.DataId == dataId);
+			bool done = hero != null && hero.Zhen < 0 && place >= 0 && place < HELP_OPEN_LEVEL.Length && role.Level >= HELP_OPEN_LEVEL[place];
+			if (done)
+			{
+				foreach (Hero other in role.Heroes.Where(h => h.Help == place)) other.Help = -1;
+				hero.Help = place;
+				link.Send(new PacketWriter(R2C_PET_COMMAND).Byte(PET_HELP_SET).Int(dataId).Byte(place));
+			}
+			m_world.Log("role {0} puts hero {1} in help place {2}: {3}", role?.DataId, dataId, place, done ? "done" : "refused");
+		}
+
+		/// <summary>Empties a help place (sbyte place). Answer r2c_pet_command 7: sbyte place; none when the place was empty.</summary>
+		void OnHelpRemove(Link link, PacketReader request)
+		{
+			int place = request.ReadSByte();
+			Role role = link.Role;
+			Hero hero = role?.Heroes.FirstOrDefault(h => h.Help == place && place >= 0);
+			if (hero != null)
+			{
+				hero.Help = -1;
+				link.Send(new PacketWriter(R2C_PET_COMMAND).Byte(PET_HELP_REMOVE).Byte(place));
+			}
+			m_world.Log("role {0} empties help place {1}: {2}", role?.DataId, place, hero != null ? "done" : "refused");
 		}
 
 		#endregion
