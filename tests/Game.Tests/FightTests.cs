@@ -270,6 +270,7 @@ namespace Game.Tests
 			IcFightUIMessage hud = IcCommonUIManager.Instance.FightUIMessageManage;
 			Commands.Click(FIGHT + "heroes/hero1");
 			Assert.Equal(2002, hud.CurrentRole.GetTypeId());
+			Assert.True(Until(() => CGameWorld.FightRole().GetTypeId() == 2002));
 			Assert.Equal("Arrow Rain", Text(FIGHT + "skills/skill1/name"));
 			Assert.False(hud.CanClickServant(1));
 			Frames(20);

@@ -99,6 +99,7 @@ namespace GameServer
 			router.On(CMD_CHALLENGE, CHALLENGE_EXIT, OnChallengeExit);
 			router.On(CMD_CHALLENGE, CHALLENGE_SELECT, OnChallengeSelect);
 			router.On(FIGHT_CHAT, OnFightChat);
+			router.On(CMD_SERVANT, SERVANT_CHANGE_FIGHT, OnChangeFight);
 			world.MapLoaded += OnMapLoaded;
 		}
 
@@ -664,6 +665,25 @@ namespace GameServer
 			m_cards[role.DataId] = battle.Map.Id;
 			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
 			m_world.Log("role {0} wins its challenge in {1} rounds", role.DataId, battle.Rounds);
+		}
+		#endregion
+
+		#region The fight role
+		/// <summary>1007 (ClientServant) code 30, the fight HUD's switch: int hero data id; r2c_pet_command 30 answers.</summary>
+		const short CMD_SERVANT = 1007, R2C_PET_COMMAND = 2020;
+		const sbyte SERVANT_CHANGE_FIGHT = 30;
+
+		/// <summary>
+		/// The hero the player takes over in a running fight (int hero data id): one of the fight's heroes. Answer
+		/// r2c_pet_command 30: int hero data id (CRoleManager.ChangeServant makes it the fight role); none otherwise.
+		/// </summary>
+		void OnChangeFight(Link link, PacketReader request)
+		{
+			int dataId = request.ReadInt();
+			Role role = link.Role;
+			if (role == null || !m_battles.TryGetValue(role.DataId, out Battle battle) || battle.Over || !battle.Heroes.Any(h => h.DataId == dataId)) return;
+			link.Send(new PacketWriter(R2C_PET_COMMAND).Byte(SERVANT_CHANGE_FIGHT).Int(dataId));
+			m_world.Log("role {0} fights as hero {1}", role.DataId, dataId);
 		}
 		#endregion
 
