@@ -316,8 +316,8 @@ public class IcArenaDataManage
 
     /// <summary>
     /// Packet (r2c_dungeon 9, on the arena map), the arena fight's end: signed byte 1 won / 0 lost,
-    /// int the role's new rank, int money, int honour points, int experience each hero gets. A
-    /// win opens the settlement, a loss the revive window (which shows the result too).
+    /// int the role's new rank, int money, int honour points, int experience each hero gets. Both
+    /// open the revive window, which shows the result.
     /// </summary>
     public void ReadPvpResultData(CG_CmdPacket pPacket)
     {
@@ -331,13 +331,9 @@ public class IcArenaDataManage
         m_bHaveLookInfo = false;
 
         IcCommonUIManager.Instance.IsWin = bWin;
-        if (!bWin)
-        {
-            IcCommonUIManager.Instance.ShowResurrePanel();
-            return;
-        }
-        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), false);
-        IcCommonUIManager.Instance.ShowWindow("combatsettlement");
+        // Won or lost, the arena's result screen (IcArenaLostUI) shows the award and the ways back: the
+        // settlement's cards are not dealt on the arena map.
+        IcCommonUIManager.Instance.ShowResurrePanel();
     }
 
     /// <summary>

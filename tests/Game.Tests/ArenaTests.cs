@@ -120,14 +120,15 @@ namespace Game.Tests
 			int gold = Me.SaveAttrs[GameServer.Role.SAVE_GOLD];
 			// Edwin (rank 5) is weaker than a new role: the win swaps the two ranks.
 			Click(Commands.PathOf(GameObject.Find(Arena("opponents")).transform.GetChild(3)) + "/challenge");
-			Assert.True(Until(() => Shown("combatsettlement")));
+			Assert.True(Until(() => Shown("resurrectpanel") && Text(LOST + "award/gold") == "1000"));
 			Assert.Equal(5, CGameWorld.GetArenaDataManage().m_iMyRank);
 			Assert.Equal(5, CGameWorld.MainRole().GetSaveAttr((int)pb.Role_Attr.ERA_HistoryMaxPvpRank));
 			Assert.Equal(gold + 1000, CGameWorld.MainRole().GetSaveAttr((int)EPlayerSaveAttrEnum.EPSAE_Gold));
 
-			CGameWorld.GetSceneManager().ReturnToCity();
-			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
-			OpenArena();
+			// Back in the city, the arena opens again.
+			Click(LOST + "backToCity");
+			Assert.True(Until(() => CGameWorld.GetMap().IsMainCityMap() && IcCommonUIManager.Instance.ArenaPanelManage != null && GameObject.Find(Arena("opponents")).transform.childCount > 0));
+			Frames(10);
 			Assert.Equal(string.Format(Language.Get("FormatMyRank"), 5), Text(Arena("me/rank")));
 			Click(Arena("buttons/records"));
 			Assert.True(Until(() => Texts(Arena("records/list"), "name").Count == 1));
