@@ -30,7 +30,9 @@ namespace GameServer
 		/// <summary>Item types kept in the debris store, not the bag: EIS_ITEM_DEBRIS, EIS_SEVANT_DEBRIS.</summary>
 		const int TYPE_ITEM_DEBRIS = 15, TYPE_SERVANT_DEBRIS = 16;
 
-		const short R2C_EVEN = 2009, R2C_VIP = 2010, R2C_ADD_ITEM = 2012;
+		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_VIP = 2010, R2C_ADD_ITEM = 2012;
+		/// <summary>r2c_update_attr 43 one attribute of a hero, 35 a hero's experience.</summary>
+		const sbyte ATTR_HERO = 43, ATTR_HERO_EXP = 35;
 		/// <summary>r2c_even 86 one value, 88 one save attribute; r2c_vip ARV_UPDATE; r2c_add_item of the debris store.</summary>
 		const sbyte EVEN_VALUE = 86, EVEN_SAVE_ATTR = 88, VIP_UPDATE = 1, CONTAINER_DEBRIS = 1;
 
@@ -115,6 +117,30 @@ namespace GameServer
 			foreach ((int type, int sub) in changes.Values) link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_VALUE).Byte(type).Byte(sub).Int(role.Values.TryGetValue((type, sub), out int value) ? value : 0));
 			foreach (int debris in changes.Debris) link.Send(new PacketWriter(R2C_ADD_ITEM).Byte(CONTAINER_DEBRIS).Short(debris).Int(role.Debris[debris]));
 			if (changes.Bag) link.Send(Enter.WriteBag(role));
+		}
+
+		/// <summary>
+		/// The hero gains the experience, rising a level each time its level's experience is filled (levelexp.csv):
+		/// r2c_update_attr 43 (int data id, sbyte 22, int level) when it rose, then 35 (int data id, int
+		/// experience, int gained).
+		/// </summary>
+		public static void HeroExp(World world, Link link, Hero hero, int exp)
+		{
+			if (hero == null || exp <= 0) return;
+			var levelExp = world.Tables.Rows("levelexp").ToDictionary(row => int.Parse(row[0].Trim()), row => int.Parse(row[1].Trim()));
+			hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int level);
+			hero.Attrs.TryGetValue(Role.ATTR_EXP, out int have);
+			int before = level;
+			have += exp;
+			while (levelExp.TryGetValue(level, out int need) && have >= need && levelExp.ContainsKey(level + 1))
+			{
+				have -= need;
+				level++;
+			}
+			hero.Attrs[Role.ATTR_LEVEL] = level;
+			hero.Attrs[Role.ATTR_EXP] = have;
+			if (level != before) link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_HERO).Int(hero.DataId).Byte(Role.ATTR_LEVEL).Int(level));
+			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_HERO_EXP).Int(hero.DataId).Int(have).Int(exp));
 		}
 	}
 }

@@ -299,8 +299,9 @@ namespace Game.Tests
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(SAVE_GOLD) == 7));
 			Assert.Equal(2, CGameWorld.MainRole().GetSaveAttr(SAVE_MAP_STARS));
 			int metier = swordsman.GetAttr(CRoleDefine.ATTR_METIER);
+			// The answer, after the new level, draws the window again.
+			Assert.True(Until(() => (Text(HERO + "tabs/zhuhun/adds/hp") ?? "").EndsWith("+" + affect.GetZhuHunAffect(metier, 1).iHpAugm)));
 			Assert.Equal(hp + affect.GetZhuHunAffect(metier, 1).iHpAugm - affect.GetZhuHunAffect(metier, 0).iHpAugm, swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP));
-			Assert.EndsWith("+" + affect.GetZhuHunAffect(metier, 1).iHpAugm, Text(HERO + "tabs/zhuhun/adds/hp"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

@@ -92,7 +92,7 @@ namespace Game.Tests
 		[Fact]
 		public void EquipmentWindowPutsOnTakesOffSellsAndUsesThroughItsSlotsAndTheItemInformation()
 		{
-			EnterAt(5, 0, (1003, 2));
+			EnterAt(5, 0, (1003, 2), (1005, 2));
 			Tap(CITY + "menu/bag");
 			Assert.True(Until(() => GameObject.Find(EQUIP + "bag/grid/item00") != null));
 			Assert.Equal(Hero.GetName(), Text(EQUIP + "role/name"));
@@ -127,6 +127,16 @@ namespace Game.Tests
 			Tap(EQUIP + BagRow(1003) + "/operate");
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(1) == stamina + Item(1003).m_iVNum0));
 			Assert.Equal(1, InBag(1003));
+
+			// An experience scroll opens the hero list; the hero picked gets its number of experience.
+			Tap(EQUIP + BagRow(1005) + "/operate");
+			string line = EQUIP + "specialitemuse(Clone)/heroes/specialitemusehero(Clone)";
+			Assert.Equal(string.Format("Lv5  0/{0}", CGameWorld.GetRoleManager().GetLevelExe(5)), Text(line));
+			Tap(line);
+			int exp = Item(1005).m_iVNum0;
+			Assert.True(Until(() => Text(line) == string.Format("Lv5  {0}/{1}", exp, CGameWorld.GetRoleManager().GetLevelExe(5))));
+			Assert.Equal(exp, Hero.GetAttr(CRoleDefine.ATTR_EXP));
+			Assert.Equal(1, InBag(1005));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
@@ -315,7 +325,7 @@ namespace Game.Tests
 			Assert.True(Until(() => Gold == START_GOLD + a.m_iMoney + b.m_iMoney));
 			Assert.Equal(a.m_iFengMoShi + b.m_iFengMoShi, CGameWorld.MainRole().GetSaveAttr(20));
 			int shard = a.m_iItemId[0];
-			Assert.Equal(a.m_iItemNum[0] + b.m_iItemNum[0], CGameWorld.GetDebrisManage().GetDebrisCount(shard));
+			Assert.True(Until(() => CGameWorld.GetDebrisManage().GetDebrisCount(shard) == a.m_iItemNum[0] + b.m_iItemNum[0]));
 			Assert.Single(ServerRole.Heroes);
 			// The answer draws the list again: no free hero is left.
 			Assert.True(Until(() => GameObject.Find(ZHEN + "fenjie/heroes/hero0") == null));

@@ -28,8 +28,8 @@ namespace GameServer
 		const short R2C_NEW_2_EVEN = 2043, R2C_CHALLENGE = 2051, L2C_CHAT = 2026;
 		/// <summary>r2c_dungeon 51: the role goes back to the city (CNetReceiver: IcSceneManager.ReturnToCity).</summary>
 		const sbyte DUNGEON_TO_CITY = 51;
-		/// <summary>r2c_update_attr: all save attributes, one hero's attribute, a hero's experience, all stars, one level's stars.</summary>
-		const sbyte ATTR_SAVE_ALL = 2, ATTR_HERO = 43, ATTR_HERO_EXP = 35, ATTR_STAR_ONE = 67;
+		/// <summary>r2c_update_attr: all save attributes, one level's stars.</summary>
+		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ONE = 67;
 		/// <summary>r2c_dungeon: enter, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
 		const sbyte DUNGEON_ENTERED = 1, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
 		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice).</summary>
@@ -51,8 +51,6 @@ namespace GameServer
 		/// <summary>Land id to its level maps (the world map table), and to its boxes (stars, gold, three items).</summary>
 		readonly Dictionary<int, List<int>> m_lands = new Dictionary<int, List<int>>();
 		readonly Dictionary<int, Box[]> m_boxes = new Dictionary<int, Box[]>();
-		/// <summary>The experience that fills each level (levelexp.csv).</summary>
-		readonly Dictionary<int, int> m_levelExp = new Dictionary<int, int>();
 		/// <summary>Role data id to its levels' stars and today's wins (map id to (stars, wins)).</summary>
 		readonly Dictionary<int, Dictionary<int, (int Stars, int Wins)>> m_stars = new Dictionary<int, Dictionary<int, (int, int)>>();
 		/// <summary>Role data id to the fight it is in (null when none), and the card it may still draw (map id, 0 none).</summary>
@@ -133,7 +131,6 @@ namespace GameServer
 				}
 				m_boxes[Int(row, 0)] = boxes;
 			}
-			foreach (string[] row in Read("levelexp")) m_levelExp[Int(row, 0)] = Int(row, 1);
 		}
 
 		IEnumerable<string[]> Read(string table) { return m_world.Tables.Rows(table); }
@@ -261,7 +258,7 @@ namespace GameServer
 		/// <summary>
 		/// A win: the level keeps its best stars and counts a win today (r2c_update_attr 67: short map, sbyte stars,
 		/// sbyte wins), the level's gold goes to the role (all save attributes), its experience to each hero of the
-		/// fight (AwardExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round).
+		/// fight (Awards.HeroExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round).
 		/// </summary>
 		void Win(Link link, Role role, Battle battle)
 		{
@@ -278,7 +275,7 @@ namespace GameServer
 			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ONE).Short(battle.Map.Id).Byte(done.Stars).Byte(done.Wins));
 			role.SaveAttrs[Role.SAVE_GOLD] += battle.Map.Money;
 			link.Send(SaveAttrs(role));
-			foreach (Fighter hero in battle.Heroes) AwardExp(link, hero.Hero, battle.Map.Exp);
+			foreach (Fighter hero in battle.Heroes) Awards.HeroExp(m_world, link, hero.Hero, battle.Map.Exp);
 			m_cards[role.DataId] = battle.Map.Id;
 			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
 			m_world.OnLevelWon(link, role, battle.Map.Id, battle.Monsters.Count);
@@ -292,29 +289,6 @@ namespace GameServer
 			if (battle.Challenge) m_challenges.Remove(role.DataId);
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
 			m_world.Log("role {0} loses level {1} after {2} rounds", role.DataId, battle.Map.Id, battle.Rounds);
-		}
-
-		/// <summary>
-		/// The hero gains the experience, rising a level each time its level's experience is filled (levelexp.csv):
-		/// r2c_update_attr 43 (int data id, sbyte 22, int level) when it rose, then 35 (int data id, int
-		/// experience, int gained).
-		/// </summary>
-		void AwardExp(Link link, Hero hero, int exp)
-		{
-			if (hero == null || exp <= 0) return;
-			hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int level);
-			hero.Attrs.TryGetValue(Role.ATTR_EXP, out int have);
-			int before = level;
-			have += exp;
-			while (m_levelExp.TryGetValue(level, out int need) && have >= need && m_levelExp.ContainsKey(level + 1))
-			{
-				have -= need;
-				level++;
-			}
-			hero.Attrs[Role.ATTR_LEVEL] = level;
-			hero.Attrs[Role.ATTR_EXP] = have;
-			if (level != before) link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_HERO).Int(hero.DataId).Byte(Role.ATTR_LEVEL).Int(level));
-			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_HERO_EXP).Int(hero.DataId).Int(have).Int(exp));
 		}
 
 		/// <summary>
@@ -388,7 +362,7 @@ namespace GameServer
 			{
 				role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
 				role.SaveAttrs[Role.SAVE_GOLD] += map.Money;
-				foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0)) AwardExp(link, hero, map.Exp);
+				foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0)) Awards.HeroExp(m_world, link, hero, map.Exp);
 				GiveItem(link, role, SWEEP_ITEM, 1);
 				answer.Int(map.Money).Int(map.Exp).Byte(1).Short(SWEEP_ITEM).Short(1);
 			}

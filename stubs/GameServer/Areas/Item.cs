@@ -528,7 +528,7 @@ namespace GameServer
 					case TYPE_USE_EXP:
 						Hero hero = role.Heroes.FirstOrDefault(h => h.DataId == heroId) ?? role.Heroes.FirstOrDefault();
 						if (hero == null) used = 0;
-						else hero.Attrs[23] = (hero.Attrs.TryGetValue(23, out int exp) ? exp : 0) + gain;
+						else Awards.HeroExp(m_world, link, hero, gain);
 						break;
 					default: used = 0; break;
 				}
