@@ -9,8 +9,9 @@ using UnityEngine;
 /// </summary>
 public class IcAddTiLiUI : MonoBehaviour
 {
-    private const int TILI_INDEX = 0;
-    private const int NAILI_INDEX = 1;
+    /// <summary>
+    /// Two rows: 0 stamina, 1 endurance.
+    /// </summary>
     private const int MAX_INDEX = 2;
 
     private static readonly int[] SAVE_ATTR = new int[] { 1, 17 };

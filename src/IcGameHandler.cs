@@ -220,11 +220,22 @@ public class IcGameHandler : MonoBehaviour
     /// </summary>
     public void LoginSelectAgain()
     {
+        LeaveRole(SendRoleQuit.type.SELECT);
+        CGameWorld.GetApp().NextGameStatus = EGameStatusType.EGameStatusLogin;
+    }
+
+    /// <summary>
+    /// What both ways out of the game share: the role's data is cleared, reconnecting stops and the
+    /// map server is told the role quits, and why.
+    /// </summary>
+    private void LeaveRole(SendRoleQuit.type why)
+    {
         CGameWorld app = CGameWorld.GetApp();
         app.LoginAllOk = false;
         app.m_bReconnect = false;
         app.WaitCloseNow();
 
+        // The managers exist only after Init.
         if (app.init)
         {
             app.ResetGameWorld();
@@ -232,11 +243,12 @@ public class IcGameHandler : MonoBehaviour
         }
 
         CG_CmdPacket packet = app.MapNet.BeginWrite();
-        packet.WriteShort((short)SendRoleQuit.id);
-        packet.WriteByte((sbyte)SendRoleQuit.type.SELECT);
-        app.MapNet.Send(packet);
-
-        app.NextGameStatus = EGameStatusType.EGameStatusLogin;
+        if (packet != null)
+        {
+            packet.WriteShort((short)SendRoleQuit.id);
+            packet.WriteByte((sbyte)why);
+            app.MapNet.Send(packet);
+        }
     }
 
     /// <summary>
@@ -382,27 +394,9 @@ public class IcGameHandler : MonoBehaviour
     /// </summary>
     public void LoginAgain()
     {
+        LeaveRole(SendRoleQuit.type.AGAIN);
         CGameWorld app = CGameWorld.GetApp();
-        app.LoginAllOk = false;
-        app.m_bReconnect = false;
-        app.WaitCloseNow();
-
-        // The managers exist only after Init.
-        if (app.init)
-        {
-            app.ResetGameWorld();
-            app.ClearData();
-        }
-
-        CG_CmdPacket packet = app.MapNet.BeginWrite();
-        if (packet != null)
-        {
-            packet.WriteShort((short)SendRoleQuit.id);
-            packet.WriteByte((sbyte)SendRoleQuit.type.AGAIN);
-            app.MapNet.Send(packet);
-        }
         app.LoginNet.OnClose(false);
-
         app.NextGameStatus = EGameStatusType.EGameStatusAccountInput;
     }
 
