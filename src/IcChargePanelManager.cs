@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The charge window (chargepanel): the charge packages (its IcChargeManager, filled when the window
-/// opens) and its month-card button, which takes the day's month-card award while the role has a
-/// month card and has not taken it today.
+/// opens), its month-card button, enabled while the role has a month card and has not taken today's
+/// award, and its close button, which shows the map window again.
 /// </summary>
 public class IcChargePanelManager : MonoBehaviour
 {
@@ -14,9 +14,12 @@ public class IcChargePanelManager : MonoBehaviour
     /// </summary>
     [SerializeField]
     private GameObject m_monthCardTaken = null;
+    [SerializeField]
+    private GameObject m_closeButton = null;
 
     void Start()
     {
+        UIEventListener.Get(m_closeButton).onClick = OnClickClose;
         IcChargeManager packages = GetComponent<IcChargeManager>();
         if (packages != null)
         {
@@ -27,6 +30,12 @@ public class IcChargePanelManager : MonoBehaviour
     void OnEnable()
     {
         UpdateMonthCardButton();
+    }
+
+    void OnClickClose(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow(LorviVanDefine.CHARGE_PANEL);
+        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), true);
     }
 
     /// <summary>
