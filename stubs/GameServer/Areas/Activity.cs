@@ -45,7 +45,7 @@ namespace GameServer
 	/// <summary>
 	/// The map link's answers of the activity screens, as CNetReceiver and the screens read them. Requests: 1030 the
 	/// event command with code 72 free stamina (CRoleManager.SendGetFreeTiLi: sbyte slot), -61 the online gift
-	/// (IcOnlineGiftItem, CAwardList), 14 a daily consume award (sbyte tier), 15 a growth plan step (sbyte step), 16
+	/// (IcOnlineGiftItem, CAwardList), 9 a hero encounter (int hero), 14 a daily consume award (sbyte tier), 15 a growth plan step (sbyte step), 16
 	/// a seven-day consume award (byte tier), 17 a daily top-up award (sbyte days); 1006 code 90 a collection
 	/// exchange (int index); 1009 the gift command with code 53 a level gift (short row), 57 a
 	/// daily login award (sbyte day from 1), 59 a seven-day sign-in (sbyte day from 0), 60 a sign-in chest (sbyte
@@ -61,6 +61,9 @@ namespace GameServer
 	{
 		const short CMD_EVEN = 1030;
 		const sbyte EVEN_FREE_TILI = 72, EVEN_ONLINE_GIFT = -61, EVEN_DAY_CONSUME = 14, EVEN_GROWTH_PLAN = 15, EVEN_7DAY_CONSUME = 16, EVEN_DAILY_CHARGE = 17;
+		/// <summary>The hero encounter (int the hero's data id), answered under the same code; save attribute 12 counts the day's tries in its tens digit, 3 a day.</summary>
+		const sbyte EVEN_QIYUAN = 9;
+		const int SAVE_QIYUAN = 12, QIYUAN_TRIES = 3;
 		/// <summary>The item command's collection exchange (int exchange index), answered by r2c_do_item under the same code (byte EToClientMsg, then on OK int the object id of the item given).</summary>
 		const short CMD_ITEM = 1006;
 		const sbyte ITEM_COLLECT_EXCHANGE = 90;
@@ -99,7 +102,7 @@ namespace GameServer
 		const sbyte CLAIM_OK = 1, CLAIM_REFUSED = 0;
 
 		/// <summary>EToClientMsg: 0 OK, 22 the bag is full, 31 already taken, 35 not yet (no days, no tries).</summary>
-		const sbyte MSG_OK = 0, MSG_FULL_BAG = 22, MSG_TAKEN = 31, MSG_NOT_YET = 35;
+		const sbyte MSG_OK = 0, MSG_FULL_BAG = 22, MSG_TAKEN = 31, MSG_NOT_YET = 35, MSG_FAIL = 44;
 		/// <summary>Server messages (language keys ServerMsg_N): 1401 not the hour of free stamina, 1402 already taken, 1403 not reached yet, 1404 the bag is full.</summary>
 		const int SERVER_MSG_NOT_HOUR = 1401, SERVER_MSG_TAKEN = 1402, SERVER_MSG_NOT_REACHED = 1403, SERVER_MSG_FULL_BAG = 1404;
 
@@ -234,6 +237,7 @@ namespace GameServer
 			router.On(CMD_EVEN, EVEN_7DAY_CONSUME, (link, request) => OnConsumeAward(link, request.ReadByte(), EVEN_7DAY_CONSUME, m_7dayConsume, VAR_7DAY_CONSUME, VAR_7DAY_CONSUME_GOT));
 			router.On(CMD_EVEN, EVEN_DAILY_CHARGE, OnDailyCharge);
 			router.On(CMD_EVEN, EVEN_GROWTH_PLAN, OnGrowthPlan);
+			router.On(CMD_EVEN, EVEN_QIYUAN, OnQiYuan);
 			router.On(CMD_ITEM, ITEM_COLLECT_EXCHANGE, OnCollectExchange);
 			router.On(CMD_LIBAO, LIBAO_LEVEL_AWARD, OnLevelAward);
 			router.On(CMD_LIBAO, LIBAO_LOGIN_DAY, OnLoginDay);
@@ -328,6 +332,34 @@ namespace GameServer
 			Awards.Send(link, role, changes);
 			Deed(role, DEED_FREE_TILI, true);
 			m_world.Log("role {0} '{1}' takes free stamina of slot {2}", role.DataId, role.Name, slot);
+		}
+		#endregion
+
+		#region Hero encounter
+		/// <summary>
+		/// A hero encounter with one of the role's heroes, while the day's tries (the tens digit of save attribute 12)
+		/// are not used up: the try counted and sent, then r2c_even 9 (sbyte EToClientMsg, then on OK sbyte the
+		/// encounter, the try's number from 1, sbyte the tries left); no tries left is 35, a hero not the role's 44.
+		/// </summary>
+		void OnQiYuan(Link link, PacketReader request)
+		{
+			int dataId = request.ReadInt();
+			Role role = link.Role;
+			if (role == null) return;
+			int used = role.SaveAttrs[SAVE_QIYUAN] % 100 / 10;
+			sbyte result = used >= QIYUAN_TRIES ? MSG_NOT_YET : role.Heroes.Any(h => h.DataId == dataId) ? MSG_OK : MSG_FAIL;
+			if (result != MSG_OK)
+			{
+				link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_QIYUAN).Byte(result));
+				m_world.Log("role {0} '{1}': hero encounter refused ({2})", role.DataId, role.Name, result);
+				return;
+			}
+			var changes = new Changes();
+			role.SaveAttrs[SAVE_QIYUAN] += 10;
+			changes.SaveAttrs.Add(SAVE_QIYUAN);
+			Awards.Send(link, role, changes);
+			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_QIYUAN).Byte(MSG_OK).Byte(used + 1).Byte(QIYUAN_TRIES - used - 1));
+			m_world.Log("role {0} '{1}': hero encounter {2} with hero {3}", role.DataId, role.Name, used + 1, dataId);
 		}
 		#endregion
 
