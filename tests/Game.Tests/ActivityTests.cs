@@ -405,10 +405,12 @@ namespace Game.Tests
 			Click(OP + "buttons/events");
 			string events = OP + "panels/events/";
 
-			// The growth plan: a header row, then one row a step; the level-10 step is given at level 10, not the 20.
+			// The growth plan: a header row (the plan's total, no Take button), then one row a step; the level-10 step is given at level 10, not the 20.
 			Click(events + "growth/show");
 			Transform growth = Find(events + "growth/awards").transform;
 			Assert.Equal(CGameWorld.GetItemManager().GetGrowthPlanDataCount() + 1, growth.childCount);
+			Assert.Equal("growthplantop(Clone)", growth.GetChild(0).name);
+			Assert.Null(growth.GetChild(0).Find("take"));
 			Click(Commands.PathOf(growth.GetChild(1)) + "/take");
 			Assert.True(Until(() => Var(Me, 3) == 1 && !growth.GetChild(1).Find("take").gameObject.activeSelf));
 			Assert.EndsWith("is disabled", Commands.Click(Commands.PathOf(growth.GetChild(2)) + "/take"));
