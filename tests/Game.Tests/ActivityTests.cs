@@ -204,8 +204,7 @@ namespace Game.Tests
 			Assert.Equal(string.Format(Language.Get("FormatHuoYueFen"), 10), Text(DAILY + "huoyue/points"));
 			Assert.True(Find(box0 + "inComplete").activeSelf);
 
-			// Ten more points, told with the next deed (a login award).
-			GameServer.RoleActivity.Of(Me).HuoYuePoints += 10;
+			// A daily reward is the next deed: its 20 points (30 in all) open box 0.
 			Click(Commands.PathOf(Find(DAILY + "days").transform.GetChild(0)) + "/take");
 			Assert.True(Until(() => Find(box0 + "toTake") != null));
 			int gold = Me.SaveAttrs[GameServer.Role.SAVE_GOLD];
