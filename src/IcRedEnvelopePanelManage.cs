@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The red envelope window (redenvelopePanel): the money the role's envelopes hold (in cents, shown
 /// as 0.00), how many envelopes are left to grab today, and the total handed out. The red envelope
-/// answers update it while it is open (IcCommonUIManager.RedEnvelopePanelmanage).
+/// answers update it while it is open (IcCommonUIManager.RedEnvelopePanelmanage). Its close button
+/// shows the map window again.
 /// </summary>
 public class IcRedEnvelopePanelManage : MonoBehaviour
 {
@@ -13,15 +14,29 @@ public class IcRedEnvelopePanelManage : MonoBehaviour
     private UILabel m_leftNum = null;
     [SerializeField]
     private UILabel m_totalNum = null;
+    [SerializeField]
+    private GameObject m_closeButton = null;
 
     /// <summary>
     /// The role's envelope money, in cents.
     /// </summary>
     private int m_iMoney = 0;
 
+    void Start()
+    {
+        UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+    }
+
     void OnEnable()
     {
+        ShowMoney();
         ShowLeftNum();
+    }
+
+    void OnClickClose(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow(LorviVanDefine.RED_ENVELOPE_PANEL);
+        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), true);
     }
 
     /// <summary>

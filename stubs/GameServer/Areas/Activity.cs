@@ -132,9 +132,9 @@ namespace GameServer
 		const int QIRI_DAYS = 7;
 		/// <summary>EOpActivityType the role takes part in from its first day: 1 the online gift (IcDynamicMenu shows its button to day 7).</summary>
 		const int OP_ONLINE = 1;
-		/// <summary>The operating-activity tabs this server runs (eOperatingActivity names; tab 6, the window's more events, has no name and goes by its number), and the activity screens it opens (EActivityUIType): 0 the challenge, 3 the seven-day activity.</summary>
+		/// <summary>The operating-activity tabs this server runs (eOperatingActivity names; tab 6, the window's more events, has no name and goes by its number), and the activity screens it opens (EActivityUIType): 0 the challenge, 3 the seven-day activity, 4 the red envelopes (the city's button to their window).</summary>
 		static readonly string[] TABS = { "HeroHuoYue", "FortuneWheel", "OnlineGift", "LevelLibao", "MeiriHuoyue", "ChengjiuLibao", "6", "VipLibao" };
-		const int SCREEN_CHALLENGE = 0, SCREEN_QIRI = 3;
+		const int SCREEN_CHALLENGE = 0, SCREEN_QIRI = 3, SCREEN_RED_ENVELOPE = 4;
 
 		/// <summary>Daily activity deeds the server counts (huoyue.csv types): 1 log in, 2 take an online gift, 3 take a daily reward (login award, sign-in), 4 take free stamina.</summary>
 		const int DEED_LOGIN = 1, DEED_ONLINE_GIFT = 2, DEED_DAILY_REWARD = 3, DEED_FREE_TILI = 4;
@@ -227,6 +227,7 @@ namespace GameServer
 			world.OpActivityTabs.AddRange(TABS);
 			world.ActivityScreens[SCREEN_CHALLENGE] = 1;
 			world.ActivityScreens[SCREEN_QIRI] = 1;
+			world.ActivityScreens[SCREEN_RED_ENVELOPE] = 1;
 			world.RoleCreated += OnRoleCreated;
 			world.DiamondsSpent += OnDiamondsSpent;
 			world.MapLoaded += OnMapLoaded;
