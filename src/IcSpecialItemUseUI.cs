@@ -113,13 +113,13 @@ public class IcSpecialItemUseUI : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The count of the item's stack in the bag; 0 once the stack is used up (it has left the bag).
+    /// </summary>
     private int GetItemNum()
     {
-        if (m_pObj == null || m_pObj.QueryData() == null)
-        {
-            return 0;
-        }
-        return m_pObj.QueryData().GetAttr(0);
+        CIsObject pBagObj = (m_pObj != null) ? CGameWorld.MainRole().GetBackPack().QueryItemId((int)m_pObj.m_oId) : null;
+        return (pBagObj != null) ? pBagObj.QueryData().GetAttr(0) : 0;
     }
 
     private void OnClickServant(GameObject go, int iIndex)

@@ -92,7 +92,7 @@ namespace Game.Tests
 		[Fact]
 		public void EquipmentWindowPutsOnTakesOffSellsAndUsesThroughItsSlotsAndTheItemInformation()
 		{
-			EnterAt(5, 0, (1003, 2), (1005, 2));
+			EnterAt(5, 0, (1003, 2), (1005, 1));
 			Tap(CITY + "menu/bag");
 			Assert.True(Until(() => GameObject.Find(EQUIP + "bag/grid/item00") != null));
 			Assert.Equal(Hero.GetName(), Text(EQUIP + "role/name"));
@@ -136,7 +136,10 @@ namespace Game.Tests
 			int exp = Item(1005).m_iVNum0;
 			Assert.True(Until(() => Text(line) == string.Format("Lv5  {0}/{1}", exp, CGameWorld.GetRoleManager().GetLevelExe(5))));
 			Assert.Equal(exp, Hero.GetAttr(CRoleDefine.ATTR_EXP));
-			Assert.Equal(1, InBag(1005));
+			Assert.Equal(0, InBag(1005));
+			// That was the last scroll: the list refuses another and asks nothing.
+			Tap(line);
+			Assert.True(Until(() => Message(string.Format(Language.Get("FormatNoEnough"), Item(1005).Name))));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
