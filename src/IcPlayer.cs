@@ -925,8 +925,16 @@ public class IcPlayer : IcRole
         return GetServantByDataId(m_iBornServantDataId);
     }
 
+    /// <summary>
+    /// The hero with data id iDataId, or the player itself for its own data id (the hero window
+    /// lists it first, and the server tells its soul and favour as a hero's); null when none.
+    /// </summary>
     public IcRole GetServantByDataId(int iDataId)
     {
+        if (iDataId == m_iDataId)
+        {
+            return this;
+        }
         foreach (IcRole servant in m_oServants)
         {
             if (servant != null && servant.m_iDataId == iDataId)

@@ -281,9 +281,9 @@ namespace Game.Tests
 		public void HeroWindowSoulLevelRisesForMapStarsAndGoldAndAddsItsAttributes()
 		{
 			Enter(20);
+			// The window selects the player's own character first: its soul rises as a hero's does.
 			OpenHeroWindow();
-			SelectInHeroWindow(SWORDSMAN);
-			IcRole swordsman = Hero(SWORDSMAN);
+			IcRole role = CGameWorld.MainRole();
 			IcAffectManger affect = CGameWorld.GetAffectManger();
 			string activate = HERO + "tabs/zhuhun/stages/zhuhundisplay(Clone)/next/activate";
 			// No map stars: refused by the client.
@@ -292,16 +292,16 @@ namespace Game.Tests
 
 			SetSave(SAVE_MAP_STARS, (int)affect.GetZhuHunNeedCount(1) + 2);
 			SetSave(SAVE_GOLD, (int)affect.GetZhuHunNeedMoney(1) + 7);
-			int hp = swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP);
+			int hp = role.GetValidAttr(CRoleDefine.ATTR_MAX_HP);
 			Frames(6);
 			Click(activate);
-			Assert.True(Until(() => swordsman.GetAttr(CRoleDefine.ATTR_ZHUHUN_LEVEL) == 1));
+			Assert.True(Until(() => role.GetAttr(CRoleDefine.ATTR_ZHUHUN_LEVEL) == 1));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(SAVE_GOLD) == 7));
 			Assert.Equal(2, CGameWorld.MainRole().GetSaveAttr(SAVE_MAP_STARS));
-			int metier = swordsman.GetAttr(CRoleDefine.ATTR_METIER);
+			int metier = role.GetAttr(CRoleDefine.ATTR_METIER);
 			// The answer, after the new level, draws the window again.
 			Assert.True(Until(() => (Text(HERO + "tabs/zhuhun/adds/hp") ?? "").EndsWith("+" + affect.GetZhuHunAffect(metier, 1).iHpAugm)));
-			Assert.Equal(hp + affect.GetZhuHunAffect(metier, 1).iHpAugm - affect.GetZhuHunAffect(metier, 0).iHpAugm, swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP));
+			Assert.Equal(hp + affect.GetZhuHunAffect(metier, 1).iHpAugm - affect.GetZhuHunAffect(metier, 0).iHpAugm, role.GetValidAttr(CRoleDefine.ATTR_MAX_HP));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

@@ -225,6 +225,13 @@ namespace GameServer
 			Send(role, new PacketWriter(R2C_ADD_ITEM).Byte(CONTAINER_DEBRIS).Short(itemId).Int(count));
 		}
 
+		/// <summary>The role's hero with this data id; for the role's own data id the role itself, as a hero that shares its attributes.</summary>
+		static Hero FindHero(Role role, int dataId)
+		{
+			if (dataId == role.DataId) return new Hero { DataId = role.DataId, TypeId = role.TypeId, Attrs = role.Attrs };
+			return role.Heroes.FirstOrDefault(h => h.DataId == dataId);
+		}
+
 		static int Attr(Hero hero, int attr)
 		{
 			return hero.Attrs.TryGetValue(attr, out int value) ? value : 0;
@@ -593,7 +600,7 @@ namespace GameServer
 			int dataId = request.ReadInt();
 			Role role = link.Role;
 			if (role == null) return;
-			Hero hero = role.Heroes.FirstOrDefault(h => h.DataId == dataId);
+			Hero hero = FindHero(role, dataId);
 			int level = hero != null ? Attr(hero, ATTR_ZHUHUN) : 0;
 			m_zhuhun.TryGetValue(level + 1, out Step step);
 			sbyte result = MSG_OK;
@@ -612,7 +619,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Gives a hero one favour item (977 code 95, int hero data id, int item object id): its favour (the item's
+		/// Gives a hero (or the role itself) one favour item (977 code 95, int hero data id, int item object id): its favour (the item's
 		/// vnum0) goes into the hero's favour experience, which fills favour levels by favorexp.csv, up to the hero's
 		/// level and level 75. The item's stack loses one, the hero's favour level and experience come as its
 		/// attributes 44 and 45, then r2c_new_2_even 95: sbyte EToClientMsg, then on OK int the favour given.
@@ -623,7 +630,7 @@ namespace GameServer
 			int objectId = request.ReadInt();
 			Role role = link.Role;
 			if (role == null) return;
-			Hero hero = role.Heroes.FirstOrDefault(h => h.DataId == dataId);
+			Hero hero = FindHero(role, dataId);
 			Item item = role.Bag.FirstOrDefault(i => i.ObjectId == objectId);
 			ItemType type = item != null ? m_world.Tables.FindItem(item.ItemId) : null;
 			int level = hero != null ? Attr(hero, ATTR_FAVOR_LEVEL) : 0;
