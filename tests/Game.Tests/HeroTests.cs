@@ -18,7 +18,7 @@ namespace Game.Tests
 		const string RANK = ANCHOR + "junxianPanel/junxianPanel(Clone)/";
 		const string AIDE = ANCHOR + "aidepanel/aidepanel(Clone)/";
 		const string NAME = "Brave01";
-		const int SWORDSMAN = 2001, ARCHER = 2002, HERO_DEBRIS = 4002, FAVOUR_ITEM = 1004;
+		const int SWORDSMAN = 2001, ARCHER = 2002, HERO_DEBRIS = 4002, ARCHER_DEBRIS = 4004, FAVOUR_ITEM = 1004;
 		const int SAVE_GOLD = 0, SAVE_SKILL_POINTS = 2, SAVE_EXPLOIT = 4, SAVE_MAP_STARS = 5, SAVE_RANK_SKILL = 30;
 
 		GameServer.Role ServerRole { get { return Server.World.FindRoleByName(NAME); } }
@@ -138,9 +138,13 @@ namespace Game.Tests
 				Assert.Equal(type.GetName(), Text(HEROES + "tavern/grid/tavern_" + type.GetTypeId() + "/name"));
 			Assert.False(Active(HEROES + "tavern/grid/tavern_2001/recruit"));
 
+			// The recruit takes the debris the role table asks of its type.
+			int need = CGameWorld.GetRoleManager().GetAllZhaoMuJiang().First(t => t.GetTypeId() == ARCHER).GetNeedDebrisNumByStar(-1);
+			SetDebris(ARCHER_DEBRIS, need + 2);
 			Click(HEROES + "tavern/grid/tavern_2002/recruit");
 			Assert.True(Until(() => Active(HEROES + "heroes/grid/hero_2002")));
 			Assert.Equal(ServerHero(ARCHER).DataId, Hero(ARCHER).m_iDataId);
+			Assert.Equal(2, CGameWorld.GetDebrisManage().GetDebrisCount(ARCHER_DEBRIS));
 			Assert.Equal(Hero(ARCHER).GetName(), Text(HEROES + "second/name"));
 			Assert.False(Active(HEROES + "tavern/grid/tavern_2002/recruit"));
 			Assert.Empty(FrameLoop.Exceptions);
@@ -151,6 +155,7 @@ namespace Game.Tests
 		{
 			Enter();
 			OpenHeroes();
+			SetDebris(ARCHER_DEBRIS, 30);
 			Click(HEROES + "tavern/grid/tavern_2002/recruit");
 			Assert.True(Until(() => Active(HEROES + "heroes/grid/hero_2002")));
 			Click(HEROES + "heroes/grid/hero_2001");
