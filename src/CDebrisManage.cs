@@ -57,7 +57,8 @@ public class CDebrisManage
 
     /// <summary>
     /// One debris count anew (r2c_add_item of container eIC_DEBRIS). Packet: short item id, int
-    /// count (0 when none is left). Fails for an id that is no item.
+    /// count (0 when none is left). Fails for an id that is no item. An open attribute window
+    /// shows its hero's debris count anew.
     /// </summary>
     public bool UpdateOneDebris(CG_CmdPacket pPacket)
     {
@@ -70,6 +71,10 @@ public class CDebrisManage
         }
         SetDebris(iItemId, iNum);
         UpdateTip();
+        if (IcCommonUIManager.Instance.AttributePanelManage != null)
+        {
+            IcCommonUIManager.Instance.AttributePanelManage.RefreshPlayerInfo();
+        }
         return true;
     }
 

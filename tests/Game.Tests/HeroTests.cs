@@ -209,6 +209,8 @@ namespace Game.Tests
 			int gain = swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP) - hp;
 			Assert.Equal(hp * CGameWorld.GetRoleManager().GetStarAddPercent(1) / 100, gain);
 			Assert.Contains(string.Format("+{0}", gain), Text(ATTR + "lvlTwo/shengXingPanel(Clone)/attrs"));
+			// The window counts the debris left against the next star's need.
+			Assert.True(Until(() => Text(ATTR + "info/role/debris/count") == string.Format("3/{0}", swordsman.GetNeedDebrisNumByStar(true))));
 
 			// The advance: refused by the client while short, then done with the quality row's level, gold and materials.
 			int quality = swordsman.GetAttr(CRoleDefine.ATTR_QUALITY);
@@ -228,10 +230,10 @@ namespace Game.Tests
 			Assert.Equal(1, CGameWorld.GetDebrisManage().GetDebrisCount(row.m_iItemId[1]));
 			Assert.True(Until(() => Text(ATTR + "lvlTwo/jinjiepanel(Clone)/quality") == string.Format("{0} -> {1}", quality + 1, quality + 2)));
 
-			// An advance that opens a skill (no table here does) shows it in the skill popup, which its close hides.
-			CBaseSkill opened = CGameWorld.GetSkillManager().FindSkill(103);
-			ServerRole.MapLink.Send(new GameServer.PacketWriter(2020).Byte(5).Byte(0).Int(swordsman.m_iDataId).Short(103));
+			// The quality table's row opens a skill (112): the hero learns it and the skill popup shows it, which its close hides.
+			CBaseSkill opened = CGameWorld.GetSkillManager().FindSkill(112);
 			Assert.True(Until(() => Text(ATTR + "lvlTwo/jinjiepanel(Clone)/skill/name") == opened.GetName()));
+			Assert.Equal(1, swordsman.FindSkill(112).m_iLevel);
 			Assert.Equal(opened.GetCurInfo(), Text(ATTR + "lvlTwo/jinjiepanel(Clone)/skill/desc"));
 			Frames(8);
 			Click(ATTR + "lvlTwo/jinjiepanel(Clone)/skill/close");

@@ -78,12 +78,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A row of qualitylvl.csv (Need the hero level, Gold, Items the materials) or zhuhun_up.csv (Other the map
-		/// stars, Gold): what a step costs.
+		/// A row of qualitylvl.csv (Need the hero level, Gold, Items the materials, Skill the skill it opens) or
+		/// zhuhun_up.csv (Other the map stars, Gold): what a step costs.
 		/// </summary>
 		sealed class Step
 		{
-			public int Need, Gold, Other;
+			public int Need, Gold, Other, Skill;
 			public List<(int Id, int Count)> Items = new List<(int, int)>();
 		}
 
@@ -94,6 +94,8 @@ namespace GameServer
 		readonly Dictionary<int, int> m_itemValue = new Dictionary<int, int>();
 		/// <summary>Quality level to its advance row; soul level to its cost.</summary>
 		readonly Dictionary<int, Step> m_quality = new Dictionary<int, Step>(), m_zhuhun = new Dictionary<int, Step>();
+		/// <summary>starattr.csv: star to the skill it opens (0 none).</summary>
+		readonly Dictionary<int, int> m_starSkill = new Dictionary<int, int>();
 		/// <summary>favorexp.csv: favour level to the experience that fills it.</summary>
 		readonly Dictionary<int, int> m_favorExp = new Dictionary<int, int>();
 		/// <summary>junxian.csv by rank from 1: the reputation it needs and the skill it opens (0 none).</summary>
@@ -133,8 +135,10 @@ namespace GameServer
 			foreach (string[] row in world.Tables.Rows("qualitylvl"))
 			{
 				int[] n = Ints(row, 0, row.Length);
-				m_quality[n[0]] = WithItems(new Step { Need = n[1], Gold = n[2] }, n, 3);
+				m_quality[n[0]] = WithItems(new Step { Need = n[1], Gold = n[2], Skill = n[7] }, n, 3);
 			}
+			foreach (string[] row in world.Tables.Rows("starattr"))
+				m_starSkill[Int(row[0])] = Int(row[2]);
 			foreach (string[] row in world.Tables.Rows("zhuhun_up"))
 				m_zhuhun[Int(row[0])] = new Step { Other = Int(row[1]), Gold = Int(row[2]) };
 			foreach (string[] row in world.Tables.Rows("favorexp"))
@@ -283,6 +287,18 @@ namespace GameServer
 					Send(role, new PacketWriter(R2C_REMOVE_ITEM).Byte(CONTAINER_BAG).Int(item.ObjectId));
 				}
 			}
+		}
+
+		/// <summary>
+		/// Gives the hero the skill a star or an advance opens at level 1 and tells the client as a skill level's answer
+		/// (r2c_pet_command 31); the skill, or 0 when the table opens none or the hero has it.
+		/// </summary>
+		int OpenSkill(Role role, Hero hero, int skill)
+		{
+			if (skill == 0 || hero.Skills.ContainsKey(skill) || !m_skills.ContainsKey(skill)) return 0;
+			hero.Skills[skill] = 1;
+			Send(role, new PacketWriter(R2C_PET_COMMAND).Byte(SERVANT_SKILL).Byte(MSG_OK).Int(hero.DataId).Short(skill).Byte(1));
+			return skill;
 		}
 
 		/// <summary>The hero as the role's data carries it (Enter.WriteRole): int data id, short type id, sbyte formation place, sbyte help place, attributes, skills, worn items.</summary>
@@ -530,7 +546,7 @@ namespace GameServer
 		/// Advances a hero a quality level (int hero data id), by the quality table's row of its quality: the hero's
 		/// level, gold and up to two materials (debris from the debris store, other items from the bag). Answer
 		/// r2c_pet_command EPC_CHALLENGE_RESULT 5: sbyte EToClientMsg, then on OK int hero data id, short the skill the
-		/// advance opened (none: 0).
+		/// advance opened (the row's last column; none: 0).
 		/// </summary>
 		void OnAdvance(Link link, PacketReader request)
 		{
@@ -552,7 +568,7 @@ namespace GameServer
 				SetSave(role, SAVE_GOLD, role.SaveAttrs[SAVE_GOLD] - step.Gold);
 				foreach ((int id, int count) in step.Items) Take(role, id, count);
 				SetAttr(role, hero, ATTR_QUALITY, quality + 1);
-				answer.Int(dataId).Short(0);
+				answer.Int(dataId).Short(OpenSkill(role, hero, step.Skill));
 			}
 			link.Send(answer);
 			m_world.Log("role {0} hero {1} advances from quality {2}: result {3}", role.DataId, dataId, quality, result);
@@ -561,7 +577,7 @@ namespace GameServer
 		/// <summary>
 		/// Raises a hero's star (int hero data id) with the debris of its type: the role table's count for its star
 		/// (0 to 3; star 4 is the top). Answer r2c_pet_command EPC_ADDSTAR 4: sbyte EToClientMsg, then on OK int hero
-		/// data id, sbyte new star, short the skill the star opened (none: 0).
+		/// data id, sbyte new star, short the skill the star opened (starattr.csv; none: 0).
 		/// </summary>
 		void OnStar(Link link, PacketReader request)
 		{
@@ -580,18 +596,19 @@ namespace GameServer
 			var answer = new PacketWriter(R2C_PET_COMMAND).Byte(SERVANT_ADD_STAR).Byte(result);
 			if (result == MSG_OK)
 			{
-				Take(role, type.DebrisItem, need);
 				hero.Attrs[ATTR_STAR] = star + 1;
-				answer.Int(dataId).Byte(star + 1).Short(0);
+				answer.Int(dataId).Byte(star + 1).Short(OpenSkill(role, hero, m_starSkill.TryGetValue(star + 1, out int skill) ? skill : 0));
 			}
 			link.Send(answer);
+			// The debris count after the answer: the attribute window counts it against the new star's need.
+			if (result == MSG_OK) Take(role, type.DebrisItem, need);
 			m_world.Log("role {0} hero {1} star {2} to {3}: result {4}", role.DataId, dataId, star, star + 1, result);
 		}
 
 		#endregion
 
 		/// <summary>
-		/// Raises a hero's soul (zhuhun) level (1010 code 1, int hero data id) for the map stars and gold zhuhun_up.csv
+		/// Raises a hero's (or the role's own) soul (zhuhun) level (1010 code 1, int hero data id) for the map stars and gold zhuhun_up.csv
 		/// gives the next level, up to the hero's level and level 150. The new level comes as the hero's attribute 46,
 		/// then r2c_new_2_even EV_ZHUHUN 1: sbyte EToClientMsg, int hero data id.
 		/// </summary>
