@@ -18,7 +18,7 @@ namespace Game.Tests
 		const string RANK = ANCHOR + "junxianPanel/junxianPanel(Clone)/";
 		const string AIDE = ANCHOR + "aidepanel/aidepanel(Clone)/";
 		const string NAME = "Brave01";
-		const int SWORDSMAN = 2001, ARCHER = 2002, HERO_DEBRIS = 4002, FAVOUR_ITEM = 1004;
+		const int SWORDSMAN = 2001, ARCHER = 2002, HERO_DEBRIS = 4002, ARCHER_DEBRIS = 4004, FAVOUR_ITEM = 1004;
 		const int SAVE_GOLD = 0, SAVE_SKILL_POINTS = 2, SAVE_EXPLOIT = 4, SAVE_MAP_STARS = 5, SAVE_RANK_SKILL = 30;
 
 		GameServer.Role ServerRole { get { return Server.World.FindRoleByName(NAME); } }
@@ -138,9 +138,13 @@ namespace Game.Tests
 				Assert.Equal(type.GetName(), Text(HEROES + "tavern/grid/tavern_" + type.GetTypeId() + "/name"));
 			Assert.False(Active(HEROES + "tavern/grid/tavern_2001/recruit"));
 
+			// The recruit takes the debris the role table asks of its type.
+			int need = CGameWorld.GetRoleManager().GetAllZhaoMuJiang().First(t => t.GetTypeId() == ARCHER).GetNeedDebrisNumByStar(-1);
+			SetDebris(ARCHER_DEBRIS, need + 2);
 			Click(HEROES + "tavern/grid/tavern_2002/recruit");
 			Assert.True(Until(() => Active(HEROES + "heroes/grid/hero_2002")));
 			Assert.Equal(ServerHero(ARCHER).DataId, Hero(ARCHER).m_iDataId);
+			Assert.Equal(2, CGameWorld.GetDebrisManage().GetDebrisCount(ARCHER_DEBRIS));
 			Assert.Equal(Hero(ARCHER).GetName(), Text(HEROES + "second/name"));
 			Assert.False(Active(HEROES + "tavern/grid/tavern_2002/recruit"));
 			Assert.Empty(FrameLoop.Exceptions);
@@ -151,6 +155,7 @@ namespace Game.Tests
 		{
 			Enter();
 			OpenHeroes();
+			SetDebris(ARCHER_DEBRIS, 30);
 			Click(HEROES + "tavern/grid/tavern_2002/recruit");
 			Assert.True(Until(() => Active(HEROES + "heroes/grid/hero_2002")));
 			Click(HEROES + "heroes/grid/hero_2001");
@@ -204,6 +209,8 @@ namespace Game.Tests
 			int gain = swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP) - hp;
 			Assert.Equal(hp * CGameWorld.GetRoleManager().GetStarAddPercent(1) / 100, gain);
 			Assert.Contains(string.Format("+{0}", gain), Text(ATTR + "lvlTwo/shengXingPanel(Clone)/attrs"));
+			// The window counts the debris left against the next star's need.
+			Assert.True(Until(() => Text(ATTR + "info/role/debris/count") == string.Format("3/{0}", swordsman.GetNeedDebrisNumByStar(true))));
 
 			// The advance: refused by the client while short, then done with the quality row's level, gold and materials.
 			int quality = swordsman.GetAttr(CRoleDefine.ATTR_QUALITY);
@@ -223,10 +230,10 @@ namespace Game.Tests
 			Assert.Equal(1, CGameWorld.GetDebrisManage().GetDebrisCount(row.m_iItemId[1]));
 			Assert.True(Until(() => Text(ATTR + "lvlTwo/jinjiepanel(Clone)/quality") == string.Format("{0} -> {1}", quality + 1, quality + 2)));
 
-			// An advance that opens a skill (no table here does) shows it in the skill popup, which its close hides.
-			CBaseSkill opened = CGameWorld.GetSkillManager().FindSkill(103);
-			ServerRole.MapLink.Send(new GameServer.PacketWriter(2020).Byte(5).Byte(0).Int(swordsman.m_iDataId).Short(103));
+			// The quality table's row opens a skill (112): the hero learns it and the skill popup shows it, which its close hides.
+			CBaseSkill opened = CGameWorld.GetSkillManager().FindSkill(112);
 			Assert.True(Until(() => Text(ATTR + "lvlTwo/jinjiepanel(Clone)/skill/name") == opened.GetName()));
+			Assert.Equal(1, swordsman.FindSkill(112).m_iLevel);
 			Assert.Equal(opened.GetCurInfo(), Text(ATTR + "lvlTwo/jinjiepanel(Clone)/skill/desc"));
 			Frames(8);
 			Click(ATTR + "lvlTwo/jinjiepanel(Clone)/skill/close");
@@ -281,9 +288,9 @@ namespace Game.Tests
 		public void HeroWindowSoulLevelRisesForMapStarsAndGoldAndAddsItsAttributes()
 		{
 			Enter(20);
+			// The window selects the player's own character first: its soul rises as a hero's does.
 			OpenHeroWindow();
-			SelectInHeroWindow(SWORDSMAN);
-			IcRole swordsman = Hero(SWORDSMAN);
+			IcRole role = CGameWorld.MainRole();
 			IcAffectManger affect = CGameWorld.GetAffectManger();
 			string activate = HERO + "tabs/zhuhun/stages/zhuhundisplay(Clone)/next/activate";
 			// No map stars: refused by the client.
@@ -292,16 +299,16 @@ namespace Game.Tests
 
 			SetSave(SAVE_MAP_STARS, (int)affect.GetZhuHunNeedCount(1) + 2);
 			SetSave(SAVE_GOLD, (int)affect.GetZhuHunNeedMoney(1) + 7);
-			int hp = swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP);
+			int hp = role.GetValidAttr(CRoleDefine.ATTR_MAX_HP);
 			Frames(6);
 			Click(activate);
-			Assert.True(Until(() => swordsman.GetAttr(CRoleDefine.ATTR_ZHUHUN_LEVEL) == 1));
+			Assert.True(Until(() => role.GetAttr(CRoleDefine.ATTR_ZHUHUN_LEVEL) == 1));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(SAVE_GOLD) == 7));
 			Assert.Equal(2, CGameWorld.MainRole().GetSaveAttr(SAVE_MAP_STARS));
-			int metier = swordsman.GetAttr(CRoleDefine.ATTR_METIER);
+			int metier = role.GetAttr(CRoleDefine.ATTR_METIER);
 			// The answer, after the new level, draws the window again.
 			Assert.True(Until(() => (Text(HERO + "tabs/zhuhun/adds/hp") ?? "").EndsWith("+" + affect.GetZhuHunAffect(metier, 1).iHpAugm)));
-			Assert.Equal(hp + affect.GetZhuHunAffect(metier, 1).iHpAugm - affect.GetZhuHunAffect(metier, 0).iHpAugm, swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP));
+			Assert.Equal(hp + affect.GetZhuHunAffect(metier, 1).iHpAugm - affect.GetZhuHunAffect(metier, 0).iHpAugm, role.GetValidAttr(CRoleDefine.ATTR_MAX_HP));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
