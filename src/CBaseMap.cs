@@ -366,13 +366,21 @@ public class CBaseMap
     }
 
     /// <summary>
-    /// Starts wave iWave: the level shows again and the fight clock runs.
+    /// Starts wave iWave: the level shows again and the fight clock runs. On a map the client runs,
+    /// a wave without level roles asks the map server for them: it hears that the map is loaded,
+    /// answers with the map's monsters from its tables (r2c_dungeon eEnterClientDungeon) and plays
+    /// their fight to its end as a world-map level's (r2c_dungeon 50, the settlement; or the revive
+    /// panel).
     /// </summary>
     public void LoadWave(int iWave)
     {
         m_iCurrentWave = iWave;
         HideLevel(false);
         m_bFighting = true;
+        if (m_bClientMap && GetLevelRoles().Count == 0)
+        {
+            CGameWorld.GetSceneManager().SendDungeonCmd(IcSceneManager.DUNGEON_MAP_LOADED, m_iId);
+        }
     }
 
     /// <summary>

@@ -20,7 +20,8 @@ public class IcSceneManager : MonoBehaviour
     /// The dungeon command to the map server: id, code (sbyte), then the code's fields.
     /// Enter: short map id, sbyte 1 to enter the same dungeon once more (0 otherwise); the server
     /// answers r2c_dungeon eEnter or eEnterDungeonFail. Leave: nothing more. Map loaded: short map
-    /// id, sent once a map of the map server is entered (the server then sends the role's data and
+    /// id, sent once a map of the map server is entered, and by a wave of a map the client runs that
+    /// asks for its roles (CBaseMap.LoadWave) (the server then sends the role's data and
     /// r2c_even ERE_INIT_END). Quick fight (sweep): short map id, sbyte sweeps; answered by
     /// r2c_dungeon eQuickPlay. Code 4 is the kill report (IcGameHandler) and 5 the card request
     /// (IcCombatSettlementCardUI).
@@ -28,7 +29,7 @@ public class IcSceneManager : MonoBehaviour
     private const short CMD_DUNGEON = 1112;
     private const sbyte DUNGEON_ENTER = 1;
     private const sbyte DUNGEON_LEAVE = 2;
-    private const sbyte DUNGEON_MAP_LOADED = 3;
+    public const sbyte DUNGEON_MAP_LOADED = 3;
     private const sbyte DUNGEON_QUICK_FIGHT = 6;
 
     /// <summary>
@@ -206,6 +207,8 @@ public class IcSceneManager : MonoBehaviour
         }
         CBaseMap map = new CBaseMap(setting, m_bNextClientMap);
         m_currentMap = map;
+        // The settlement lists the items of this map's fight only.
+        CGameWorld.GetUIDataManager().battleItemList.Clear();
 
         IcRole role = CGameWorld.FightRole();
         if (role != null)
@@ -508,7 +511,7 @@ public class IcSceneManager : MonoBehaviour
         return true;
     }
 
-    private void SendDungeonCmd(sbyte code, int iMapId)
+    public void SendDungeonCmd(sbyte code, int iMapId)
     {
         CNet net = CGameWorld.GetApp().MapNet;
         CG_CmdPacket packet = net.BeginWrite();

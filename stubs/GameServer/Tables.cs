@@ -59,6 +59,8 @@ namespace GameServer
 					map.Money = Int(row, 17);
 					map.MonsterType = Int(row, 18);
 					map.MonsterCount = Int(row, 19);
+					// Then the level's four awards (item id, count): the settlement's cards and the sweep's items.
+					for (int i = 20; i + 1 < row.Length; i += 2) map.Awards.Add((Int(row, i), Int(row, i + 1)));
 				}
 				Maps.Add(map);
 			}
@@ -145,5 +147,6 @@ namespace GameServer
 	{
 		public const int TYPE_CITY = 0, TYPE_DUNGEON = 1;
 		public int Id, Type, SubType, Difficulty, Stamina, DailyLimit, Exp, Money, MonsterType, MonsterCount;
+		public List<(int Item, int Count)> Awards = new List<(int, int)>();
 	}
 }

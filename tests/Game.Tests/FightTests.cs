@@ -160,6 +160,12 @@ namespace Game.Tests
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
+		/// <summary>How many of the first level's (2001) four table awards the bag holds.</summary>
+		static int LevelAwards()
+		{
+			return new[] { 1004, 1005, 4001, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item));
+		}
+
 		[Fact]
 		public void LevelFightShowsTheHudThenTheSettlementAndGoesBackToTheCity()
 		{
@@ -175,15 +181,18 @@ namespace Game.Tests
 			// The hero (800 hp) takes 15 a monster's hit: its hp falls as the server's rounds arrive.
 			Assert.True(Until(() => Text(FIGHT + "heroes/hero0/hpText") == "770/800"));
 			Assert.Equal("Forest", Text(FIGHT + "countDown"));
+			// The level's roles are its monsters (map table), not the city's people.
+			Assert.Contains(CGameWorld.GetRoleManager().GetSceneRole(true), r => r.GetName() == "Grey Wolf" && CGameWorld.GetMap().GetRole(r.GetId()) == r);
 			Assert.True(Until(() => Text(SETTLE + "gold/value") == "200"));
 			Assert.Equal(gold + 200, CGameWorld.MainRole().GetSaveAttr(0));
 			Assert.Equal(3, CGameWorld.MainRole().GetGuanStar(2001));
 			Assert.True(Until(() => Text(SETTLE + "heroes/hero0/exp") == "60"));
-			int items = CGameWorld.MainRole().GetBackPack().Count(1001) + CGameWorld.MainRole().GetBackPack().Count(1002) + CGameWorld.MainRole().GetBackPack().Count(1003);
+			// The card is one of the level's four awards in the map table.
+			int items = LevelAwards();
 			Assert.True(Until(() => GameObject.Find(SETTLE + "cards/card0") != null));
 			Commands.Click(SETTLE + "cards/card0");
 			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
-			Assert.True(CGameWorld.MainRole().GetBackPack().Count(1001) + CGameWorld.MainRole().GetBackPack().Count(1002) + CGameWorld.MainRole().GetBackPack().Count(1003) > items);
+			Assert.True(LevelAwards() > items);
 			Commands.Click(SETTLE + "backCity");
 			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
 			Assert.Empty(FrameLoop.Exceptions);
@@ -206,8 +215,10 @@ namespace Game.Tests
 			Commands.Click(MAP + "land/levels/level0");
 			Frames(2);
 			int stamina = CGameWorld.MainRole().GetSaveAttr(1);
+			int items = LevelAwards();
 			Commands.Click(MAP + "mapInfo/sweep");
 			Assert.True(Until(() => Text(MAP + "saoDang/list/template(Clone)/money") == "200"));
+			Assert.True(Until(() => LevelAwards() > items));
 			Assert.Equal("60", Text(MAP + "saoDang/list/template(Clone)/exp"));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(1) == stamina - 5));
 			Commands.Click(MAP + "saoDang/close");
@@ -336,9 +347,21 @@ namespace Game.Tests
 			Assert.True(Until(() => Message("Failed.")));
 			Assert.Equal(0, CGameWorld.MainRole().GetSaveAttr(17));
 
-			// The fight found is the realm's first: the client plays it on its map.
+			// The fight found is the realm's first: the client plays it on its map, against the map's monsters, its
+			// heroes at full hp again; it ends in its settlement, listing no item of the earlier fights, and the realm
+			// counts the fight won.
 			Commands.Click(MESSAGE_OK);
 			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2001 && CGameWorld.GetMap().IsClientDungeonMap() && Shown("fightUI")));
+			Assert.True(Until(() => Text(FIGHT + "heroes/hero0/hpText") == "770/800"));
+			Assert.Contains(CGameWorld.GetRoleManager().GetSceneRole(true), r => r.GetName() == "Grey Wolf" && CGameWorld.GetMap().GetRole(r.GetId()) == r);
+			Assert.True(Until(() => Text(SETTLE + "gold/value") == "200"));
+			Assert.Empty(CGameWorld.GetUIDataManager().battleItemList);
+			Assert.True(Until(() => CGameWorld.MainRole().FindMiJing(100).IsCheckEven(1)));
+			Assert.True(Until(() => GameObject.Find(SETTLE + "cards/card0") != null));
+			Commands.Click(SETTLE + "cards/card0");
+			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
+			Commands.Click(SETTLE + "backCity");
+			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

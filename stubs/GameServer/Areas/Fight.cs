@@ -14,8 +14,10 @@ namespace GameServer
 	/// hero experience r2c_update_attr 35 / 43, then r2c_dungeon 50) or a loss (r2c_even 112, short 0); code 2
 	/// leave the level; code 5 the settlement's card (r2c_dungeon 5 and the item in the bag); code 6 sweep a level
 	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
-	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land.
-	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance), the weekly
+	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
+	/// activity maps of the map table (trial, treasure cave, escort).
+	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance, played when
+	/// the client's map of it loads its wave, code 3), the weekly
 	/// challenge (1106: match a stand-in player, pick heroes round by round, then fight on the challenge map), the
 	/// fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
 	/// </summary>
@@ -30,10 +32,10 @@ namespace GameServer
 		const sbyte DUNGEON_TO_CITY = 51;
 		/// <summary>r2c_update_attr: all save attributes, one level's stars.</summary>
 		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ONE = 67;
-		/// <summary>r2c_dungeon: enter, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
-		const sbyte DUNGEON_ENTERED = 1, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
-		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice).</summary>
-		const sbyte EVEN_FIGHT_LOST = 112;
+		/// <summary>r2c_dungeon: enter, enter a client map, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
+		const sbyte DUNGEON_ENTERED = 1, DUNGEON_ENTERED_CLIENT = 2, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
+		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp).</summary>
+		const sbyte EVEN_FIGHT_LOST = 112, EVEN_LINE_HP = 4;
 		/// <summary>EToClientMsg: OK, the card drawn, the box already taken, no attempts left today, too few stars, failed.</summary>
 		const sbyte MSG_OK = 0, MSG_CARD = 1, MSG_TAKEN = 31, MSG_NO_NUM = 35, MSG_STARS = 55, MSG_FAIL = 44;
 
@@ -43,9 +45,6 @@ namespace GameServer
 		/// <summary>Seconds from the enter answer to the first round, and between rounds; rounds before a draw counts as lost.</summary>
 		const double FIRST_ROUND = 2, ROUND = 1;
 		const int MAX_ROUNDS = 30;
-		/// <summary>The card's four awards (item id, count); a sweep's item.</summary>
-		static readonly (int Item, int Count)[] CARDS = { (1001, 1), (1001, 2), (1002, 1), (1003, 1) };
-		const int SWEEP_ITEM = 1001;
 
 		World m_world;
 		/// <summary>Land id to its level maps (the world map table), and to its boxes (stars, gold, three items).</summary>
@@ -78,6 +77,8 @@ namespace GameServer
 			public bool Over;
 			/// <summary>A challenge fight: it counts no level star, a challenge is spent instead.</summary>
 			public bool Challenge;
+			/// <summary>A secret realm's fight (realm id, fight index; realm 0 none): it counts no level star, the realm's fight is won instead.</summary>
+			public int Realm, RealmFight;
 		}
 
 		/// <summary>Role data id to the last map it loaded.</summary>
@@ -102,12 +103,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The map the role has loaded: on a city its fight, if one still runs (the pause menu's way back), ends, and
+		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave; on a city its fight, if one still runs (the pause menu's way back), ends, and
 		/// it hears how many challenges it has left today (r2c_challenge 6).
 		/// </summary>
 		void OnMapLoaded(Link link, Role role, int mapId)
 		{
 			m_onMap[role.DataId] = mapId;
+			if (m_realmFights.TryGetValue(role.DataId, out var realm) && realm.MapId == mapId) StartRealmFight(link, role, realm);
 			if (!m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY)) return;
 			if (m_battles.TryGetValue(role.DataId, out Battle battle)) battle.Over = true;
 			m_battles.Remove(role.DataId);
@@ -137,11 +139,15 @@ namespace GameServer
 
 		static int Int(string[] row, int column) { return int.Parse(row[column].Trim()); }
 
+		/// <summary>A level of the world map, or an activity map (trial, treasure cave, escort) of the map table.</summary>
 		MapRow FindLevel(int mapId)
 		{
-			if (!m_lands.Values.Any(maps => maps.Contains(mapId))) return null;
+			if (!m_lands.Values.Any(maps => maps.Contains(mapId)) && !m_world.Tables.Maps.Any(m => m.Id == mapId && ACTIVITY_SUB_TYPES.Contains(m.SubType))) return null;
 			return m_world.Tables.Maps.FirstOrDefault(m => m.Id == mapId && m.Type == MapRow.TYPE_DUNGEON);
 		}
+
+		/// <summary>The map table's sub-types of the activity maps: trial (the golden city), treasure cave, escort.</summary>
+		static readonly int[] ACTIVITY_SUB_TYPES = { 2, 3, 12 };
 
 		Dictionary<int, (int Stars, int Wins)> Stars(Role role)
 		{
@@ -174,13 +180,18 @@ namespace GameServer
 			role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
 			link.Send(SaveAttrs(role));
 
-			var battle = new Battle { Map = map };
-			foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0).OrderBy(h => h.Zhen))
-			{
-				int maxHp = hero.Attrs.TryGetValue(Role.ATTR_MAX_HP, out int hp) ? hp : 1;
-				int level = hero.Attrs.TryGetValue(Role.ATTR_LEVEL, out int lv) ? lv : 1;
-				battle.Heroes.Add(new Fighter { DataId = hero.DataId, MaxHp = maxHp, Hp = maxHp, Damage = HeroDamage(level, maxHp), Hero = hero });
-			}
+			StartLevel(link, role, new Battle { Map = map }, false);
+		}
+
+		/// <summary>
+		/// The level's fight begins: the role's heroes of the line-up against the map's monsters (the map table's
+		/// monster role type and count); r2c_dungeon eEnter, or eEnterClientDungeon on a map the client runs, names
+		/// them, r2c_even 4 gives each hero its full hp, and the rounds follow.
+		/// </summary>
+		void StartLevel(Link link, Role role, Battle battle, bool clientMap)
+		{
+			MapRow map = battle.Map;
+			foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0).OrderBy(h => h.Zhen)) battle.Heroes.Add(FighterOf(hero));
 			RoleType monster = m_world.Tables.FindRole(map.MonsterType);
 			var monsters = new List<(int TypeId, int Level)>();
 			for (int i = 0; monster != null && i < map.MonsterCount; ++i)
@@ -188,22 +199,34 @@ namespace GameServer
 				battle.Monsters.Add(new Fighter { DataId = m_world.NewDataId(), MaxHp = monster.MaxHp, Hp = monster.MaxHp, Damage = MonsterDamage(monster.Level, monster.MaxHp) });
 				monsters.Add((monster.TypeId, monster.Level));
 			}
-			link.Send(EnterAnswer(mapId, battle, monsters));
+			link.Send(EnterAnswer(map.Id, battle, monsters, clientMap));
+			link.Send(LineHp(battle));
 			m_battles[role.DataId] = battle;
 			m_cards.Remove(role.DataId);
-			m_world.Log("role {0} enters level {1}: {2} heroes against {3} x {4}", role.DataId, mapId, battle.Heroes.Count, map.MonsterCount, map.MonsterType);
+			m_world.Log("role {0} enters level {1}: {2} heroes against {3} x {4}", role.DataId, map.Id, battle.Heroes.Count, map.MonsterCount, map.MonsterType);
 			m_world.Later(FIRST_ROUND, () => PlayRound(role, battle));
 		}
 
+		/// <summary>r2c_even 4 (IcPlayer.UpLineHp): sbyte count, then count x (int hero data id, int hp): the heroes' hp as the fight starts.</summary>
+		static PacketWriter LineHp(Battle battle)
+		{
+			var p = new PacketWriter(R2C_EVEN).Byte(EVEN_LINE_HP).Byte(battle.Heroes.Count);
+			foreach (Fighter hero in battle.Heroes) p.Int(hero.DataId).Int(hero.Hp);
+			return p;
+		}
+
 		/// <summary>
-		/// r2c_dungeon eEnter (IcSceneManager.ReadFightBaseInfo): short map id, sbyte count, then count x (int data id,
+		/// r2c_dungeon eEnter (IcSceneManager.ReadFightBaseInfo): short map id (eEnterClientDungeon: then sbyte 1, the
+		/// roles follow), sbyte count, then count x (int data id,
 		/// short role type, short level, short x, short z): every role of the fight, the role's heroes first (the client
 		/// puts its own heroes on the map, so they fight, follow and can be driven by auto fight), then the other side
 		/// (data id of its fighter, the type and level given).
 		/// </summary>
-		static PacketWriter EnterAnswer(int mapId, Battle battle, List<(int TypeId, int Level)> others)
+		static PacketWriter EnterAnswer(int mapId, Battle battle, List<(int TypeId, int Level)> others, bool clientMap = false)
 		{
-			var enter = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED).Short(mapId).Byte(battle.Heroes.Count + others.Count);
+			var enter = new PacketWriter(R2C_DUNGEON).Byte(clientMap ? DUNGEON_ENTERED_CLIENT : DUNGEON_ENTERED).Short(mapId);
+			if (clientMap) enter.Byte(1);
+			enter.Byte(battle.Heroes.Count + others.Count);
 			for (int i = 0; i < battle.Heroes.Count; ++i)
 			{
 				Hero hero = battle.Heroes[i].Hero;
@@ -269,10 +292,14 @@ namespace GameServer
 				WinChallenge(link, role, battle, stars);
 				return;
 			}
-			var all = Stars(role);
-			all.TryGetValue(battle.Map.Id, out var done);
-			all[battle.Map.Id] = done = (Math.Max(done.Stars, stars), done.Wins + 1);
-			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ONE).Short(battle.Map.Id).Byte(done.Stars).Byte(done.Wins));
+			if (battle.Realm != 0) WinRealm(link, role, battle);
+			else
+			{
+				var all = Stars(role);
+				all.TryGetValue(battle.Map.Id, out var done);
+				all[battle.Map.Id] = done = (Math.Max(done.Stars, stars), done.Wins + 1);
+				link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ONE).Short(battle.Map.Id).Byte(done.Stars).Byte(done.Wins));
+			}
 			role.SaveAttrs[Role.SAVE_GOLD] += battle.Map.Money;
 			link.Send(SaveAttrs(role));
 			foreach (Fighter hero in battle.Heroes) Awards.HeroExp(m_world, link, hero.Hero, battle.Map.Exp);
@@ -309,17 +336,19 @@ namespace GameServer
 		/// <summary>
 		/// The settlement's card, once after a win: a card drawn at random goes to the bag (r2c_add_item: sbyte 0
 		/// the bag, int object id, item data), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card
-		/// drawn, four x (short item id, short count) in card order. None after a loss or twice.
+		/// drawn, four x (short item id, short count) in card order: the map table's four awards of the level. None
+		/// after a loss or twice.
 		/// </summary>
 		void OnCard(Link link, PacketReader request)
 		{
 			Role role = link.Role;
 			if (role == null || !m_cards.TryGetValue(role.DataId, out int mapId)) return;
 			m_cards.Remove(role.DataId);
-			int card = m_world.Random.Next(CARDS.Length);
-			GiveItem(link, role, CARDS[card].Item, CARDS[card].Count);
+			var cards = m_world.Tables.Maps.First(m => m.Id == mapId).Awards;
+			int card = m_world.Random.Next(cards.Count);
+			GiveItem(link, role, cards[card].Item, cards[card].Count);
 			var answer = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_CARD_RESULT).Byte(MSG_CARD).Short(mapId).Byte(card);
-			foreach ((int item, int count) in CARDS) answer.Short(item).Short(count);
+			foreach ((int item, int count) in cards) answer.Short(item).Short(count);
 			link.Send(answer);
 		}
 
@@ -337,7 +366,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Sweeps a level won with three stars: each sweep pays the stamina and gives the level's gold, its
-		/// experience to the heroes in the line-up and one item. r2c_dungeon 7: sbyte sweeps, then per sweep int gold,
+		/// experience to the heroes in the line-up and one of its four awards (the map table's), drawn as a card is. r2c_dungeon 7: sbyte sweeps, then per sweep int gold,
 		/// int experience, sbyte 1, short item id, short count. A level without three stars, or too little stamina
 		/// for a sweep, is refused (r2c_dungeon 3) and answered with no sweep.
 		/// </summary>
@@ -363,8 +392,9 @@ namespace GameServer
 				role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
 				role.SaveAttrs[Role.SAVE_GOLD] += map.Money;
 				foreach (Hero hero in role.Heroes.Where(h => h.Zhen >= 0)) Awards.HeroExp(m_world, link, hero, map.Exp);
-				GiveItem(link, role, SWEEP_ITEM, 1);
-				answer.Int(map.Money).Int(map.Exp).Byte(1).Short(SWEEP_ITEM).Short(1);
+				(int item, int count) = map.Awards[m_world.Random.Next(map.Awards.Count)];
+				GiveItem(link, role, item, count);
+				answer.Int(map.Money).Int(map.Exp).Byte(1).Short(item).Short(count);
 			}
 			Stars(role)[mapId] = (done.Stars, done.Wins + can);
 			link.Send(new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ONE).Short(mapId).Byte(done.Stars).Byte(done.Wins + can));
@@ -411,6 +441,10 @@ namespace GameServer
 
 		/// <summary>Role data id to its realms' states (realm id to the bits of the fights won).</summary>
 		readonly Dictionary<int, Dictionary<int, int>> m_realms = new Dictionary<int, Dictionary<int, int>>();
+		/// <summary>Role data id to the realm fight its last exploration found (realm id, fight index, map id).</summary>
+		readonly Dictionary<int, (int Realm, int Fight, int MapId)> m_realmFights = new Dictionary<int, (int, int, int)>();
+		/// <summary>r2c_new_2_even EV_MIJINGINFO 3: sbyte EToClientMsg, short realm id, int state bits (IcPlayer.UpdateMijingOne).</summary>
+		const sbyte MIJING_STATE = 3;
 
 		/// <summary>
 		/// Explores a secret realm (IcPlayer.SendLookMijing: sbyte 1, short realm id; mijing.csv: realm id, land id,
@@ -442,7 +476,30 @@ namespace GameServer
 			states.TryGetValue(realmId, out int state);
 			int fight = Enumerable.Range(0, MIJING_FIGHTS).Where(i => (state & (1 << i)) == 0).DefaultIfEmpty(m_world.Random.Next(MIJING_FIGHTS)).First();
 			link.Send(answer.Byte(MSG_OK).Byte(fight));
+			m_realmFights[role.DataId] = (realmId, fight, Int(realm, 3 + fight));
 			m_world.Log("role {0} explores realm {1}: fight {2} (map {3})", role.DataId, realmId, fight, Int(realm, 3 + fight));
+		}
+
+		/// <summary>
+		/// The client's map of the realm's fight loads its wave (CBaseMap.LoadWave, code 3 with the map id): the fight
+		/// is played there as a level's, on the map the client runs (r2c_dungeon eEnterClientDungeon), without stamina.
+		/// </summary>
+		void StartRealmFight(Link link, Role role, (int Realm, int Fight, int MapId) realm)
+		{
+			m_realmFights.Remove(role.DataId);
+			MapRow map = m_world.Tables.Maps.FirstOrDefault(m => m.Id == realm.MapId && m.Type == MapRow.TYPE_DUNGEON);
+			if (map == null) return;
+			StartLevel(link, role, new Battle { Map = map, Realm = realm.Realm, RealmFight = realm.Fight }, true);
+		}
+
+		/// <summary>A realm's fight won: its bit joins the realm's state (EV_MIJINGINFO 3); the level's gold, experience and card follow as a level's do.</summary>
+		void WinRealm(Link link, Role role, Battle battle)
+		{
+			var states = m_realms[role.DataId];
+			states.TryGetValue(battle.Realm, out int state);
+			states[battle.Realm] = state |= 1 << battle.RealmFight;
+			link.Send(new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_MIJINGINFO).Byte(MIJING_STATE).Byte(MSG_OK).Short(battle.Realm).Int(state));
+			m_world.Log("role {0} wins fight {1} of realm {2}: realm state {3}", role.DataId, battle.RealmFight, battle.Realm, state);
 		}
 
 		/// <summary>The stars the role has won on the land's levels.</summary>
@@ -618,6 +675,7 @@ namespace GameServer
 			foreach (Hero hero in challenge.Mine) battle.Heroes.Add(FighterOf(hero));
 			foreach (Hero hero in challenge.Theirs) battle.Monsters.Add(FighterOf(hero));
 			link.Send(EnterAnswer(map.Id, battle, challenge.Theirs.Select(h => (h.TypeId, StandInPlayers.HeroLevel(h))).ToList()));
+			link.Send(LineHp(battle));
 			m_battles[role.DataId] = battle;
 			m_cards.Remove(role.DataId);
 			m_world.Log("role {0} fights {1}'s picks on map {2}", role.DataId, challenge.Opponent.Name, map.Id);
