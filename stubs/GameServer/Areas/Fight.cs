@@ -77,7 +77,7 @@ namespace GameServer
 			public bool Over;
 			/// <summary>A challenge fight: it counts no level star, a challenge is spent instead.</summary>
 			public bool Challenge;
-			/// <summary>A secret realm's fight (realm id, fight index; realm 0 none): it counts no level star, the realm's fight is won instead.</summary>
+			/// <summary>A secret realm's fight (realm id, fight index; realm 0 none): it counts no level star, the realm's fight instead.</summary>
 			public int Realm, RealmFight;
 		}
 
@@ -103,13 +103,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave; on a city its fight, if one still runs (the pause menu's way back), ends, and
-		/// it hears how many challenges it has left today (r2c_challenge 6).
+		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave (when
+		/// no fight runs); on a city its fight, if one still runs (the pause menu's way back), ends, and it hears how
+		/// many challenges it has left today (r2c_challenge 6).
 		/// </summary>
 		void OnMapLoaded(Link link, Role role, int mapId)
 		{
 			m_onMap[role.DataId] = mapId;
-			if (m_realmFights.TryGetValue(role.DataId, out var realm) && realm.MapId == mapId) StartRealmFight(link, role, realm);
+			if (m_realmFights.TryGetValue(role.DataId, out var realm) && realm.MapId == mapId && !m_battles.ContainsKey(role.DataId)) StartRealmFight(link, role, realm);
 			if (!m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY)) return;
 			if (m_battles.TryGetValue(role.DataId, out Battle battle)) battle.Over = true;
 			m_battles.Remove(role.DataId);
@@ -366,9 +367,10 @@ namespace GameServer
 
 		/// <summary>
 		/// Sweeps a level won with three stars: each sweep pays the stamina and gives the level's gold, its
-		/// experience to the heroes in the line-up and one of its four awards (the map table's), drawn as a card is. r2c_dungeon 7: sbyte sweeps, then per sweep int gold,
-		/// int experience, sbyte 1, short item id, short count. A level without three stars, or too little stamina
-		/// for a sweep, is refused (r2c_dungeon 3) and answered with no sweep.
+		/// experience to the heroes in the line-up and one of its four awards (the map table's), drawn as a card is.
+		/// r2c_dungeon 7: sbyte sweeps, then per sweep int gold, int experience, sbyte 1, short item id, short count. A
+		/// level without three stars, or too little stamina for a sweep, is refused (r2c_dungeon 3) and answered with no
+		/// sweep.
 		/// </summary>
 		void OnSweep(Link link, PacketReader request)
 		{
@@ -492,7 +494,10 @@ namespace GameServer
 			StartLevel(link, role, new Battle { Map = map, Realm = realm.Realm, RealmFight = realm.Fight }, true);
 		}
 
-		/// <summary>A realm's fight won: its bit joins the realm's state (EV_MIJINGINFO 3); the level's gold, experience and card follow as a level's do.</summary>
+		/// <summary>
+		/// A realm's fight won: its bit joins the realm's state (EV_MIJINGINFO 3); the level's gold, experience and card
+		/// follow as a level's do.
+		/// </summary>
 		void WinRealm(Link link, Role role, Battle battle)
 		{
 			var states = m_realms[role.DataId];
