@@ -4,8 +4,7 @@
 public static class LoginPlatformType
 {
     /// <summary>
-    /// The game's own registered accounts: the register SDK type, so that the next start logs in
-    /// as a returning registered account.
+    /// The game's own accounts: no SDK, so that the login sends the account's password.
     /// </summary>
-    public const int Platform_QiDongPlay = (int)ESDKType.ESDK_EUROPE_Register;
+    public const int Platform_QiDongPlay = (int)ESDKType.ESDK_def;
 }

@@ -139,7 +139,19 @@ namespace Game.Tests
 			// Kept as the login screen will send it, so the account logs in from any device.
 			Assert.Equal(LoginHash("pass1"), Server.World.FindAccount("knight7").Password);
 			Assert.Equal("knight7", PlayerPrefs.GetString("userName"));
-			Assert.Equal((int)ESDKType.ESDK_EUROPE_Register, PlayerPrefs.GetInt("Europe_SDK_TYPE"));
+
+			// The account logs in with its password, and the next start remembers it and logs in.
+			Frames(6);
+			Commands.Click(LOGIN + "hasAccount/changeAccount");
+			Commands.Type(LOGIN + "common/login/account", "knight7");
+			Commands.Type(LOGIN + "common/login/password", "pass1");
+			Commands.Click(LOGIN + "common/login/login");
+			Assert.True(Until(() => Shown("createrole")));
+			Restart();
+			Assert.Equal("knight7", Text(LOGIN + "hasAccount/userName"));
+			Commands.Click(LOGIN + "hasAccount/start");
+			Assert.True(Until(() => Shown("createrole")));
+			Assert.Equal("knight7", CGameWorld.GetApp().UserName);
 		}
 
 		[Fact]
