@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the player loop. host/ and tests call FrameLoop.Step(delta) once a frame;
-// it advances Time, runs Start, Update, Invoke, coroutines and LateUpdate in Unity's order.
+// it advances Time, runs Start, Update, Invoke, coroutines and LateUpdate in Unity's order, then removes what
+// Destroy marked.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace UnityEngine
 		static readonly List<Behaviour> s_behaviours = new List<Behaviour>();
 		static readonly List<(float at, Action action)> s_scheduled = new List<(float, Action)>();
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+		static readonly List<Object> s_destroyed = new List<Object>();
 
 		/// <summary>Exceptions that Unity would log and go on from (thrown in a message, coroutine or Invoke).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -33,6 +35,8 @@ namespace UnityEngine
 		internal static void Track(Behaviour b) { s_behaviours.Add(b); }
 		internal static void Untrack(Behaviour b) { s_behaviours.Remove(b); }
 		internal static void Schedule(float at, Action action) { s_scheduled.Add((at, action)); }
+		// Destroy marks the object; it stays in the scene until the frame's updates are done, as in Unity.
+		internal static void DestroyLater(Object obj) { if (!s_destroyed.Contains(obj)) s_destroyed.Add(obj); }
 
 		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
 		{
@@ -77,6 +81,12 @@ namespace UnityEngine
 
 			foreach (Behaviour b in running)
 				if (b.m_started && b.Running) Messages.Send(b, "LateUpdate", null);
+			while (s_destroyed.Count > 0)
+			{
+				Object obj = s_destroyed[0];
+				s_destroyed.RemoveAt(0);
+				Object.DestroyImmediate(obj);
+			}
 			foreach (Behaviour b in running)
 				if (b is MonoBehaviour mb && !mb.m_destroyed)
 					foreach (Coroutine co in mb.m_coroutines.ToArray()) co.Resume(true);
@@ -96,6 +106,7 @@ namespace UnityEngine
 			s_behaviours.Clear();
 			s_scheduled.Clear();
 			s_invokes.Clear();
+			s_destroyed.Clear();
 			Exceptions.Clear();
 			QuitRequested = false;
 			Time.Reset();

@@ -32,8 +32,8 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj)) return;
-			if (t > 0f) { FrameLoop.Schedule(Time.time + t, () => DestroyImmediate(obj)); return; }
-			DestroyImmediate(obj);
+			if (t > 0f) { FrameLoop.Schedule(Time.time + t, () => Destroy(obj)); return; }
+			FrameLoop.DestroyLater(obj);
 		}
 		public static void DestroyImmediate(Object obj)
 		{

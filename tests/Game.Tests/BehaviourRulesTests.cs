@@ -69,9 +69,12 @@ namespace Game.Tests
 
 			GameObject second = attach.Attach(shield);
 			Assert.NotSame(first, second);
+			FrameLoop.Step(0.1f);
 			Assert.True(first == null);
 			Assert.Equal(1, point.transform.childCount);
-			Assert.True(attach.Attach(null) == null);
+			GameObject none = attach.Attach(null);
+			FrameLoop.Step(0.1f);
+			Assert.True(none == null);
 			Assert.Equal(0, point.transform.childCount);
 		}
 

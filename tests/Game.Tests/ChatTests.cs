@@ -206,6 +206,15 @@ namespace Game.Tests
 			Assert.StartsWith(Language.Get("TextGmMe"), Label(GM + "logs/gmchatlog(Clone)/header"));
 			Assert.StartsWith(Language.Get("TextGmService"), Label(GM + "logs/gmchatlog(Clone)#2/header"));
 
+			// A second question: the record is shown anew, with no row of the first one left in front.
+			Commands.Type(GM + "input", "And my shield?");
+			Click(GM + "send");
+			Assert.True(Until(() => Active(GM + "logs/gmchatlog(Clone)#4/text")));
+			Frames(1);
+			Assert.Equal(4, GameObject.Find(GM + "logs").transform.childCount);
+			Assert.StartsWith(Language.Get("TextGmMe"), Label(GM + "logs/gmchatlog(Clone)/header"));
+			Assert.Equal("And my shield?", Label(GM + "logs/gmchatlog(Clone)#3/text"));
+
 			Click(GM + "close");
 			Frames(1);
 			Assert.False(Active(GM + "send"));

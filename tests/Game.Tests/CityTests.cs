@@ -490,6 +490,7 @@ namespace Game.Tests
 			friend.Send(new GameServer.PacketWriter(1110).Byte(6));
 			Assert.True(Until(() => !Active(TEAM + "team/roles/role1")));
 			Commands.Click(TEAM + "team/inviteFriend");
+			Frames(1);
 			Commands.Click(TEAM + "team/friends/list/teamfriend(Clone)/invite");
 			friend.Read(L2C_TEAM);
 			friend.Send(new GameServer.PacketWriter(1110).Byte(4).Int(role.DataId).Short(boss).Byte(1));

@@ -208,6 +208,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "11-12", "1-10" }, areas);
 
 			ClickChildShowing(LOGIN + "selServer/areas", "11-12");
+			Frames(1);
 			string[] servers = GameObject.Find(LOGIN + "selServer/servers").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
 			Assert.Equal(new[] { "Nova", "Mistral" }, servers);
 			ClickChildShowing(LOGIN + "selServer/servers", "Mistral");

@@ -60,12 +60,14 @@ namespace Game.Tests
 
 			IcCommonUIManager.Instance.DeleteWindow("taskpanel");
 			Assert.False(ui.IsHasWindow("taskpanel"));
+			Frames(1);
 			Assert.True(task == null);
 
 			// Only the current map's main window survives; with no map that is the city window.
 			ui.AddWindow("cityui");
 			ui.ShowWindow("cityui", false);
 			ui.RemoveAllWindowExceptMain();
+			Frames(1);
 			Assert.Equal(new[] { "cityui" }, Object.FindObjectsOfType<IcWindow>().Select(w => w.GetName()).ToArray());
 		}
 
