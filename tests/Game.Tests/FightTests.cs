@@ -261,7 +261,7 @@ namespace Game.Tests
 			IcMapInfoUI.ChangeToMap(CGameWorld.GetSceneManager().GetMapSetting(2002));
 			// The boss (1200 hp in three bars) and the first hero's learnt skills; its third place has no skill.
 			Assert.True(Until(() => Text(FIGHT + "boss/hp/rows") == "X3"));
-			Assert.StartsWith("Goblin", Text(FIGHT + "boss/name"));
+			Assert.Equal("Goblin(Forest Raider)", Text(FIGHT + "boss/name"));
 			Assert.Equal(new[] { "Slash", "Whirlwind" }, new[] { 0, 1 }.Select(i => Text(FIGHT + "skills/skill" + i + "/name")));
 			Assert.Null(GameObject.Find(FIGHT + "skills/skill2"));
 			Assert.NotNull(GameObject.Find(FIGHT + "heroes/hero1"));
