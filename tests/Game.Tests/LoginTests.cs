@@ -304,6 +304,9 @@ namespace Game.Tests
 			Commands.Click(CHOICE + "german");
 			Assert.Equal(LanguageCode.DE, Language.CurrentLanguage());
 			Assert.Equal("Falsches Passwort.", Language.Get("error_login_pwd"));
+			// Where the sheet has no translation the English text stands.
+			Assert.Equal("Village Elder", Language.Get("3001", "roleName"));
+			Assert.DoesNotContain("MISSING_LANG:", Commands.Show());
 			Assert.True(Shown("roleinfopanel"));
 			// The language already in use closes the choice.
 			Commands.Click(CHOICE + "german");
