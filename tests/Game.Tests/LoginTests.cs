@@ -139,7 +139,19 @@ namespace Game.Tests
 			// Kept as the login screen will send it, so the account logs in from any device.
 			Assert.Equal(LoginHash("pass1"), Server.World.FindAccount("knight7").Password);
 			Assert.Equal("knight7", PlayerPrefs.GetString("userName"));
-			Assert.Equal((int)ESDKType.ESDK_EUROPE_Register, PlayerPrefs.GetInt("Europe_SDK_TYPE"));
+
+			// The account logs in with its password, and the next start remembers it and logs in.
+			Frames(6);
+			Commands.Click(LOGIN + "hasAccount/changeAccount");
+			Commands.Type(LOGIN + "common/login/account", "knight7");
+			Commands.Type(LOGIN + "common/login/password", "pass1");
+			Commands.Click(LOGIN + "common/login/login");
+			Assert.True(Until(() => Shown("createrole")));
+			Restart();
+			Assert.Equal("knight7", Text(LOGIN + "hasAccount/userName"));
+			Commands.Click(LOGIN + "hasAccount/start");
+			Assert.True(Until(() => Shown("createrole")));
+			Assert.Equal("knight7", CGameWorld.GetApp().UserName);
 		}
 
 		[Fact]
@@ -196,6 +208,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "11-12", "1-10" }, areas);
 
 			ClickChildShowing(LOGIN + "selServer/areas", "11-12");
+			Frames(1);
 			string[] servers = GameObject.Find(LOGIN + "selServer/servers").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
 			Assert.Equal(new[] { "Nova", "Mistral" }, servers);
 			ClickChildShowing(LOGIN + "selServer/servers", "Mistral");
@@ -291,6 +304,9 @@ namespace Game.Tests
 			Commands.Click(CHOICE + "german");
 			Assert.Equal(LanguageCode.DE, Language.CurrentLanguage());
 			Assert.Equal("Falsches Passwort.", Language.Get("error_login_pwd"));
+			// Where the sheet has no translation the English text stands.
+			Assert.Equal("Village Elder", Language.Get("3001", "roleName"));
+			Assert.DoesNotContain("MISSING_LANG:", Commands.Show());
 			Assert.True(Shown("roleinfopanel"));
 			// The language already in use closes the choice.
 			Commands.Click(CHOICE + "german");
