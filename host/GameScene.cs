@@ -48,7 +48,9 @@ public static class GameScene
 		// The notices over the screens (rising texts, the bag-full box, the box to buy stamina), on the UI root.
 		NGUITools.AddChild(uiRoot, (GameObject)Resources.Load("prefab/texteffect"));
 		common.m_gameBackground = backgroundSprite;
-		uiRoot.AddComponent<IcNewGuideManagerUI>();
+		IcNewGuideManagerUI guide = uiRoot.AddComponent<IcNewGuideManagerUI>();
+		// The guide's skip button, shown while the guide runs.
+		Set(guide, "m_skipButton", NGUITools.AddChild(anchor, (GameObject)Resources.Load("prefab/newguide")).transform.Find("skip").gameObject);
 		IcDebugGizmos gizmos = uiRoot.AddComponent<IcDebugGizmos>();
 		LorviVanManager uiManager = uiRoot.AddComponent<LorviVanManager>();
 		uiManager.m_anchorCenter = anchor.transform;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The shop, charge, VIP and lottery screens (issue 13) through the client's own code and the stand-in server:
+	// The shop, charge, VIP and lottery screens through the client's own code and the stand-in server:
 	// the VIP shop and its gold market, the black market, charge, first charge, the VIP window and packs, gold
 	// bought with diamonds, and the draws with the hero-soul exchange.
 	public class ShopTests : WayInTest
@@ -340,8 +340,9 @@ namespace Game.Tests
 			Assert.True(Message(string.Format(Language.Get("FormatNoEnough"), Language.Get("Gold"))));
 
 			// The free hero draw, then ten for 1588 diamonds, which the role lacks (ten-draws wait for the new-player
-			// guide's end: skipped here as its skip button does).
-			IcNewGuideManagerUI.Instance.SkipNewGuide();
+			// guide's end: skipped here with its skip button, which then hides).
+			Tap(ANCHOR + "newguide(Clone)/skip");
+			Assert.Null(GameObject.Find(ANCHOR + "newguide(Clone)/skip"));
 			Tap(LOTTERY + "tabs/jiang");
 			Tap(LOTTERY + "jiang/one");
 			Assert.True(Until(() => CGameWorld.MainRole().GetPlayerDownTime(EPlayerTime.EPlayerTime_Rand_Jiang) > 0));
