@@ -407,8 +407,9 @@ namespace GameServer
 		/// <summary>
 		/// The goods of a black-market shop: heishi.csv's refreshnumpergroup rows of its goods table drawn by weight,
 		/// drawn anew (and the buys forgotten) when its refresh time comes. Answer r2c_even 10: short shop id,
-		/// int seconds to the next refresh, sbyte count, count x (short item id, short count, int price, sbyte buy
-		/// limit, sbyte bought). A shop without goods is answered with none.
+		/// int seconds to the next refresh (at most the period less one: the client takes the full period as 0),
+		/// sbyte count, count x (short item id, short count, int price, sbyte buy limit, sbyte bought). A shop
+		/// without goods is answered with none.
 		/// </summary>
 		void OnMarketInfo(Link link, PacketReader request)
 		{
@@ -422,7 +423,7 @@ namespace GameServer
 				return;
 			}
 			(int refresh, List<Goods> goods) = Offered(role, market);
-			var answer = new PacketWriter(R2C_EVEN).Byte(EVEN_BLACKMARKET_INFO).Short(shopId).Int(Math.Max(0, refresh - World.Now)).Byte(goods.Count);
+			var answer = new PacketWriter(R2C_EVEN).Byte(EVEN_BLACKMARKET_INFO).Short(shopId).Int(Math.Min(refresh - World.Now, market.RefreshSeconds - 1)).Byte(goods.Count);
 			foreach (Goods g in goods) answer.Short(g.ItemId).Short(g.Count).Int(g.Price).Byte(g.Limit).Byte(g.Bought);
 			link.Send(answer);
 			m_world.Log("role {0}: black market {1}, {2} goods, refresh in {3} s", role.DataId, shopId, goods.Count, refresh - World.Now);
