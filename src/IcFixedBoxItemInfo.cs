@@ -17,16 +17,6 @@ public class IcFixedBoxItemInfo : MonoBehaviour
     private UILabel m_contents;
     [SerializeField]
     private UILabel m_desc;
-    [SerializeField]
-    private GameObject m_closeButton;
-
-    private void Awake()
-    {
-        if (m_closeButton != null)
-        {
-            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
-        }
-    }
 
     public void SetInfo(CIsItem pItem, int num)
     {
@@ -59,10 +49,5 @@ public class IcFixedBoxItemInfo : MonoBehaviour
         {
             m_contents.text = string.Join("\n", parts, 0, parts.Length - 1);
         }
-    }
-
-    private void OnClickClose(GameObject go)
-    {
-        CUtil.Destroy(gameObject);
     }
 }
