@@ -391,7 +391,7 @@ public class IcTaskManager
 
     /// <summary>
     /// The player's walk reached an NPC (IcNavigationSystem): when the NPC gives or takes back a task,
-    /// its task dialog opens over the map's window.
+    /// its task dialog opens over the map's window, or the dialog already open shows this NPC.
     /// </summary>
     public void OnArriveNpc(int iNpcTypeId)
     {
@@ -401,6 +401,10 @@ public class IcTaskManager
         }
         DialogNpc = iNpcTypeId;
         IcCommonUIManager.Instance.ShowWindow(LorviVanDefine.TASK_DIALOG_PANEL);
+        if (IcCommonUIManager.Instance.TaskDialogUIManage != null)
+        {
+            IcCommonUIManager.Instance.TaskDialogUIManage.SetTaskPanelState();
+        }
     }
 
     public IcRoleInfo GetNpcRole(int iNpcTypeId)

@@ -284,10 +284,9 @@ namespace Game.Tests
 			Assert.Equal("city_icon_task_take", GameObject.Find(CITY + "taskState/icon").GetComponent<UISprite>().spriteName);
 			Assert.False(Active(DIALOG + "take"));
 			Assert.False(Active(DIALOG + "finish"));
-			Click(DIALOG + "close");
-			Assert.True(Until(() => !Shown("taskdialogpanel")));
 
-			// A carried word is met at once: the city's task now goes to the Blacksmith, who takes it back.
+			// A carried word is met at once: the city's task now goes to the Blacksmith, who takes it back in the
+			// dialog still open.
 			int gold = CGameWorld.MainRole().GetSaveAttr(0);
 			int potions = CGameWorld.MainRole().GetBackPack().Count(1001);
 			Click(CITY + "task/target");
