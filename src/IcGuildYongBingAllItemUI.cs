@@ -22,7 +22,13 @@ public class IcGuildYongBingAllItemUI : MonoBehaviour
         IcRoleInfo pInfo = CGameWorld.GetRoleManager().FindCreatureTP(pData.m_iTypeId);
         if (m_slot != null)
         {
-            m_slot.ServedObj = pInfo;
+            // The slot shows a role of the hero's type at the hero's level.
+            IcRole pRole = CGameWorld.GetRoleManager().CreateRole(pData.m_iTypeId, 0, false, false, false);
+            if (pRole != null)
+            {
+                pRole.SetAttr(CRoleDefine.ATTR_LEVEL, pData.m_iLevel);
+            }
+            m_slot.ServedObj = pRole;
         }
         if (m_name != null)
         {

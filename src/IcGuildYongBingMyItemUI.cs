@@ -35,7 +35,7 @@ public class IcGuildYongBingMyItemUI : MonoBehaviour
         if (m_slot != null)
         {
             m_slot.gameObject.SetActive(true);
-            m_slot.ServedObj = CGameWorld.GetRoleManager().FindCreatureTP(pData.m_iTypeId);
+            m_slot.ServedObj = CGameWorld.MainRole().GetServantByDataId(pData.m_iDataId);
         }
         if (m_info != null)
         {

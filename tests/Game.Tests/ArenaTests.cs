@@ -216,10 +216,14 @@ namespace Game.Tests
 			Click(MESSAGE_OK);
 			Assert.True(Until(() => !string.IsNullOrEmpty(Text(mercenaries + "mine/list/guildmercenarymine(Clone)/info"))));
 			Assert.Equal(string.Format(Language.Get("FormatMyMercenary"), 20, 0, 0), Text(mercenaries + "mine/list/guildmercenarymine(Clone)/info"));
+			Assert.Equal("Lv20", Text(mercenaries + "mine/list/guildmercenarymine(Clone)/slot/root/lvl/level"));
 
 			Click(mercenaries + "tabs/all");
 			Assert.Equal(new[] { "Aldric", "Brienne", "Brave01" }, CGameWorld.GetGuildDataManage().GetAllMecenary().Select(m => m.m_szOwnerName));
 			Assert.Equal(3, GameObject.Find(mercenaries + "all/list").transform.childCount);
+			// Each slot shows its hero's level.
+			Assert.Equal(CGameWorld.GetGuildDataManage().GetAllMecenary().Select(m => "Lv" + m.m_iLevel),
+				GameObject.Find(mercenaries + "all/list").GetComponentsInChildren<IcSlot>().Select(slot => slot.transform.Find("root/lvl/level").GetComponent<UILabel>().text));
 
 			// The lent hero is not offered again.
 			Click(mercenaries + "tabs/mine");
