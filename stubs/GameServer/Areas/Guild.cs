@@ -12,7 +12,8 @@ namespace GameServer
 	/// role's guild; 8 the players asking to join; 9 / 10 refuse / let in (int data id); 15 the members; 17 the
 	/// declaration (string); 18 the notice (string); 19 a page of the log (sbyte page); 20 leave; 21 expel (int
 	/// data id); 23 change a member's post (int data id, sbyte post); 24 the mercenaries; 26 lend a hero as a
-	/// mercenary (int hero data id); 30 donate (sbyte 0 gold, 1 diamonds).
+	/// mercenary (int hero data id); 30 donate (sbyte 0 gold, 1 diamonds); 42 the XinYang city (answered by
+	/// l2c_new_2_even).
 	/// Rules: posts are 0 member, 1 elder, 2 vice leader, 3 the leader (one a guild). Only the leader lets in,
 	/// refuses, expels, changes posts (to 0..2) and sets the notice and the declaration (others get 3,
 	/// EG_C_POST_TOO_LOW). A role in a guild cannot create or join another (14, EG_C_ALREADYIN); a guild takes
@@ -29,8 +30,8 @@ namespace GameServer
 		const sbyte OP_LIST = 1, OP_CREATE = 2, OP_POST_TOO_LOW = 3, OP_JOIN = 4, OP_MY_GUILD = 6, OP_REQUESTS = 8;
 		const sbyte OP_REFUSE = 9, OP_ALLOW = 10, OP_JOINED_ME = 11, OP_ALREADY_IN = 14, OP_MEMBERS = 15, OP_DECLARATION = 17, OP_NOTICE = 18;
 		const sbyte OP_LOG = 19, OP_LEAVE = 20, OP_KICK = 21, OP_FULL = 22, OP_POST = 23, OP_MERCENARIES = 24, OP_LEND = 26;
-		const sbyte OP_DONATE = 30, OP_MERCENARY_REFUSED = 45, OP_GUILD_REFUSED = 91;
-		const short L2C_GUILD = 2048, R2C_GUILD = 2049, R2C_EVEN = 2009, R2C_VIP = 2010;
+		const sbyte OP_DONATE = 30, OP_CITY_INFO = 42, OP_MERCENARY_REFUSED = 45, OP_GUILD_REFUSED = 91;
+		const short L2C_GUILD = 2048, L2C_NEW_2_EVEN = 2050, R2C_GUILD = 2049, R2C_EVEN = 2009, R2C_VIP = 2010;
 		const sbyte R2C_DONATE_FULL = 39, EVEN_VALUE = 86, EVEN_SAVE_ATTR = 88, ARV_UPDATE = 1;
 
 		public const int POST_MEMBER = 0, POST_LEADER = 3;
@@ -106,6 +107,7 @@ namespace GameServer
 			router.On(CMD_GUILD, OP_MERCENARIES, OnMercenaries);
 			router.On(CMD_GUILD, OP_LEND, OnLend);
 			router.On(CMD_GUILD, OP_DONATE, OnDonate);
+			router.On(CMD_GUILD, OP_CITY_INFO, OnCityInfo);
 			world.MapLoaded += (link, role, mapId) =>
 			{
 				if (!role.Values.ContainsKey((DAILY_TYPE, DAILY_MERCENARIES))) SetValue(role, DAILY_TYPE, DAILY_MERCENARIES, MERCENARY_SLOTS);
@@ -533,6 +535,16 @@ namespace GameServer
 			}
 			link.Send(Answer(OP_DONATE).Byte(guild.Level).Int(guild.Exp).Short(exp));
 			m_world.Log("guild: '{0}' donates to '{1}': level {2}, experience {3}", role.Name, guild.Name, guild.Level, guild.Exp);
+		}
+
+		/// <summary>
+		/// 42. Answer l2c_new_2_even 42: int the guild holding the city (0 none), string its name, int the server second
+		/// its next war starts (0 none). The stand-in's guilds fight no city wars: none holds it, no war is set.
+		/// </summary>
+		void OnCityInfo(Link link, PacketReader request)
+		{
+			link.Send(new PacketWriter(L2C_NEW_2_EVEN).Byte(OP_CITY_INFO).Int(0).String("").Int(0));
+			m_world.Log("guild: the XinYang city is held by no guild");
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace GameServer
 	/// <summary>
 	/// The login link's answers, as CNetReceiver reads them (net_r2c_login_chat, net_l2c_login_server):
 	/// 1001 login, 1000 role creation (the client's IcCreateRolePanelManage), 1005 role choice, which hands the
-	/// role over to the map link; and the web answers of the login screens: the server list, the activation of a
+	/// role over to the map link, 1102 code 7 the gifts waiting; and the web answers of the login screens: the server list, the activation of a
 	/// code (IcLoginPanelManager.OpenActivation) and the notice list (IcAnnounceUI).
 	/// </summary>
 	sealed class Login : IArea
@@ -24,6 +24,9 @@ namespace GameServer
 		const short CMD_CREATE_ROLE = 1000;
 		/// <summary>Role choice: sbyte place in the account's role list (0 the newest).</summary>
 		const short CMD_SELECT_ROLE = 1005;
+		/// <summary>The event command's gifts waiting in the mailbox (IcMailDataManage), answered by l2c_even under the same code.</summary>
+		const short CMD_EVEN = 1102, L2C_EVEN = 2045;
+		const sbyte EEV_SEND_GIFT = 7;
 
 		const short R2C_LOGIN_CHAT = 2001;
 		const short L2C_LOGIN_SERVER = 2002;
@@ -80,6 +83,7 @@ namespace GameServer
 			router.On(CMD_LOGIN, OnLogin);
 			router.On(CMD_CREATE_ROLE, OnCreateRole);
 			router.On(CMD_SELECT_ROLE, OnSelectRole);
+			router.On(CMD_EVEN, EEV_SEND_GIFT, OnGifts);
 			router.OnWeb("serverlist.txt", ServerList);
 			router.OnWeb("mobile/userjh.aspx", Activate);
 			router.OnWeb("activity/notice_menu.aspx", NoticeMenu);
@@ -180,6 +184,15 @@ namespace GameServer
 			account.ChosenRoleId = role.DataId;
 			link.Send(new PacketWriter(R2C_LOGIN_CHAT).Byte(LOGIN_HAVE_MAP).String(m_world.Host).Short(m_world.MapPort).Int(role.DataId));
 			m_world.Log("'{0}' plays role {1} '{2}': map port {3}", account.Name, role.DataId, role.Name, m_world.MapPort);
+		}
+
+		/// <summary>
+		/// The gifts waiting for the role: sbyte count, count x int gift id. The stand-in hands out no gifts: none wait.
+		/// </summary>
+		void OnGifts(Link link, PacketReader request)
+		{
+			link.Send(new PacketWriter(L2C_EVEN).Byte(EEV_SEND_GIFT).Byte(0));
+			m_world.Log("'{0}': no gifts wait", link.Account != null ? link.Account.Name : "nobody");
 		}
 
 		/// <summary>
