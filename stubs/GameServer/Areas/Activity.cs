@@ -45,17 +45,17 @@ namespace GameServer
 	/// <summary>
 	/// The map link's answers of the activity screens, as CNetReceiver and the screens read them. Requests: 1030 the
 	/// event command with code 72 free stamina (CRoleManager.SendGetFreeTiLi: sbyte slot), -61 the online gift
-	/// (IcOnlineGiftItem, CAwardList), 9 a hero encounter (int hero), 14 a daily consume award (sbyte tier), 15 a growth plan step (sbyte step), 16
-	/// a seven-day consume award (byte tier), 17 a daily top-up award (sbyte days); 1006 code 90 a collection
-	/// exchange (int index); 1009 the gift command with code 53 a level gift (short row), 57 a
-	/// daily login award (sbyte day from 1), 59 a seven-day sign-in (sbyte day from 0), 60 a sign-in chest (sbyte
-	/// chest); 1109 code 6 a daily activity box (sbyte box), 10 the hero activity's summon, 11 a hero task's award
-	/// (sbyte task); the login link's 1102 with code 17 the players to plunder, 18 a plunder, 19 a promotion code, 20
-	/// and 22 the promotion awards. A claim is checked against the role's state (its level,
-	/// the time online, the days since it was made, the days logged in, the diamonds spent, the points of the day, the
-	/// awards taken); the awards come from the tables the client shows (onlinegift, level_award, dayaward,
-	/// qiriqiandao, consumeaward). Every change of money, bag, debris, value or save attribute is sent before the
-	/// answer that makes the screen read it; a refusal the client does not foresee is a server message (ServerMsg_N).
+	/// (IcOnlineGiftItem, CAwardList), 9 a hero encounter (int hero), 14 a daily consume award (sbyte tier), 15 a
+	/// growth plan step (sbyte step), 16 a seven-day consume award (byte tier), 17 a daily top-up award (sbyte days);
+	/// 1006 code 90 a collection exchange (int index); 1009 the gift command with code 53 a level gift (short row),
+	/// 57 a daily login award (sbyte day from 1), 59 a seven-day sign-in (sbyte day from 0), 60 a sign-in chest
+	/// (sbyte chest); 1109 code 6 a daily activity box (sbyte box), 10 the hero activity's summon, 11 a hero task's
+	/// award (sbyte task); the login link's 1102 with code 17 the players to plunder, 18 a plunder, 19 a promotion
+	/// code, 20 and 22 the promotion awards. A claim is checked against the role's state (its level, the time online,
+	/// the days since it was made, the days logged in, the diamonds spent, the points of the day, the awards taken);
+	/// the awards come from the tables the client shows (onlinegift, level_award, dayaward, qiriqiandao,
+	/// consumeaward). Every change of money, bag, debris, value or save attribute is sent before the answer that
+	/// makes the screen read it; a refusal the client does not foresee is a server message (ServerMsg_N).
 	/// </summary>
 	sealed class Activity : IArea
 	{

@@ -608,9 +608,9 @@ namespace GameServer
 		#endregion
 
 		/// <summary>
-		/// Raises a hero's (or the role's own) soul (zhuhun) level (1010 code 1, int hero data id) for the map stars and gold zhuhun_up.csv
-		/// gives the next level, up to the hero's level and level 150. The new level comes as the hero's attribute 46,
-		/// then r2c_new_2_even EV_ZHUHUN 1: sbyte EToClientMsg, int hero data id.
+		/// Raises a hero's (or the role's own) soul (zhuhun) level (1010 code 1, int hero data id) for the map stars
+		/// and gold zhuhun_up.csv gives the next level, up to the hero's level and level 150. The new level comes as
+		/// the hero's attribute 46, then r2c_new_2_even EV_ZHUHUN 1: sbyte EToClientMsg, int hero data id.
 		/// </summary>
 		void OnZhuHun(Link link, PacketReader request)
 		{
@@ -636,10 +636,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Gives a hero (or the role itself) one favour item (977 code 95, int hero data id, int item object id): its favour (the item's
-		/// vnum0) goes into the hero's favour experience, which fills favour levels by favorexp.csv, up to the hero's
-		/// level and level 75. The item's stack loses one, the hero's favour level and experience come as its
-		/// attributes 44 and 45, then r2c_new_2_even 95: sbyte EToClientMsg, then on OK int the favour given.
+		/// Gives a hero (or the role itself) one favour item (977 code 95, int hero data id, int item object id): its
+		/// favour (the item's vnum0) goes into the hero's favour experience, which fills favour levels by
+		/// favorexp.csv, up to the hero's level and level 75. The item's stack loses one, the hero's favour level and
+		/// experience come as its attributes 44 and 45, then r2c_new_2_even 95: sbyte EToClientMsg, then on OK int
+		/// the favour given.
 		/// </summary>
 		void OnFavor(Link link, PacketReader request)
 		{

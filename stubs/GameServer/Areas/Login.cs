@@ -11,10 +11,10 @@ using System.Web;
 namespace GameServer
 {
 	/// <summary>
-	/// The login link's answers, as CNetReceiver reads them (net_r2c_login_chat, net_l2c_login_server):
-	/// 1001 login, 1000 role creation (the client's IcCreateRolePanelManage), 1005 role choice, which hands the
-	/// role over to the map link, 1102 code 7 the gifts waiting; and the web answers of the login screens: the server list, the activation of a
-	/// code (IcLoginPanelManager.OpenActivation) and the notice list (IcAnnounceUI).
+	/// The login link's answers, as CNetReceiver reads them (net_r2c_login_chat, net_l2c_login_server): 1001 login,
+	/// 1000 role creation (the client's IcCreateRolePanelManage), 1005 role choice, which hands the role over to the
+	/// map link, 1102 code 7 the gifts waiting; and the web answers of the login screens: the server list, the
+	/// activation of a code (IcLoginPanelManager.OpenActivation) and the notice list (IcAnnounceUI).
 	/// </summary>
 	sealed class Login : IArea
 	{
