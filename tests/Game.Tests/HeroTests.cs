@@ -205,7 +205,7 @@ namespace Game.Tests
 			int hp = swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP);
 			Click(ATTR + "buttons/shengxing");
 			Assert.True(Until(() => swordsman.GetAttr(CRoleDefine.ATTR_STAR) == 1));
-			Assert.Equal(3, CGameWorld.GetDebrisManage().GetDebrisCount(HERO_DEBRIS));
+			Assert.True(Until(() => CGameWorld.GetDebrisManage().GetDebrisCount(HERO_DEBRIS) == 3));
 			int gain = swordsman.GetValidAttr(CRoleDefine.ATTR_MAX_HP) - hp;
 			Assert.Equal(hp * CGameWorld.GetRoleManager().GetStarAddPercent(1) / 100, gain);
 			Assert.Contains(string.Format("+{0}", gain), Text(ATTR + "lvlTwo/shengXingPanel(Clone)/attrs"));

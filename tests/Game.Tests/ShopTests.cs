@@ -267,7 +267,7 @@ namespace Game.Tests
 			Assert.Equal(1000 + 10000, role.SaveAttrs[GameServer.Role.SAVE_GOLD]);
 			Assert.Equal(5 + 5, ServerCount(role, 1001));
 			Assert.True(Until(() => BagCount(1001) == 10));
-			Assert.False(Find<UIButton>(PACKS + "viplibaoitem(Clone)/buy").isEnabled);
+			Assert.True(Until(() => !Find<UIButton>(PACKS + "viplibaoitem(Clone)/buy").isEnabled));
 
 			// VIP 3's pack is above the role's level; VIP 2's costs 100 of the 70 left.
 			Tap(PACKS + "viplibaoitem(Clone)#3/buy");
