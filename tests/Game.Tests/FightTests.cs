@@ -234,7 +234,7 @@ namespace Game.Tests
 			Assert.True(Until(() => IcWorldMap.instance.IsGetChapterBox(1, 0)));
 			Assert.Equal(gold + 500, CGameWorld.MainRole().GetSaveAttr(0));
 			// The copper chest taken, its place shows the land's first secret realm; asked again, the server refuses it.
-			Assert.Null(GameObject.Find(MAP + "land/boxes/copper"));
+			Assert.True(Until(() => GameObject.Find(MAP + "land/boxes/copper") == null));
 			Assert.NotNull(GameObject.Find(MAP + "land/boxes/miJing0"));
 			IcWorldMap.instance.SendGetChapterAward(1, 0);
 			Frames(10);

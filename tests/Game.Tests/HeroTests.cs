@@ -332,9 +332,9 @@ namespace Game.Tests
 				Assert.True(Until(() => CGameWorld.MainRole().GetBackPack().Count(FAVOUR_ITEM) == left));
 				Frames(2);
 			}
-			Assert.Equal(1, swordsman.GetAttr(CRoleDefine.ATTR_FAVOR_LEVEL));
+			Assert.True(Until(() => swordsman.GetAttr(CRoleDefine.ATTR_FAVOR_LEVEL) == 1));
 			Assert.Equal((items - 1) * each - fill, swordsman.GetAttr(CRoleDefine.ATTR_FAVOR_ACTIVE));
-			Assert.Equal(string.Format("{0}/{1}", (items - 1) * each - fill, CGameWorld.GetRoleManager().GetFavorExe(1)), Text(HERO + "tabs/friendly/exp/value"));
+			Assert.True(Until(() => Text(HERO + "tabs/friendly/exp/value") == string.Format("{0}/{1}", (items - 1) * each - fill, CGameWorld.GetRoleManager().GetFavorExe(1))));
 			// The favour level has reached the hero's level (1): the next item is refused by the client.
 			Click(HERO + "tabs/friendly/items/slot(Clone)");
 			Assert.True(Until(() => Message(Language.Get("Favor_Level_Limit"))));
@@ -385,7 +385,7 @@ namespace Game.Tests
 			Assert.True(Until(() => CGameWorld.MainRole().GetJunXianSkillLvl(0) == 1));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(SAVE_EXPLOIT) == 4));
 			Assert.Equal(1, ServerRole.SaveAttrs[SAVE_RANK_SKILL]);
-			Assert.Equal(string.Format(Language.Get("FormatJunXianSkill"), 1), Text(RANK + "details/now/level"));
+			Assert.True(Until(() => Text(RANK + "details/now/level") == string.Format(Language.Get("FormatJunXianSkill"), 1)));
 			// Slot 1's skill opens at a higher rank: locked.
 			Click(RANK + "skills/s1");
 			Assert.True(Active(RANK + "details/locked"));

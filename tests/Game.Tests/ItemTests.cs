@@ -126,7 +126,7 @@ namespace Game.Tests
 			int stamina = CGameWorld.MainRole().GetSaveAttr(1);
 			Tap(EQUIP + BagRow(1003) + "/operate");
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(1) == stamina + Item(1003).m_iVNum0));
-			Assert.Equal(1, InBag(1003));
+			Assert.True(Until(() => InBag(1003) == 1));
 
 			// An experience scroll opens the hero list; the hero picked gets its number of experience.
 			Tap(EQUIP + BagRow(1005) + "/operate");

@@ -150,7 +150,7 @@ namespace Game.Tests
 				Assert.True(Until(() => CGameWorld.GetDebrisManage().GetDebrisCount(4001) == 5 * bought));
 			}
 			Assert.True(Until(() => Label(shards + "limit/text") == string.Format(Language.Get("FormatDaySurplus"), 0)));
-			Assert.False(Find<UIButton>(shards + "buy").isEnabled);
+			Assert.True(Until(() => !Find<UIButton>(shards + "buy").isEnabled));
 			Assert.True(CGameWorld.GetItemManager().GetVipShopItem(12).SendBuyVipShopItem(1));
 			Assert.True(Until(() => Message(Language.Get("TextBuyFail"))));
 			Assert.Equal(15, role.Debris[4001]);
@@ -304,6 +304,8 @@ namespace Game.Tests
 				Assert.Contains(got, new[] { 11500, 23000 });
 				gold += got;
 				Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(0) == gold));
+				// The answer's effect shows new circles 1.5 s after it.
+				Assert.True(Until(() => Text(POINTGOLD + "cost") == cost + 10 * (bought + 1)));
 				Frames(16);
 			}
 			// 10 + 20 spent: the third, 30 diamonds, is refused by the client and offers the charge shop.
