@@ -1,6 +1,6 @@
 /// <summary>
-/// The UC user centre's settings that UC.AccessProxy signs and sends its requests with. No user
-/// centre is named here, so every request fails.
+/// Stand-in for the UC sign-in service's settings that UC.AccessProxy signs and sends its requests
+/// with. No user centre is named here, so every request fails.
 /// </summary>
 public static class UCConfig
 {
