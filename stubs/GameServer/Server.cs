@@ -159,7 +159,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Answers one request with its area's handler, one request at a time.</summary>
+		/// <summary>Answers one request with its area's handler, one request at a time, then raises World.Handled.</summary>
 		internal void Dispatch(Link link, PacketReader request)
 		{
 			lock (m_lock)
@@ -175,6 +175,7 @@ namespace GameServer
 				try
 				{
 					handler(link, request);
+					World.OnHandled();
 				}
 				catch (Exception ex)
 				{
@@ -183,7 +184,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>World.Later: the action runs after the delay under the lock the requests are answered under.</summary>
+		/// <summary>World.Later: the action runs after the delay under the lock the requests are answered under, then World.Handled.</summary>
 		void RunLater(double seconds, Action action)
 		{
 			Task.Delay(TimeSpan.FromSeconds(seconds)).ContinueWith(_ =>
@@ -191,7 +192,7 @@ namespace GameServer
 				lock (m_lock)
 				{
 					if (!Running) return;
-					try { action(); }
+					try { action(); World.OnHandled(); }
 					catch (Exception ex) { Log("a later action failed: {0}", ex.Message); }
 				}
 			});

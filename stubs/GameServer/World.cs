@@ -110,6 +110,17 @@ namespace GameServer
 			LevelWon?.Invoke(link, role, mapId, kills);
 		}
 
+		/// <summary>
+		/// Raised after each request has been answered and each later action has run (under the server's lock): an area
+		/// that tells a role's state when it changes, whichever area changed it, compares it here with what it last sent.
+		/// </summary>
+		public event Action Handled;
+
+		internal void OnHandled()
+		{
+			Handled?.Invoke();
+		}
+
 		/// <summary>Seconds since 1970, the clock the client reads (server time, role creation time).</summary>
 		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 

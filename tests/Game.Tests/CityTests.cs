@@ -16,6 +16,8 @@ namespace Game.Tests
 		const string SYSTEM = ANCHOR + "systempanel/systempanel(Clone)/";
 		const string ACTIVITY = ANCHOR + "activitypanel/activitypanel(Clone)/";
 		const string TEAM = ACTIVITY + "content/activity_team(Clone)/";
+		const string OP = ANCHOR + "opActivity/opActivity(Clone)/";
+		const string HEROES = ANCHOR + "zhaohuanpanel/zhaohuanpanel(Clone)/";
 		const string MESSAGE_BOX_OK = ANCHOR + "messageBox/messageRoot/button";
 
 		/// <summary>The server's packets the tests send as the server would (r2c_update_attr, r2c_vip, l2c_friend_command).</summary>
@@ -534,6 +536,41 @@ namespace Game.Tests
 			CGameWorld.GetTeamManager().SendBeginFriendBigBoss();
 			Assert.True(Until(() => Message(Language.Get("EToClientMsg_44"))));
 			Assert.False(CGameWorld.GetTeamManager().GetNowBigBoss().m_bLock);
+		}
+
+		[Fact]
+		public void AchievementsFollowTheRolesLevelAndHeroesAndGiveAnAwardOnce()
+		{
+			// A level-30 role with two heroes and the mage's debris (item 4005) to recruit a third.
+			Server.World.NewRoleLevel = 30;
+			Server.World.NewRoleHeroes.Add((2002, 0));
+			Server.World.RoleCreated += r => r.Debris[4005] = 100;
+			OpenLogin();
+			EnterCity("Brave01");
+			GameServer.Role role = Role("Brave01");
+			IcChengJiuDataManage data = CGameWorld.GetChengJiuData();
+			Assert.True(Until(() => data.GetProgress(1) == 30 && data.GetProgress(3) == 2));
+
+			// A recruit in the hero window: the server tells the new count of heroes.
+			Commands.Click(CITY + "menu/role");
+			WaitFor(HEROES + "tavern/grid/tavern_2003/recruit");
+			Commands.Click(HEROES + "tavern/grid/tavern_2003/recruit");
+			Assert.True(Until(() => data.GetProgress(3) == 3));
+			Commands.Click(HEROES + "close");
+			Frames(11);
+			Commands.Click(CITY + "menu/others/activity");
+			WaitFor(OP + "buttons/achieve");
+			Commands.Click(OP + "buttons/achieve");
+			Transform lines = GameObject.Find(OP + "panels/achieve/items").transform;
+			Assert.Equal(new[] { Language.Get("1", "chengJiu") + "  10/10", Language.Get("2", "chengJiu") + "  0/3", Language.Get("3", "chengJiu") + "  3/3" },
+				lines.Cast<Transform>().Select(t => t.GetComponent<UILabel>().text));
+
+			// A double tap on the reached level goal: the award (5 of item 1001) is given once, the second is refused.
+			int had = role.Bag.Where(i => i.ItemId == 1001).Sum(i => i.Count);
+			Commands.Click(Commands.PathOf(lines.GetChild(0)));
+			Commands.Click(Commands.PathOf(lines.GetChild(0)));
+			Assert.True(Until(() => data.IsTaken(1) && Message(Language.Get("EToClientMsg_31"))));
+			Assert.Equal(had + 5, role.Bag.Where(i => i.ItemId == 1001).Sum(i => i.Count));
 		}
 	}
 }
