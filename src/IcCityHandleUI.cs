@@ -425,6 +425,7 @@ public class IcCityHandleUI : MonoBehaviour
         SetQiRiTip();
         SetGuildTip();
         SetJinjiTip();
+        SetChengJiuTip();
     }
 
     // 成就

@@ -115,7 +115,10 @@ public class IcCommonUIManager : MonoBehaviour
     public IcOpActivityManager OpActivityManage { get; set; }
     public IcTeamSelectedUI TeamSelectedUIManage { get; set; }
     public IcViplibaoManager ViplibaoManager { get; set; }
-    public IcAchivementMg Acheivemanager { get; set; }
+    public IcAchivementMg Acheivemanager
+    {
+        get { return FindInWindow<IcAchivementMg>(LorviVanDefine.OP_ACTIVITY_PANEL); }
+    }
     public IcBossDpsRankUI BossDpsRankUIManage { get; set; }
     public IcRoleSelected RoleSelectedManage { get; set; }
     public IcArenaPanelManager ArenaPanelManage { get; set; }

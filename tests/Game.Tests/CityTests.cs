@@ -550,6 +550,8 @@ namespace Game.Tests
 			GameServer.Role role = Role("Brave01");
 			IcChengJiuDataManage data = CGameWorld.GetChengJiuData();
 			Assert.True(Until(() => data.GetProgress(1) == 30 && data.GetProgress(3) == 2));
+			// The level goal is reached and its award waits: the city's achievement tip lights.
+			Assert.True(Until(() => GameObject.Find(CITY + "menu/others/activity/tip").GetComponent<UISprite>().enabled));
 
 			// A recruit in the hero window: the server tells the new count of heroes.
 			Commands.Click(CITY + "menu/role");
@@ -571,6 +573,8 @@ namespace Game.Tests
 			Commands.Click(Commands.PathOf(lines.GetChild(0)));
 			Assert.True(Until(() => data.IsTaken(1) && Message(Language.Get("EToClientMsg_31"))));
 			Assert.Equal(had + 5, role.Bag.Where(i => i.ItemId == 1001).Sum(i => i.Count));
+			// The open tab follows the answer: the line reads as taken.
+			Assert.True(Until(() => lines.childCount == 3 && lines.GetChild(0).GetComponent<UILabel>().text.EndsWith("(" + Language.Get("Got") + ")")));
 		}
 	}
 }
