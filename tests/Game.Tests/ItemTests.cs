@@ -15,6 +15,7 @@ namespace Game.Tests
 		const string FORGE = "UIRoot/Camera/anchor_center/makenewpanel/makenewpanel(Clone)/";
 		const string ZHEN = "UIRoot/Camera/anchor_center/zhenpanel/zhenpanel(Clone)/";
 		const string INFO = EQUIP + "equipiteminfo(Clone)/";
+		const string PLUNDER = "UIRoot/Camera/anchor_center/activitypanel/activitypanel(Clone)/content/activity_tiaozhan(Clone)/";
 		const string MESSAGE_OK = "UIRoot/Camera/anchor_center/messageBox/messageRoot/button";
 		const int START_GOLD = 1000;
 
@@ -140,6 +141,32 @@ namespace Game.Tests
 			// That was the last scroll: the list refuses another and asks nothing.
 			Tap(line);
 			Assert.True(Until(() => Message(string.Format(Language.Get("FormatNoEnough"), Item(1005).Name))));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void DebrisEnoughMakeTheirItemAndTooFewOfferPlunderInstead()
+		{
+			EnterAt(20, 0, (4001, 12));
+			CIsItem debris = Item(4001);
+			int made = InBag(debris.m_iVNum0);
+			Tap(CITY + "menu/activities");
+			Assert.True(Until(() => GameObject.Find("UIRoot/Camera/anchor_center/activitypanel/activitypanel(Clone)/panels/supply/tiaozhan") != null));
+			Tap("UIRoot/Camera/anchor_center/activitypanel/activitypanel(Clone)/panels/supply/tiaozhan");
+			Assert.True(Until(() => GameObject.Find(PLUNDER + "debris/slot(Clone)") != null));
+			Tap(PLUNDER + "debris/slot(Clone)");
+			Assert.Equal(Language.Get("Hero_Compound"), Text("UIRoot/equipiteminfo(Clone)/normal/hecheng/label"));
+			Tap("UIRoot/equipiteminfo(Clone)/normal/hecheng");
+			// The answer draws the screen's count anew, after the debris' count and the item have come.
+			int left = 12 - debris.m_iVNum1;
+			Assert.True(Until(() => Text(PLUNDER + "debris/slot(Clone)/root/num") == left + "/1"));
+			Assert.Equal(left, CGameWorld.GetDebrisManage().GetDebrisCount(4001));
+			Assert.Equal(made + 1, InBag(debris.m_iVNum0));
+			Assert.Equal(left, ServerRole.Debris[4001]);
+
+			// Too few left: the popup asks for players to plunder instead.
+			Tap(PLUNDER + "debris/slot(Clone)");
+			Assert.Equal(Language.Get("TextDuoBaoQiangDuo"), Text("UIRoot/equipiteminfo(Clone)/normal/hecheng/label"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

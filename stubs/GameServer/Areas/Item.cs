@@ -11,9 +11,10 @@ namespace GameServer
 	/// (item, enhance, enhanceother, objectattr, itemadvance, roledecompose) and the numbers the client's screens use
 	/// (polishing and ming ke gold). Requests: 1013 (the hero command) code 1 wear, 92 take off, 39 break heroes down;
 	/// 1006 (the item command) code 4 enhance, 23 use, 26 polish, 32 ming ke, 68 advance; 1016 (the item operation,
-	/// int 0 before its code) 2 sell, 3 break down. A change of the bag goes out as it happens: a stack's new count
-	/// (r2c_update_item 22), an item gone (r2c_remove_item), an item come (r2c_add_item); gold and the other save
-	/// attributes as the whole set (r2c_update_attr 2). A refusal is the client's message number (EToClientMsg).
+	/// int 0 before its code) 2 sell, 3 break down; 1015 (the mall command) code 1 make an item from its debris. A
+	/// change of the bag goes out as it happens: a stack's new count (r2c_update_item 22), an item gone
+	/// (r2c_remove_item), an item come (r2c_add_item); gold and the other save attributes as the whole set
+	/// (r2c_update_attr 2). A refusal is the client's message number (EToClientMsg).
 	/// </summary>
 	sealed class Items : IArea
 	{
@@ -21,6 +22,9 @@ namespace GameServer
 		const sbyte ITEM_ENHANCE = 4, ITEM_USE = 23, ITEM_POLISH = 26, ITEM_MINGKE = 32, ITEM_ADVANCE = 68;
 		const sbyte PET_GIVE = 1, PET_FIRE = 2, PET_DECOMPOSE = 39, PET_TAKE_OFF = 92;
 		const sbyte OPERATION_SELL = 2, OPERATION_DECOMPOSE = 3;
+		/// <summary>Net_Mall EMA_COMPOSE_CURRENCY_DEBRIS, answered by r2c_use_item 14.</summary>
+		const short CMD_MALL = 1015, R2C_USE_ITEM = 2016;
+		const sbyte MALL_COMPOSE = 1, USE_COMPOSE = 14;
 		/// <summary>The item operation's code stands after its int 0.</summary>
 		const int OPERATION_CODE_AT = 4;
 
@@ -86,6 +90,7 @@ namespace GameServer
 			router.On(CMD_ITEM, ITEM_POLISH, OnPolish);
 			router.On(CMD_ITEM, ITEM_MINGKE, OnMingKe);
 			router.On(CMD_ITEM, ITEM_ADVANCE, OnAdvance);
+			router.On(CMD_MALL, MALL_COMPOSE, OnCompose);
 			router.On(CMD_ITEM_OPERATION, OPERATION_CODE_AT, OPERATION_SELL, (link, request) => OnPutOut(link, request, false));
 			router.On(CMD_ITEM_OPERATION, OPERATION_CODE_AT, OPERATION_DECOMPOSE, (link, request) => OnPutOut(link, request, true));
 		}
@@ -94,7 +99,7 @@ namespace GameServer
 		/// <summary>An item table row: the columns the rules read.</summary>
 		sealed class ItemRow
 		{
-			public int Id, Type, Quality, UseLevel, Metier, Capacity, VNum0, Attack, Defence, AttackGrowth, DefenceGrowth, MingKeMax, SellPrice;
+			public int Id, Type, Quality, UseLevel, Metier, Capacity, VNum0, VNum1, Attack, Defence, AttackGrowth, DefenceGrowth, MingKeMax, SellPrice;
 			public bool Stackable { get { return Type <= ItemType.LAST_STACKABLE_TYPE; } }
 		}
 
@@ -117,7 +122,7 @@ namespace GameServer
 				m_items[Int(r, 0)] = new ItemRow
 				{
 					Id = Int(r, 0), Type = Int(r, 1), Quality = Int(r, 2), UseLevel = Int(r, 3), Metier = Int(r, 4), Capacity = Int(r, 6),
-					VNum0 = Int(r, 7), Attack = Int(r, 11), Defence = Int(r, 13), AttackGrowth = Int(r, 14), DefenceGrowth = Int(r, 16),
+					VNum0 = Int(r, 7), VNum1 = Int(r, 8), Attack = Int(r, 11), Defence = Int(r, 13), AttackGrowth = Int(r, 14), DefenceGrowth = Int(r, 16),
 					MingKeMax = Int(r, 18), SellPrice = Int(r, 24),
 				};
 			foreach (string[] r in tables.Rows("enhance"))
@@ -585,6 +590,30 @@ namespace GameServer
 			}
 			link.Send(new PacketWriter(R2C_SHOP_ITEM).Byte(decompose ? OPERATION_DECOMPOSE : OPERATION_SELL).Byte(done ? 1 : 0));
 			m_world.Log("role {0} {1} {2} items: {3}, gold {4}", role.DataId, decompose ? "breaks down" : "sells", items.Count, done ? "done" : "refused", gold);
+		}
+
+		/// <summary>
+		/// 1015 code 1, make an item from its debris: int the item debris' id. The item table names what it makes (vnum0)
+		/// and the debris it takes (vnum1), out of the debris store. Refused: not an item debris, too few of it, the bag
+		/// full. The item comes (r2c_add_item) and the debris' new count (r2c_add_item of the debris store), then
+		/// r2c_use_item 14: short the item made, 0 when refused (the client shows no award and draws its windows anew).
+		/// </summary>
+		void OnCompose(Link link, PacketReader request)
+		{
+			int debrisId = request.ReadInt();
+			Role role = link.Role;
+			if (role == null) return;
+			m_items.TryGetValue(debrisId, out ItemRow debris);
+			int had = role.Debris.TryGetValue(debrisId, out int n) ? n : 0;
+			bool done = debris != null && debris.Type == TYPE_ITEM_DEBRIS && debris.VNum1 > 0 && had >= debris.VNum1 && GiveItems(link, role, debris.VNum0, 1);
+			if (done)
+			{
+				if (had > debris.VNum1) role.Debris[debrisId] = had - debris.VNum1;
+				else role.Debris.Remove(debrisId);
+				link.Send(new PacketWriter(R2C_ADD_ITEM).Byte(DEBRIS).Short(debrisId).Int(had - debris.VNum1));
+			}
+			link.Send(new PacketWriter(R2C_USE_ITEM).Byte(USE_COMPOSE).Short(done ? debris.VNum0 : 0));
+			m_world.Log("role {0} makes an item of debris {1} ({2} held): {3}", role.DataId, debrisId, had, done ? "item " + debris.VNum0 : "refused");
 		}
 
 		/// <summary>Sold (IcEquipItemInfoUi.JudgeIsEquip): what is not equipment, and equipment below blue.</summary>
