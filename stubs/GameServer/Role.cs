@@ -7,7 +7,7 @@ namespace GameServer
 	/// A role and everything the map server keeps of it, in the client's numbers: role attributes by
 	/// CRoleDefine id, save attributes by eCreatureSaveAttribute index (0 gold, 1 stamina, 17 endurance...),
 	/// diamonds as the VIP currency, the values of IcPlayer.ReadValue by (type, sub type), the bag, the debris
-	/// store (item id, count), the heroes and the tasks.
+	/// store (item id, count), its own skills (id, level) as a hero's, the heroes and the tasks.
 	/// </summary>
 	public sealed class Role
 	{
@@ -32,6 +32,7 @@ namespace GameServer
 		public int BagCapacity;
 		public List<Item> Bag = new List<Item>();
 		public SortedDictionary<int, int> Debris = new SortedDictionary<int, int>();
+		public SortedDictionary<int, int> Skills = new SortedDictionary<int, int>();
 		public List<Hero> Heroes = new List<Hero>();
 		public int BornHeroDataId;
 		public RoleTasks Tasks = new RoleTasks();

@@ -285,6 +285,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HeroWindowRaisesThePlayersOwnSkillAsAHeros()
+		{
+			Enter(20);
+			// The window selects the player's own character first; its type's skill comes after the map's load.
+			IcPlayer player = CGameWorld.MainRole();
+			Assert.True(Until(() => player.FindSkill(101) != null));
+			SetSave(SAVE_SKILL_POINTS, 5);
+			OpenHeroWindow();
+			Click(HERO + "skills/list/s0");
+			Assert.Equal(string.Format(Language.Get("FormatNextLvl"), player.FindSkill(101).GetName(), 2), Text(HERO + "skills/next/level"));
+			int cost = 1 * 2 * player.FindSkill(101).m_pAttrInfo.GetLevelInfo(1, (int)ESkillLevelInfo.eSkill_MoneyCoefficient);
+			Click(HERO + "skills/learn");
+			Assert.True(Until(() => player.FindSkill(101).m_iLevel == 2));
+			Assert.True(Until(() => player.GetSaveAttr(SAVE_GOLD) == 1000 - cost && player.GetSaveAttr(SAVE_SKILL_POINTS) == 4));
+			Assert.Equal(2, ServerRole.Skills[101]);
+			Click(HERO + "skills/list/s0");
+			Assert.Equal("Lv2", Text(HERO + "skills/list/s0/level"));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void HeroWindowSoulLevelRisesForMapStarsAndGoldAndAddsItsAttributes()
 		{
 			Enter(20);

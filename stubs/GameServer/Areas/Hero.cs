@@ -104,6 +104,8 @@ namespace GameServer
 		readonly Dictionary<int, int> m_nextPoint = new Dictionary<int, int>();
 		/// <summary>Data ids whose next skill point is awaited by a later action.</summary>
 		readonly HashSet<int> m_pointTimers = new HashSet<int>();
+		/// <summary>Data id to the map link the role's own skills were last told on.</summary>
+		readonly Dictionary<int, Link> m_skillsTold = new Dictionary<int, Link>();
 		/// <summary>What a new role starts with besides the login's: debris (item id, count), save attributes (index, value).</summary>
 		readonly List<(int Key, int Value)> m_newDebris = Pairs("GAME_SERVER_NEW_ROLE_DEBRIS"), m_newSave = Pairs("GAME_SERVER_NEW_ROLE_SAVE");
 
@@ -173,8 +175,11 @@ namespace GameServer
 			return pairs;
 		}
 
+		/// <summary>A new role's start in this area: its type's skills at level 1, as a hero's; the debris and save attributes given.</summary>
 		void OnRoleCreated(Role role)
 		{
+			RoleType type = m_world.Tables.FindRole(role.TypeId);
+			if (type != null) foreach (int skill in type.Skills) role.Skills[skill] = 1;
 			foreach ((int itemId, int count) in m_newDebris)
 				if (m_world.Tables.FindItem(itemId) != null) role.Debris[itemId] = (role.Debris.TryGetValue(itemId, out int had) ? had : 0) + count;
 			foreach ((int index, int value) in m_newSave)
@@ -229,10 +234,10 @@ namespace GameServer
 			Send(role, new PacketWriter(R2C_ADD_ITEM).Byte(CONTAINER_DEBRIS).Short(itemId).Int(count));
 		}
 
-		/// <summary>The role's hero with this data id; for the role's own data id the role itself, as a hero that shares its attributes.</summary>
+		/// <summary>The role's hero with this data id; for the role's own data id the role itself, as a hero that shares its attributes and skills.</summary>
 		static Hero FindHero(Role role, int dataId)
 		{
-			if (dataId == role.DataId) return new Hero { DataId = role.DataId, TypeId = role.TypeId, Attrs = role.Attrs };
+			if (dataId == role.DataId) return new Hero { DataId = role.DataId, TypeId = role.TypeId, Attrs = role.Attrs, Skills = role.Skills };
 			return role.Heroes.FirstOrDefault(h => h.DataId == dataId);
 		}
 
@@ -325,11 +330,18 @@ namespace GameServer
 		/// <summary>
 		/// Brings the role's skill points up to date and tells the client them and the next point's count-down; and
 		/// its rank, which the client takes with the role's data at the next login (r2c_even 85 names a fight role by
-		/// the data id CRoleManager keeps it under, which the player in the city is not).
+		/// the data id CRoleManager keeps it under, which the player in the city is not). On a map link's first map
+		/// the role's own skills, each as a skill level's answer (r2c_pet_command 31): the client's login clears the
+		/// player's skills and reads none.
 		/// </summary>
 		void OnMapLoaded(Link link, Role role, int mapId)
 		{
 			UpdatePoints(role, true);
+			if (!m_skillsTold.TryGetValue(role.DataId, out Link told) || told != link)
+			{
+				m_skillsTold[role.DataId] = link;
+				foreach (var skill in role.Skills) link.Send(new PacketWriter(R2C_PET_COMMAND).Byte(SERVANT_SKILL).Byte(MSG_OK).Int(role.DataId).Short(skill.Key).Byte(skill.Value));
+			}
 			int rank = RankByReputation(role.SaveAttrs[SAVE_REPUTATION]);
 			if (rank != role.JunXian)
 			{
@@ -507,10 +519,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Raises a hero's skill a level (int hero data id, short skill id), as IcHeroSkillUi counts it: a skill of
-		/// the hero, below level 80 and its table's top level, its next level at most the hero's level, for 1 + level
-		/// / 10 skill points and level x (level + 1) x the skill's gold coefficient (level 1's column) gold. Answer
-		/// r2c_pet_command 31: sbyte EToClientMsg, then on OK int hero data id, short skill id, sbyte new level.
+		/// Raises a hero's (or the role's own) skill a level (int hero data id, short skill id), as IcHeroSkillUi
+		/// counts it: a skill of the hero, below level 80 and its table's top level, its next level at most the hero's
+		/// level, for 1 + level / 10 skill points and level x (level + 1) x the skill's gold coefficient (level 1's
+		/// column) gold. Answer r2c_pet_command 31: sbyte EToClientMsg, then on OK int hero data id, short skill id,
+		/// sbyte new level.
 		/// </summary>
 		void OnSkill(Link link, PacketReader request)
 		{
@@ -518,7 +531,7 @@ namespace GameServer
 			int skillId = request.ReadShort();
 			Role role = link.Role;
 			if (role == null) return;
-			Hero hero = role.Heroes.FirstOrDefault(h => h.DataId == dataId);
+			Hero hero = FindHero(role, dataId);
 			m_skills.TryGetValue(skillId, out Skill skill);
 			UpdatePoints(role, false);
 			int level = hero != null && hero.Skills.TryGetValue(skillId, out int l) ? l : 0;
