@@ -542,7 +542,8 @@ public class IcSceneManager : MonoBehaviour
     /// state bits, file name, born x, born z, born rotation (degrees about the up axis); a level of
     /// the world map goes on with its icon, the role level it needs, its recommended fighting power,
     /// its stamina cost, its time limit (seconds, 0 none), its daily limit (0 none), the experience
-    /// and the gold it gives (further columns are the server's). Types and
+    /// and the gold it gives, then the monster's role type and count (the server's) and up to four
+    /// awards, item id and count (m_awardItemId keeps the ids). Types and
     /// difficulty are the numbers of eMapType, eMapTypeSub and eDungeonDifficulty; the state bits
     /// are 1 the born map, 2 the add-hp skill map, 4 level-scaled, 8 the first-login show, 16 the new
     /// players' guide, 32 only the fight role fights, 64 a random activity map.
@@ -595,6 +596,13 @@ public class IcSceneManager : MonoBehaviour
             {
                 IcLog.LogError(string.Format("map table: bad level numbers in row {0}", i + 1));
                 return false;
+            }
+            int iWord;
+            p.TextGetInt(out iWord, IcCSVFile.NEXTWORD);
+            p.TextGetInt(out iWord, IcCSVFile.NEXTWORD);
+            for (int j = 0; j < setting.m_awardItemId.Length && p.TextGetInt(out setting.m_awardItemId[j], IcCSVFile.NEXTWORD); ++j)
+            {
+                p.TextGetInt(out iWord, IcCSVFile.NEXTWORD);
             }
             p.NextLine();
             // The level nodes show trimName, which GetName makes.

@@ -424,5 +424,24 @@ namespace Game.Tests
 			Assert.Equal(CGameWorld.GetItemManager().m_collExchangeItems.Count, Find(events + "exchange/items").transform.childCount);
 			Assert.False(Find(events + "exchange/items/collectitem(Clone)/exchange").GetComponent<BoxCollider>().enabled);
 		}
+
+		[Fact]
+		public void GoldenCityShowsTheAwardsOfItsLevelInTheMapTable()
+		{
+			EnterCityAtLevel(25);
+			Open("menu/activities", "activitypanel");
+			Frames(12);
+			Click(ACTIVITY + "tabs/hero");
+			Frames(12);
+			// The golden city is open on a Monday; its first trial is level 2101, whose four awards (map table, as the
+			// server reads it) are the screen's slots.
+			CGameWorld.GetApp().serverTime = 1797249600;
+			Click(ACTIVITY + "panels/hero/wugong");
+			string awards = ACTIVITY + "content/activity_hero(Clone)/awards";
+			Assert.True(Until(() => Find(awards) != null));
+			int[] items = Server.World.Tables.Maps.Single(m => m.Id == 2101).Awards.Select(a => a.Item).ToArray();
+			Assert.Equal(4, items.Length);
+			Assert.Equal(items, Find(awards).GetComponentsInChildren<IcSlot>().Select(s => (int)((CIsItem)s.ServedObj).m_iItemID));
+		}
 	}
 }
