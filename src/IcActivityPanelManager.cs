@@ -702,6 +702,7 @@ public class IcActivityPanelManager : MonoBehaviour
 							
 					if (CGameWorld.IsGameOnline())
 					{
+						IcCommonUIManager.Instance.SaveOldFightData(false);
 						CGameWorld.GetSceneManager().ChangeToMapServer(mapId);
 					}
 					else

@@ -154,6 +154,7 @@ public class IcCityHandleUI : MonoBehaviour
             // text is ignored.
             if (str.Contains(m_dailyTask.GetName()))
             {
+                IcCommonUIManager.Instance.SaveOldFightData(false);
                 CGameWorld.GetSceneManager().ChangeToMapServer(m_dailyTask.m_mapId);
             }
         }

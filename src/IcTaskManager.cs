@@ -349,6 +349,7 @@ public class IcTaskManager
         }
         if (task.m_mapId > 0)
         {
+            IcCommonUIManager.Instance.SaveOldFightData(false);
             CGameWorld.GetSceneManager().ChangeToMapServer(task.m_mapId);
             return true;
         }

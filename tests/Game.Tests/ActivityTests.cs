@@ -443,5 +443,21 @@ namespace Game.Tests
 			Assert.Equal(4, items.Length);
 			Assert.Equal(items, Find(awards).GetComponentsInChildren<IcSlot>().Select(s => (int)((CIsItem)s.ServedObj).m_iItemID));
 		}
+
+		[Fact]
+		public void TreasureCaveSettlementShowsTheGoldItsWinGave()
+		{
+			EnterCityAtLevel(20);
+			Open("menu/activities", "activitypanel");
+			int level = CGameWorld.MainRole().GetFightServant(0).GetAttr((int)RoleAttr.ROLE_ATT_LEVEL);
+			// A level-20 role's cave is level 2034: its settlement shows the gold of the map table's row and the hero's
+			// level before the fight.
+			Click(ACTIVITY + "panels/supply/baoxiang");
+			string settle = ROOT + "combatsettlement/combatsettlement(Clone)/";
+			Assert.True(Until(() => Find(settle + "cards/card0") != null));
+			Frames(25);
+			Assert.Equal(Server.World.Tables.Maps.Single(m => m.Id == 2034).Money.ToString(), Text(settle + "gold/value"));
+			Assert.Equal(level.ToString(), Text(settle + "heroes/hero0/level"));
+		}
 	}
 }

@@ -312,6 +312,17 @@ namespace Game.Tests
 			Assert.True(Until(() => Text(DIALOG + "name") == Language.Get("2", "taskName")));
 			Assert.True(Active(DIALOG + "take"));
 			Assert.True(Until(() => Text(CITY + "task/target") == "#u2" + Language.Get("3002", "roleName")));
+
+			// Task 2 kills on level 2001: taken, the city's task enters that level, whose settlement shows the gold the
+			// win gave (the map table's) and the hero's level before it.
+			Click(DIALOG + "take");
+			Assert.True(Until(() => CGameWorld.GetTaskManager().IsNowTask(2)));
+			int level = CGameWorld.MainRole().GetFightServant(0).GetAttr((int)RoleAttr.ROLE_ATT_LEVEL);
+			Click(CITY + "task/target");
+			Assert.True(Until(() => Active(SETTLE + "cards/card0")));
+			Frames(25);
+			Assert.Equal(Server.World.Tables.Maps.Single(m => m.Id == 2001).Money.ToString(), Text(SETTLE + "gold/value"));
+			Assert.Equal(level.ToString(), Text(SETTLE + "heroes/hero0/level"));
 		}
 
 		[Fact]
