@@ -42,12 +42,13 @@ public class IcNewGuideManagerUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends the guide, and remembers that it was skipped on this device.
+    /// Ends the guide for this run of the game, as at a logout or an account switch. It is not
+    /// remembered: a start with the guide over opens the shop (LorviVanManager.SetShowShop), which
+    /// only a guide walked to its last step (HandleGuild) leads to.
     /// </summary>
     public void SkipNewGuide()
     {
         IsInNewGuild = false;
-        PlayerPrefs.SetInt(GUIDE_DONE_KEY, 1);
         IcGuideSpriteUI.RefreshAll();
         UpdateSkipButton();
     }
@@ -91,7 +92,7 @@ public class IcNewGuideManagerUI : MonoBehaviour
 
     /// <summary>
     /// Takes the guide up when the role has entered the game: from its first step, unless it was
-    /// finished or skipped on this device.
+    /// finished on this device.
     /// </summary>
     public void SetGuildId()
     {

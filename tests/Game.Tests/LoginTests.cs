@@ -371,5 +371,23 @@ namespace Game.Tests
 			Assert.Equal("", Text(LOGIN + "hasAccount/userName"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
+
+		[Fact]
+		public void SkippedGuideLetsTheNextStartOpenTheCity()
+		{
+			OpenLogin();
+			EnterCity("Oswin42");
+			Commands.Click(ANCHOR + "newguide(Clone)/skip");
+			Assert.Null(GameObject.Find(ANCHOR + "newguide(Clone)/skip"));
+
+			// The next start goes into the city, with the guide from its start, and no shop opens in the second after.
+			Restart();
+			Commands.Click(LOGIN + "hasAccount/start");
+			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetApp().LoginAllOk));
+			Frames(15);
+			Assert.False(CGameWorld.GetUIManager().IsHasWindow("shopEurope") || CGameWorld.GetUIManager().IsHasWindow("shoppanel"));
+			Assert.True(Shown("cityui"));
+			Assert.NotNull(GameObject.Find(ANCHOR + "newguide(Clone)/skip"));
+		}
 	}
 }
