@@ -87,6 +87,13 @@ namespace Game.Tests
 			Click(ACTIVITY + "panels/journey/yuanzheng");
 			Assert.True(Message(string.Format(Language.Get("Open_YuanZheng_Level"), 35)));
 			Assert.Null(Find(ACTIVITY + "content/activity_yuanzhen(Clone)"));
+
+			// So does the golden city, at 25: its refusal names it.
+			Click(ACTIVITY + "tabs/hero");
+			Frames(12);
+			Click(ACTIVITY + "panels/hero/wugong");
+			Assert.True(Message("The golden city opens at level 25."));
+			Assert.Null(Find(ACTIVITY + "content/activity_hero(Clone)"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
