@@ -87,6 +87,13 @@ namespace Game.Tests
 			Click(ACTIVITY + "panels/journey/yuanzheng");
 			Assert.True(Message(string.Format(Language.Get("Open_YuanZheng_Level"), 35)));
 			Assert.Null(Find(ACTIVITY + "content/activity_yuanzhen(Clone)"));
+
+			// So does the golden city, at 25: its refusal names it.
+			Click(ACTIVITY + "tabs/hero");
+			Frames(12);
+			Click(ACTIVITY + "panels/hero/wugong");
+			Assert.True(Message("The golden city opens at level 25."));
+			Assert.Null(Find(ACTIVITY + "content/activity_hero(Clone)"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
@@ -423,6 +430,41 @@ namespace Game.Tests
 			Click(events + "exchange/show");
 			Assert.Equal(CGameWorld.GetItemManager().m_collExchangeItems.Count, Find(events + "exchange/items").transform.childCount);
 			Assert.False(Find(events + "exchange/items/collectitem(Clone)/exchange").GetComponent<BoxCollider>().enabled);
+		}
+
+		[Fact]
+		public void GoldenCityShowsTheAwardsOfItsLevelInTheMapTable()
+		{
+			EnterCityAtLevel(25);
+			Open("menu/activities", "activitypanel");
+			Frames(12);
+			Click(ACTIVITY + "tabs/hero");
+			Frames(12);
+			// The golden city is open on a Monday; its first trial is level 2101, whose four awards (map table, as the
+			// server reads it) are the screen's slots.
+			CGameWorld.GetApp().serverTime = 1797249600;
+			Click(ACTIVITY + "panels/hero/wugong");
+			string awards = ACTIVITY + "content/activity_hero(Clone)/awards";
+			Assert.True(Until(() => Find(awards) != null));
+			int[] items = Server.World.Tables.Maps.Single(m => m.Id == 2101).Awards.Select(a => a.Item).ToArray();
+			Assert.Equal(4, items.Length);
+			Assert.Equal(items, Find(awards).GetComponentsInChildren<IcSlot>().Select(s => (int)((CIsItem)s.ServedObj).m_iItemID));
+		}
+
+		[Fact]
+		public void TreasureCaveSettlementShowsTheGoldItsWinGave()
+		{
+			EnterCityAtLevel(20);
+			Open("menu/activities", "activitypanel");
+			int level = CGameWorld.MainRole().GetFightServant(0).GetAttr((int)RoleAttr.ROLE_ATT_LEVEL);
+			// A level-20 role's cave is level 2034: its settlement shows the gold of the map table's row and the hero's
+			// level before the fight.
+			Click(ACTIVITY + "panels/supply/baoxiang");
+			string settle = ROOT + "combatsettlement/combatsettlement(Clone)/";
+			Assert.True(Until(() => Find(settle + "cards/card0") != null));
+			Frames(25);
+			Assert.Equal(Server.World.Tables.Maps.Single(m => m.Id == 2034).Money.ToString(), Text(settle + "gold/value"));
+			Assert.Equal(level.ToString(), Text(settle + "heroes/hero0/level"));
 		}
 	}
 }
