@@ -160,15 +160,22 @@ namespace Game.Tests
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
-		/// <summary>How many of the first level's (2001) four table awards the bag holds.</summary>
+		/// <summary>How many of the first level's (2001) four table awards the role holds: three in the bag, the shard (4001) in the debris store.</summary>
 		static int LevelAwards()
 		{
-			return new[] { 1004, 1005, 4001, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item));
+			return new[] { 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item)) + CGameWorld.GetDebrisManage().GetDebrisCount(4001);
+		}
+
+		/// <summary>A new role holds a stack of each of the first level's bag awards, which its awards then join.</summary>
+		void GiveAwardStacks()
+		{
+			foreach (int item in new[] { 1004, 1005, 20016 }) Server.World.NewRoleItems.Add((item, 1));
 		}
 
 		[Fact]
 		public void LevelFightShowsTheHudThenTheSettlementAndGoesBackToTheCity()
 		{
+			GiveAwardStacks();
 			OpenLogin();
 			EnterCity("Brave01");
 			int gold = CGameWorld.MainRole().GetSaveAttr(0);
@@ -188,11 +195,11 @@ namespace Game.Tests
 			Assert.Equal(3, CGameWorld.MainRole().GetGuanStar(2001));
 			Assert.True(Until(() => Text(SETTLE + "heroes/hero0/exp") == "60"));
 			// The card is one of the level's four awards in the map table.
-			int items = LevelAwards();
+			int items = LevelAwards(), free = CGameWorld.MainRole().GetEmptyItemCount();
 			Assert.True(Until(() => GameObject.Find(SETTLE + "cards/card0") != null));
 			Commands.Click(SETTLE + "cards/card0");
-			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
-			Assert.True(LevelAwards() > items);
+			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null && LevelAwards() > items));
+			Assert.Equal(free, CGameWorld.MainRole().GetEmptyItemCount());
 			Commands.Click(SETTLE + "backCity");
 			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
 			Assert.Empty(FrameLoop.Exceptions);
@@ -201,6 +208,7 @@ namespace Game.Tests
 		[Fact]
 		public void ClearedLevelSweepsAndTheChestOpensOnceItsStarsAreReached()
 		{
+			GiveAwardStacks();
 			OpenLogin();
 			EnterCity("Brave01");
 			OpenLand(1);
@@ -215,10 +223,11 @@ namespace Game.Tests
 			Commands.Click(MAP + "land/levels/level0");
 			Frames(2);
 			int stamina = CGameWorld.MainRole().GetSaveAttr(1);
-			int items = LevelAwards();
+			int items = LevelAwards(), free = CGameWorld.MainRole().GetEmptyItemCount();
 			Commands.Click(MAP + "mapInfo/sweep");
 			Assert.True(Until(() => Text(MAP + "saoDang/list/template(Clone)/money") == "200"));
 			Assert.True(Until(() => LevelAwards() > items));
+			Assert.Equal(free, CGameWorld.MainRole().GetEmptyItemCount());
 			Assert.Equal("60", Text(MAP + "saoDang/list/template(Clone)/exp"));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(1) == stamina - 5));
 			Commands.Click(MAP + "saoDang/close");

@@ -12,7 +12,7 @@ namespace GameServer
 	/// then a plain fight the server plays a round a second (r2c_fight_hp, r2c_killed) from the heroes' and the
 	/// monsters' attributes, ended by a win (the level's stars r2c_update_attr 67, gold in the save attributes,
 	/// hero experience r2c_update_attr 35 / 43, then r2c_dungeon 50) or a loss (r2c_even 112, short 0); code 2
-	/// leave the level; code 5 the settlement's card (r2c_dungeon 5 and the item in the bag); code 6 sweep a level
+	/// leave the level; code 5 the settlement's card (r2c_dungeon 5 and the item given); code 6 sweep a level
 	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
 	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
 	/// activity maps of the map table (trial, treasure cave, escort).
@@ -26,7 +26,7 @@ namespace GameServer
 		const short CMD_DUNGEON = 1112;
 		const sbyte DUNGEON_ENTER = 1, DUNGEON_LEAVE = 2, DUNGEON_CARD = 5, DUNGEON_SWEEP = 6, DUNGEON_BOX = 8;
 
-		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_ADD_ITEM = 2012, R2C_DUNGEON = 2022, R2C_FIGHT_HP = 2036, R2C_KILLED = 2038;
+		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_DUNGEON = 2022, R2C_FIGHT_HP = 2036, R2C_KILLED = 2038;
 		const short R2C_NEW_2_EVEN = 2043, R2C_CHALLENGE = 2051, L2C_CHAT = 2026;
 		/// <summary>r2c_dungeon 51: the role goes back to the city (CNetReceiver: IcSceneManager.ReturnToCity).</summary>
 		const sbyte DUNGEON_TO_CITY = 51;
@@ -335,8 +335,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The settlement's card, once after a win: a card drawn at random goes to the bag (r2c_add_item: sbyte 0
-		/// the bag, int object id, item data), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card
+		/// The settlement's card, once after a win: a card drawn at random is given (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card
 		/// drawn, four x (short item id, short count) in card order: the map table's four awards of the level. None
 		/// after a loss or twice.
 		/// </summary>
@@ -351,18 +350,15 @@ namespace GameServer
 			var answer = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_CARD_RESULT).Byte(MSG_CARD).Short(mapId).Byte(card);
 			foreach ((int item, int count) in cards) answer.Short(item).Short(count);
 			link.Send(answer);
+			m_world.Log("role {0} draws card {1} of level {2}: item {3} x{4}", role.DataId, card, mapId, cards[card].Item, cards[card].Count);
 		}
 
-		/// <summary>Puts the item in the bag and tells the client (r2c_add_item) of the new stack; nothing when the bag is full.</summary>
+		/// <summary>Gives the item as an award (Awards.Give: debris to the debris store, else onto the bag's stacks) and sends what changed; nothing when the bag is full.</summary>
 		void GiveItem(Link link, Role role, int itemId, int count)
 		{
-			ItemType type = m_world.Tables.FindItem(itemId);
-			if (type == null || role.Bag.Count >= role.BagCapacity) return;
-			Item item = Item.Create(m_world, type, count);
-			role.Bag.Add(item);
-			var packet = new PacketWriter(R2C_ADD_ITEM).Byte(0).Int(item.ObjectId);
-			item.Write(packet);
-			link.Send(packet);
+			var changes = new Changes();
+			Awards.Give(m_world, role, -itemId, count, changes);
+			Awards.Send(link, role, changes);
 		}
 
 		/// <summary>
