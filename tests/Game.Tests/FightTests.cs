@@ -434,6 +434,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TreasureCaveCountsDownFromItsTimeLimit()
+		{
+			Server.World.NewRoleLevel = 20;
+			OpenLogin();
+			EnterCity("Brave01");
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "panels/supply/baoxiang");
+			// Level 20 plays the cave 2034, whose sixty seconds (map table) count down on the fight screen.
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2034 && Shown("fightUI") && (Text(FIGHT + "countDown") ?? "").Contains(":")));
+			Frames(5);
+			Assert.True(Shown("fightUI"));
+			Assert.InRange(IcCommonUIManager.Instance.CountDown, 50, 60);
+			Assert.False(CGameWorld.GetUIManager().IsHasWindow(LorviVanDefine.BAOXIANG_SUCCESS_PANEL));
+		}
+
+		[Fact]
 		public void ChallengeTakesOneMatchingAtATimeAndLeavingItEndsIt()
 		{
 			GiveHeroes((2002, -1), (2003, -1));
