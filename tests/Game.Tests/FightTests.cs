@@ -160,6 +160,24 @@ namespace Game.Tests
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
+		[Fact]
+		public void WonLevelsStarsComeBackAtTheNextStart()
+		{
+			OpenLogin();
+			EnterCity("Brave01");
+			OpenLand(1);
+			WinLevel(0);
+			// The same device starts again: the role's stars come from the server, the next level stays open.
+			FrameLoop.Reset();
+			OpenLogin();
+			Commands.Click(LOGIN + "hasAccount/start");
+			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetApp().LoginAllOk && CGameWorld.MainRole().GetGuanStar(2001) == 3));
+			OpenLand(1);
+			Assert.Equal("3/12", Text(MAP + "land/schedule"));
+			Assert.True(ColliderOf(MAP + "land/levels/level1").enabled);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
 		/// <summary>How many of the first level's (2001) four table awards the role holds: three in the bag, the shard (4001) in the debris store.</summary>
 		static int LevelAwards()
 		{

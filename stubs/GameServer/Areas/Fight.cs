@@ -30,8 +30,8 @@ namespace GameServer
 		const short R2C_NEW_2_EVEN = 2043, R2C_CHALLENGE = 2051, L2C_CHAT = 2026;
 		/// <summary>r2c_dungeon 51: the role goes back to the city (CNetReceiver: IcSceneManager.ReturnToCity).</summary>
 		const sbyte DUNGEON_TO_CITY = 51;
-		/// <summary>r2c_update_attr: all save attributes, one level's stars.</summary>
-		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ONE = 67;
+		/// <summary>r2c_update_attr: all save attributes, every level's stars, one level's stars.</summary>
+		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ALL = 66, ATTR_STAR_ONE = 67;
 		/// <summary>r2c_dungeon: enter, enter a client map, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
 		const sbyte DUNGEON_ENTERED = 1, DUNGEON_ENTERED_CLIENT = 2, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
 		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp).</summary>
@@ -105,7 +105,9 @@ namespace GameServer
 		/// <summary>
 		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave (when
 		/// no fight runs); on a city its fight, if one still runs (the pause menu's way back), ends, and it hears how
-		/// many challenges it has left today (r2c_challenge 6).
+		/// many challenges it has left today (r2c_challenge 6), every level's stars (r2c_update_attr 66: short count x
+		/// (short map id, sbyte stars, sbyte wins); IcPlayer.AddGuanKaStar) and its realms' states (r2c_new_2_even 5:
+		/// sbyte count x (short realm id, int state); IcPlayer.ReadUpdateMijng).
 		/// </summary>
 		void OnMapLoaded(Link link, Role role, int mapId)
 		{
@@ -115,6 +117,14 @@ namespace GameServer
 			if (m_battles.TryGetValue(role.DataId, out Battle battle)) battle.Over = true;
 			m_battles.Remove(role.DataId);
 			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_NUM).Short(ChallengesLeft(role)));
+			var stars = new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ALL).Short(Stars(role).Count);
+			foreach (var level in Stars(role)) stars.Short(level.Key).Byte(level.Value.Stars).Byte(level.Value.Wins);
+			link.Send(stars);
+			m_realms.TryGetValue(role.DataId, out var realms);
+			var states = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGUPDATE).Byte(realms == null ? 0 : realms.Count);
+			foreach (var state in realms ?? new Dictionary<int, int>()) states.Short(state.Key).Int(state.Value);
+			link.Send(states);
+			m_world.Log("role {0} has the stars of {1} levels and the states of {2} realms", role.DataId, Stars(role).Count, realms == null ? 0 : realms.Count);
 		}
 
 		/// <summary>Reads the world map's lands, their boxes and the level experience, as the client does (IcWorldMap, CRoleManager).</summary>
@@ -434,6 +444,8 @@ namespace GameServer
 		/// <summary>977, the map event command; code 6 (Command.EV_MIJINGINFO), then sbyte 1 explore.</summary>
 		const short CMD_MAP_EVENT = 977;
 		const sbyte EV_MIJINGINFO = 6, MIJING_EXPLORE = 1;
+		/// <summary>r2c_new_2_even 5 (Command.EV_YUANZHENGUPDATE): every realm's state.</summary>
+		const sbyte EV_YUANZHENGUPDATE = 5;
 		/// <summary>A realm's fights (each a bit of the realm's state), and the endurance an exploration costs.</summary>
 		const int MIJING_FIGHTS = 5, MIJING_ENDURANCE = 5;
 
