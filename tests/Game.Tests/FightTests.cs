@@ -388,7 +388,16 @@ namespace Game.Tests
 			Commands.Click(SETTLE + "cards/card0");
 			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
 			Commands.Click(SETTLE + "backCity");
-			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
+			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap() && GameObject.Find(CITY + "adventure") != null));
+
+			// An exploration that finds the fight won asks to play it again: the server sends the role to its map, and it
+			// is fought to its settlement as the first time.
+			OpenLand(1);
+			Commands.Click(MAP + "land/boxes/miJing0");
+			Frames(2);
+			IcCommonUIManager.Instance.WorldMapUIManage.SetFightMiJing(0);
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2001 && CGameWorld.GetMap().IsClientDungeonMap() && Shown("fightUI")));
+			Assert.True(Until(() => Text(SETTLE + "gold/value") == "200"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

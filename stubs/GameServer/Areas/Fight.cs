@@ -17,7 +17,7 @@ namespace GameServer
 	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
 	/// activity maps of the map table (trial, treasure cave, escort).
 	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance, played when
-	/// the client's map of it loads its wave, code 3), the weekly
+	/// the client's map of it loads its wave, code 3; 977 code 1 a fight won played again), the weekly
 	/// challenge (1106: match a stand-in player, pick heroes round by round, then fight on the challenge map), the
 	/// fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
 	/// </summary>
@@ -94,6 +94,7 @@ namespace GameServer
 			router.On(CMD_DUNGEON, DUNGEON_SWEEP, OnSweep);
 			router.On(CMD_DUNGEON, DUNGEON_BOX, OnBox);
 			router.On(CMD_MAP_EVENT, EV_MIJINGINFO, OnMiJing);
+			router.On(CMD_MAP_EVENT, EMET_MIJING_RESULT, OnMiJingAgain);
 			router.On(CMD_CHALLENGE, CHALLENGE_JOIN, OnChallengeJoin);
 			router.On(CMD_CHALLENGE, CHALLENGE_EXIT, OnChallengeExit);
 			router.On(CMD_CHALLENGE, CHALLENGE_SELECT, OnChallengeSelect);
@@ -455,6 +456,8 @@ namespace GameServer
 		readonly Dictionary<int, (int Realm, int Fight, int MapId)> m_realmFights = new Dictionary<int, (int, int, int)>();
 		/// <summary>r2c_new_2_even EV_MIJINGINFO 3: sbyte EToClientMsg, short realm id, int state bits (IcPlayer.UpdateMijingOne).</summary>
 		const sbyte MIJING_STATE = 3;
+		/// <summary>977 code 1 (EMapEventType.EMET_MiJingResult), sbyte 1 (EReplyCode.ERC_AfreshPlay); its answer, EV_MIJINGINFO 5: sbyte EToClientMsg.</summary>
+		const sbyte EMET_MIJING_RESULT = 1, MIJING_AGAIN = 1, MIJING_OPEN = 5;
 
 		/// <summary>
 		/// Explores a secret realm (IcPlayer.SendLookMijing: sbyte 1, short realm id; mijing.csv: realm id, land id,
@@ -488,6 +491,29 @@ namespace GameServer
 			link.Send(answer.Byte(MSG_OK).Byte(fight));
 			m_realmFights[role.DataId] = (realmId, fight, Int(realm, 3 + fight));
 			m_world.Log("role {0} explores realm {1}: fight {2} (map {3})", role.DataId, realmId, fight, Int(realm, 3 + fight));
+		}
+
+		/// <summary>
+		/// Plays a realm's fight won before again (IcMiJingUI.SetFightMijing, when the exploration found it: 977 code 1
+		/// EMET_MiJingResult, sbyte 1 ERC_AfreshPlay, short realm id, sbyte fight index): r2c_new_2_even EV_MIJINGINFO 5
+		/// (sbyte EToClientMsg; 44 for a fight not won), then r2c_dungeon eEnterClientDungeon (short map id, sbyte 0) sends
+		/// the role to the fight's map, where it is played as the first time.
+		/// </summary>
+		void OnMiJingAgain(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null || request.ReadSByte() != MIJING_AGAIN) return;
+			int realmId = request.ReadShort();
+			int fight = request.ReadSByte();
+			string[] realm = Read("mijing").FirstOrDefault(row => Int(row, 0) == realmId);
+			int state = 0;
+			if (m_realms.TryGetValue(role.DataId, out var states)) states.TryGetValue(realmId, out state);
+			bool won = realm != null && fight >= 0 && fight < MIJING_FIGHTS && (state & (1 << fight)) != 0;
+			link.Send(new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_MIJINGINFO).Byte(MIJING_OPEN).Byte(won ? MSG_OK : MSG_FAIL));
+			m_world.Log("role {0} plays fight {1} of realm {2} again{3}", role.DataId, fight, realmId, won ? "" : ": not won yet");
+			if (!won) return;
+			m_realmFights[role.DataId] = (realmId, fight, Int(realm, 3 + fight));
+			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED_CLIENT).Short(Int(realm, 3 + fight)).Byte(0));
 		}
 
 		/// <summary>
