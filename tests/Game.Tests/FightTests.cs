@@ -477,6 +477,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EscortSkipWinsTheEscortAtOnce()
+		{
+			Server.World.NewRoleLevel = 40;
+			OpenLogin();
+			EnterCity("Brave01");
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "panels/supply/husong");
+			// Level 40 escorts on 2122; the HUD's skip (its button kept hidden) kills the monsters and reports the boss's kill.
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2122 && !string.IsNullOrEmpty(Text(FIGHT + "boss/name"))));
+			Frames(6);
+			GameObject skip = GameObject.Find(FIGHT + "boss").transform.parent.Find("goto").gameObject;
+			UIEventListener.Get(skip).onClick(skip);
+			// Won before the first round, the hero untouched: three stars (two after the server's rounds) and the escort's gold.
+			Assert.True(Until(() => Text(SETTLE + "gold/value") == "600"));
+			Assert.Equal(3, CGameWorld.MainRole().GetGuanStar(2122));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void ChallengeTakesOneMatchingAtATimeAndLeavingItEndsIt()
 		{
 			GiveHeroes((2002, -1), (2003, -1));

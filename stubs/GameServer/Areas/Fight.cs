@@ -12,7 +12,7 @@ namespace GameServer
 	/// then a plain fight the server plays a round a second (r2c_fight_hp, r2c_killed) from the heroes' and the
 	/// monsters' attributes, ended by a win (the level's stars r2c_update_attr 67, gold in the save attributes,
 	/// hero experience r2c_update_attr 35 / 43, then r2c_dungeon 50) or a loss (r2c_even 112, short 0); code 2
-	/// leave the level; code 5 the settlement's card (r2c_dungeon 5 and the item given); code 6 sweep a level
+	/// leave the level; code 4 the escort's skip (the boss's kill); code 5 the settlement's card (r2c_dungeon 5 and the item given); code 6 sweep a level
 	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
 	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
 	/// activity maps of the map table (trial, treasure cave, escort).
@@ -24,7 +24,7 @@ namespace GameServer
 	sealed class Fight : IArea
 	{
 		const short CMD_DUNGEON = 1112;
-		const sbyte DUNGEON_ENTER = 1, DUNGEON_LEAVE = 2, DUNGEON_CARD = 5, DUNGEON_SWEEP = 6, DUNGEON_BOX = 8;
+		const sbyte DUNGEON_ENTER = 1, DUNGEON_LEAVE = 2, DUNGEON_KILL = 4, DUNGEON_CARD = 5, DUNGEON_SWEEP = 6, DUNGEON_BOX = 8;
 
 		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_DUNGEON = 2022, R2C_FIGHT_HP = 2036, R2C_KILLED = 2038;
 		const short R2C_NEW_2_EVEN = 2043, R2C_CHALLENGE = 2051, L2C_CHAT = 2026;
@@ -90,6 +90,7 @@ namespace GameServer
 			LoadLands();
 			router.On(CMD_DUNGEON, DUNGEON_ENTER, OnEnter);
 			router.On(CMD_DUNGEON, DUNGEON_LEAVE, OnLeave);
+			router.On(CMD_DUNGEON, DUNGEON_KILL, OnKill);
 			router.On(CMD_DUNGEON, DUNGEON_CARD, OnCard);
 			router.On(CMD_DUNGEON, DUNGEON_SWEEP, OnSweep);
 			router.On(CMD_DUNGEON, DUNGEON_BOX, OnBox);
@@ -328,6 +329,30 @@ namespace GameServer
 			if (battle.Challenge) m_challenges.Remove(role.DataId);
 			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
 			m_world.Log("role {0} loses level {1} after {2} rounds", role.DataId, battle.Map.Id, battle.Rounds);
+		}
+
+		/// <summary>The map table's sub-type of the escort maps, the kill type of a boss, the role level the escort's skip needs.</summary>
+		const int ESCORT_SUB_TYPE = 12, KILL_BOSS = 3, ESCORT_SKIP_LEVEL = 40;
+
+		/// <summary>
+		/// The escort's skip (IcFightUIMessage.OnClickGoTo: the client kills the monsters on screen and reports the
+		/// boss's kill, code 4: short map id, short monster type, short x, short z, sbyte kill type; sent again every 3 s
+		/// until answered): the escort's fight on that map is won at once (Win: r2c_dungeon 50, the settlement). Any other
+		/// report is let be.
+		/// </summary>
+		void OnKill(Link link, PacketReader request)
+		{
+			int mapId = request.ReadShort();
+			request.ReadShort();
+			request.ReadShort();
+			request.ReadShort();
+			int kill = request.ReadSByte();
+			Role role = link.Role;
+			if (role == null || kill != KILL_BOSS || role.Level < ESCORT_SKIP_LEVEL || !m_battles.TryGetValue(role.DataId, out Battle battle)
+				|| battle.Over || battle.Map.Id != mapId || battle.Map.SubType != ESCORT_SUB_TYPE) return;
+			foreach (Fighter monster in battle.Monsters) monster.Hp = 0;
+			m_world.Log("role {0} skips the escort {1}", role.DataId, mapId);
+			Win(link, role, battle);
 		}
 
 		/// <summary>
