@@ -496,6 +496,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ExpeditionStageIsWonCountedAndReset()
+		{
+			const string EXPEDITION = ACTIVITY + "content/activity_yuanzhen(Clone)/";
+			Server.World.NewRoleLevel = 35;
+			OpenLogin();
+			EnterCity("Brave01");
+			int gold = CGameWorld.MainRole().GetSaveAttr(0);
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "tabs/journey");
+			TapWhenShown(ACTIVITY + "panels/journey/yuanzheng");
+			TapWhenShown(EXPEDITION + "begin");
+			// The begin answer opens the team choice; its fight on the expedition map (5001) ends in the win's awards.
+			TapWhenShown(EXPEDITION + "select/start");
+			Assert.True(Until(() => Shown("fightSuccessPanel") && Text(SUCCESS + "items/slot(Clone)/root/num") == "500"));
+			Assert.Equal(gold + 500, CGameWorld.MainRole().GetSaveAttr(0));
+			TapWhenShown(SUCCESS + "next");
+			Assert.True(Until(() => Text(EXPEDITION + "level") == "Stages won: 1/15"));
+			TapWhenShown(EXPEDITION + "reset");
+			Assert.True(Until(() => Text(EXPEDITION + "level") == "Stages won: 0/15" && Message("The expedition has been reset.")));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void ChallengeTakesOneMatchingAtATimeAndLeavingItEndsIt()
 		{
 			GiveHeroes((2002, -1), (2003, -1));

@@ -15,11 +15,11 @@ namespace GameServer
 	/// leave the level; code 4 the escort's skip (the boss's kill); code 5 the settlement's card (r2c_dungeon 5 and the item given); code 6 sweep a level
 	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
 	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
-	/// activity maps of the map table (trial, treasure cave, escort).
+	/// activity maps of the map table (expedition, trial, treasure cave, escort).
 	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance, played when
 	/// the client's map of it loads its wave, code 3; 977 code 1 a fight won played again), the weekly
 	/// challenge (1106: match a stand-in player, pick heroes round by round, then fight on the challenge map), the
-	/// fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
+	/// expedition (977 code 3 begin a stage, fought on its map; code 2 reset), the fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
 	/// </summary>
 	sealed class Fight : IArea
 	{
@@ -79,6 +79,8 @@ namespace GameServer
 			public bool Challenge;
 			/// <summary>A secret realm's fight (realm id, fight index; realm 0 none): it counts no level star, the realm's fight instead.</summary>
 			public int Realm, RealmFight;
+			/// <summary>An expedition's stage: it counts no level star, the stage instead, and its hp carry on.</summary>
+			public bool Expedition;
 		}
 
 		/// <summary>Role data id to the last map it loaded.</summary>
@@ -96,6 +98,8 @@ namespace GameServer
 			router.On(CMD_DUNGEON, DUNGEON_BOX, OnBox);
 			router.On(CMD_MAP_EVENT, EV_MIJINGINFO, OnMiJing);
 			router.On(CMD_MAP_EVENT, EMET_MIJING_RESULT, OnMiJingAgain);
+			router.On(CMD_MAP_EVENT, EV_YUANZHENGBEGIN, OnExpeditionBegin);
+			router.On(CMD_MAP_EVENT, EV_YUANZHENGTIME, OnExpeditionReset);
 			router.On(CMD_CHALLENGE, CHALLENGE_JOIN, OnChallengeJoin);
 			router.On(CMD_CHALLENGE, CHALLENGE_EXIT, OnChallengeExit);
 			router.On(CMD_CHALLENGE, CHALLENGE_SELECT, OnChallengeSelect);
@@ -159,8 +163,8 @@ namespace GameServer
 			return m_world.Tables.Maps.FirstOrDefault(m => m.Id == mapId && m.Type == MapRow.TYPE_DUNGEON);
 		}
 
-		/// <summary>The map table's sub-types of the activity maps: trial (the golden city), treasure cave, escort.</summary>
-		static readonly int[] ACTIVITY_SUB_TYPES = { 2, 3, 12 };
+		/// <summary>The map table's sub-types of the activity maps: expedition, trial (the golden city), treasure cave, escort.</summary>
+		static readonly int[] ACTIVITY_SUB_TYPES = { EXPEDITION_SUB_TYPE, 2, 3, 12 };
 
 		Dictionary<int, (int Stars, int Wins)> Stars(Role role)
 		{
@@ -193,7 +197,7 @@ namespace GameServer
 			role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
 			link.Send(SaveAttrs(role));
 
-			StartLevel(link, role, new Battle { Map = map }, false);
+			StartLevel(link, role, new Battle { Map = map, Expedition = map.SubType == EXPEDITION_SUB_TYPE }, false);
 		}
 
 		/// <summary>
@@ -212,6 +216,7 @@ namespace GameServer
 				battle.Monsters.Add(new Fighter { DataId = m_world.NewDataId(), MaxHp = monster.MaxHp, Hp = monster.MaxHp, Damage = MonsterDamage(monster.Level, monster.MaxHp) });
 				monsters.Add((monster.TypeId, monster.Level));
 			}
+			if (battle.Expedition) CarryHp(role, battle);
 			link.Send(EnterAnswer(map.Id, battle, monsters, clientMap));
 			link.Send(LineHp(battle));
 			m_battles[role.DataId] = battle;
@@ -300,9 +305,10 @@ namespace GameServer
 		{
 			battle.Over = true;
 			int stars = StarsOf(battle);
-			if (battle.Challenge)
+			if (battle.Challenge || battle.Expedition)
 			{
-				WinChallenge(link, role, battle, stars);
+				if (battle.Challenge) WinChallenge(link, role, battle, stars);
+				else EndExpedition(link, role, battle, true);
 				return;
 			}
 			if (battle.Realm != 0) WinRealm(link, role, battle);
@@ -327,7 +333,8 @@ namespace GameServer
 			battle.Over = true;
 			m_battles.Remove(role.DataId);
 			if (battle.Challenge) m_challenges.Remove(role.DataId);
-			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
+			if (battle.Expedition) EndExpedition(link, role, battle, false);
+			else link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
 			m_world.Log("role {0} loses level {1} after {2} rounds", role.DataId, battle.Map.Id, battle.Rounds);
 		}
 
@@ -570,6 +577,103 @@ namespace GameServer
 		int LandStars(Role role, int landId)
 		{
 			return m_lands.TryGetValue(landId, out List<int> maps) ? maps.Sum(m => Stars(role).TryGetValue(m, out var s) ? s.Stars : 0) : 0;
+		}
+		#endregion
+
+		#region The expedition
+		/// <summary>
+		/// 977 codes (Command) of the expedition (IcActivityYuanZhengUI): 2 reset, 3 begin; r2c_new_2_even answers with the
+		/// same code, 4 ends a stage's fight. The map table's sub-type of its map, its stages, the save attribute of the stages won.
+		/// </summary>
+		const sbyte EV_YUANZHENGTIME = 2, EV_YUANZHENGBEGIN = 3, EV_YUANZHENGEND = 4;
+		const int EXPEDITION_SUB_TYPE = 1, EXPEDITION_STAGES = 15, SAVE_EXPEDITION = 24;
+
+		/// <summary>Role data id to its expedition's hp that carry on: the heroes' (data id to hp left) and the stage's opponents' (in order; none at a new stage).</summary>
+		readonly Dictionary<int, (Dictionary<int, int> Heroes, List<int> Opponents)> m_expeditions = new Dictionary<int, (Dictionary<int, int>, List<int>)>();
+
+		(Dictionary<int, int> Heroes, List<int> Opponents) ExpeditionOf(Role role)
+		{
+			if (!m_expeditions.TryGetValue(role.DataId, out var e)) m_expeditions[role.DataId] = e = (new Dictionary<int, int>(), new List<int>());
+			return e;
+		}
+
+		/// <summary>The stage's fighters take the hp they were left with in the expedition (a hero at 0 does not fight).</summary>
+		void CarryHp(Role role, Battle battle)
+		{
+			var e = ExpeditionOf(role);
+			foreach (Fighter hero in battle.Heroes) hero.Hp = e.Heroes.TryGetValue(hero.DataId, out int hp) ? hp : hero.Hp;
+			for (int i = 0; i < battle.Monsters.Count && i < e.Opponents.Count; ++i) battle.Monsters[i].Hp = e.Opponents[i];
+		}
+
+		/// <summary>
+		/// Begins the next stage (44 once all are won): r2c_new_2_even 3, sbyte EToClientMsg, then on OK the heroes' hp
+		/// (sbyte count x (int data id, int hp)) and the opponents' hp (sbyte count x int hp) as the stage's fight will
+		/// have them (the expedition map's monsters, the hp carried on); the client then opens the team choice.
+		/// </summary>
+		void OnExpeditionBegin(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null) return;
+			MapRow map = m_world.Tables.Maps.FirstOrDefault(m => m.Type == MapRow.TYPE_DUNGEON && m.SubType == EXPEDITION_SUB_TYPE);
+			var answer = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGBEGIN);
+			if (map == null || role.SaveAttrs[SAVE_EXPEDITION] >= EXPEDITION_STAGES)
+			{
+				link.Send(answer.Byte(MSG_FAIL));
+				return;
+			}
+			var battle = new Battle { Map = map };
+			battle.Heroes.AddRange(role.Heroes.Select(FighterOf));
+			RoleType monster = m_world.Tables.FindRole(map.MonsterType);
+			for (int i = 0; monster != null && i < map.MonsterCount; ++i) battle.Monsters.Add(new Fighter { Hp = monster.MaxHp });
+			CarryHp(role, battle);
+			answer.Byte(MSG_OK).Byte(battle.Heroes.Count);
+			foreach (Fighter hero in battle.Heroes) answer.Int(hero.DataId).Int(hero.Hp);
+			answer.Byte(battle.Monsters.Count);
+			foreach (Fighter opponent in battle.Monsters) answer.Int(opponent.Hp);
+			link.Send(answer);
+			m_world.Log("role {0} begins expedition stage {1}", role.DataId, role.SaveAttrs[SAVE_EXPEDITION] + 1);
+		}
+
+		/// <summary>
+		/// A stage's fight ends: the heroes' hp left carry on, and a lost stage's opponents' too. Won, the stage counts
+		/// (save attribute 24) and its awards are given: the map's gold and one of its four items, drawn as a card is.
+		/// r2c_new_2_even 4: sbyte EToClientMsg, sbyte 1 won (0 lost: the client's revive panel), then when won the
+		/// opponents' hp (sbyte count x int hp) and the awards (sbyte count x (int EAwardType or item id, int count)).
+		/// </summary>
+		void EndExpedition(Link link, Role role, Battle battle, bool won)
+		{
+			var e = ExpeditionOf(role);
+			foreach (Fighter hero in battle.Heroes) e.Heroes[hero.DataId] = Math.Max(0, hero.Hp);
+			e.Opponents.Clear();
+			if (!won) e.Opponents.AddRange(battle.Monsters.Select(m => Math.Max(0, m.Hp)));
+			var end = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGEND).Byte(MSG_OK).Byte(won ? 1 : 0);
+			if (won)
+			{
+				(int item, int count) = battle.Map.Awards[m_world.Random.Next(battle.Map.Awards.Count)];
+				var changes = new Changes();
+				Awards.Give(m_world, role, Awards.MONEY, battle.Map.Money, changes);
+				Awards.Give(m_world, role, -item, count, changes);
+				role.SaveAttrs[SAVE_EXPEDITION]++;
+				changes.SaveAttrs.Add(SAVE_EXPEDITION);
+				Awards.Send(link, role, changes);
+				end.Byte(battle.Monsters.Count);
+				foreach (Fighter opponent in battle.Monsters) end.Int(Math.Max(0, opponent.Hp));
+				end.Byte(2).Int(Awards.MONEY).Int(battle.Map.Money).Int(item).Int(count);
+			}
+			link.Send(end);
+			m_world.Log("role {0} {1} expedition stage {2}: {3} stages won", role.DataId, won ? "wins" : "loses", role.SaveAttrs[SAVE_EXPEDITION] + (won ? 0 : 1), role.SaveAttrs[SAVE_EXPEDITION]);
+		}
+
+		/// <summary>Resets the expedition: no stage won (all save attributes), every hp full again; r2c_new_2_even 2, sbyte OK.</summary>
+		void OnExpeditionReset(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null) return;
+			m_expeditions.Remove(role.DataId);
+			role.SaveAttrs[SAVE_EXPEDITION] = 0;
+			link.Send(SaveAttrs(role));
+			link.Send(new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGTIME).Byte(MSG_OK));
+			m_world.Log("role {0} resets its expedition", role.DataId);
 		}
 		#endregion
 
