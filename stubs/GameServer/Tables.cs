@@ -139,13 +139,13 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// A row of the map table: type 0 is a city, 1 a dungeon; difficulty 0 normal, 1 hard. A level of the world map
+	/// A row of the map table: type 0 is a city, 1 a dungeon, 2 a team dungeon; difficulty 0 normal, 1 hard. A level of the world map
 	/// also has its stamina cost, its daily limit (0 none), the experience and gold it gives, and the monsters the
 	/// server's fight puts on it (role type, count).
 	/// </summary>
 	public sealed class MapRow
 	{
-		public const int TYPE_CITY = 0, TYPE_DUNGEON = 1;
+		public const int TYPE_CITY = 0, TYPE_DUNGEON = 1, TYPE_TEAM_DUNGEON = 2;
 		public int Id, Type, SubType, Difficulty, Stamina, DailyLimit, Exp, Money, MonsterType, MonsterCount;
 		public List<(int Item, int Count)> Awards = new List<(int, int)>();
 	}

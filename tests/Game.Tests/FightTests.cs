@@ -519,6 +519,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TeamBossIsFoughtToItsSettlementAndCard()
+		{
+			const string TEAM = ACTIVITY + "content/activity_team(Clone)/";
+			Server.World.NewRoleLevel = 30;
+			OpenLogin();
+			EnterCity("Brave01");
+			int gold = CGameWorld.MainRole().GetSaveAttr(0);
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "tabs/battle");
+			TapWhenShown(ACTIVITY + "panels/battle/team");
+			TapWhenShown(TEAM + "map/create");
+			Assert.True(Until(() => Text(TEAM + "team/roles/role0/name") == "Brave01"));
+			Tap(TEAM + "team/create/intoMap");
+			// After the countdown the boss's map (2201) is fought against its boss (map table) to the settlement.
+			Assert.True(Until(() => CGameWorld.GetMap() != null && CGameWorld.GetMap().m_iId == 2201));
+			Assert.True(Until(() => Shown("combatsettlement") && GameObject.Find(SETTLE + "cards/card0") != null));
+			Assert.Equal(gold + 800, CGameWorld.MainRole().GetSaveAttr(0));
+			int items = new[] { 1002, 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item));
+			Commands.Click(SETTLE + "cards/card0");
+			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
+			Assert.True(new[] { 1002, 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item)) > items);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
 		public void ChallengeTakesOneMatchingAtATimeAndLeavingItEndsIt()
 		{
 			GiveHeroes((2002, -1), (2003, -1));

@@ -34,8 +34,11 @@ namespace GameServer
 		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ALL = 66, ATTR_STAR_ONE = 67;
 		/// <summary>r2c_dungeon: enter, enter a client map, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
 		const sbyte DUNGEON_ENTERED = 1, DUNGEON_ENTERED_CLIENT = 2, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
-		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp).</summary>
-		const sbyte EVEN_FIGHT_LOST = 112, EVEN_LINE_HP = 4;
+		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp); r2c_even 2: a team fight ends (sbyte 1 won, short seconds).</summary>
+		const sbyte EVEN_FIGHT_LOST = 112, EVEN_LINE_HP = 4, EVEN_TEAM_FIGHT_END = 2;
+		/// <summary>1009 code 18: the team fight settlement's card (IcCombatSettlementCardUI.SendGetTeamCardAward), answered as a level's.</summary>
+		const short CMD_TEAM_DUNGEON = 1009;
+		const sbyte TEAM_CARD = 18;
 		/// <summary>EToClientMsg: OK, the card drawn, the box already taken, no attempts left today, too few stars, failed.</summary>
 		const sbyte MSG_OK = 0, MSG_CARD = 1, MSG_TAKEN = 31, MSG_NO_NUM = 35, MSG_STARS = 55, MSG_FAIL = 44;
 
@@ -81,6 +84,8 @@ namespace GameServer
 			public int Realm, RealmFight;
 			/// <summary>An expedition's stage: it counts no level star, the stage instead, and its hp carry on.</summary>
 			public bool Expedition;
+			/// <summary>A team boss's fight: it counts no level star and ends on r2c_even 2.</summary>
+			public bool Team;
 		}
 
 		/// <summary>Role data id to the last map it loaded.</summary>
@@ -94,6 +99,7 @@ namespace GameServer
 			router.On(CMD_DUNGEON, DUNGEON_LEAVE, OnLeave);
 			router.On(CMD_DUNGEON, DUNGEON_KILL, OnKill);
 			router.On(CMD_DUNGEON, DUNGEON_CARD, OnCard);
+			router.On(CMD_TEAM_DUNGEON, TEAM_CARD, OnCard);
 			router.On(CMD_DUNGEON, DUNGEON_SWEEP, OnSweep);
 			router.On(CMD_DUNGEON, DUNGEON_BOX, OnBox);
 			router.On(CMD_MAP_EVENT, EV_MIJINGINFO, OnMiJing);
@@ -110,7 +116,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave (when
-		/// no fight runs); on a city its fight, if one still runs (the pause menu's way back), ends, and it hears how
+		/// no fight runs); on a team boss's map (the team lobby sends the role there) its fight against the map's monsters
+		/// starts as a level's, unless it runs there already (its enter answer loads the map again); on a city its fight, if one still runs (the pause menu's way back), ends, and it hears how
 		/// many challenges it has left today (r2c_challenge 6), every level's stars (r2c_update_attr 66: short count x
 		/// (short map id, sbyte stars, sbyte wins); IcPlayer.AddGuanKaStar) and its realms' states (r2c_new_2_even 5:
 		/// sbyte count x (short realm id, int state); IcPlayer.ReadUpdateMijng).
@@ -119,6 +126,8 @@ namespace GameServer
 		{
 			m_onMap[role.DataId] = mapId;
 			if (m_realmFights.TryGetValue(role.DataId, out var realm) && realm.MapId == mapId && !m_battles.ContainsKey(role.DataId)) StartRealmFight(link, role, realm);
+			MapRow team = m_world.Tables.Maps.FirstOrDefault(m => m.Id == mapId && m.Type == MapRow.TYPE_TEAM_DUNGEON);
+			if (team != null && !(m_battles.TryGetValue(role.DataId, out Battle running) && !running.Over && running.Map == team)) StartLevel(link, role, new Battle { Map = team, Team = true }, false);
 			if (!m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY)) return;
 			if (m_battles.TryGetValue(role.DataId, out Battle battle)) battle.Over = true;
 			m_battles.Remove(role.DataId);
@@ -299,7 +308,8 @@ namespace GameServer
 		/// <summary>
 		/// A win: the level keeps its best stars and counts a win today (r2c_update_attr 67: short map, sbyte stars,
 		/// sbyte wins), the level's gold goes to the role (all save attributes), its experience to each hero of the
-		/// fight (Awards.HeroExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round).
+		/// fight (Awards.HeroExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round). A
+		/// team boss's fight counts no stars and ends on r2c_even 2 instead.
 		/// </summary>
 		void Win(Link link, Role role, Battle battle)
 		{
@@ -312,7 +322,7 @@ namespace GameServer
 				return;
 			}
 			if (battle.Realm != 0) WinRealm(link, role, battle);
-			else
+			else if (!battle.Team)
 			{
 				var all = Stars(role);
 				all.TryGetValue(battle.Map.Id, out var done);
@@ -323,9 +333,15 @@ namespace GameServer
 			link.Send(SaveAttrs(role));
 			foreach (Fighter hero in battle.Heroes) Awards.HeroExp(m_world, link, hero.Hero, battle.Map.Exp);
 			m_cards[role.DataId] = battle.Map.Id;
-			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
+			link.Send(battle.Team ? TeamFightEnd(true, battle) : new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
 			m_world.OnLevelWon(link, role, battle.Map.Id, battle.Monsters.Count);
 			m_world.Log("role {0} wins level {1} in {2} rounds: {3} stars, {4} gold, {5} experience", role.DataId, battle.Map.Id, battle.Rounds, stars, battle.Map.Money, battle.Map.Exp);
+		}
+
+		/// <summary>r2c_even 2 (IcSceneManager.TeamFightEnd): sbyte 1 won (0 lost), short seconds (one a round).</summary>
+		static PacketWriter TeamFightEnd(bool won, Battle battle)
+		{
+			return new PacketWriter(R2C_EVEN).Byte(EVEN_TEAM_FIGHT_END).Byte(won ? 1 : 0).Short(battle.Rounds);
 		}
 
 		void Lose(Link link, Role role, Battle battle)
@@ -334,7 +350,7 @@ namespace GameServer
 			m_battles.Remove(role.DataId);
 			if (battle.Challenge) m_challenges.Remove(role.DataId);
 			if (battle.Expedition) EndExpedition(link, role, battle, false);
-			else link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
+			else link.Send(battle.Team ? TeamFightEnd(false, battle) : new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
 			m_world.Log("role {0} loses level {1} after {2} rounds", role.DataId, battle.Map.Id, battle.Rounds);
 		}
 
@@ -378,8 +394,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The settlement's card, once after a win: a card drawn at random is given (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card
-		/// drawn, four x (short item id, short count) in card order: the map table's four awards of the level. None
+		/// The settlement's card (code 5; a team boss's: 1009 code 18), once after a win: a card drawn at random is given
+		/// (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card drawn, four x (short item id, short count) in card order: the map table's four awards of the level. None
 		/// after a loss or twice.
 		/// </summary>
 		void OnCard(Link link, PacketReader request)
