@@ -139,9 +139,9 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// A row of the map table: type 0 is a city, 1 a dungeon, 2 a team dungeon; difficulty 0 normal, 1 hard. A level of the world map
-	/// also has its stamina cost, its daily limit (0 none), the experience and gold it gives, and the monsters the
-	/// server's fight puts on it (role type, count).
+	/// A row of the map table: type 0 is a city, 1 a dungeon, 2 a team dungeon; difficulty 0 normal, 1 hard. A level
+	/// of the world map also has its stamina cost, its daily limit (0 none), the experience and gold it gives, and the
+	/// monsters the server's fight puts on it (role type, count).
 	/// </summary>
 	public sealed class MapRow
 	{

@@ -12,14 +12,15 @@ namespace GameServer
 	/// then a plain fight the server plays a round a second (r2c_fight_hp, r2c_killed) from the heroes' and the
 	/// monsters' attributes, ended by a win (the level's stars r2c_update_attr 67, gold in the save attributes,
 	/// hero experience r2c_update_attr 35 / 43, then r2c_dungeon 50) or a loss (r2c_even 112, short 0); code 2
-	/// leave the level; code 4 the escort's skip (the boss's kill); code 5 the settlement's card (r2c_dungeon 5 and the item given); code 6 sweep a level
-	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
-	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
-	/// activity maps of the map table (expedition, trial, treasure cave, escort).
+	/// leave the level; code 4 the escort's skip (the boss's kill); code 5 the settlement's card (r2c_dungeon 5 and
+	/// the item given); code 6 sweep a level won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8
+	/// a land's box (short land id, sbyte box; r2c_dungeon 8). The levels are the map table's rows that the world map
+	/// table puts on a land, and the activity maps of the map table (expedition, trial, treasure cave, escort).
 	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance, played when
 	/// the client's map of it loads its wave, code 3; 977 code 1 a fight won played again), the weekly
 	/// challenge (1106: match a stand-in player, pick heroes round by round, then fight on the challenge map), the
-	/// expedition (977 code 3 begin a stage, fought on its map; code 2 reset), the fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
+	/// expedition (977 code 3 begin a stage, fought on its map; code 2 reset), a team boss's map, the fight screen's
+	/// chat line (channel 5) and the way back from a fight map (code 2 leave).
 	/// </summary>
 	sealed class Fight : IArea
 	{
@@ -34,9 +35,12 @@ namespace GameServer
 		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ALL = 66, ATTR_STAR_ONE = 67;
 		/// <summary>r2c_dungeon: enter, enter a client map, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
 		const sbyte DUNGEON_ENTERED = 1, DUNGEON_ENTERED_CLIENT = 2, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
-		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp); r2c_even 2: a team fight ends (sbyte 1 won, short seconds).</summary>
+		/// <summary>
+		/// r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp);
+		/// r2c_even 2: a team fight ends (sbyte 1 won, short seconds).
+		/// </summary>
 		const sbyte EVEN_FIGHT_LOST = 112, EVEN_LINE_HP = 4, EVEN_TEAM_FIGHT_END = 2;
-		/// <summary>1009 code 18: the team fight settlement's card (IcCombatSettlementCardUI.SendGetTeamCardAward), answered as a level's.</summary>
+		/// <summary>1009 code 18: a team fight settlement's card (IcCombatSettlementCardUI.SendGetTeamCardAward).</summary>
 		const short CMD_TEAM_DUNGEON = 1009;
 		const sbyte TEAM_CARD = 18;
 		/// <summary>EToClientMsg: OK, the card drawn, the box already taken, no attempts left today, too few stars, failed.</summary>
@@ -116,9 +120,10 @@ namespace GameServer
 
 		/// <summary>
 		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave (when
-		/// no fight runs); on a team boss's map (the team lobby sends the role there) its fight against the map's monsters
-		/// starts as a level's, unless it runs there already (its enter answer loads the map again); on a city its fight, if one still runs (the pause menu's way back), ends, and it hears how
-		/// many challenges it has left today (r2c_challenge 6), every level's stars (r2c_update_attr 66: short count x
+		/// no fight runs); on a team boss's map (the team lobby sends the role there) its fight against the map's
+		/// monsters starts as a level's, unless it runs there already (its enter answer loads the map again); on a city
+		/// its fight, if one still runs (the pause menu's way back), ends, and it hears how many challenges it has left
+		/// today (r2c_challenge 6), every level's stars (r2c_update_attr 66: short count x
 		/// (short map id, sbyte stars, sbyte wins); IcPlayer.AddGuanKaStar) and its realms' states (r2c_new_2_even 5:
 		/// sbyte count x (short realm id, int state); IcPlayer.ReadUpdateMijng).
 		/// </summary>
@@ -395,8 +400,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The settlement's card (code 5; a team boss's: 1009 code 18), once after a win: a card drawn at random is given
-		/// (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card drawn, four x (short item id, short count) in card order: the map table's four awards of the level. None
-		/// after a loss or twice.
+		/// (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card drawn, four x (short item id,
+		/// short count) in card order: the map table's four awards of the level. None after a loss or twice.
 		/// </summary>
 		void OnCard(Link link, PacketReader request)
 		{
@@ -412,7 +417,10 @@ namespace GameServer
 			m_world.Log("role {0} draws card {1} of level {2}: item {3} x{4}", role.DataId, card, mapId, cards[card].Item, cards[card].Count);
 		}
 
-		/// <summary>Gives the item as an award (Awards.Give: debris to the debris store, else onto the bag's stacks) and sends what changed; nothing when the bag is full.</summary>
+		/// <summary>
+		/// Gives the item as an award (Awards.Give: debris to the debris store, else onto the bag's stacks) and sends
+		/// what changed; nothing when the bag is full.
+		/// </summary>
 		void GiveItem(Link link, Role role, int itemId, int count)
 		{
 			var changes = new Changes();
@@ -504,7 +512,7 @@ namespace GameServer
 		readonly Dictionary<int, (int Realm, int Fight, int MapId)> m_realmFights = new Dictionary<int, (int, int, int)>();
 		/// <summary>r2c_new_2_even EV_MIJINGINFO 3: sbyte EToClientMsg, short realm id, int state bits (IcPlayer.UpdateMijingOne).</summary>
 		const sbyte MIJING_STATE = 3;
-		/// <summary>977 code 1 (EMapEventType.EMET_MiJingResult), sbyte 1 (EReplyCode.ERC_AfreshPlay); its answer, EV_MIJINGINFO 5: sbyte EToClientMsg.</summary>
+		/// <summary>977 code 1 (EMET_MiJingResult), sbyte 1 (ERC_AfreshPlay); answered by EV_MIJINGINFO 5 (sbyte EToClientMsg).</summary>
 		const sbyte EMET_MIJING_RESULT = 1, MIJING_AGAIN = 1, MIJING_OPEN = 5;
 
 		/// <summary>
@@ -598,13 +606,17 @@ namespace GameServer
 
 		#region The expedition
 		/// <summary>
-		/// 977 codes (Command) of the expedition (IcActivityYuanZhengUI): 2 reset, 3 begin; r2c_new_2_even answers with the
-		/// same code, 4 ends a stage's fight. The map table's sub-type of its map, its stages, the save attribute of the stages won.
+		/// 977 codes (Command) of the expedition (IcActivityYuanZhengUI): 2 reset, 3 begin; r2c_new_2_even answers with
+		/// the same code, 4 ends a stage's fight. The map table's sub-type of its map, its stages, the save attribute of
+		/// the stages won.
 		/// </summary>
 		const sbyte EV_YUANZHENGTIME = 2, EV_YUANZHENGBEGIN = 3, EV_YUANZHENGEND = 4;
 		const int EXPEDITION_SUB_TYPE = 1, EXPEDITION_STAGES = 15, SAVE_EXPEDITION = 24;
 
-		/// <summary>Role data id to its expedition's hp that carry on: the heroes' (data id to hp left) and the stage's opponents' (in order; none at a new stage).</summary>
+		/// <summary>
+		/// Role data id to its expedition's hp that carry on: the heroes' (data id to hp left) and the stage's opponents'
+		/// (in order; none at a new stage).
+		/// </summary>
 		readonly Dictionary<int, (Dictionary<int, int> Heroes, List<int> Opponents)> m_expeditions = new Dictionary<int, (Dictionary<int, int>, List<int>)>();
 
 		(Dictionary<int, int> Heroes, List<int> Opponents) ExpeditionOf(Role role)
