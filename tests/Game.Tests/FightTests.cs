@@ -160,15 +160,40 @@ namespace Game.Tests
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
-		/// <summary>How many of the first level's (2001) four table awards the bag holds.</summary>
+		[Fact]
+		public void WonLevelsStarsComeBackAtTheNextStart()
+		{
+			OpenLogin();
+			EnterCity("Brave01");
+			OpenLand(1);
+			WinLevel(0);
+			// The same device starts again: the role's stars come from the server, the next level stays open.
+			FrameLoop.Reset();
+			OpenLogin();
+			Commands.Click(LOGIN + "hasAccount/start");
+			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetApp().LoginAllOk && CGameWorld.MainRole().GetGuanStar(2001) == 3));
+			OpenLand(1);
+			Assert.Equal("3/12", Text(MAP + "land/schedule"));
+			Assert.True(ColliderOf(MAP + "land/levels/level1").enabled);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		/// <summary>How many of the first level's (2001) four table awards the role holds: three in the bag, the shard (4001) in the debris store.</summary>
 		static int LevelAwards()
 		{
-			return new[] { 1004, 1005, 4001, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item));
+			return new[] { 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item)) + CGameWorld.GetDebrisManage().GetDebrisCount(4001);
+		}
+
+		/// <summary>A new role holds a stack of each of the first level's bag awards, which its awards then join.</summary>
+		void GiveAwardStacks()
+		{
+			foreach (int item in new[] { 1004, 1005, 20016 }) Server.World.NewRoleItems.Add((item, 1));
 		}
 
 		[Fact]
 		public void LevelFightShowsTheHudThenTheSettlementAndGoesBackToTheCity()
 		{
+			GiveAwardStacks();
 			OpenLogin();
 			EnterCity("Brave01");
 			int gold = CGameWorld.MainRole().GetSaveAttr(0);
@@ -188,11 +213,11 @@ namespace Game.Tests
 			Assert.Equal(3, CGameWorld.MainRole().GetGuanStar(2001));
 			Assert.True(Until(() => Text(SETTLE + "heroes/hero0/exp") == "60"));
 			// The card is one of the level's four awards in the map table.
-			int items = LevelAwards();
+			int items = LevelAwards(), free = CGameWorld.MainRole().GetEmptyItemCount();
 			Assert.True(Until(() => GameObject.Find(SETTLE + "cards/card0") != null));
 			Commands.Click(SETTLE + "cards/card0");
-			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
-			Assert.True(LevelAwards() > items);
+			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null && LevelAwards() > items));
+			Assert.Equal(free, CGameWorld.MainRole().GetEmptyItemCount());
 			Commands.Click(SETTLE + "backCity");
 			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
 			Assert.Empty(FrameLoop.Exceptions);
@@ -201,6 +226,7 @@ namespace Game.Tests
 		[Fact]
 		public void ClearedLevelSweepsAndTheChestOpensOnceItsStarsAreReached()
 		{
+			GiveAwardStacks();
 			OpenLogin();
 			EnterCity("Brave01");
 			OpenLand(1);
@@ -215,10 +241,11 @@ namespace Game.Tests
 			Commands.Click(MAP + "land/levels/level0");
 			Frames(2);
 			int stamina = CGameWorld.MainRole().GetSaveAttr(1);
-			int items = LevelAwards();
+			int items = LevelAwards(), free = CGameWorld.MainRole().GetEmptyItemCount();
 			Commands.Click(MAP + "mapInfo/sweep");
 			Assert.True(Until(() => Text(MAP + "saoDang/list/template(Clone)/money") == "200"));
 			Assert.True(Until(() => LevelAwards() > items));
+			Assert.Equal(free, CGameWorld.MainRole().GetEmptyItemCount());
 			Assert.Equal("60", Text(MAP + "saoDang/list/template(Clone)/exp"));
 			Assert.True(Until(() => CGameWorld.MainRole().GetSaveAttr(1) == stamina - 5));
 			Commands.Click(MAP + "saoDang/close");
@@ -361,7 +388,16 @@ namespace Game.Tests
 			Commands.Click(SETTLE + "cards/card0");
 			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
 			Commands.Click(SETTLE + "backCity");
-			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
+			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap() && GameObject.Find(CITY + "adventure") != null));
+
+			// An exploration that finds the fight won asks to play it again: the server sends the role to its map, and it
+			// is fought to its settlement as the first time.
+			OpenLand(1);
+			Commands.Click(MAP + "land/boxes/miJing0");
+			Frames(2);
+			IcCommonUIManager.Instance.WorldMapUIManage.SetFightMiJing(0);
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2001 && CGameWorld.GetMap().IsClientDungeonMap() && Shown("fightUI")));
+			Assert.True(Until(() => Text(SETTLE + "gold/value") == "200"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 
@@ -421,6 +457,89 @@ namespace Game.Tests
 			Assert.Equal("Return", Text(SUCCESS + "next/text"));
 			Commands.Click(SUCCESS + "next");
 			Assert.True(Until(() => !CGameWorld.GetUIManager().IsHasWindow("fightSuccessPanel") && Shown("activitypanel")));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TreasureCaveCountsDownFromItsTimeLimit()
+		{
+			Server.World.NewRoleLevel = 20;
+			OpenLogin();
+			EnterCity("Brave01");
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "panels/supply/baoxiang");
+			// Level 20 plays the cave 2034, whose sixty seconds (map table) count down on the fight screen.
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2034 && Shown("fightUI") && (Text(FIGHT + "countDown") ?? "").Contains(":")));
+			Frames(5);
+			Assert.True(Shown("fightUI"));
+			Assert.InRange(IcCommonUIManager.Instance.CountDown, 50, 60);
+			Assert.False(CGameWorld.GetUIManager().IsHasWindow(LorviVanDefine.BAOXIANG_SUCCESS_PANEL));
+		}
+
+		[Fact]
+		public void EscortSkipWinsTheEscortAtOnce()
+		{
+			Server.World.NewRoleLevel = 40;
+			OpenLogin();
+			EnterCity("Brave01");
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "panels/supply/husong");
+			// Level 40 escorts on 2122; the HUD's skip (its button kept hidden) kills the monsters and reports the boss's kill.
+			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2122 && !string.IsNullOrEmpty(Text(FIGHT + "boss/name"))));
+			Frames(6);
+			GameObject skip = GameObject.Find(FIGHT + "boss").transform.parent.Find("goto").gameObject;
+			UIEventListener.Get(skip).onClick(skip);
+			// Won before the first round, the hero untouched: three stars (two after the server's rounds) and the escort's gold.
+			Assert.True(Until(() => Text(SETTLE + "gold/value") == "600"));
+			Assert.Equal(3, CGameWorld.MainRole().GetGuanStar(2122));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void ExpeditionStageIsWonCountedAndReset()
+		{
+			const string EXPEDITION = ACTIVITY + "content/activity_yuanzhen(Clone)/";
+			Server.World.NewRoleLevel = 35;
+			OpenLogin();
+			EnterCity("Brave01");
+			int gold = CGameWorld.MainRole().GetSaveAttr(0);
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "tabs/journey");
+			TapWhenShown(ACTIVITY + "panels/journey/yuanzheng");
+			TapWhenShown(EXPEDITION + "begin");
+			// The begin answer opens the team choice; its fight on the expedition map (5001) ends in the win's awards.
+			TapWhenShown(EXPEDITION + "select/start");
+			Assert.True(Until(() => Shown("fightSuccessPanel") && Text(SUCCESS + "items/slot(Clone)/root/num") == "500"));
+			Assert.Equal(gold + 500, CGameWorld.MainRole().GetSaveAttr(0));
+			TapWhenShown(SUCCESS + "next");
+			Assert.True(Until(() => Text(EXPEDITION + "level") == "Stages won: 1/15"));
+			TapWhenShown(EXPEDITION + "reset");
+			Assert.True(Until(() => Text(EXPEDITION + "level") == "Stages won: 0/15" && Message("The expedition has been reset.")));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TeamBossIsFoughtToItsSettlementAndCard()
+		{
+			const string TEAM = ACTIVITY + "content/activity_team(Clone)/";
+			Server.World.NewRoleLevel = 30;
+			OpenLogin();
+			EnterCity("Brave01");
+			int gold = CGameWorld.MainRole().GetSaveAttr(0);
+			TapWhenShown(CITY + "menu/activities");
+			TapWhenShown(ACTIVITY + "tabs/battle");
+			TapWhenShown(ACTIVITY + "panels/battle/team");
+			TapWhenShown(TEAM + "map/create");
+			Assert.True(Until(() => Text(TEAM + "team/roles/role0/name") == "Brave01"));
+			Tap(TEAM + "team/create/intoMap");
+			// After the countdown the boss's map (2201) is fought against its boss (map table) to the settlement.
+			Assert.True(Until(() => CGameWorld.GetMap() != null && CGameWorld.GetMap().m_iId == 2201));
+			Assert.True(Until(() => Shown("combatsettlement") && GameObject.Find(SETTLE + "cards/card0") != null));
+			Assert.Equal(gold + 800, CGameWorld.MainRole().GetSaveAttr(0));
+			int items = new[] { 1002, 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item));
+			Commands.Click(SETTLE + "cards/card0");
+			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
+			Assert.True(new[] { 1002, 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item)) > items);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

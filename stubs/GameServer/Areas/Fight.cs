@@ -12,30 +12,37 @@ namespace GameServer
 	/// then a plain fight the server plays a round a second (r2c_fight_hp, r2c_killed) from the heroes' and the
 	/// monsters' attributes, ended by a win (the level's stars r2c_update_attr 67, gold in the save attributes,
 	/// hero experience r2c_update_attr 35 / 43, then r2c_dungeon 50) or a loss (r2c_even 112, short 0); code 2
-	/// leave the level; code 5 the settlement's card (r2c_dungeon 5 and the item in the bag); code 6 sweep a level
-	/// won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8 a land's box (short land id, sbyte
-	/// box; r2c_dungeon 8). The levels are the map table's rows that the world map table puts on a land, and the
-	/// activity maps of the map table (trial, treasure cave, escort).
+	/// leave the level; code 4 the escort's skip (the boss's kill); code 5 the settlement's card (r2c_dungeon 5 and
+	/// the item given); code 6 sweep a level won with three stars (short map id, sbyte sweeps; r2c_dungeon 7); code 8
+	/// a land's box (short land id, sbyte box; r2c_dungeon 8). The levels are the map table's rows that the world map
+	/// table puts on a land, and the activity maps of the map table (expedition, trial, treasure cave, escort).
 	/// Also: a land's secret realm (977 code 6, explore: the realm's next fight, paid with endurance, played when
-	/// the client's map of it loads its wave, code 3), the weekly
+	/// the client's map of it loads its wave, code 3; 977 code 1 a fight won played again), the weekly
 	/// challenge (1106: match a stand-in player, pick heroes round by round, then fight on the challenge map), the
-	/// fight screen's chat line (channel 5) and the way back from a fight map (code 2 leave).
+	/// expedition (977 code 3 begin a stage, fought on its map; code 2 reset), a team boss's map, the fight screen's
+	/// chat line (channel 5) and the way back from a fight map (code 2 leave).
 	/// </summary>
 	sealed class Fight : IArea
 	{
 		const short CMD_DUNGEON = 1112;
-		const sbyte DUNGEON_ENTER = 1, DUNGEON_LEAVE = 2, DUNGEON_CARD = 5, DUNGEON_SWEEP = 6, DUNGEON_BOX = 8;
+		const sbyte DUNGEON_ENTER = 1, DUNGEON_LEAVE = 2, DUNGEON_KILL = 4, DUNGEON_CARD = 5, DUNGEON_SWEEP = 6, DUNGEON_BOX = 8;
 
-		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_ADD_ITEM = 2012, R2C_DUNGEON = 2022, R2C_FIGHT_HP = 2036, R2C_KILLED = 2038;
+		const short R2C_UPDATE_ATTR = 2005, R2C_EVEN = 2009, R2C_DUNGEON = 2022, R2C_FIGHT_HP = 2036, R2C_KILLED = 2038;
 		const short R2C_NEW_2_EVEN = 2043, R2C_CHALLENGE = 2051, L2C_CHAT = 2026;
 		/// <summary>r2c_dungeon 51: the role goes back to the city (CNetReceiver: IcSceneManager.ReturnToCity).</summary>
 		const sbyte DUNGEON_TO_CITY = 51;
-		/// <summary>r2c_update_attr: all save attributes, one level's stars.</summary>
-		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ONE = 67;
+		/// <summary>r2c_update_attr: all save attributes, every level's stars, one level's stars.</summary>
+		const sbyte ATTR_SAVE_ALL = 2, ATTR_STAR_ALL = 66, ATTR_STAR_ONE = 67;
 		/// <summary>r2c_dungeon: enter, enter a client map, refused (sbyte EToClientMsg), card, sweep, box, won (sbyte stars, short seconds).</summary>
 		const sbyte DUNGEON_ENTERED = 1, DUNGEON_ENTERED_CLIENT = 2, DUNGEON_FAIL = 3, DUNGEON_CARD_RESULT = 5, DUNGEON_SWEEP_RESULT = 7, DUNGEON_BOX_RESULT = 8, DUNGEON_WON = 50;
-		/// <summary>r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp).</summary>
-		const sbyte EVEN_FIGHT_LOST = 112, EVEN_LINE_HP = 4;
+		/// <summary>
+		/// r2c_even 112, short 0: the fight is lost (the revive choice); r2c_even 4: the heroes' hp (IcPlayer.UpLineHp);
+		/// r2c_even 2: a team fight ends (sbyte 1 won, short seconds).
+		/// </summary>
+		const sbyte EVEN_FIGHT_LOST = 112, EVEN_LINE_HP = 4, EVEN_TEAM_FIGHT_END = 2;
+		/// <summary>1009 code 18: a team fight settlement's card (IcCombatSettlementCardUI.SendGetTeamCardAward).</summary>
+		const short CMD_TEAM_DUNGEON = 1009;
+		const sbyte TEAM_CARD = 18;
 		/// <summary>EToClientMsg: OK, the card drawn, the box already taken, no attempts left today, too few stars, failed.</summary>
 		const sbyte MSG_OK = 0, MSG_CARD = 1, MSG_TAKEN = 31, MSG_NO_NUM = 35, MSG_STARS = 55, MSG_FAIL = 44;
 
@@ -79,6 +86,10 @@ namespace GameServer
 			public bool Challenge;
 			/// <summary>A secret realm's fight (realm id, fight index; realm 0 none): it counts no level star, the realm's fight instead.</summary>
 			public int Realm, RealmFight;
+			/// <summary>An expedition's stage: it counts no level star, the stage instead, and its hp carry on.</summary>
+			public bool Expedition;
+			/// <summary>A team boss's fight: it counts no level star and ends on r2c_even 2.</summary>
+			public bool Team;
 		}
 
 		/// <summary>Role data id to the last map it loaded.</summary>
@@ -90,10 +101,15 @@ namespace GameServer
 			LoadLands();
 			router.On(CMD_DUNGEON, DUNGEON_ENTER, OnEnter);
 			router.On(CMD_DUNGEON, DUNGEON_LEAVE, OnLeave);
+			router.On(CMD_DUNGEON, DUNGEON_KILL, OnKill);
 			router.On(CMD_DUNGEON, DUNGEON_CARD, OnCard);
+			router.On(CMD_TEAM_DUNGEON, TEAM_CARD, OnCard);
 			router.On(CMD_DUNGEON, DUNGEON_SWEEP, OnSweep);
 			router.On(CMD_DUNGEON, DUNGEON_BOX, OnBox);
 			router.On(CMD_MAP_EVENT, EV_MIJINGINFO, OnMiJing);
+			router.On(CMD_MAP_EVENT, EMET_MIJING_RESULT, OnMiJingAgain);
+			router.On(CMD_MAP_EVENT, EV_YUANZHENGBEGIN, OnExpeditionBegin);
+			router.On(CMD_MAP_EVENT, EV_YUANZHENGTIME, OnExpeditionReset);
 			router.On(CMD_CHALLENGE, CHALLENGE_JOIN, OnChallengeJoin);
 			router.On(CMD_CHALLENGE, CHALLENGE_EXIT, OnChallengeExit);
 			router.On(CMD_CHALLENGE, CHALLENGE_SELECT, OnChallengeSelect);
@@ -104,17 +120,31 @@ namespace GameServer
 
 		/// <summary>
 		/// The map the role has loaded: the secret realm's fight found for it starts when its map loads its wave (when
-		/// no fight runs); on a city its fight, if one still runs (the pause menu's way back), ends, and it hears how
-		/// many challenges it has left today (r2c_challenge 6).
+		/// no fight runs); on a team boss's map (the team lobby sends the role there) its fight against the map's
+		/// monsters starts as a level's, unless it runs there already (its enter answer loads the map again); on a city
+		/// its fight, if one still runs (the pause menu's way back), ends, and it hears how many challenges it has left
+		/// today (r2c_challenge 6), every level's stars (r2c_update_attr 66: short count x
+		/// (short map id, sbyte stars, sbyte wins); IcPlayer.AddGuanKaStar) and its realms' states (r2c_new_2_even 5:
+		/// sbyte count x (short realm id, int state); IcPlayer.ReadUpdateMijng).
 		/// </summary>
 		void OnMapLoaded(Link link, Role role, int mapId)
 		{
 			m_onMap[role.DataId] = mapId;
 			if (m_realmFights.TryGetValue(role.DataId, out var realm) && realm.MapId == mapId && !m_battles.ContainsKey(role.DataId)) StartRealmFight(link, role, realm);
+			MapRow team = m_world.Tables.Maps.FirstOrDefault(m => m.Id == mapId && m.Type == MapRow.TYPE_TEAM_DUNGEON);
+			if (team != null && !(m_battles.TryGetValue(role.DataId, out Battle running) && !running.Over && running.Map == team)) StartLevel(link, role, new Battle { Map = team, Team = true }, false);
 			if (!m_world.Tables.Maps.Any(m => m.Id == mapId && m.Type == MapRow.TYPE_CITY)) return;
 			if (m_battles.TryGetValue(role.DataId, out Battle battle)) battle.Over = true;
 			m_battles.Remove(role.DataId);
 			link.Send(new PacketWriter(R2C_CHALLENGE).Byte(CH_NUM).Short(ChallengesLeft(role)));
+			var stars = new PacketWriter(R2C_UPDATE_ATTR).Byte(ATTR_STAR_ALL).Short(Stars(role).Count);
+			foreach (var level in Stars(role)) stars.Short(level.Key).Byte(level.Value.Stars).Byte(level.Value.Wins);
+			link.Send(stars);
+			m_realms.TryGetValue(role.DataId, out var realms);
+			var states = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGUPDATE).Byte(realms == null ? 0 : realms.Count);
+			foreach (var state in realms ?? new Dictionary<int, int>()) states.Short(state.Key).Int(state.Value);
+			link.Send(states);
+			m_world.Log("role {0} has the stars of {1} levels and the states of {2} realms", role.DataId, Stars(role).Count, realms == null ? 0 : realms.Count);
 		}
 
 		/// <summary>Reads the world map's lands, their boxes and the level experience, as the client does (IcWorldMap, CRoleManager).</summary>
@@ -147,8 +177,8 @@ namespace GameServer
 			return m_world.Tables.Maps.FirstOrDefault(m => m.Id == mapId && m.Type == MapRow.TYPE_DUNGEON);
 		}
 
-		/// <summary>The map table's sub-types of the activity maps: trial (the golden city), treasure cave, escort.</summary>
-		static readonly int[] ACTIVITY_SUB_TYPES = { 2, 3, 12 };
+		/// <summary>The map table's sub-types of the activity maps: expedition, trial (the golden city), treasure cave, escort.</summary>
+		static readonly int[] ACTIVITY_SUB_TYPES = { EXPEDITION_SUB_TYPE, 2, 3, 12 };
 
 		Dictionary<int, (int Stars, int Wins)> Stars(Role role)
 		{
@@ -181,7 +211,7 @@ namespace GameServer
 			role.SaveAttrs[Role.SAVE_STAMINA] -= map.Stamina;
 			link.Send(SaveAttrs(role));
 
-			StartLevel(link, role, new Battle { Map = map }, false);
+			StartLevel(link, role, new Battle { Map = map, Expedition = map.SubType == EXPEDITION_SUB_TYPE }, false);
 		}
 
 		/// <summary>
@@ -200,6 +230,7 @@ namespace GameServer
 				battle.Monsters.Add(new Fighter { DataId = m_world.NewDataId(), MaxHp = monster.MaxHp, Hp = monster.MaxHp, Damage = MonsterDamage(monster.Level, monster.MaxHp) });
 				monsters.Add((monster.TypeId, monster.Level));
 			}
+			if (battle.Expedition) CarryHp(role, battle);
 			link.Send(EnterAnswer(map.Id, battle, monsters, clientMap));
 			link.Send(LineHp(battle));
 			m_battles[role.DataId] = battle;
@@ -282,19 +313,21 @@ namespace GameServer
 		/// <summary>
 		/// A win: the level keeps its best stars and counts a win today (r2c_update_attr 67: short map, sbyte stars,
 		/// sbyte wins), the level's gold goes to the role (all save attributes), its experience to each hero of the
-		/// fight (Awards.HeroExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round).
+		/// fight (Awards.HeroExp), a card may be drawn, then r2c_dungeon 50 (sbyte stars, short seconds: one a round). A
+		/// team boss's fight counts no stars and ends on r2c_even 2 instead.
 		/// </summary>
 		void Win(Link link, Role role, Battle battle)
 		{
 			battle.Over = true;
 			int stars = StarsOf(battle);
-			if (battle.Challenge)
+			if (battle.Challenge || battle.Expedition)
 			{
-				WinChallenge(link, role, battle, stars);
+				if (battle.Challenge) WinChallenge(link, role, battle, stars);
+				else EndExpedition(link, role, battle, true);
 				return;
 			}
 			if (battle.Realm != 0) WinRealm(link, role, battle);
-			else
+			else if (!battle.Team)
 			{
 				var all = Stars(role);
 				all.TryGetValue(battle.Map.Id, out var done);
@@ -305,9 +338,15 @@ namespace GameServer
 			link.Send(SaveAttrs(role));
 			foreach (Fighter hero in battle.Heroes) Awards.HeroExp(m_world, link, hero.Hero, battle.Map.Exp);
 			m_cards[role.DataId] = battle.Map.Id;
-			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
+			link.Send(battle.Team ? TeamFightEnd(true, battle) : new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_WON).Byte(stars).Short(battle.Rounds));
 			m_world.OnLevelWon(link, role, battle.Map.Id, battle.Monsters.Count);
 			m_world.Log("role {0} wins level {1} in {2} rounds: {3} stars, {4} gold, {5} experience", role.DataId, battle.Map.Id, battle.Rounds, stars, battle.Map.Money, battle.Map.Exp);
+		}
+
+		/// <summary>r2c_even 2 (IcSceneManager.TeamFightEnd): sbyte 1 won (0 lost), short seconds (one a round).</summary>
+		static PacketWriter TeamFightEnd(bool won, Battle battle)
+		{
+			return new PacketWriter(R2C_EVEN).Byte(EVEN_TEAM_FIGHT_END).Byte(won ? 1 : 0).Short(battle.Rounds);
 		}
 
 		void Lose(Link link, Role role, Battle battle)
@@ -315,8 +354,33 @@ namespace GameServer
 			battle.Over = true;
 			m_battles.Remove(role.DataId);
 			if (battle.Challenge) m_challenges.Remove(role.DataId);
-			link.Send(new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
+			if (battle.Expedition) EndExpedition(link, role, battle, false);
+			else link.Send(battle.Team ? TeamFightEnd(false, battle) : new PacketWriter(R2C_EVEN).Byte(EVEN_FIGHT_LOST).Short(0));
 			m_world.Log("role {0} loses level {1} after {2} rounds", role.DataId, battle.Map.Id, battle.Rounds);
+		}
+
+		/// <summary>The map table's sub-type of the escort maps, the kill type of a boss, the role level the escort's skip needs.</summary>
+		const int ESCORT_SUB_TYPE = 12, KILL_BOSS = 3, ESCORT_SKIP_LEVEL = 40;
+
+		/// <summary>
+		/// The escort's skip (IcFightUIMessage.OnClickGoTo: the client kills the monsters on screen and reports the
+		/// boss's kill, code 4: short map id, short monster type, short x, short z, sbyte kill type; sent again every 3 s
+		/// until answered): the escort's fight on that map is won at once (Win: r2c_dungeon 50, the settlement). Any other
+		/// report is let be.
+		/// </summary>
+		void OnKill(Link link, PacketReader request)
+		{
+			int mapId = request.ReadShort();
+			request.ReadShort();
+			request.ReadShort();
+			request.ReadShort();
+			int kill = request.ReadSByte();
+			Role role = link.Role;
+			if (role == null || kill != KILL_BOSS || role.Level < ESCORT_SKIP_LEVEL || !m_battles.TryGetValue(role.DataId, out Battle battle)
+				|| battle.Over || battle.Map.Id != mapId || battle.Map.SubType != ESCORT_SUB_TYPE) return;
+			foreach (Fighter monster in battle.Monsters) monster.Hp = 0;
+			m_world.Log("role {0} skips the escort {1}", role.DataId, mapId);
+			Win(link, role, battle);
 		}
 
 		/// <summary>
@@ -335,10 +399,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The settlement's card, once after a win: a card drawn at random goes to the bag (r2c_add_item: sbyte 0
-		/// the bag, int object id, item data), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card
-		/// drawn, four x (short item id, short count) in card order: the map table's four awards of the level. None
-		/// after a loss or twice.
+		/// The settlement's card (code 5; a team boss's: 1009 code 18), once after a win: a card drawn at random is given
+		/// (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card drawn, four x (short item id,
+		/// short count) in card order: the map table's four awards of the level. None after a loss or twice.
 		/// </summary>
 		void OnCard(Link link, PacketReader request)
 		{
@@ -351,18 +414,18 @@ namespace GameServer
 			var answer = new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_CARD_RESULT).Byte(MSG_CARD).Short(mapId).Byte(card);
 			foreach ((int item, int count) in cards) answer.Short(item).Short(count);
 			link.Send(answer);
+			m_world.Log("role {0} draws card {1} of level {2}: item {3} x{4}", role.DataId, card, mapId, cards[card].Item, cards[card].Count);
 		}
 
-		/// <summary>Puts the item in the bag and tells the client (r2c_add_item) of the new stack; nothing when the bag is full.</summary>
+		/// <summary>
+		/// Gives the item as an award (Awards.Give: debris to the debris store, else onto the bag's stacks) and sends
+		/// what changed; nothing when the bag is full.
+		/// </summary>
 		void GiveItem(Link link, Role role, int itemId, int count)
 		{
-			ItemType type = m_world.Tables.FindItem(itemId);
-			if (type == null || role.Bag.Count >= role.BagCapacity) return;
-			Item item = Item.Create(m_world, type, count);
-			role.Bag.Add(item);
-			var packet = new PacketWriter(R2C_ADD_ITEM).Byte(0).Int(item.ObjectId);
-			item.Write(packet);
-			link.Send(packet);
+			var changes = new Changes();
+			Awards.Give(m_world, role, -itemId, count, changes);
+			Awards.Send(link, role, changes);
 		}
 
 		/// <summary>
@@ -438,6 +501,8 @@ namespace GameServer
 		/// <summary>977, the map event command; code 6 (Command.EV_MIJINGINFO), then sbyte 1 explore.</summary>
 		const short CMD_MAP_EVENT = 977;
 		const sbyte EV_MIJINGINFO = 6, MIJING_EXPLORE = 1;
+		/// <summary>r2c_new_2_even 5 (Command.EV_YUANZHENGUPDATE): every realm's state.</summary>
+		const sbyte EV_YUANZHENGUPDATE = 5;
 		/// <summary>A realm's fights (each a bit of the realm's state), and the endurance an exploration costs.</summary>
 		const int MIJING_FIGHTS = 5, MIJING_ENDURANCE = 5;
 
@@ -447,6 +512,8 @@ namespace GameServer
 		readonly Dictionary<int, (int Realm, int Fight, int MapId)> m_realmFights = new Dictionary<int, (int, int, int)>();
 		/// <summary>r2c_new_2_even EV_MIJINGINFO 3: sbyte EToClientMsg, short realm id, int state bits (IcPlayer.UpdateMijingOne).</summary>
 		const sbyte MIJING_STATE = 3;
+		/// <summary>977 code 1 (EMET_MiJingResult), sbyte 1 (ERC_AfreshPlay); answered by EV_MIJINGINFO 5 (sbyte EToClientMsg).</summary>
+		const sbyte EMET_MIJING_RESULT = 1, MIJING_AGAIN = 1, MIJING_OPEN = 5;
 
 		/// <summary>
 		/// Explores a secret realm (IcPlayer.SendLookMijing: sbyte 1, short realm id; mijing.csv: realm id, land id,
@@ -483,6 +550,29 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// Plays a realm's fight won before again (IcMiJingUI.SetFightMijing, when the exploration found it: 977 code 1
+		/// EMET_MiJingResult, sbyte 1 ERC_AfreshPlay, short realm id, sbyte fight index): r2c_new_2_even EV_MIJINGINFO 5
+		/// (sbyte EToClientMsg; 44 for a fight not won), then r2c_dungeon eEnterClientDungeon (short map id, sbyte 0) sends
+		/// the role to the fight's map, where it is played as the first time.
+		/// </summary>
+		void OnMiJingAgain(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null || request.ReadSByte() != MIJING_AGAIN) return;
+			int realmId = request.ReadShort();
+			int fight = request.ReadSByte();
+			string[] realm = Read("mijing").FirstOrDefault(row => Int(row, 0) == realmId);
+			int state = 0;
+			if (m_realms.TryGetValue(role.DataId, out var states)) states.TryGetValue(realmId, out state);
+			bool won = realm != null && fight >= 0 && fight < MIJING_FIGHTS && (state & (1 << fight)) != 0;
+			link.Send(new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_MIJINGINFO).Byte(MIJING_OPEN).Byte(won ? MSG_OK : MSG_FAIL));
+			m_world.Log("role {0} plays fight {1} of realm {2} again{3}", role.DataId, fight, realmId, won ? "" : ": not won yet");
+			if (!won) return;
+			m_realmFights[role.DataId] = (realmId, fight, Int(realm, 3 + fight));
+			link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_ENTERED_CLIENT).Short(Int(realm, 3 + fight)).Byte(0));
+		}
+
+		/// <summary>
 		/// The client's map of the realm's fight loads its wave (CBaseMap.LoadWave, code 3 with the map id): the fight
 		/// is played there as a level's, on the map the client runs (r2c_dungeon eEnterClientDungeon), without stamina.
 		/// </summary>
@@ -511,6 +601,107 @@ namespace GameServer
 		int LandStars(Role role, int landId)
 		{
 			return m_lands.TryGetValue(landId, out List<int> maps) ? maps.Sum(m => Stars(role).TryGetValue(m, out var s) ? s.Stars : 0) : 0;
+		}
+		#endregion
+
+		#region The expedition
+		/// <summary>
+		/// 977 codes (Command) of the expedition (IcActivityYuanZhengUI): 2 reset, 3 begin; r2c_new_2_even answers with
+		/// the same code, 4 ends a stage's fight. The map table's sub-type of its map, its stages, the save attribute of
+		/// the stages won.
+		/// </summary>
+		const sbyte EV_YUANZHENGTIME = 2, EV_YUANZHENGBEGIN = 3, EV_YUANZHENGEND = 4;
+		const int EXPEDITION_SUB_TYPE = 1, EXPEDITION_STAGES = 15, SAVE_EXPEDITION = 24;
+
+		/// <summary>
+		/// Role data id to its expedition's hp that carry on: the heroes' (data id to hp left) and the stage's opponents'
+		/// (in order; none at a new stage).
+		/// </summary>
+		readonly Dictionary<int, (Dictionary<int, int> Heroes, List<int> Opponents)> m_expeditions = new Dictionary<int, (Dictionary<int, int>, List<int>)>();
+
+		(Dictionary<int, int> Heroes, List<int> Opponents) ExpeditionOf(Role role)
+		{
+			if (!m_expeditions.TryGetValue(role.DataId, out var e)) m_expeditions[role.DataId] = e = (new Dictionary<int, int>(), new List<int>());
+			return e;
+		}
+
+		/// <summary>The stage's fighters take the hp they were left with in the expedition (a hero at 0 does not fight).</summary>
+		void CarryHp(Role role, Battle battle)
+		{
+			var e = ExpeditionOf(role);
+			foreach (Fighter hero in battle.Heroes) hero.Hp = e.Heroes.TryGetValue(hero.DataId, out int hp) ? hp : hero.Hp;
+			for (int i = 0; i < battle.Monsters.Count && i < e.Opponents.Count; ++i) battle.Monsters[i].Hp = e.Opponents[i];
+		}
+
+		/// <summary>
+		/// Begins the next stage (44 once all are won): r2c_new_2_even 3, sbyte EToClientMsg, then on OK the heroes' hp
+		/// (sbyte count x (int data id, int hp)) and the opponents' hp (sbyte count x int hp) as the stage's fight will
+		/// have them (the expedition map's monsters, the hp carried on); the client then opens the team choice.
+		/// </summary>
+		void OnExpeditionBegin(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null) return;
+			MapRow map = m_world.Tables.Maps.FirstOrDefault(m => m.Type == MapRow.TYPE_DUNGEON && m.SubType == EXPEDITION_SUB_TYPE);
+			var answer = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGBEGIN);
+			if (map == null || role.SaveAttrs[SAVE_EXPEDITION] >= EXPEDITION_STAGES)
+			{
+				link.Send(answer.Byte(MSG_FAIL));
+				return;
+			}
+			var battle = new Battle { Map = map };
+			battle.Heroes.AddRange(role.Heroes.Select(FighterOf));
+			RoleType monster = m_world.Tables.FindRole(map.MonsterType);
+			for (int i = 0; monster != null && i < map.MonsterCount; ++i) battle.Monsters.Add(new Fighter { Hp = monster.MaxHp });
+			CarryHp(role, battle);
+			answer.Byte(MSG_OK).Byte(battle.Heroes.Count);
+			foreach (Fighter hero in battle.Heroes) answer.Int(hero.DataId).Int(hero.Hp);
+			answer.Byte(battle.Monsters.Count);
+			foreach (Fighter opponent in battle.Monsters) answer.Int(opponent.Hp);
+			link.Send(answer);
+			m_world.Log("role {0} begins expedition stage {1}", role.DataId, role.SaveAttrs[SAVE_EXPEDITION] + 1);
+		}
+
+		/// <summary>
+		/// A stage's fight ends: the heroes' hp left carry on, and a lost stage's opponents' too. Won, the stage counts
+		/// (save attribute 24) and its awards are given: the map's gold and one of its four items, drawn as a card is.
+		/// r2c_new_2_even 4: sbyte EToClientMsg, sbyte 1 won (0 lost: the client's revive panel), then when won the
+		/// opponents' hp (sbyte count x int hp) and the awards (sbyte count x (int EAwardType or item id, int count)).
+		/// </summary>
+		void EndExpedition(Link link, Role role, Battle battle, bool won)
+		{
+			var e = ExpeditionOf(role);
+			foreach (Fighter hero in battle.Heroes) e.Heroes[hero.DataId] = Math.Max(0, hero.Hp);
+			e.Opponents.Clear();
+			if (!won) e.Opponents.AddRange(battle.Monsters.Select(m => Math.Max(0, m.Hp)));
+			var end = new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGEND).Byte(MSG_OK).Byte(won ? 1 : 0);
+			if (won)
+			{
+				(int item, int count) = battle.Map.Awards[m_world.Random.Next(battle.Map.Awards.Count)];
+				var changes = new Changes();
+				Awards.Give(m_world, role, Awards.MONEY, battle.Map.Money, changes);
+				Awards.Give(m_world, role, -item, count, changes);
+				role.SaveAttrs[SAVE_EXPEDITION]++;
+				changes.SaveAttrs.Add(SAVE_EXPEDITION);
+				Awards.Send(link, role, changes);
+				end.Byte(battle.Monsters.Count);
+				foreach (Fighter opponent in battle.Monsters) end.Int(Math.Max(0, opponent.Hp));
+				end.Byte(2).Int(Awards.MONEY).Int(battle.Map.Money).Int(item).Int(count);
+			}
+			link.Send(end);
+			m_world.Log("role {0} {1} expedition stage {2}: {3} stages won", role.DataId, won ? "wins" : "loses", role.SaveAttrs[SAVE_EXPEDITION] + (won ? 0 : 1), role.SaveAttrs[SAVE_EXPEDITION]);
+		}
+
+		/// <summary>Resets the expedition: no stage won (all save attributes), every hp full again; r2c_new_2_even 2, sbyte OK.</summary>
+		void OnExpeditionReset(Link link, PacketReader request)
+		{
+			Role role = link.Role;
+			if (role == null) return;
+			m_expeditions.Remove(role.DataId);
+			role.SaveAttrs[SAVE_EXPEDITION] = 0;
+			link.Send(SaveAttrs(role));
+			link.Send(new PacketWriter(R2C_NEW_2_EVEN).Byte(EV_YUANZHENGTIME).Byte(MSG_OK));
+			m_world.Log("role {0} resets its expedition", role.DataId);
 		}
 		#endregion
 
