@@ -1601,6 +1601,7 @@ public class IcPlayer : IcRole
     /// currency, int guild id, string guild name, sbyte guild position, sbyte guild flag, sbyte rank
     /// (junxian);
     /// role attributes: sbyte count, count x (sbyte attribute id, int value);
+    /// its own skills: sbyte count, count x (short skill id, sbyte level);
     /// save attributes: eCSA_Number x int;
     /// values: short count, count x (sbyte type, sbyte sub type, int value) (see ReadValue);
     /// operating activities: sbyte count, count x (sbyte EOpActivityType, sbyte next day);
@@ -1640,6 +1641,12 @@ public class IcPlayer : IcRole
         m_iGuildQiZhi = pPacket.ReadSByte();
         m_iJunXianId = pPacket.ReadSByte();
         ReadSnapShot(pPacket);
+        int iSkills = pPacket.ReadSByte();
+        for (int i = 0; i < iSkills; ++i)
+        {
+            int iSkillId = pPacket.ReadShort();
+            LearnSkill(iSkillId, pPacket.ReadSByte());
+        }
         for (int i = 0; i < m_iSaveAttrs.Length; ++i)
         {
             m_iSaveAttrs[i] = pPacket.ReadInt();

@@ -106,15 +106,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The role as IcPlayer.ReadMainRoleInitInfo reads it: int data id, short role type id, string name, short
-		/// map id, sbyte VIP level, int VIP currency (diamonds), int guild id, string guild name, sbyte guild
-		/// position, sbyte guild flag, sbyte rank; sbyte count x (sbyte attribute id, int value); the save
-		/// attributes (38 ints); short count x (sbyte type, sbyte sub type, int value); the operating activities the role
-		/// takes part in: sbyte count x (sbyte EOpActivityType, sbyte next day); the operating-activity tabs running:
-		/// sbyte count x string eOperatingActivity name; the activity screens open: sbyte count x (sbyte
-		/// EActivityUIType, int number); the heroes: sbyte count, each int data id, short type id, sbyte formation place,
-		/// sbyte help place, sbyte count x (sbyte attribute id, int value), sbyte count x (short skill id, sbyte
-		/// level), sbyte count x (int object id, item data); int the first hero's data id.
+		/// The role as IcPlayer.ReadMainRoleInitInfo reads it: int data id, short role type id, string name, short map id,
+		/// sbyte VIP level, int VIP currency (diamonds), int guild id, string guild name, sbyte guild position, sbyte guild
+		/// flag, sbyte rank; sbyte count x (sbyte attribute id, int value); sbyte count x (short skill id, sbyte level) of
+		/// its own skills; the save attributes (38 ints); short count x (sbyte type, sbyte sub type, int value); the
+		/// operating activities the role takes part in: sbyte count x (sbyte EOpActivityType, sbyte next day); the
+		/// operating-activity tabs running: sbyte count x string eOperatingActivity name; the activity screens open: sbyte
+		/// count x (sbyte EActivityUIType, int number); the heroes: sbyte count, each int data id, short type id, sbyte
+		/// formation place, sbyte help place, sbyte count x (sbyte attribute id, int value), sbyte count x (short skill id,
+		/// sbyte level), sbyte count x (int object id, item data); int the first hero's data id.
 		/// </summary>
 		static PacketWriter WriteRole(PacketWriter p, Role role, World world)
 		{
@@ -122,6 +122,8 @@ namespace GameServer
 			p.Int(role.GuildId).String(role.GuildName).Byte(role.GuildPost).Byte(role.GuildFlag).Byte(role.JunXian);
 			p.Byte(role.Attrs.Count);
 			foreach (var attr in role.Attrs) p.Byte(attr.Key).Int(attr.Value);
+			p.Byte(role.Skills.Count);
+			foreach (var skill in role.Skills) p.Short(skill.Key).Byte(skill.Value);
 			foreach (int value in role.SaveAttrs) p.Int(value);
 			p.Short(role.Values.Count);
 			foreach (var value in role.Values) p.Byte(value.Key.Type).Byte(value.Key.Sub).Int(value.Value);

@@ -104,8 +104,6 @@ namespace GameServer
 		readonly Dictionary<int, int> m_nextPoint = new Dictionary<int, int>();
 		/// <summary>Data ids whose next skill point is awaited by a later action.</summary>
 		readonly HashSet<int> m_pointTimers = new HashSet<int>();
-		/// <summary>Data id to the map link the role's own skills were last told on.</summary>
-		readonly Dictionary<int, Link> m_skillsTold = new Dictionary<int, Link>();
 		/// <summary>What a new role starts with besides the login's: debris (item id, count), save attributes (index, value).</summary>
 		readonly List<(int Key, int Value)> m_newDebris = Pairs("GAME_SERVER_NEW_ROLE_DEBRIS"), m_newSave = Pairs("GAME_SERVER_NEW_ROLE_SAVE");
 
@@ -330,18 +328,11 @@ namespace GameServer
 		/// <summary>
 		/// Brings the role's skill points up to date and tells the client them and the next point's count-down; and
 		/// its rank, which the client takes with the role's data at the next login (r2c_even 85 names a fight role by
-		/// the data id CRoleManager keeps it under, which the player in the city is not). On a map link's first map
-		/// the role's own skills, each as a skill level's answer (r2c_pet_command 31): the client's login clears the
-		/// player's skills and reads none.
+		/// the data id CRoleManager keeps it under, which the player in the city is not).
 		/// </summary>
 		void OnMapLoaded(Link link, Role role, int mapId)
 		{
 			UpdatePoints(role, true);
-			if (!m_skillsTold.TryGetValue(role.DataId, out Link told) || told != link)
-			{
-				m_skillsTold[role.DataId] = link;
-				foreach (var skill in role.Skills) link.Send(new PacketWriter(R2C_PET_COMMAND).Byte(SERVANT_SKILL).Byte(MSG_OK).Int(role.DataId).Short(skill.Key).Byte(skill.Value));
-			}
 			int rank = RankByReputation(role.SaveAttrs[SAVE_REPUTATION]);
 			if (rank != role.JunXian)
 			{
