@@ -2296,6 +2296,7 @@ public class IcFightUIMessage : MonoBehaviour
 
     private void InitEscortGoTo()
     {
+        m_gotoButton.SetActive(m_pNowMap.IsEscortMap());
     }
 
     private void OnClickGoTo(GameObject go)

@@ -226,6 +226,7 @@ public class IcTeamManager
     public void ReadStartFightBigBoss(CG_CmdPacket pPacket)
     {
         int iSeconds = pPacket.ReadSByte();
+        IcCommonUIManager.Instance.SaveOldFightData(false);
         CBigBossPlayer[] teamRole = CGameWorld.GetUIDataManager().m_teamRole;
         for (int i = 0; i < teamRole.Length; ++i)
         {

@@ -484,11 +484,9 @@ namespace Game.Tests
 			EnterCity("Brave01");
 			TapWhenShown(CITY + "menu/activities");
 			TapWhenShown(ACTIVITY + "panels/supply/husong");
-			// Level 40 escorts on 2122; the HUD's skip (its button kept hidden) kills the monsters and reports the boss's kill.
+			// Level 40 escorts on 2122; the HUD's skip, shown on an escort map, kills the monsters and reports the boss's kill.
 			Assert.True(Until(() => CGameWorld.GetMap().m_iId == 2122 && !string.IsNullOrEmpty(Text(FIGHT + "boss/name"))));
-			Frames(6);
-			GameObject skip = GameObject.Find(FIGHT + "boss").transform.parent.Find("goto").gameObject;
-			UIEventListener.Get(skip).onClick(skip);
+			TapWhenShown(FIGHT + "goto");
 			// Won before the first round, the hero untouched: three stars (two after the server's rounds) and the escort's gold.
 			Assert.True(Until(() => Text(SETTLE + "gold/value") == "600"));
 			Assert.Equal(3, CGameWorld.MainRole().GetGuanStar(2122));
@@ -536,6 +534,7 @@ namespace Game.Tests
 			Assert.True(Until(() => CGameWorld.GetMap() != null && CGameWorld.GetMap().m_iId == 2201));
 			Assert.True(Until(() => Shown("combatsettlement") && GameObject.Find(SETTLE + "cards/card0") != null));
 			Assert.Equal(gold + 800, CGameWorld.MainRole().GetSaveAttr(0));
+			Assert.True(Until(() => Text(SETTLE + "gold/value") == "800"));
 			int items = new[] { 1002, 1004, 1005, 20016 }.Sum(item => CGameWorld.MainRole().GetBackPack().Count(item));
 			Commands.Click(SETTLE + "cards/card0");
 			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null));
