@@ -220,8 +220,9 @@ public class IcTeamManager
 
     /// <summary>
     /// Packet (l2c_even EEV_START_ATTACK_IFRIES), the fight starts: signed byte seconds until the
-    /// team enters the boss map (the server then changes the map). The team's players become the
-    /// fight's team (LorviVanDataManager.m_teamRole) and the team screen counts down.
+    /// team enters the boss map (the server then changes the map). The player's state is saved for
+    /// the settlement (IcCommonUIManager.SaveOldFightData), the team's players become the fight's
+    /// team (LorviVanDataManager.m_teamRole) and the team screen counts down.
     /// </summary>
     public void ReadStartFightBigBoss(CG_CmdPacket pPacket)
     {
