@@ -1723,6 +1723,11 @@ internal class CNetReceiver
 			   	{
 					IcCommonUIManager.Instance.PlaySound(IcAudioData.Query("qiang01"), 1.0f, false);
 				   	pPetOwner.LearnSkill(nSkillID, nSkillLevel);
+					IcHeroUiManage uiManager = IcCommonUIManager.Instance.HeroUiManage;
+					if (null != uiManager && null != uiManager.GetComponentInChildren<IcHeroSkillUi>())
+					{
+						uiManager.GetComponentInChildren<IcHeroSkillUi>().UpdateRole(uiManager, pPetOwner, true);
+					}
 				}
 				else
 				{

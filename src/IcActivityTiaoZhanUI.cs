@@ -101,7 +101,7 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
             if (slot != null)
             {
                 slot.ServedObj = pItem;
-                slot.NumStr = string.Format("{0}/{1}", CGameWorld.GetDebrisManage().GetDebrisCount(pInfo.m_iItemId), pInfo.m_iItemNum);
+                slot.NumStr = string.Format("{0}/{1}", CGameWorld.GetDebrisManage().GetDebrisCount(pInfo.m_iItemId), pItem.m_iVNum1);
                 // The screen opens the popup itself, in its plunder mode (OnSelectedSlot).
                 slot.IsOnInfo = false;
             }

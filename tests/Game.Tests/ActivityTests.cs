@@ -72,7 +72,8 @@ namespace Game.Tests
 			string screen = ACTIVITY + "content/activity_tiaozhan(Clone)/";
 			int page0 = CGameWorld.GetItemManager().GetLueDuoList().Count(l => l.m_iPage == 0);
 			Assert.Equal(page0, Find(screen + "debris").transform.childCount);
-			Assert.Equal("0/1", Text(screen + "debris/slot(Clone)/root/num"));
+			stLueDuoInfo first = CGameWorld.GetItemManager().GetLueDuoList().First(l => l.m_iPage == 0);
+			Assert.Equal("0/" + CGameWorld.GetItemManager().Search(first.m_iItemId).m_iVNum1, Text(screen + "debris/slot(Clone)/root/num"));
 
 			// Its debris asks for players to plunder: the server's three, in the rows.
 			Click(screen + "debris/slot(Clone)");

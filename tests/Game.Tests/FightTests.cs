@@ -218,6 +218,11 @@ namespace Game.Tests
 			Commands.Click(SETTLE + "cards/card0");
 			Assert.True(Until(() => GameObject.Find(SETTLE + "backCity") != null && LevelAwards() > items));
 			Assert.Equal(free, CGameWorld.MainRole().GetEmptyItemCount());
+			// A second card is refused at once: the wait closes before its timeout.
+			float clicked = Time.time;
+			Commands.Click(SETTLE + "cards/card1");
+			Assert.True(CGameWorld.GetApp().IsWaitUIOpen());
+			Assert.True(Until(() => !CGameWorld.GetApp().IsWaitUIOpen()) && Time.time - clicked < 5);
 			Commands.Click(SETTLE + "backCity");
 			Assert.True(Until(() => Shown("cityui") && CGameWorld.GetMap().IsMainCityMap()));
 			Assert.Empty(FrameLoop.Exceptions);

@@ -300,8 +300,9 @@ namespace Game.Tests
 			Assert.True(Until(() => player.FindSkill(101).m_iLevel == 2));
 			Assert.True(Until(() => player.GetSaveAttr(SAVE_GOLD) == 1000 - cost && player.GetSaveAttr(SAVE_SKILL_POINTS) == 4));
 			Assert.Equal(2, ServerRole.Skills[101]);
-			Click(HERO + "skills/list/s0");
+			// The answer draws the open window anew.
 			Assert.Equal("Lv2", Text(HERO + "skills/list/s0/level"));
+			Assert.Equal(string.Format("{0}：{1}/{2}", Language.Get("SkillPoint"), 4, 10), Text(HERO + "skills/points"));
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 

@@ -159,7 +159,7 @@ namespace Game.Tests
 			Tap("UIRoot/equipiteminfo(Clone)/normal/hecheng");
 			// The answer draws the screen's count anew, after the debris' count and the item have come.
 			int left = 12 - debris.m_iVNum1;
-			Assert.True(Until(() => Text(PLUNDER + "debris/slot(Clone)/root/num") == left + "/1"));
+			Assert.True(Until(() => Text(PLUNDER + "debris/slot(Clone)/root/num") == left + "/" + debris.m_iVNum1));
 			Assert.Equal(left, CGameWorld.GetDebrisManage().GetDebrisCount(4001));
 			Assert.Equal(made + 1, InBag(debris.m_iVNum0));
 			Assert.Equal(left, ServerRole.Debris[4001]);

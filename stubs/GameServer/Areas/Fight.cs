@@ -401,12 +401,19 @@ namespace GameServer
 		/// <summary>
 		/// The settlement's card (code 5; a team boss's: 1009 code 18), once after a win: a card drawn at random is given
 		/// (GiveItem), then r2c_dungeon 5: sbyte 1 (drawn), short map id, sbyte the card drawn, four x (short item id,
-		/// short count) in card order: the map table's four awards of the level. None after a loss or twice.
+		/// short count) in card order: the map table's four awards of the level. After a loss or a second time it is
+		/// refused: r2c_dungeon 5 with sbyte 44 (failed).
 		/// </summary>
 		void OnCard(Link link, PacketReader request)
 		{
 			Role role = link.Role;
-			if (role == null || !m_cards.TryGetValue(role.DataId, out int mapId)) return;
+			if (role == null) return;
+			if (!m_cards.TryGetValue(role.DataId, out int mapId))
+			{
+				link.Send(new PacketWriter(R2C_DUNGEON).Byte(DUNGEON_CARD_RESULT).Byte(MSG_FAIL));
+				m_world.Log("role {0} is refused a card", role.DataId);
+				return;
+			}
 			m_cards.Remove(role.DataId);
 			var cards = m_world.Tables.Maps.First(m => m.Id == mapId).Awards;
 			int card = m_world.Random.Next(cards.Count);
