@@ -341,11 +341,14 @@ public class CIsItem : IcSlotObject
         if (!csv.TextGetInt(out m_iXianZhiNum, IcCSVFile.NEXTWORD)) { return false; }
         if (!csv.TextGetInt(out this.m_iPackType, IcCSVFile.NEXTWORD)) { return false; }
         if (!csv.TextGetInt(out itemId, IcCSVFile.NEXTWORD)) { return false; }
-        // A value of 1 sets the flag to true; any other value leaves the current value, which
-        // defaults to true.
+        // A value of 1 sets the flag to true; any other value sets it to false.
         if (itemId == 1)
         {
             this.m_bLiKaiBeiBao = true;
+        }
+        else
+        {
+            this.m_bLiKaiBeiBao = false;
         }
         if (!csv.TextGetInt(out this.m_iPriceJinBi, IcCSVFile.NEXTWORD)) { return false; }
         if (!csv.TextGetInt(out itemId, IcCSVFile.NEXTWORD)) { return false; }
