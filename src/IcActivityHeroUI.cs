@@ -487,10 +487,9 @@ public class IcActivityHeroUI : MonoBehaviour
 
         for (int i = 0; i < 3; i++)
         {
-            // The collider is switched off for locked difficulties so they cannot be clicked. This
-            // reads m_allShiLian[i] for all three indices, so the list needs at least three
-            // entries.
-            if (m_diffButton[i] !=null && m_diffCollider != null && m_allShiLian[i] != null)
+            // The collider is switched off for locked difficulties so they cannot be clicked.
+            // Indices beyond the loaded list are skipped.
+            if (m_diffButton[i] !=null && m_diffCollider != null && i < m_allShiLian.Count && m_allShiLian[i] != null)
 			{
                     if (m_allShiLian[i].m_iOpenLvl <= level)
                     {
