@@ -319,6 +319,10 @@ public class IcAdvanceItem : MonoBehaviour
         // Rebuilds the panel from the updated item, so the next tier and material count are
         // current.
         SetInfo(m_selRole, m_selCobj);
+        if (null != m_Effect)
+        {
+            m_Effect.SetActive(true);
+        }
         if (IcCommonUIManager.Instance.TextEffectUIManage != null)
         {
             IcCommonUIManager.Instance.TextEffectUIManage.SetEffect(accNumlist);
