@@ -759,6 +759,7 @@ public class IcAttributePanelManage : MonoBehaviour {
         }
         else {
             this.CreateRole();
+            m_roleTypeId = 0;
             if (m_modeRole != null) {
                 SetRoleModeView(m_modeRole);
             }
@@ -779,6 +780,7 @@ public class IcAttributePanelManage : MonoBehaviour {
         }
         if (item != null && needNum >= 0) {
             m_advanceObjNo.SetActive(false);
+            m_advanceObjOk.SetActive(true);
             int nowNum = 0;
             if (item.m_eType == EIsType.EIS_ITEM_DEBRIS || item.m_eType == EIsType.EIS_SEVANT_DEBRIS) {
                 nowNum = CGameWorld.GetDebrisManage().GetDebrisCount(item.m_iItemID);
