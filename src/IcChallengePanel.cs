@@ -176,8 +176,8 @@ public class IcChallengePanel : MonoBehaviour
     /// </summary>
     public Vector2 GetPointPostion( Vector2 aPoint, Vector2 bPoint, float fAngle)
     {
-        float cha = Mathf.Abs(aPoint.x - bPoint.x)/2;
-        float chb = Mathf.Abs(aPoint.y - bPoint.y)/2;
+        float cha = (bPoint.x - aPoint.x)/2;
+        float chb = (aPoint.y - bPoint.y)/2;
         float cc = Mathf.Sqrt(cha*cha + chb*chb);
         float fL = cc / Mathf.Tan(Mathf.Abs(fAngle) / 2);
         Vector2 pVA;
