@@ -144,6 +144,11 @@ public class IcChatTipUI : MonoBehaviour
     {
         // Runs before Start on first enable, so it fills the text at once without waiting for the
         // regulator.
+        if (ChatUIData == null)
+        {
+            return;
+        }
+
         if (!m_isOnlyGuildTip)
         {
             m_logList = ChatUIData.GetChatList(); 
