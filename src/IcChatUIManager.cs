@@ -36,6 +36,7 @@ public class IcChatUIManager : IcSwitchEffect {
     public Transform m_speek;
 	
     private float chatlogsSizeY;
+    private Dictionary<GameObject, float> m_panelSizeY = new Dictionary<GameObject, float>();
     private Vector4 chatClipping;
 
     private Vector3 buttonDownPosition;
@@ -507,6 +508,7 @@ public class IcChatUIManager : IcSwitchEffect {
     {
         CUtil.DeleteAllChildren(chatlogs);
         chatlogsSizeY = 0f;
+        m_panelSizeY[chatlogs] = 0f;
         for (int i = 0; i < list.Count; i++)
         {
             GameObject go = NGUITools.AddChild(chatlogs, chatlog);
@@ -531,6 +533,7 @@ public class IcChatUIManager : IcSwitchEffect {
      
             float sizeY = logInfo.GetChatLogSize();
             chatlogsSizeY +=sizeY;
+            m_panelSizeY[chatlogs] = chatlogsSizeY;
             if (chatlogsSizeY == 0)
             {
                 return;
@@ -546,8 +549,8 @@ public class IcChatUIManager : IcSwitchEffect {
     }
     /// <summary>
     /// Appends one entry and keeps at most about 20 children. With 23 children, the first 3 are
-    /// destroyed. Placement continues from chatlogsSizeY, so it depends on the running total from
-    /// the last full rebuild.
+    /// destroyed. Placement continues from this panel's own running total, kept since its last
+    /// full rebuild.
     /// </summary>
     void UpdateCurrentChatInfo(UIPanel chatlogs, List<LogData> list, LogData data,sbyte channel)
     {
@@ -577,9 +580,11 @@ public class IcChatUIManager : IcSwitchEffect {
             _input.text = string.Empty;
         }
 
+        float panelSizeY;
+        m_panelSizeY.TryGetValue(chatlogs.gameObject, out panelSizeY);
         if (list.Count > 1)
         {
-            go.transform.localPosition = new Vector3(0f, -chatlogsSizeY, -1.0f);
+            go.transform.localPosition = new Vector3(0f, -panelSizeY, -1.0f);
         }
         else
         {
@@ -588,13 +593,14 @@ public class IcChatUIManager : IcSwitchEffect {
 
      
         float sizeY = logInfo.GetChatLogSize();
-        chatlogsSizeY +=sizeY;
+        panelSizeY +=sizeY;
+        m_panelSizeY[chatlogs.gameObject] = panelSizeY;
 
-        if (chatlogsSizeY == 0)
+        if (panelSizeY == 0)
         {
             return;
         }
-        if (chatlogsSizeY > chatClipping.w)
+        if (panelSizeY > chatClipping.w)
             RoleToPosition(chatlogs,go, sizeY);
     }
 
@@ -834,9 +840,9 @@ public class IcChatUIManager : IcSwitchEffect {
                 {
                     bias -= 15;
                 }
-                // Adds to the button's current x rather than to m_posRecord.x, so repeated calls
-                // on the private channel accumulate until a non-private call resets the position.
-                float newX = m_RecordBtn.transform.localPosition.x + sizeX - bias;
+                // Offsets from m_posRecord.x, so repeated calls on the private channel give the
+                // same position.
+                float newX = m_posRecord.x + sizeX - bias;
                 m_RecordBtn.transform.localPosition = new Vector3(newX, m_posRecord.y, m_posRecord.z);
                 _input.richtext.maxLineWidth = m_lineWidth - (int)sizeX;
             }
