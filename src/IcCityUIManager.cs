@@ -658,6 +658,10 @@ public class IcCityUIManager : MonoBehaviour
     private void UpdateExp()
     {
         m_fightRole = CGameWorld.FightRole();
+        if (m_fightRole == null)
+        {
+            return;
+        }
         // Attribute 22 is used as the level and 23 as the current experience of the fight role.
         int level = m_fightRole.GetAttr(22);
         int exp = m_fightRole.GetAttr(23);
