@@ -446,6 +446,7 @@ public class IcCombatSettlementUI : MonoBehaviour
 
         if (m_result != null)
         {
+            m_result.spriteName = imageName;
             iTween.ScaleFrom(m_result.gameObject, iTween.Hash("scale", new Vector3(404, 108, 1), "time", 0.1f, "easetype", iTween.EaseType.easeInCubic));
         }
 
