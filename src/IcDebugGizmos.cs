@@ -84,9 +84,8 @@ public class IcDebugGizmos : MonoBehaviour
         if (go != null)
         {
             go.transform.position = position;
-            // Radius is used directly as the scale, so on a unit primitive it behaves as a
-            // diameter.
-            go.transform.localScale = new Vector3(radius, radius, radius);
+            // The unit primitive has a diameter of 1, so the scale is twice the radius.
+            go.transform.localScale = new Vector3(radius * 2f, radius * 2f, radius * 2f);
             SetDebugGoColor(go, color);
         }
     }
