@@ -181,6 +181,11 @@ public class IcEquipItem : MonoBehaviour {
                 {
                     ItemFightSympleEnable = true;
                     ItemFightSympleColor = Color.green;
+                    if(m_itemFightSymple!=null)
+                    {
+                        Vector3 up = m_itemFightSymple.cachedTransform.localScale;
+                        m_itemFightSymple.cachedTransform.localScale = new Vector3(up.x, Mathf.Abs(up.y), up.z);
+                    }
                     ItemFightNum = IcColorDB.GetColorFormatStr(Color.white,pObj.GetChengZhang().ToString("F2"));
                 }
                 else if (chengzhang == 0)
@@ -196,9 +201,9 @@ public class IcEquipItem : MonoBehaviour {
                     {
                         Vector3 fight = m_itemFightSymple.cachedTransform.localScale;
                         // The arrow sprite is reused for the red case by flipping its Y scale, so
-                        // it points down. Nothing flips it back: if the same entry is refreshed
-                        // into the red branch again, the arrow turns upright again.
-                        m_itemFightSymple.cachedTransform.localScale = new Vector3(fight.x, -fight.y, fight.z);
+                        // it points down. The green case sets it upright again, so repeated
+                        // refreshes keep the arrow pointing the right way.
+                        m_itemFightSymple.cachedTransform.localScale = new Vector3(fight.x, -Mathf.Abs(fight.y), fight.z);
                     }                   
                     ItemFightNum = IcColorDB.GetColorFormatStr(Color.white,pObj.GetChengZhang().ToString("F2"));
                 }
