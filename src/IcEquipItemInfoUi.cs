@@ -159,6 +159,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
 	    private int m_equipIndex = (int)INFO_EQUIP;
 	    [SerializeField]
 	    private GameObject m_tuiJianPrefab;
+	    private System.Collections.Generic.List<GameObject> m_tuiJianRows = new System.Collections.Generic.List<GameObject>();
 		#endregion
 
 #pragma warning restore 649
@@ -211,6 +212,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
 			m_heishiType = type;
 			m_index	=	iBuyIndex;
 			m_yzShopData = data;
+			m_vipShopData = null;
 
 		    // debrisVNumOne is assigned but not read in this method.
 		    bool isDebris = false;
@@ -240,6 +242,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
         {
             m_heishiType = type;
             m_vipShopData = data;
+            m_yzShopData = null;
 
             bool isDebris = false;
             int debrisVNumOne = 0;
@@ -281,17 +284,17 @@ public class IcEquipItemInfoUi : MonoBehaviour
                 // no debris is passed, both are the same.
                 m_pNowItem = debrisItem == null ? pItem : debrisItem;
             }
-			// The slot is created only once per popup instance. Later calls reuse it, so ServedObj
-			// is refreshed here only on the first fill; InitData overwrites it afterwards.
+			// The slot is created only once per popup instance. Later calls reuse it, and ServedObj
+			// is refreshed on every fill; InitData overwrites it afterwards.
 			if (null == m_nowItemSlot && null != m_nowSlot && null != m_templateSlot)
 			{
 				CUtil.DeleteAllChildren(m_nowSlot);
 				m_nowItemSlot = CUtil.AddChild(m_nowSlot, m_templateSlot).GetComponent<IcSlot>();
-				if (null != m_nowItemSlot)
-				{
-					m_nowItemSlot.ServedObj = pItem;
-					m_nowItemSlot.IsEnable = false;
-				}
+			}
+			if (null != m_nowItemSlot)
+			{
+				m_nowItemSlot.ServedObj = pItem;
+				m_nowItemSlot.IsEnable = false;
 			}
 
 		    InitTuiJianPart();
@@ -1971,11 +1974,21 @@ public class IcEquipItemInfoUi : MonoBehaviour
 			System.Collections.Generic.List<int> tuijianItems = CGameWorld.GetItemManager().GetEquipTuiJianItems(
 				((int)m_pNowItem.m_iItemID), part, metier);
 
-			// Rows are appended under the part without clearing it, 100 units apart downward.
-			// Repeated InitItemData calls on a reused popup stack extra rows.
+			for (int i = 0; i < m_tuiJianRows.Count; i++)
+			{
+				if (null != m_tuiJianRows[i])
+				{
+					CUtil.Destroy(m_tuiJianRows[i]);
+				}
+			}
+			m_tuiJianRows.Clear();
+
+			// Rows from the previous fill are removed, then new rows are added under the part,
+			// 100 units apart downward.
 			for (int i = 0; i < tuijianItems.Count; i++)
 			{
 				GameObject partObj = CUtil.AddChild(m_equipTuiJianPart, m_tuiJianPrefab);
+				m_tuiJianRows.Add(partObj);
 				partObj.transform.localPosition = new Vector3(0, i * -100);
 				IcEquipTuiJianItemUI info = partObj.GetComponent<IcEquipTuiJianItemUI>();
 				if (null != info)
