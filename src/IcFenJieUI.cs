@@ -247,6 +247,7 @@ public class IcFenJieUI : MonoBehaviour
     {
         if (m_selServant.Count == 0)
         {
+            m_iAddItem = 0;
             m_seledObj.SetActive(false);
             m_noneSeledObj.SetActive(true);
             return;
@@ -507,6 +508,10 @@ public class IcFenJieUI : MonoBehaviour
         }
         // With 6 per page, 13 heroes need 3 pages.
         m_iMaxPage = CUtil.GetMaxPage(m_freeServant.Count, 6);
+        if (m_currentPage >= m_iMaxPage)
+        {
+            m_currentPage = Mathf.Max(0, m_iMaxPage - 1);
+        }
     }
 
     string PageLab
