@@ -133,6 +133,9 @@ public class IcFightUIManager : MonoBehaviour
     /// </summary>
 	private void InitChat()
 	{
+		chatTextPosition = chatText.label.transform.localPosition;
+		chatlogPanelPosition = chatlogPanel.transform.localPosition;
+		chatlogPanelClip = chatlogPanel.clipRange;
 		if (null != ChatData)
 		{
 			// Cleared on open so a message flagged before this panel existed is not shown as new.
