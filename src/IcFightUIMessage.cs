@@ -1537,14 +1537,18 @@ public class IcFightUIMessage : MonoBehaviour
             }
         }
 
-        // The first call always flips the state once; the second runs only if the flipped state
-        // still differs from the request. Example: requesting true while off turns it on once;
+        // Requesting false while already off does nothing. Otherwise the first call flips the
+        // state once; the second runs only if the flipped state still differs from the request.
+        // Example: requesting true while off turns it on once;
         // requesting true while on turns it off, then back on, which re-runs the tank selection
         // and auto-system binding.
-        this.TriggerAutoFightButton(null);
-        if (bAutoFight != m_autoFight)
+        if (bAutoFight || m_autoFight)
         {
             this.TriggerAutoFightButton(null);
+            if (bAutoFight != m_autoFight)
+            {
+                this.TriggerAutoFightButton(null);
+            }
         }
     }
 
