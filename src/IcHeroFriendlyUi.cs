@@ -215,9 +215,10 @@ public class IcHeroFriendlyUi : MonoBehaviour
         {
             int attr = m_indexToAttr[index];
             string attrName = CRoleDefine.GetRoleAttrString(attr);
-            // The bonus fields are read without a null check, unlike GetAffectImprove.
+            // With no bonus entry for this class and level, the bonus stays 0.
             stAffect affect = CGameWorld.GetAffectManger().GetFavorAffect(metier, favorLvl);
             int aug = 0;
+            if (affect != null)
             switch (index)
             {
                 case 0: aug = affect.iHpAugm; break;
