@@ -577,7 +577,7 @@ public class IcItemChuChuInfoUI : MonoBehaviour
                     else if (CGameWorld.GetUIManager().IsHasWindow("shoppanel"))
                     {
                         CGameWorld.GetUIDataManager().closeType = ECloseType.ECT_ShopPanel;
-                        IcCommonUIManager.Instance.SetWindow("equippanel", false);
+                        IcCommonUIManager.Instance.SetWindow("shoppanel", false);
                     }
                     else if (CGameWorld.GetUIManager().IsHasWindow("worldmapui"))
                     {
