@@ -326,13 +326,16 @@ public class IcJunXianPanel : MonoBehaviour
                 }
             }
 
-            //战勋消耗
-            long iNeedZhanXun = m_pNowSkill.GetSkillInfo().GetLevelInfo(1, (int)ESkillLevelInfo.ESLI_NowZhanXun) * (95 + 5 * iNowLvl) / 100;
-            m_needZhanXun.text = iNeedZhanXun.ToString();
+            if (null != m_pNowSkill)
+            {
+                //战勋消耗
+                long iNeedZhanXun = m_pNowSkill.GetSkillInfo().GetLevelInfo(1, (int)ESkillLevelInfo.ESLI_NowZhanXun) * (95 + 5 * iNowLvl) / 100;
+                m_needZhanXun.text = iNeedZhanXun.ToString();
 
-            //技能银币消耗
-            long iNeedMoney = m_pNowSkill.GetSkillInfo().GetLevelInfo(1, (int)ESkillLevelInfo.ESLI_NeedMoney) * iNowLvl;
-            m_needMoney.text = iNeedMoney.ToString();
+                //技能银币消耗
+                long iNeedMoney = m_pNowSkill.GetSkillInfo().GetLevelInfo(1, (int)ESkillLevelInfo.ESLI_NeedMoney) * iNowLvl;
+                m_needMoney.text = iNeedMoney.ToString();
+            }
         }
         else
         {
