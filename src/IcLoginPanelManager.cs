@@ -1153,7 +1153,7 @@ public class IcLoginPanelManager : MonoBehaviour
             return;
         }
 
-        m_accountText = string.IsNullOrEmpty(m_loginAccount.text) ? m_loginAccount.label.text : m_loginAccount.text;
+        m_accountText = string.IsNullOrEmpty(m_loginAccount.text) ? (GetSystemInfo(UserName) ? UserName : m_loginAccount.label.text) : m_loginAccount.text;
         m_passwordText = string.IsNullOrEmpty(m_loginPassword.text) ? m_loginPassword.label.text : m_loginPassword.text;
        
         if ((!string.IsNullOrEmpty(m_accountText)) && (!string.IsNullOrEmpty(m_passwordText)) && (!string.IsNullOrEmpty(UserServer)))

@@ -97,6 +97,14 @@ namespace Game.Tests
 			Assert.Equal(LoginHash("123456"), Server.World.FindAccount(device).Password);
 			Assert.Equal(device, PlayerPrefs.GetString("userName"));
 			Assert.Equal("123456", PlayerPrefs.GetString("userPassword"));
+
+			// At the next start the account window shows the device's account as the visitor, and its login goes in with it.
+			Restart();
+			Commands.Click(LOGIN + "hasAccount/changeAccount");
+			Assert.Equal(Language.Get("LOGIN_VISITOR"), Text(LOGIN + "common/login/account/text"));
+			Commands.Click(LOGIN + "common/login/login");
+			Assert.True(Until(() => Shown("createrole")));
+			Assert.Equal(device, CGameWorld.GetApp().UserName);
 		}
 
 		[Fact]
