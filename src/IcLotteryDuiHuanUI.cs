@@ -239,9 +239,18 @@ public class IcLotteryDuiHuanUI : MonoBehaviour
 			pSlot.IsEnable = false;
 		}
 
+		if (m_pNowRole == null)
+		{	//未拥有此将
+			m_starfullTip.SetActive(false);
+			isStarFull = false;
+
+			m_sliderHaveNum.gameObject.transform.parent.gameObject.SetActive(false);
+			m_sliderHaveNum.sliderValue = 0f;
+			m_lableHaveNum.text = string.Format(Language.Get("FormatNowHave"), iNowNum);
+		}
 		// Star 4 and above counts as full: the progress bar is hidden and the exchange button only
 		// shows an error.
-		if ( m_pNowRole.GetAttr((short) EFighterAttr.EFighterAttr_Star) < 4)
+		else if ( m_pNowRole.GetAttr((short) EFighterAttr.EFighterAttr_Star) < 4)
 		{	//不满星状态
 			m_starfullTip.SetActive(false);
 			isStarFull = false;
