@@ -185,6 +185,7 @@ public class IcMakePanelManage : MonoBehaviour
     public void SelectRoleUpdateInfo()
     {
         Clear();
+        CGameWorld.GetUIDataManager().SelectItem = null;
         RefreshPlayerItemInfo();
     }
 
