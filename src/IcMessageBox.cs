@@ -104,6 +104,10 @@ public class IcMessageBox : MonoBehaviour
 			mRoot.name = "messageRoot";
 			mRootTrans = mRoot.transform;
 		}
+		if (mMessageQueue.Count > 0)
+		{
+			NextMessage();
+		}
 	}
 
 	Transform mCachedTrans = null;
@@ -169,7 +173,7 @@ public class IcMessageBox : MonoBehaviour
 
 	public static void ShowMessage(string text, string ok, string quit = "", Callback QuitHander = null, Callback OkHander = null, params object[] args)
 	{
-        mInstance.ClearWidgets();
+        if (mInstance != null) mInstance.ClearWidgets();
 		if (mInstance != null && mInstance.IsValid() && !string.IsNullOrEmpty(text))
 		{
 			// Layout starts at the root, offset by the borders. Y is negated because the layout
@@ -335,7 +339,7 @@ public class IcMessageBox : MonoBehaviour
 	/// </summary> 
 	public static void PushMessage( string text, params object[] args )
 	{
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(text) || mInstance == null)
 		{
 			return;
 		}
@@ -370,7 +374,7 @@ public class IcMessageBox : MonoBehaviour
 		
 		// A new box is opened only when no box is on screen. Otherwise the message waits until a
 		// button click calls NextMessage.
-		if (mInstance.mRootTrans.GetChildCount() == 0)
+		if (mInstance.mRootTrans != null && mInstance.mRootTrans.GetChildCount() == 0)
 		{
 			mInstance.NextMessage();
 		}
