@@ -69,24 +69,31 @@ public class IcMessageQueueNode : MonoBehaviour
 		}
 	}
 
+	IEnumerator mMoveRoutine;
+	IEnumerator mFadeRoutine;
+
 	public void CancelMove()
 	{
-		StopCoroutine("MoveCoroutine");
+		if (mMoveRoutine != null) StopCoroutine(mMoveRoutine);
+		mMoveRoutine = null;
 	}
 
 	public void CancelFadeOut()
 	{
-		StopCoroutine("FadeCoroutine");
+		if (mFadeRoutine != null) StopCoroutine(mFadeRoutine);
+		mFadeRoutine = null;
 	}
 
 	public void Move(Vector3 amount, float time)
 	{
-		StartCoroutine(MoveCoroutine(amount, time));
+		mMoveRoutine = MoveCoroutine(amount, time);
+		StartCoroutine(mMoveRoutine);
 	}
 
 	public void FadeOut(float time, OnFadeFinish callback)
 	{
-		StartCoroutine(FadeCoroutine(time, callback));
+		mFadeRoutine = FadeCoroutine(time, callback);
+		StartCoroutine(mFadeRoutine);
 	}
 
 	/// <summary>
