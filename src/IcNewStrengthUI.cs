@@ -746,6 +746,10 @@ public class IcNewStrengthUI : MonoBehaviour
 
     private void ShowItemInfoDetail(GameObject go)
     {
+        if (m_selCobj == null)
+        {
+            return;
+        }
         GameObject infoObj = CUtil.AddChild(transform.parent.gameObject, m_propInfoPrefab);
         infoObj.transform.localPosition = new Vector3(0f, 0f, -500f);
         IcEquipItemInfoUi itemInfo = infoObj.GetComponent<IcEquipItemInfoUi>();
