@@ -380,6 +380,10 @@ public class IcNewTransferUI : UnityEngine.MonoBehaviour {
 
     private void ShowItemInfoDetail(UnityEngine.GameObject go)
     {
+        if (m_selCobj == null)
+        {
+            return;
+        }
         UnityEngine.GameObject go1 = CUtil.AddChild( transform.parent.gameObject, m_propInfoPrefab);
         go1.transform.localPosition = new UnityEngine.Vector3(0f,0f, -500);
         IcEquipItemInfoUi icEii = go1.GetComponent<IcEquipItemInfoUi>();
