@@ -86,11 +86,11 @@ public class IcOpActivityCollectingItem : MonoBehaviour
     {
         this.CacheAtlas();
         this.m_colInfo = pInfo;
-        // Button state is set before the null check on pInfo, so IsReachCondition runs against the
+        // Button state is set before the slot checks below, so IsReachCondition runs against the
         // new info first.
-        this.SetColliderAtlas();
         if (pInfo != null)
         {
+            this.SetColliderAtlas();
             if ((this.m_slotParent == null) || ((this.m_slotPrefab == null) || (this.m_exchangeButton == null)))
             {
                 return;
