@@ -483,7 +483,7 @@ public class IcOpActivityManager : MonoBehaviour
         // Build order: the current gift first, then index 0, then ascending, skipping entries
         // already built. Example: count 5, current 3 gives the order 3, 0, 1, 2, (3 skipped), 4.
         // When current is 0, the next index is 1.
-        do
+        while (index < count)
         {
             if(m_onlineGiftList[index] != null)
             {
@@ -515,7 +515,6 @@ public class IcOpActivityManager : MonoBehaviour
                 index++;
             }
         }
-        while (index < count);
 
         UIGrid grid = m_onlineGifts.GetComponent<UIGrid>();
 
