@@ -58,7 +58,7 @@ public class IcOpactivityHeroHuoYueItem : MonoBehaviour {
         }
         else
         {
-            m_getAward.color = Color.white;
+            m_getAward.color = huoyue.m_bIsAward ? Color.gray : Color.white;
             // Past the target, the label shows the target twice rather than the real count, so it
             // never reads above 100%.
             m_lableChange.text = "[00ff00]已完成:" + pInfo.m_iNeedCount + "/" + pInfo.m_iNeedCount + "[-]";
