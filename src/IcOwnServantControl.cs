@@ -54,7 +54,7 @@ public class IcOwnServantControl : MonoBehaviour
 
     public void InitData(IcRole role)
     {
-        InitData(role, 2);  //不隶属于出战佣兵,只是个头像
+        InitData(role, -1);  //不隶属于出战佣兵,只是个头像
     }
 
     public IcRole GetRole()
