@@ -473,6 +473,7 @@ public class IcRankingPanelManage : MonoBehaviour
 	private void ClearAllRank()
 	{
         m_myRank.text = string.Empty;
+        m_myRank.enabled = true;
 		
 
 		CUtil.DeleteAllChildren(m_allRanks);
