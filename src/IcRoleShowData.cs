@@ -118,6 +118,8 @@ public class IcRoleModel
 	public List<IcAnimatorTimerEvent> GetAnimatorTimerEventList(eAnimatorState eState)
 	{
 		IcAnimatorStateInfo info = GetAnimatorStateInfo (eState);
+		if (info == null)
+			return new List<IcAnimatorTimerEvent> ();
 		return info.GetAnimatorTimerEventList ();
 	}
 
