@@ -590,6 +590,10 @@ public class IcShopItem : MonoBehaviour
         m_szSurplusBuy.text = string.Empty;
         AddDesc = string.Empty;
         AddLeftTime = string.Empty;
+        if (null != m_BuyButton)
+        {
+            m_BuyButton.GetComponent<UIButton>().isEnabled = true;
+        }
         // 清楚格子
         CUtil.DeleteAllChildren(m_slot);
     }
