@@ -336,7 +336,7 @@ public class IcSlot : MonoBehaviour
 
     public void ShowName(bool show)
     {
-        m_slotName.enabled = false;
+        m_slotName.enabled = show;
     }
 
     /// <summary>
@@ -708,7 +708,7 @@ public class IcSlot : MonoBehaviour
         else if (pItem.m_eType == EIsType.EIS_ITEM_DEBRIS)
         {
             CIsItem foreItem = CGameWorld.GetItemManager().Search(pItem.m_iVNum0);
-            if (CItemDefine.IsAtlas3EquipType(foreItem.m_eType))
+            if (foreItem != null && CItemDefine.IsAtlas3EquipType(foreItem.m_eType))
             {
                 m_slotIcon.atlas = m_ItemAtlas2;
             }
