@@ -490,6 +490,7 @@ public class IcSystemConfigUI : MonoBehaviour
        if (www.error != null)
         {
 			IcLog.LogWarning("WWWGiftKey error is :"+www.error);
+			CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeWeb);
 			yield break;
         }
 		//开屏

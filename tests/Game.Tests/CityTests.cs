@@ -228,6 +228,22 @@ namespace Game.Tests
 			Assert.True(Until(() => Message(Language.Get("EXCHANGE_MSG_3"))));
 			Assert.Equal(gems + 600, role.VipMoney);
 
+			// With the exchange service out of reach, the error closes the wait at once (its timeout is 15 s).
+			string portal = WWW.HostMap["interface.pay-portal.example"];
+			WWW.HostMap["interface.pay-portal.example"] = "127.0.0.1:1";
+			try
+			{
+				Frames(6);
+				Commands.Click(SYSTEM + "gift/exchange");
+				float clicked = Time.time;
+				Assert.True(CGameWorld.GetApp().IsWaitUIOpen());
+				Assert.True(Until(() => !CGameWorld.GetApp().IsWaitUIOpen()) && Time.time - clicked < 5);
+			}
+			finally
+			{
+				WWW.HostMap["interface.pay-portal.example"] = portal;
+			}
+
 			Commands.Click(SYSTEM + "tabs/land");
 			Commands.Click(SYSTEM + "pages/land/returnLogin");
 			Assert.True(Until(() => Shown("loginAccountInput")));
