@@ -218,9 +218,9 @@ public class IcTaskStateUI : MonoBehaviour
 
 	private void OnFinishedTweenPos(UITweener tween)
 	{
-		if (this.m_taskFinishedEffect != null)
+		if (tween != null && tween.gameObject != null)
 		{
-			CUtil.Destroy(this.m_taskFinishedEffect);
+			CUtil.Destroy(tween.gameObject);
 		}
 	}
 
