@@ -23,8 +23,8 @@ public class IcToolsTwinkling : MonoBehaviour
         }
         else
         {
-            // iTween.Stop with no arguments stops every tween in the scene, not only this one.
-            iTween.Stop();
+            // iTween.Stop with this object stops only this object's tweens.
+            iTween.Stop(base.gameObject);
         }
 	}
 
@@ -50,7 +50,7 @@ public class IcToolsTwinkling : MonoBehaviour
 	/// </summary>
 	private void ItweenColorFinished()
 	{
-		iTween.Stop();
+		iTween.Stop(base.gameObject);
 		this.m_alpha = 0f;
 		this.m_val = base.GetComponent<UISprite>().color.a;
 		if (Mathf.Approximately(this.m_alpha, this.m_val))
