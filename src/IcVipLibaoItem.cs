@@ -130,20 +130,20 @@ public class IcVipLibaoItem : MonoBehaviour
 
             m_pricelbl.text = Language.Get("TextShopPrice") + pVipPkgInfo.m_currentPrice;
 
-            // Up to four items; a new slot is made only while every earlier item succeeded, so
-            // after a failure the hidden slot is reused.
+            // Up to four items; a new slot is made whenever the previous one is shown, so
+            // after a failure the hidden slot is reused by the next item.
             for (int k = 0; k < 4; k++)
             {
                 iItemType = pVipPkgInfo.m_iItemType[k];
                 iValue = pVipPkgInfo.m_iItemValue[k];
-                if (k == nCount)
+                if (goSlot == null || goSlot.activeSelf)
                 {
                     goSlot = CUtil.AddChild(m_items, m_templateSlot);
                     if (null != goSlot)
                     {
-                        // Slots are spaced 110 units apart from x = 86, for example item 2 at x =
-                        // 306.
-                        goSlot.transform.localPosition = new Vector3(86 + k * 110, -86, 0);
+                        // Slots are spaced 110 units apart from x = 86, for example the third shown
+                        // slot at x = 306.
+                        goSlot.transform.localPosition = new Vector3(86 + nCount * 110, -86, 0);
                         slot = goSlot.GetComponent<IcSlot>();
                     }
                 }
@@ -153,6 +153,7 @@ public class IcVipLibaoItem : MonoBehaviour
                 //装备UI
                 if (slot.SetAwardSlot((EAwardType)iItemType, iValue))
                 {
+                    goSlot.SetActive(true);
                     ++nCount;
                 }
                 else
