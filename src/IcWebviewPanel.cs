@@ -29,8 +29,11 @@ public class IcWebviewPanel : MonoBehaviour
     {
         UIEventListener.Get(m_CloseBtn.gameObject).onClick += OnClosePanel;
 
-        InitMargin();
-        InitWebView();
+        if (webViewObject == null)
+        {
+            InitMargin();
+            InitWebView();
+        }
     }
 
     void OnClosePanel(GameObject go)
