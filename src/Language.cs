@@ -47,7 +47,7 @@ public static class Language
 		// Check If There's A Valid System Language
 		if(useSystemLanguage)
 		{
-			LanguageCode systemLanguage = LanguageNameToCode(SystemLanguage.French);
+			LanguageCode systemLanguage = LanguageNameToCode(Application.systemLanguage);
 
 			// Some systems return a two letter language code (for example: "sv").  If we didn't find a matching language above then try to match the two letter language code.
 			if (systemLanguage == LanguageCode.N)
@@ -377,7 +377,7 @@ public static class Language
         Regex regex = new Regex(@"\#([^\#^\#]*)\#");
         string getString = "NoticeLocal" + regex.Replace(text, "").Trim();
         string getInfo = string.Empty;
-        if (m_data.TryGetValue(getString, out getInfo))
+        if (m_data != null && m_data.TryGetValue(getString, out getInfo))
         {
             getInfo = string.Format(getInfo, infoList.ToArray());
         }
