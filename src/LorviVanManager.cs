@@ -229,7 +229,10 @@ public class LorviVanManager : MonoBehaviour
 		{
 			// This puts the screen-origin anchor at the UI-world position of the bottom-left
 			// screen corner.
-			m_screenOrigin.transform.position = m_uiCamera.ScreenToWorldPoint(Vector3.zero); 
+			if (m_uiCamera)
+			{
+				m_screenOrigin.transform.position = m_uiCamera.ScreenToWorldPoint(Vector3.zero); 
+			}
 		}
 		else
 		{
