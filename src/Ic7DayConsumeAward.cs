@@ -338,22 +338,23 @@ public class Ic7DayConsumeAwardItem : MonoBehaviour
             {
                 type = award.iAwardId[i];
                 count = award.iAwardNum[i];
-                if (i == slotIndex)
+                if (slotObj == null || slotObj.activeSelf)
                 {
                     slotObj = CUtil.AddChild(m_items, m_templateSlot);
                     if (null != slotObj)
                     {
                         // Slots are spaced 150 units apart from x = 100.
-                        slotObj.transform.localPosition = new Vector3(100 + i * 150, -78, 0);
+                        slotObj.transform.localPosition = new Vector3(100 + slotIndex * 150, -78, 0);
                         slot = slotObj.GetComponent<IcSlot>();
                     }
                 }
 
                 slot.SetFont(20, UILabel.Effect.Outline);
                 // slotIndex only advances when a reward fills a slot. A new slot is created only
-                // while it equals i.
+                // once the last one was filled; a rejected reward leaves its slot to the next.
                 if (slot.SetAwardSlot((EAwardType)type, count, true))
                 {
+                    slotObj.SetActive(true);
                     ++slotIndex;
                 }
                 else

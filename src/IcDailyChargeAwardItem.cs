@@ -130,20 +130,21 @@ public class IcDailyChargeAwardItem : MonoBehaviour
         // from x = 100.
         for (int i = 0; i < award.iAwardId.Length; i++)
         {
-            if (i == nCount)
+            if (goSlot == null || goSlot.activeSelf)
             {
                 goSlot = CUtil.AddChild(m_items, m_templateSlot);
                 if (goSlot == null)
                 {
                     break;
                 }
-                goSlot.transform.localPosition = new Vector3(100 + i * 120, -78, 0);
+                goSlot.transform.localPosition = new Vector3(100 + nCount * 120, -78, 0);
                 slot = goSlot.GetComponent<IcSlot>();
             }
 
             slot.SetFont(20, UILabel.Effect.Outline);
             if (slot.SetAwardSlot((EAwardType)award.iAwardId[i], award.iAwardNum[i], true))
             {
+                goSlot.SetActive(true);
                 ++nCount;
             }
             else

@@ -60,20 +60,21 @@ public class IcLvlAwardItem : MonoBehaviour
         // award takes it over. Slots are 120 apart from x = 100.
         for (int k = 0; k < award.m_iAwardType.Length; k++)
         {
-            if (k == nCount)
+            if (goSlot == null || goSlot.activeSelf)
             {
                 goSlot = CUtil.AddChild(m_items, m_templateSlot);
                 if (goSlot == null)
                 {
                     break;
                 }
-                goSlot.transform.localPosition = new Vector3(100 + k * 120, -78, 0);
+                goSlot.transform.localPosition = new Vector3(100 + nCount * 120, -78, 0);
                 slot = goSlot.GetComponent<IcSlot>();
             }
 
             slot.SetFont(20, UILabel.Effect.Outline);
             if (slot.SetAwardSlot((EAwardType)award.m_iAwardType[k], award.m_iAwardValue[k], true))
             {
+                goSlot.SetActive(true);
                 ++nCount;
             }
             else

@@ -126,17 +126,17 @@ public class IcOnLineGiftManager : MonoBehaviour
             this.m_getAll.SetActive(false);
             this.m_leftTime.gameObject.SetActive(true);
             // A slot is created only when the previous one was filled; a rejected award hides the
-            // current slot and the next award reuses it at its own x offset.
+            // current slot and the next award reuses it in its place.
             for (int j = 0; j < 3; j++)
             {
                 num2 = onlineGift.iAwardId[j];
                 num3 = onlineGift.iAwardNum[j];
-                if (j == index)
+                if (obj2 == null || obj2.activeSelf)
                 {
                     obj2 = CUtil.AddChild(this.m_slotParent, this.m_templateSlot);
                     if (null != obj2)
                     {
-                        obj2.transform.localPosition = new Vector3((float) (j * 120), 0f, 0f);
+                        obj2.transform.localPosition = new Vector3((float) (index * 120), 0f, 0f);
                         component = obj2.GetComponent<IcSlot>();
                         component.ShowName(false);
                     }
@@ -144,6 +144,7 @@ public class IcOnLineGiftManager : MonoBehaviour
                 component.SetFont(20f, UILabel.Effect.Outline);
                 if (component.SetAwardSlot((EAwardType) num2, num3, true))
                 {
+                    obj2.SetActive(true);
                     index++;
                 }
                 else

@@ -172,12 +172,12 @@ public class IcOnlineGiftItem : MonoBehaviour
                 num3 = onlineGift.iAwardNum[j];
                 // Same slot reuse as the panel: a rejected award hides the slot and the next award
                 // takes it over.
-                if (j == count)
+                if (obj2 == null || obj2.activeSelf)
                 {
                     obj2 = CUtil.AddChild(this.m_items, this.m_templateSlot);
                     if (null != obj2)
                     {
-                        obj2.transform.localPosition = new Vector3((float) (100 + (j * 120)), -78f, 0f);
+                        obj2.transform.localPosition = new Vector3((float) (100 + (count * 120)), -78f, 0f);
                         component = obj2.GetComponent<IcSlot>();
                         component.ShowName(false);
                     }
@@ -185,6 +185,7 @@ public class IcOnlineGiftItem : MonoBehaviour
                 component.SetFont(20f, UILabel.Effect.Outline);
                 if (component.SetAwardSlot((EAwardType) num2, num3, true))
                 {
+                    obj2.SetActive(true);
                     count++;
                 }
                 else
