@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Activities and rewards (issue 14): the activity panel and its parts, the operating events, the seven-day events,
+	// Activities and rewards: the activity panel and its parts, the operating events, the seven-day events,
 	// the daily login, the online and level gifts, the cumulative consume and the daily-activity boxes, played through
 	// the screens' own buttons against the stand-in server; then the rules they rest on (due, taken and locked states,
 	// countdowns, level, day and point thresholds).

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Arena, ranking and guild (issue 15): the arena's opponents, a challenge and its result, the records and the
+	// Arena, ranking and guild: the arena's opponents, a challenge and its result, the records and the
 	// rank award, the ranking lists, the role's guild and its mercenaries, played through the screens' own buttons
 	// against the stand-in server; then the rules they rest on (award brackets, challenge limits and cooldown,
 	// guild rights).

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Chat and tasks (issue 16) through the client's own code and the stand-in server: the chat window's channels,
+	// Chat and tasks through the client's own code and the stand-in server: the chat window's channels,
 	// the city's chat tip, the server commands typed in the chat, the GM chat, the daily task panel and the main-line
 	// task followed from the city to its NPCs.
 	public class ChatTests : WayInTest

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The city (issue 9) through the client's own code and the stand-in server: the city screen, its menu, the
+	// The city through the client's own code and the stand-in server: the city screen, its menu, the
 	// role information, the system window, the frame rate and network state, and the team lobby.
 	public class CityTests : WayInTest
 	{

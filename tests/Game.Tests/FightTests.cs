@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Fight and maps (issue 12): the world map with its lands, levels and chests, a level's fight and its
+	// Fight and maps: the world map with its lands, levels and chests, a level's fight and its
 	// settlement, the sweep, played through the screens' own buttons against the stand-in server; then the rules
 	// of lands, modes, levels and chests the world map rests on.
 	public class FightTests : WayInTest

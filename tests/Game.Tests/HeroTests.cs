@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Heroes (issue 10): recruiting, the attribute window (info, breakdown, stars, advance), the hero window (skills,
+	// Heroes: recruiting, the attribute window (info, breakdown, stars, advance), the hero window (skills,
 	// soul, favour), the aides and the military rank, played through the screens' own buttons against the stand-in
 	// server; then the rules they rest on (costs, refusals, top levels).
 	public class HeroTests : WayInTest

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Items and equipment (issue 11), played through the screens' own buttons against the stand-in server: the
+	// Items and equipment, played through the screens' own buttons against the stand-in server: the
 	// equipment window and the item information it opens, the forge (enhance, polish, ming ke, advance, its list of
 	// pieces), breaking heroes down, suits; then the NGUI inventory scripts on the inventory stand-in.
 	public class ItemTests : WayInTest

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The login screens (issue 8) through the client's own code and the stand-in server: account login and the
+	// The login screens through the client's own code and the stand-in server: account login and the
 	// remembered account, the login mode window, registration, the server list, activation codes, notices, the
 	// language switch, the register log and a platform sign-in.
 	public class LoginTests : WayInTest
