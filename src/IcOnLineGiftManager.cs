@@ -27,21 +27,21 @@ public class IcOnLineGiftManager : MonoBehaviour
     /// </summary>
     private void CheckAwardOK()
     {
-        bool flag = false;
+        bool canTake = false;
         int onlineGiftIndex = IcOpActivityData.onlineGiftIndex;
         stOnlineGift onlineGift = CGameWorld.GetItemManager().GetOnlineGift(onlineGiftIndex);
         if (onlineGift != null)
         {
-            int num2 = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
-            if (num2 >= onlineGift.iNeedTime)
+            int passed = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
+            if (passed >= onlineGift.iNeedTime)
             {
-                flag = true;
+                canTake = true;
             }
         }
         if (this.m_getAward != null)
         {
-            this.m_getAward.GetComponent<BoxCollider>().enabled = flag;
-            CGameWorld.GetUIDataManager().SetSpritesAtlas(this.m_getImg.gameObject, !flag);
+            this.m_getAward.GetComponent<BoxCollider>().enabled = canTake;
+            CGameWorld.GetUIDataManager().SetSpritesAtlas(this.m_getImg.gameObject, !canTake);
         }
     }
 
@@ -55,15 +55,15 @@ public class IcOnLineGiftManager : MonoBehaviour
         text = string.Format(Language.Get("Format_RemainTime"), "\n[ffffff]00:00:00");
         if (onlineGift != null)
         {
-            int num2 = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
+            int passed = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
             // Both elapsed and remaining are clamped at zero, so a server time earlier than the
             // last claim never shows a negative or oversized countdown.
-            num2 = Mathf.Max(0, num2);
-            int num3 = onlineGift.iNeedTime - num2;
-            num3 = Mathf.Max(0, num3);
-            if (num3 > 0)
+            passed = Mathf.Max(0, passed);
+            int left = onlineGift.iNeedTime - passed;
+            left = Mathf.Max(0, left);
+            if (left > 0)
             {
-                string fromTimeNum = CUtil.GetFromTimeNum(num3, false);
+                string fromTimeNum = CUtil.GetFromTimeNum(left, false);
                 text = string.Format(Language.Get("Format_RemainTime"), "\n[ffffff]" + fromTimeNum);
             }
         }
@@ -117,11 +117,11 @@ public class IcOnLineGiftManager : MonoBehaviour
         stOnlineGift onlineGift = CGameWorld.GetItemManager().GetOnlineGift(onlineGiftIndex);
         if (onlineGift != null)
         {
-            int num2 = 0;
-            int num3 = 0;
+            int awardId = 0;
+            int awardNum = 0;
             int index = 0;
-            GameObject obj2 = null;
-            IcSlot component = null;
+            GameObject slotObj = null;
+            IcSlot slot = null;
             CUtil.DeleteAllChildren(this.m_slotParent);
             this.m_getAll.SetActive(false);
             this.m_leftTime.gameObject.SetActive(true);
@@ -129,34 +129,34 @@ public class IcOnLineGiftManager : MonoBehaviour
             // current slot and the next award reuses it in its place.
             for (int j = 0; j < 3; j++)
             {
-                num2 = onlineGift.iAwardId[j];
-                num3 = onlineGift.iAwardNum[j];
-                if (obj2 == null || obj2.activeSelf)
+                awardId = onlineGift.iAwardId[j];
+                awardNum = onlineGift.iAwardNum[j];
+                if (slotObj == null || slotObj.activeSelf)
                 {
-                    obj2 = CUtil.AddChild(this.m_slotParent, this.m_templateSlot);
-                    if (null != obj2)
+                    slotObj = CUtil.AddChild(this.m_slotParent, this.m_templateSlot);
+                    if (null != slotObj)
                     {
-                        obj2.transform.localPosition = new Vector3((float) (index * 120), 0f, 0f);
-                        component = obj2.GetComponent<IcSlot>();
-                        component.ShowName(false);
+                        slotObj.transform.localPosition = new Vector3((float) (index * 120), 0f, 0f);
+                        slot = slotObj.GetComponent<IcSlot>();
+                        slot.ShowName(false);
                     }
                 }
-                component.SetFont(20f, UILabel.Effect.Outline);
-                if (component.SetAwardSlot((EAwardType) num2, num3, true))
+                slot.SetFont(20f, UILabel.Effect.Outline);
+                if (slot.SetAwardSlot((EAwardType) awardId, awardNum, true))
                 {
-                    obj2.SetActive(true);
+                    slotObj.SetActive(true);
                     index++;
                 }
                 else
                 {
-                    obj2.SetActive(false);
+                    slotObj.SetActive(false);
                 }
             }
             // Width of the filled slots, 84 wide with 36 gaps, used to center the row; e.g. three
             // slots give 324 wide and a shift of 120.
-            int num7 = 84 * index + 36 * (index - 1);
-            float num9 = (num7 - 84) / 2;
-            this.m_slotParent.transform.localPosition = new Vector3(-num9, this.m_slotParent.transform.localPosition.y, 0f);
+            int rowWidth = 84 * index + 36 * (index - 1);
+            float shift = (rowWidth - 84) / 2;
+            this.m_slotParent.transform.localPosition = new Vector3(-shift, this.m_slotParent.transform.localPosition.y, 0f);
             this.CheckAwardOK();
         }
         else
