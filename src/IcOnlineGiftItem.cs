@@ -58,8 +58,8 @@ public class IcOnlineGiftItem : MonoBehaviour
                 stOnlineGift onlineGift = CGameWorld.GetItemManager().GetOnlineGift(index);
                 if (onlineGift != null)
                 {
-                    int num2 = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
-                    if (num2 >= onlineGift.iNeedTime)
+                    int passed = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
+                    if (passed >= onlineGift.iNeedTime)
                     {
                         isEnabled = true;
                     }
@@ -94,8 +94,8 @@ public class IcOnlineGiftItem : MonoBehaviour
             stOnlineGift onlineGift = CGameWorld.GetItemManager().GetOnlineGift(this.giftIndex);
             if (onlineGift != null)
             {
-                int num2 = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
-                if (num2 < onlineGift.iNeedTime)
+                int passed = CGameWorld.GetApp().serverTime - IcOpActivityData.onlineGiftGetTime;
+                if (passed < onlineGift.iNeedTime)
                 {
                     IcMessageQueue.PushMessage(Language.Get("OnlineGift_TimeLimit"));
                 }
@@ -140,13 +140,13 @@ public class IcOnlineGiftItem : MonoBehaviour
 
     private void SetMinute(int minute)
     {
-        Vector3 zero = Vector3.zero;
+        Vector3 iconPos = Vector3.zero;
         this.needTimelbl.text = string.Format(Language.Get("TextOnlineGift"), minute);
         // Gift icon is placed at a fixed offset of 10 on x.
-        zero.x += 10f;
+        iconPos.x += 10f;
         if (this.m_giftPkg != null)
         {
-            this.m_giftPkg.cachedTransform.localPosition = zero;
+            this.m_giftPkg.cachedTransform.localPosition = iconPos;
         }
     }
 
@@ -156,41 +156,41 @@ public class IcOnlineGiftItem : MonoBehaviour
         stOnlineGift onlineGift = CGameWorld.GetItemManager().GetOnlineGift(index);
         if (onlineGift != null)
         {
-            int num2 = 0;
-            int num3 = 0;
+            int awardId = 0;
+            int awardNum = 0;
             int count = 0;
-            GameObject obj2 = null;
-            IcSlot component = null;
+            GameObject slotObj = null;
+            IcSlot slot = null;
             CUtil.DeleteAllChildren(this.m_items);
             // Required time is in seconds and shown in whole minutes, rounded down; e.g. 150
             // seconds shows 2.
-            int num6 = onlineGift.iNeedTime / 60;
-            this.SetMinute(num6);
+            int minutes = onlineGift.iNeedTime / 60;
+            this.SetMinute(minutes);
             for (int j = 0; j < 3; j++)
             {
-                num2 = onlineGift.iAwardId[j];
-                num3 = onlineGift.iAwardNum[j];
+                awardId = onlineGift.iAwardId[j];
+                awardNum = onlineGift.iAwardNum[j];
                 // Same slot reuse as the panel: a rejected award hides the slot and the next award
                 // takes it over.
-                if (obj2 == null || obj2.activeSelf)
+                if (slotObj == null || slotObj.activeSelf)
                 {
-                    obj2 = CUtil.AddChild(this.m_items, this.m_templateSlot);
-                    if (null != obj2)
+                    slotObj = CUtil.AddChild(this.m_items, this.m_templateSlot);
+                    if (null != slotObj)
                     {
-                        obj2.transform.localPosition = new Vector3((float) (100 + (count * 120)), -78f, 0f);
-                        component = obj2.GetComponent<IcSlot>();
-                        component.ShowName(false);
+                        slotObj.transform.localPosition = new Vector3((float) (100 + (count * 120)), -78f, 0f);
+                        slot = slotObj.GetComponent<IcSlot>();
+                        slot.ShowName(false);
                     }
                 }
-                component.SetFont(20f, UILabel.Effect.Outline);
-                if (component.SetAwardSlot((EAwardType) num2, num3, true))
+                slot.SetFont(20f, UILabel.Effect.Outline);
+                if (slot.SetAwardSlot((EAwardType) awardId, awardNum, true))
                 {
-                    obj2.SetActive(true);
+                    slotObj.SetActive(true);
                     count++;
                 }
                 else
                 {
-                    obj2.SetActive(false);
+                    slotObj.SetActive(false);
                 }
             }
             this.CheckAwardOK(index);
