@@ -61,8 +61,8 @@ public class IcOpActivityCollectingItem : MonoBehaviour
             int m_iItemNum = info.m_iItemNum;
             if (m_iItemId != 0)
             {
-                int num3 = CGameWorld.MainRole().GetItemContainer(EItemContainer.ITEM_PACK).Count(m_iItemId);
-                if (num3 < m_iItemNum)
+                int haveNum = CGameWorld.MainRole().GetItemContainer(EItemContainer.ITEM_PACK).Count(m_iItemId);
+                if (haveNum < m_iItemNum)
                 {
                     return false;
                 }
@@ -107,23 +107,23 @@ public class IcOpActivityCollectingItem : MonoBehaviour
                 int m_iItemNum = info.m_iItemNum;
                 if (m_iItemId != 0)
                 {
-                    CIsItem serv = itemManager.Search(m_iItemId);
-                    if (serv != null)
+                    CIsItem needItem = itemManager.Search(m_iItemId);
+                    if (needItem != null)
                     {
                         index++;
-                        GameObject obj2 = CUtil.AddChild(this.m_slotParent, this.m_slotPrefab);
-                        if (obj2 != null)
+                        GameObject slotObj = CUtil.AddChild(this.m_slotParent, this.m_slotPrefab);
+                        if (slotObj != null)
                         {
-                            obj2.transform.localPosition = new Vector3((float) (-index * 100), 0f, 0f);
-                            IcSlot component = obj2.GetComponent<IcSlot>();
-                            if (component != null)
+                            slotObj.transform.localPosition = new Vector3((float) (-index * 100), 0f, 0f);
+                            IcSlot slot = slotObj.GetComponent<IcSlot>();
+                            if (slot != null)
                             {
-                                component.ServedObj = serv;
-                                int num5 = CGameWorld.MainRole().GetItemContainer(EItemContainer.ITEM_PACK).Count(m_iItemId);
+                                slot.ServedObj = needItem;
+                                int haveNum = CGameWorld.MainRole().GetItemContainer(EItemContainer.ITEM_PACK).Count(m_iItemId);
                                 // Owned count is shown green when it meets the requirement, red
                                 // otherwise; e.g. 3 of 5 shows in red.
-                                string str = (num5 >= m_iItemNum) ? "[00ff00]" : "[ff0000]";
-                                component.NumStr = string.Format("{0}{1}/{2}", str, num5, m_iItemNum);
+                                string color = (haveNum >= m_iItemNum) ? "[00ff00]" : "[ff0000]";
+                                slot.NumStr = string.Format("{0}{1}/{2}", color, haveNum, m_iItemNum);
                             }
                         }
                     }
@@ -135,14 +135,14 @@ public class IcOpActivityCollectingItem : MonoBehaviour
             if (item != null)
             {
                 // Reward item icon is drawn inside the exchange button itself.
-                GameObject obj3 = CUtil.AddChild(this.m_exchangeButton, this.m_slotPrefab);
-                if (obj3 != null)
+                GameObject rewardSlotObj = CUtil.AddChild(this.m_exchangeButton, this.m_slotPrefab);
+                if (rewardSlotObj != null)
                 {
-                    obj3.transform.localPosition = new Vector3(-3f, 3f, 0f);
-                    IcSlot slot2 = obj3.GetComponent<IcSlot>();
-                    if (slot2 != null)
+                    rewardSlotObj.transform.localPosition = new Vector3(-3f, 3f, 0f);
+                    IcSlot rewardSlot = rewardSlotObj.GetComponent<IcSlot>();
+                    if (rewardSlot != null)
                     {
-                        slot2.ServedObj = item;
+                        rewardSlot.ServedObj = item;
                     }
                 }
             }
