@@ -22,10 +22,10 @@ public class IcOpActivityConBuy : MonoBehaviour
         List<stConBuyInfo> list = CGameWorld.GetItemManager().m_conBuyItems;
         for (int i = 0; i < list.Count; i++)
         {
-            IcOpActivityConBuyItem component = CUtil.AddChild(this.m_allItems, this.m_templateItem).GetComponent<IcOpActivityConBuyItem>();
-            if (null != component)
+            IcOpActivityConBuyItem item = CUtil.AddChild(this.m_allItems, this.m_templateItem).GetComponent<IcOpActivityConBuyItem>();
+            if (null != item)
             {
-                component.UpdateInfo(list[i]);
+                item.UpdateInfo(list[i]);
             }
         }
         this.m_allItems.GetComponent<UIGrid>().Reposition();

@@ -47,8 +47,8 @@ public class IcOpActivityConBuyItem : MonoBehaviour
             else
             {
                 // Tier 1 maps to 0x100, tier 3 to 0x400.
-                int num = 0x100 << (this.m_nowInfo.m_iCeng - 1);
-                if (CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) num))
+                int boughtState = 0x100 << (this.m_nowInfo.m_iCeng - 1);
+                if (CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) boughtState))
                 {
                     Language.ShowToClientMsg(EToClientMsg.Msg_Err_IsAlreadyGet);
                 }
@@ -58,8 +58,8 @@ public class IcOpActivityConBuyItem : MonoBehaviour
                     {
                         // Tiers above 1 require the previous tier's flag; e.g. tier 3 checks
                         // 0x200.
-                        num = 0x100 << (this.m_nowInfo.m_iCeng - 2);
-                        if (!CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) num))
+                        boughtState = 0x100 << (this.m_nowInfo.m_iCeng - 2);
+                        if (!CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) boughtState))
                         {
                             Language.ShowToClientMsg(EToClientMsg.Msg_Err_ForntLiBao);
                             return;
@@ -90,13 +90,13 @@ public class IcOpActivityConBuyItem : MonoBehaviour
             // Awards with a zero id or zero count are not shown.
             if ((pInfo.m_awardItems[i].m_iItemId != 0) && (pInfo.m_awardItems[i].m_iItemNum != 0))
             {
-                GameObject child = CUtil.AddChild(this.m_allItems, this.m_templateSlot);
-                if (null != child)
+                GameObject slotObj = CUtil.AddChild(this.m_allItems, this.m_templateSlot);
+                if (null != slotObj)
                 {
-                    IcSlot component = child.GetComponent<IcSlot>();
-                    if (null != component)
+                    IcSlot slot = slotObj.GetComponent<IcSlot>();
+                    if (null != slot)
                     {
-                        component.SetAwardSlot((EAwardType) pInfo.m_awardItems[i].m_iItemId, pInfo.m_awardItems[i].m_iItemNum, true);
+                        slot.SetAwardSlot((EAwardType) pInfo.m_awardItems[i].m_iItemId, pInfo.m_awardItems[i].m_iItemNum, true);
                     }
                 }
             }
@@ -104,8 +104,8 @@ public class IcOpActivityConBuyItem : MonoBehaviour
         this.m_allItems.GetComponent<UIGrid>().Reposition();
         // A bought tier shows the bought marker and hides the buy button; otherwise the button is
         // shown.
-        int num2 = 0x100 << (pInfo.m_iCeng - 1);
-        if (CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) num2))
+        int boughtState = 0x100 << (pInfo.m_iCeng - 1);
+        if (CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) boughtState))
         {
             this.m_spriteIsBuy.enabled = true;
         }
@@ -115,9 +115,9 @@ public class IcOpActivityConBuyItem : MonoBehaviour
         }
         if (pInfo.m_iCeng > 1)
         {
-            num2 = 0x100 << (pInfo.m_iCeng - 2);
+            boughtState = 0x100 << (pInfo.m_iCeng - 2);
             // Button stays visible but disabled until the previous tier is bought.
-            this.m_buttonBuy.isEnabled = CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) num2);
+            this.m_buttonBuy.isEnabled = CGameWorld.MainRole().IsSaveState((ESaveAttrStateType) boughtState);
         }
     }
 }
