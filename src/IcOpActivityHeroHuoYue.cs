@@ -86,8 +86,8 @@ public class IcOpActivityHeroHuoYue : MonoBehaviour
                 {
                     // Skill attribute 4 is divided by 1000 and shown as seconds of cooldown; e.g.
                     // 2500 shows 2.5.
-                    float num = ((float) skill.GetValidAttr(4)) / 1000f;
-                    this.m_skillAttrs.text = string.Format(Language.Get("FormatCoolTime"), num.ToString("G"));
+                    float coolTime = ((float) skill.GetValidAttr(4)) / 1000f;
+                    this.m_skillAttrs.text = string.Format(Language.Get("FormatCoolTime"), coolTime.ToString("G"));
                 }
                 this.m_skillDebris.text = skill.GetCurInfo();
             }
@@ -141,8 +141,8 @@ public class IcOpActivityHeroHuoYue : MonoBehaviour
                 this.m_heroIcon.spriteName = item.IconSprite;
             }
             this.m_labelName.text = this.m_pNowHero.GetName();
-            int num = CGameWorld.GetDebrisManage().GetDebrisCount(this.m_pNowHero.GetNeedDebrisTypeId());
-            this.m_haveDebris.text = string.Format("{0}/{1}", num, this.m_pNowHero.GetNeedDebrisNumByStar(-1));
+            int debrisCount = CGameWorld.GetDebrisManage().GetDebrisCount(this.m_pNowHero.GetNeedDebrisTypeId());
+            this.m_haveDebris.text = string.Format("{0}/{1}", debrisCount, this.m_pNowHero.GetNeedDebrisNumByStar(-1));
             // Class icon name is built from attribute 0x1a plus 4.
             this.m_metierSprite.spriteName = string.Format("icon_00{0}", 4 + this.m_pNowHero.GetAttr(0x1a));
             this.m_needGem.text = string.Format("{0}", 500);
@@ -158,10 +158,10 @@ public class IcOpActivityHeroHuoYue : MonoBehaviour
         if (this.m_pNowHero != null)
         {
             // Star i is lit when i is at most attribute 0x2b, so a value of 0 lights one star.
-            int attr = this.m_pNowHero.GetAttr(0x2b);
+            int star = this.m_pNowHero.GetAttr(0x2b);
             for (int i = 0; i < 5; i++)
             {
-                this.m_starSprite[i].enabled = i <= attr;
+                this.m_starSprite[i].enabled = i <= star;
             }
         }
     }
@@ -204,10 +204,10 @@ public class IcOpActivityHeroHuoYue : MonoBehaviour
         List<stHeroHuoYue> heroHuoYueInfoList = CGameWorld.GetHuoYueData().GetHeroHuoYueInfoList();
         for (int i = 0; i < heroHuoYueInfoList.Count; i++)
         {
-            IcOpactivityHeroHuoYueItem component = CUtil.AddChild(this.m_huoyueItems, this.m_templateItem).GetComponent<IcOpactivityHeroHuoYueItem>();
-            if (null != component)
+            IcOpactivityHeroHuoYueItem huoYueItem = CUtil.AddChild(this.m_huoyueItems, this.m_templateItem).GetComponent<IcOpactivityHeroHuoYueItem>();
+            if (null != huoYueItem)
             {
-                component.UpdateInfo(heroHuoYueInfoList[i]);
+                huoYueItem.UpdateInfo(heroHuoYueInfoList[i]);
             }
         }
         // Grid is repositioned after all task items are added.
