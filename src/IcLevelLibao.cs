@@ -48,16 +48,16 @@ public class IcLevelLibao : MonoBehaviour
             stLevelAward award = itemManager.m_pLvlAwardList[index];
             if (award != null)
             {
-                GameObject child = NGUITools.AddChild(this.m_lvlItems, this.m_lvlTemplate);
-                IcLvlAwardItem component = child.GetComponent<IcLvlAwardItem>();
-                if (component == null)
+                GameObject itemObj = NGUITools.AddChild(this.m_lvlItems, this.m_lvlTemplate);
+                IcLvlAwardItem awardItem = itemObj.GetComponent<IcLvlAwardItem>();
+                if (awardItem == null)
                 {
                     IcLog.LogError("IcLvlAwardItem component can not be found in the template.");
                     // Returning here leaves the array partly filled and the grid unpositioned.
                     return;
                 }
-                component.UpdateInfo(index, award);
-                this.m_lvlItemsList[index] = component;
+                awardItem.UpdateInfo(index, award);
+                this.m_lvlItemsList[index] = awardItem;
             }
         }
         UIGrid grid = this.m_lvlItems.GetComponent<UIGrid>();
@@ -71,15 +71,15 @@ public class IcLevelLibao : MonoBehaviour
             panel.ResetPosition();
             // Scrolls so the first unclaimed award is visible, clamped so the last five rows stay
             // in view; e.g. 12 awards, first unclaimed at 10 gives a row offset of 7.
-            int num3 = CGameWorld.GetItemManager().GetLvlAwardCount();
-            for (int num4 = 0; num4 < num3; num4++)
+            int awardCount = CGameWorld.GetItemManager().GetLvlAwardCount();
+            for (int index = 0; index < awardCount; index++)
             {
-                if (!CGameWorld.MainRole().IsLevelAward(num4))
+                if (!CGameWorld.MainRole().IsLevelAward(index))
                 {
-                    int num5 = Mathf.Clamp(num4, 0, num3 - 5);
+                    int rowOffset = Mathf.Clamp(index, 0, awardCount - 5);
                     // This uses grid without a null check, so a draggable panel without a UIGrid
                     // on the same object throws here.
-                    panel.MoveRelative(new Vector3(0f, num5 * grid.cellHeight, 0f));
+                    panel.MoveRelative(new Vector3(0f, rowOffset * grid.cellHeight, 0f));
                     break;
                 }
             }
