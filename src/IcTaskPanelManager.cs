@@ -79,8 +79,8 @@ public class IcTaskPanelManager : MonoBehaviour
 	}
 	private void TriggerReceiveButton(GameObject go)
 	{
-		int num = CGameWorld.MainRole().GetDoEven(8, 3);
-		if (num > 0)
+		int finishCount = CGameWorld.MainRole().GetDoEven(8, 3);
+		if (finishCount > 0)
 		{
 			this.TriggerDailyTaskEvent();
 		}
@@ -169,7 +169,7 @@ public class IcTaskPanelManager : MonoBehaviour
 		if (this.m_listFuMoParent != null && this.m_listFuMoChild != null)
 		{
 			CUtil.DeleteAllChildren(this.m_listFuMoParent);
-			bool flag = false;
+			bool selected = false;
 			for (int i = 0; i < 3; i++)
 			{
 				if (this.m_fuMoTask[i] < 0)
@@ -177,40 +177,40 @@ public class IcTaskPanelManager : MonoBehaviour
 					IcTask icTask = CGameWorld.GetTaskManager().m_nowTasks[1];
 					if (icTask != null)
 					{
-						GameObject gameObject = CUtil.AddChild(this.m_listFuMoParent, this.m_listFuMoChild);
-						if (gameObject.GetComponent<IcTaskItemUI>() != null)
+						GameObject entry = CUtil.AddChild(this.m_listFuMoParent, this.m_listFuMoChild);
+						if (entry.GetComponent<IcTaskItemUI>() != null)
 						{
-							gameObject.GetComponent<IcTaskItemUI>().UpdateTaskInfo(ETaskIndex.TaskDaily, Mathf.Abs(this.m_fuMoTask[i]));
+							entry.GetComponent<IcTaskItemUI>().UpdateTaskInfo(ETaskIndex.TaskDaily, Mathf.Abs(this.m_fuMoTask[i]));
 							// The taken place keeps the negated id: it is finished once the daily
 							// slot holds another quest (the taken one was handed in).
 							if (icTask == null || icTask.m_id != Mathf.Abs(this.m_fuMoTask[i]))
 							{
-								gameObject.GetComponent<IcTaskItemUI>().setFinished();
+								entry.GetComponent<IcTaskItemUI>().setFinished();
 							}
 						}
 						// A finished in-progress quest can't be selected, so selection falls
 						// through to a later positive entry.
 						if (icTask.CheckFinished())
 						{
-							gameObject.GetComponent<BoxCollider>().enabled = false;
+							entry.GetComponent<BoxCollider>().enabled = false;
 						}
 						else
 						{
-							gameObject.GetComponent<IcTaskItemUI>().OnClick();
-							flag = true;
+							entry.GetComponent<IcTaskItemUI>().OnClick();
+							selected = true;
 						}
 					}
 				}
 				if (this.m_fuMoTask[i] > 0)
 				{
-					GameObject gameObject2 = CUtil.AddChild(this.m_listFuMoParent, this.m_listFuMoChild);
-					if (gameObject2.GetComponent<IcTaskItemUI>() != null)
+					GameObject entry = CUtil.AddChild(this.m_listFuMoParent, this.m_listFuMoChild);
+					if (entry.GetComponent<IcTaskItemUI>() != null)
 					{
-						gameObject2.GetComponent<IcTaskItemUI>().UpdateTaskInfo(ETaskIndex.TaskDaily, this.m_fuMoTask[i]);
-						if (!flag)
+						entry.GetComponent<IcTaskItemUI>().UpdateTaskInfo(ETaskIndex.TaskDaily, this.m_fuMoTask[i]);
+						if (!selected)
 						{
-							gameObject2.GetComponent<IcTaskItemUI>().OnClick();
-							flag = true;
+							entry.GetComponent<IcTaskItemUI>().OnClick();
+							selected = true;
 						}
 					}
 				}
@@ -284,48 +284,48 @@ public class IcTaskPanelManager : MonoBehaviour
 		{
 			this.TaskName = this.m_task.GetName();
 			this.TaskDesc = this.m_task.GetDescription();
-			int num = this.m_task.m_awardMoney;
-			int num2 = this.m_task.m_awardExp;
+			int money = this.m_task.m_awardMoney;
+			int exp = this.m_task.m_awardExp;
 			if (this.m_task.m_category == 3)
 			{
 				int level = CGameWorld.MainRole().GetLevel();
-				num *= level;
-				num2 *= level;
+				money *= level;
+				exp *= level;
 			}
-			int num3 = 0;
-			int num4 = 0;
+			int x = 0;
+			int y = 0;
 			GameObject gameObject = null;
 			IcSlot icSlot = null;
-			if (num > 0)
+			if (money > 0)
 			{
 				gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 				if (null != gameObject)
 				{
-					gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+					gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 					icSlot = gameObject.GetComponent<IcSlot>();
 					if (null != icSlot)
 					{
 						icSlot.SetAwardSlot(EAwardType.eAward_Money, 0, false);
-						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Gold"), num);
+						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Gold"), money);
 						// Here gold advances the offset by 180 and other rewards by 110, unlike
 						// the list entry, which uses 110 for all. These slots also don't call
 						// ShowNum.
-						num3 += 180;
+						x += 180;
 					}
 				}
 			}
-			if (num2 > 0)
+			if (exp > 0)
 			{
 				gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 				if (null != gameObject)
 				{
-					gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+					gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 					icSlot = gameObject.GetComponent<IcSlot>();
 					if (null != icSlot)
 					{
 						icSlot.SetAwardSlot(EAwardType.eAward_Exp, 0, false);
-						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Exp"), num2);
-						num3 += 110;
+						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Exp"), exp);
+						x += 110;
 					}
 				}
 			}
@@ -341,14 +341,14 @@ public class IcTaskPanelManager : MonoBehaviour
 							gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 							if (null != gameObject)
 							{
-								gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+								gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 								icSlot = gameObject.GetComponent<IcSlot>();
 								if (null != icSlot)
 								{
 									icSlot.ServedObj = cIsItem;
 									icSlot.Num = this.m_task.m_awardItemCount[i];
 									icSlot.Name = cIsItem.QualityName;
-									num3 += 110;
+									x += 110;
 								}
 							}
 						}
@@ -361,14 +361,14 @@ public class IcTaskPanelManager : MonoBehaviour
 							gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 							if (null != gameObject)
 							{
-								gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+								gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 								icSlot = gameObject.GetComponent<IcSlot>();
 								if (null != icSlot)
 								{
 									icSlot.ServedObj = icRoleInfo;
 									icSlot.Num = this.m_task.m_awardItemCount[i];
 									icSlot.Name = icRoleInfo.QualityName;
-									num3 += 110;
+									x += 110;
 								}
 							}
 						}
