@@ -134,52 +134,52 @@ public class IcTaskItemUI : MonoBehaviour
 		{
 			this.TaskName = m_task.GetName();
 			this.TaskDesc = m_task.GetDescription();
-			int num = m_task.m_awardMoney;
-			int num2 = m_task.m_awardExp;
+			int money = m_task.m_awardMoney;
+			int exp = m_task.m_awardExp;
 			// Category 3 rewards scale with the player's level. Example: 50 gold at level 12 shows
 			// 600. The product is plain int math.
 			if (m_task.m_category == 3)
 			{
 				int level = CGameWorld.MainRole().GetLevel();
-				num *= level;
-				num2 *= level;
+				money *= level;
+				exp *= level;
 			}
-			int num3 = 0;
-			int num4 = 0;
+			int x = 0;
+			int y = 0;
 			GameObject gameObject = null;
 			IcSlot icSlot = null;
-			if (num > 0)
+			if (money > 0)
 			{
 				gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 				if (null != gameObject)
 				{
-					gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+					gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 					icSlot = gameObject.GetComponent<IcSlot>();
 					if (null != icSlot)
 					{
 						icSlot.SetAwardSlot(EAwardType.eAward_Money, 0, false);
-						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Gold"), num);
-						icSlot.Num = num;
+						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Gold"), money);
+						icSlot.Num = money;
 						icSlot.ShowNum(true);
 						// Each reward slot moves 110 units right. Slots that fail to build don't
 						// advance the offset, so there are no gaps.
-						num3 += 110;
+						x += 110;
 					}
 				}
 			}
-			if (num2 > 0)
+			if (exp > 0)
 			{
 				gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 				if (null != gameObject)
 				{
-					gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+					gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 					icSlot = gameObject.GetComponent<IcSlot>();
 					if (null != icSlot)
 					{
 						icSlot.SetAwardSlot(EAwardType.eAward_Exp, 0, false);
-						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Exp"), num2);
-						num3 += 110;
-						icSlot.Num = num2;
+						icSlot.Name = string.Format("[4c2707]{0} x{1}", Language.Get("Exp"), exp);
+						x += 110;
+						icSlot.Num = exp;
 						icSlot.ShowNum(true);
 					}
 				}
@@ -198,7 +198,7 @@ public class IcTaskItemUI : MonoBehaviour
 							gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 							if (null != gameObject)
 							{
-								gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+								gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 								icSlot = gameObject.GetComponent<IcSlot>();
 								if (null != icSlot)
 								{
@@ -206,7 +206,7 @@ public class IcTaskItemUI : MonoBehaviour
 									icSlot.Num = m_task.m_awardItemCount[i];
 									icSlot.Name = cIsItem.QualityName;
 									icSlot.ShowNum(true);
-									num3 += 110;
+									x += 110;
 								}
 							}
 						}
@@ -219,7 +219,7 @@ public class IcTaskItemUI : MonoBehaviour
 							gameObject = CUtil.AddChild(this.m_awardItems, this.m_templateSlot);
 							if (null != gameObject)
 							{
-								gameObject.transform.localPosition = new Vector3((float)num3, (float)num4, 0f);
+								gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0f);
 								icSlot = gameObject.GetComponent<IcSlot>();
 								if (null != icSlot)
 								{
@@ -227,7 +227,7 @@ public class IcTaskItemUI : MonoBehaviour
 									icSlot.Num = m_task.m_awardItemCount[i];
 									icSlot.Name = icRoleInfo.QualityName;
 									icSlot.ShowNum(true);
-									num3 += 110;
+									x += 110;
 								}
 							}
 						}
@@ -253,8 +253,8 @@ public class IcTaskItemUI : MonoBehaviour
 	{
 		// GetDoEven(8, 3) is the same counter the panel shows as the finished count. Accepting is
 		// only tried while it is above zero.
-		int num = CGameWorld.MainRole().GetDoEven(8, 3);
-		if (num > 0)
+		int finishCount = CGameWorld.MainRole().GetDoEven(8, 3);
+		if (finishCount > 0)
 		{
 			this.TriggerDailyTaskEvent();
 		}
