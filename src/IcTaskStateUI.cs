@@ -145,29 +145,29 @@ public class IcTaskStateUI : MonoBehaviour
 			yield break;
 		}
 		sp.alpha = 0f;
-		float num = 0f;
-		float num2 = time * 0.33f;
-		while (num < num2)
+		float elapsed = 0f;
+		float phaseTime = time * 0.33f;
+		while (elapsed < phaseTime)
 		{
 			yield return null;
-			num += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			// The sprite can be destroyed during a yield, so it is checked before each write.
 			if (null != sp)
 			{
-				float alpha = Mathf.Lerp(0f, 1f, num / num2);
+				float alpha = Mathf.Lerp(0f, 1f, elapsed / phaseTime);
 				sp.alpha = alpha;
 			}
 		}
 		sp.alpha = 1f;
-		yield return new WaitForSeconds(num2);
-		num = 0f;
-		while (num < num2)
+		yield return new WaitForSeconds(phaseTime);
+		elapsed = 0f;
+		while (elapsed < phaseTime)
 		{
 			yield return null;
-			num += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			if (null != sp)
 			{
-				float alpha = Mathf.Lerp(1f, 0f, num / num2);
+				float alpha = Mathf.Lerp(1f, 0f, elapsed / phaseTime);
 				sp.alpha = alpha;
 			}
 		}
