@@ -15,23 +15,23 @@ public class stConsumeAwardData
 	/// </summary>
 	public int GetItemTypeCount(int itemType)
 	{
-		int num = (iAwardId != null) ? iAwardId.Length : 0;
-		int num2 = 0;
-		for (int i = 0; i < num; i++)
+		int length = (iAwardId != null) ? iAwardId.Length : 0;
+		int count = 0;
+		for (int i = 0; i < length; i++)
 		{
-			int num3 = iAwardId[i];
+			int type = iAwardId[i];
 			if (itemType < 0)
 			{
-				if (num3 < 0)
+				if (type < 0)
 				{
-					num2++;
+					count++;
 				}
 			}
-			else if (itemType == num3 && num3 != 0)
+			else if (itemType == type && type != 0)
 			{
-				num2++;
+				count++;
 			}
 		}
-		return num2;
+		return count;
 	}
 }

@@ -28,23 +28,23 @@ public class stLevelAward
 	/// </summary>
 	public int GetAwardTypeCount(int awardType)
 	{
-		int num = (m_iAwardType != null) ? m_iAwardType.Length : 0;
-		int num2 = 0;
-		for (int i = 0; i < num; i++)
+		int length = (m_iAwardType != null) ? m_iAwardType.Length : 0;
+		int count = 0;
+		for (int i = 0; i < length; i++)
 		{
-			int num3 = m_iAwardType[i];
+			int type = m_iAwardType[i];
 			if (awardType < 0)
 			{
-				if (num3 < 0)
+				if (type < 0)
 				{
-					num2++;
+					count++;
 				}
 			}
-			else if (awardType == num3 && num3 != 0)
+			else if (awardType == type && type != 0)
 			{
-				num2++;
+				count++;
 			}
 		}
-		return num2;
+		return count;
 	}
 }

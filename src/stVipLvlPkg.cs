@@ -30,23 +30,23 @@ public class stVipLvlPkg
 	/// </summary>
 	public int GetItemTypeCount(int itemType)
 	{
-		int num = (m_iItemType != null) ? m_iItemType.Length : 0;
-		int num2 = 0;
-		for (int i = 0; i < num; i++)
+		int length = (m_iItemType != null) ? m_iItemType.Length : 0;
+		int count = 0;
+		for (int i = 0; i < length; i++)
 		{
-			int num3 = m_iItemType[i];
+			int type = m_iItemType[i];
 			if (itemType < 0)
 			{
-				if (num3 < 0)
+				if (type < 0)
 				{
-					num2++;
+					count++;
 				}
 			}
-			else if (itemType == num3 && num3 != 0)
+			else if (itemType == type && type != 0)
 			{
-				num2++;
+				count++;
 			}
 		}
-		return num2;
+		return count;
 	}
 }
