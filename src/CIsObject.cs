@@ -357,11 +357,11 @@ public class CIsObject : IcSlotObject
 
     public float GetCompoundNum()
     {
-        float num1 = (float)m_oData.GetAttr(0);
-        float num2 = (float)m_pItem.m_iVNum1;
+        float now = (float)m_oData.GetAttr(0);
+        float need = (float)m_pItem.m_iVNum1;
         // Divides the count by m_iVNum1 as floats; a zero value gives infinity or NaN rather than
         // an exception.
-        return num1 / num2;
+        return now / need;
     }
 
     public float GetChengZhang()
