@@ -216,10 +216,10 @@ public class IcWorldMapUI : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = CUtil.AddChild(this.m_effectParent, this.m_effectPrefab);
-		gameObject.transform.localPosition = new Vector3(253f, 287f, 0f);
-		IcSelectedIdentificationUI component = gameObject.GetComponent<IcSelectedIdentificationUI>();
-		component.SetEffect(this.m_width, this.m_height, 2);
+		GameObject effect = CUtil.AddChild(this.m_effectParent, this.m_effectPrefab);
+		effect.transform.localPosition = new Vector3(253f, 287f, 0f);
+		IcSelectedIdentificationUI identification = effect.GetComponent<IcSelectedIdentificationUI>();
+		identification.SetEffect(this.m_width, this.m_height, 2);
 	}
 
 	private void InitButtons()
@@ -278,7 +278,7 @@ public class IcWorldMapUI : MonoBehaviour
 	{
 		if (this.m_teamChild != null)
 		{
-			UnityEngine.GameObject go2 = CUtil.AddChild(base.gameObject, this.m_teamChild);
+			UnityEngine.GameObject teamChild = CUtil.AddChild(base.gameObject, this.m_teamChild);
 		}
 	}
 
