@@ -189,14 +189,16 @@ public class IcSelectLoginModeManage : MonoBehaviour
         }
         WWW www = new WWW(newUrl);
 
-        // The wait indicator started here is closed only on success; the error and parse failure
-        // paths return without closing it.
+        // The wait indicator started here is closed on success, and on a network error or a list
+        // that fails to parse, which are told to the player.
         CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeWeb, EndWait);
 
         yield return www;
 
         if (www.error != null)
         {
+            CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeWeb);
+            IcMessageQueue.PushMessage(Language.Get("LOGIN_SERVER_SET_ERROR"));
             yield break;
         }
         //读取服务器列表
@@ -204,6 +206,7 @@ public class IcSelectLoginModeManage : MonoBehaviour
         //读取特殊服务器列表
         if (string.IsNullOrEmpty(www.text) || m_manager == null)
         {
+            CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeWeb);
             IcMessageQueue.PushMessage(Language.Get("LOGIN_SERVER_SET_ERROR"));
             yield break;
         }

@@ -111,6 +111,24 @@ namespace Game.Tests
 		public void LoginModeWindowOpensRegistrationAndTheGuestModeKeepsTheDeviceAccount()
 		{
 			OpenLogin();
+
+			// With the server list out of reach, the window closes its wait at once and says so (its timeout is 15 s).
+			WWW.HostMap["127.0.0.1:9501"] = "127.0.0.1:1";
+			try
+			{
+				Commands.Click(LOGIN + "hasAccount/selectLogin");
+				float clicked = Time.time;
+				Frames(2);
+				Assert.True(Until(() => !CGameWorld.GetApp().IsWaitUIOpen()) && Time.time - clicked < 5);
+				Assert.True(Until(() => Message(Language.Get("LOGIN_SERVER_SET_ERROR"))));
+			}
+			finally
+			{
+				WWW.HostMap.Remove("127.0.0.1:9501");
+			}
+			Commands.Click(MODE + "close");
+			Frames(2);
+
 			OpenLoginMode();
 			Commands.Click(MODE + "register");
 			Assert.True(Shown("registerpanel"));
