@@ -320,7 +320,11 @@ public class IcMessageBox : MonoBehaviour
 			info.labels.CopyTo(args, 0);
 			info.handlers.CopyTo(args, len1);
 
-			ShowMessage(info.message);
+			// The first label and handler are the OK button's, the second the cancel button's.
+			string quit = len1 > 1 ? info.labels[1] : string.Empty;
+			Callback okHandler = len2 > 0 ? new Callback(info.handlers[0]) : null;
+			Callback quitHandler = len2 > 1 ? new Callback(info.handlers[1]) : null;
+			ShowMessage(info.message, info.labels[0], quit, okHandler, quitHandler);
 		}
 	}
 
